@@ -1,0 +1,26 @@
+using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.Core.SystemInstances;
+using DeviceConfigurationEditor.Controller.CommonClass;
+using SyviNia.PLCDeviceInfoFile;
+using DeviceConfigurationEditor.Util;
+using DeviceConfigurationEditor.Controller.Device;
+using DeviceConfigurationEditor.Model;
+using DeviceConfigurationEditor.Service;
+using _3S.CoDeSys.Core.Messages;
+using SyviNia;
+using DeviceConfigurationEditor.HardworkConfigObject;
+using DeviceConfigurationEditor.AccessObject;
+
+namespace DeviceConfigurationEditor.CompileConfig
+{
+    /// <summary>
+    /// EtherCAT uses only the base master-count check.
+    /// </summary>
+    public class EtherCATCompile : CompileClass, ICompileInterfaceType
+    {
+        public override void ExecuteBatch()
+        {
+            base.ExecuteBatch();
+        }
+    }
+}

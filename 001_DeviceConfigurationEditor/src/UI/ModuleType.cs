@@ -1,0 +1,20 @@
+using _3S.CoDeSys.Core.Components;
+
+namespace DeviceConfigurationEditor.UI
+{
+    /// <summary>
+    /// 模块类型
+    /// </summary>
+    public enum ModuleType
+    { 
+        /// <summary>
+        /// IO_MODULE is 0 and ETHERCAT_MODULE is 1.
+        /// </summary>
+        IO_MODULE,
+
+        /// <summary>
+        /// ethercat_module
+        /// </summary>
+        ETHERCAT_MODULE
+    }
+}

@@ -1,0 +1,263 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using SyviNia;
+using SyviNia.PLCDeviceInfoFile;
+
+using DeviceConfigurationEditor.Controller;
+namespace DeviceConfigurationEditor.UI
+{
+    public partial class TempForm : Form
+    {
+        public TempForm()
+        {
+            InitializeComponent();
+            // Losing focus closes the form, so it behaves as a popup that disappears once the user
+            // clicks elsewhere.
+            this.Deactivate += new System.EventHandler(TempForm_Deactivate);
+        }
+        /// <summary>
+        /// 设置节点属性
+        /// </summary>
+        /// <param name="type"></param>
+        /// <param name="comPort"></param>
+        /// <param name="formName"></param>
+        public void SetForm(InterfaceType type, int comPort, string formName)
+        {
+            this.Text = formName;
+            InitTreeView(type, comPort);
+        }
+        /// <summary>
+        /// 失去焦点关闭自己
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void TempForm_Deactivate(object sender, System.EventArgs e)
+        {
+            try
+            {
+                this.Close();
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+        /// <summary>
+        /// 设置节点
+        /// </summary>
+        /// <param name="treeNode"></param>
+        /// <param name="xJMgtDevices"></param>
+        /// <param name="ioModule"></param>
+        /// <param name="portnum"></param>
+        private void SetNode(TreeNode treeNode, List<IXJMgtDeviceInfo> xJMgtDevices, InterfaceType ioModule, int portnum)
+        {
+            foreach (var xJMgtDevice in xJMgtDevices)
+            {
+                if (!xJMgtDevice.IsParent)
+                {
+                    var child = treeNode.Nodes.Add(xJMgtDevice.NodeName);
+                    child.Tag = new NWNodeTag(ioModule, true, xJMgtDevice.DeviceIdentification,
+                        xJMgtDevice.DeviceInfo, portnum);
+
+                    // Shown as a two-line tooltip because InitTreeView turns on ShowNodeToolTips.
+                    string txt = "Name: " + xJMgtDevice.DeviceInfo.Name + "\n";
+                    txt += "Vendor: " + xJMgtDevice.DeviceInfo.Vendor + "\n";
+                    child.ToolTipText = txt;
+                    child.ImageKey = "node";
+                    child.SelectedImageKey = "node";
+
+                    if (xJMgtDevice.xJMgtDeviceInfoList != null && xJMgtDevice.xJMgtDeviceInfoList.Count > 0)
+                    {
+                        SetNode(child, xJMgtDevice.xJMgtDeviceInfoList, ioModule, portnum);
+                    }
+                }
+                else
+                {
+                    var child = treeNode.Nodes.Add(xJMgtDevice.NodeName);
+                    child.ImageKey = "folder";
+                    child.SelectedImageKey = "folder";
+                    child.Tag = new NWNodeTag(ioModule, false);
+                    if (xJMgtDevice.xJMgtDeviceInfoList != null && xJMgtDevice.xJMgtDeviceInfoList.Count > 0)
+                    {
+                        SetNode(child, xJMgtDevice.xJMgtDeviceInfoList, ioModule, portnum);
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// 初始化节点
+        /// </summary>
+        /// <param name="type"></param>
+        /// <param name="comPort"></param>
+        public void InitTreeView(InterfaceType type, int comPort)
+        {
+            this.treeView1.Nodes.Clear();
+            this.treeView1.ShowNodeToolTips = true;
+            this.treeView1.ImageList = new ImageList();
+            this.treeView1.ImageList.Images.Add("folder", Properties.Resources.folder);
+            this.treeView1.ImageList.Images.Add("node", Properties.Resources.netNodeimg);
+            if (_3S.CoDeSys.Core.SystemInstances.Engine.Projects.PrimaryProject == null)
+            {
+                return;
+            }
+            PLCDeviceDescriptDefine deviceDefine = PLCDeviceDescriptDefine.InstancePLCData;
+            Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> dic = CommonClass.DeviceManager.GetNetWorkDevice();
+            var dev = CommonClass.DeviceManager.ActivePLCCDevice();
+            if (dev != null)
+            {
+                foreach (var dev2 in deviceDefine.PlcDevices)
+                {
+                    // The description is matched to the active device by DevType converted to int
+                    // and by DevId.
+                    if (System.Convert.ToInt32(dev2.DevType) == dev.DeviceIdentification.Type && dev2.DevId == dev.DeviceIdentification.Id)
+                    {
+                        foreach (var inter in dev2.elecInterface.Interfaces)
+                        {
+                            if (inter.interfaceType == (int)type)
+                            {
+                                var interfaceType = System.Convert.ToInt32(inter.interfaceType);
+                                // Each case builds a root node for the interface type it names in
+                                // its tags: 1 serial, 2 CANopen, 3 Ethernet, 4 EtherCAT, 5
+                                // EtherNet/IP. Any other value adds nothing.
+                                switch (interfaceType)
+                                {
+                                    case 1:
+                                        var node = treeView1.Nodes.Add(DeviceConfigurationEditor.Util.Res.SerialPort);
+                                        foreach (var port in inter.ports)
+                                        {
+                                            if (comPort == port.portNum)
+                                            {
+                                                var portchild = node.Nodes.Add(port.value);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.SerialPort, false);
+                                                portchild.ImageKey = "folder";
+                                                portchild.SelectedImageKey = "folder";
+                                                // The dictionary indexer throws if GetNetWorkDevice
+                                                // returned no entry for this interface type.
+                                                var list = dic[InterfaceType.SerialPort];
+                                                this.SetNode(portchild, list, InterfaceType.SerialPort, port.portNum);
+                                                // Only the first port with the requested number is
+                                                // added.
+                                                break;
+                                            }
+                                        }
+                                        break;
+                                    case 4:
+                                        var Ethercatnode = treeView1.Nodes.Add("ETHERCAT");
+                                        foreach (var port in inter.ports)
+                                        {
+                                            if (comPort == port.portNum)
+                                            {
+                                                var portchild = Ethercatnode.Nodes.Add(port.value);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.ETHERCAT, false);
+                                                portchild.ImageKey = "folder";
+                                                portchild.SelectedImageKey = "folder";
+                                                var list = dic[InterfaceType.ETHERCAT];
+                                                this.SetNode(portchild, list, InterfaceType.ETHERCAT, port.portNum);
+                                                break;
+                                            }
+                                        }
+                                        break;
+                                    case 3:
+                                        var EthernetNode = treeView1.Nodes.Add("ETHERNET");
+                                        foreach (var port in inter.ports)
+                                        {
+                                            if (comPort == port.portNum)
+                                            {
+                                                var portchild = EthernetNode.Nodes.Add(port.value);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.ETHERNET, false);
+                                                portchild.ImageKey = "folder";
+                                                var list = dic[InterfaceType.ETHERNET];
+                                                this.SetNode(portchild, list, InterfaceType.ETHERNET, port.portNum);
+                                                break;
+                                            }
+                                        }
+                                        break;
+                                    case 5:
+                                        var ETHERNETIPNode = treeView1.Nodes.Add("ETHERNETIP");
+                                        foreach (var port in inter.ports)
+                                        {
+                                            if (comPort == port.portNum)
+                                            {
+                                                var portchild = ETHERNETIPNode.Nodes.Add(port.value);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.ETHERNETIP, false);
+                                                portchild.ImageKey = "folder";
+                                                var list = dic[InterfaceType.ETHERNETIP];
+                                                this.SetNode(portchild, list, InterfaceType.ETHERNETIP, port.portNum);
+                                                break;
+                                            }
+                                        }
+                                        break;
+                                    case 2:
+                                        var canOpenNode = treeView1.Nodes.Add("CANOPEN");
+                                        foreach (var port in inter.ports)
+                                        {
+                                            if (comPort == port.portNum)
+                                            {
+                                                var portchild = canOpenNode.Nodes.Add(port.value);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.CANOPEN, false);
+                                                portchild.ImageKey = "folder";
+                                                var list = dic[InterfaceType.CANOPEN];
+                                                this.SetNode(portchild, list, InterfaceType.CANOPEN, port.portNum);
+                                                break;
+                                            }
+                                        }
+
+                                        break;
+                                    default:
+                                        break;
+                                }
+                            }
+                        }
+                    }
+                }
+                // Sorts the whole tree by node text after it is built. This runs only when an
+                // active device was found.
+                treeView1.Sort();
+            }
+            treeView1.ExpandAll();
+        }
+        /// <summary>
+        /// 拖拽产生数据
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void treeView1_ItemDrag(object sender, ItemDragEventArgs e)
+        {
+            // The drag payload is the TreeNode itself, so the drop target has to read TreeNode
+            // data.
+            TreeNode node = e.Item as TreeNode;
+            this.treeView1.SelectedNode = node;
+            if (e.Button == MouseButtons.Left)
+            {
+                // Only a left-button drag starts the transfer. DoDragDrop returns when the drop
+                // ends, and only then does the form close.
+                this.DoDragDrop(e.Item, DragDropEffects.Copy);
+            }
+            // The popup closes after any drag, including one with another button.
+            this.Close();
+        }
+        /// <summary>
+        /// Only device nodes react. Root nodes carry no tag and folders are tagged as non-device,
+        /// so clicks on them leave the popup open.
+        /// </summary>
+        private void treeView1_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            var tag = e.Node.Tag as NWNodeTag;
+            if (tag == null || !tag.isDeviceNode)
+            {
+                return;
+            }
+            // The slave is added to every open view of exactly the NetWorkConfigForm type. If none
+            // is open, nothing is added, but the popup still closes.
+            foreach (_3S.CoDeSys.Core.Views.IEditorView obj in _3S.CoDeSys.Core.SystemInstances.Engine.Frame.GetEditorViews())
+            {
+                if (typeof(NetWorkConfigForm) == obj.GetType())
+                {
+                    (obj as NetWorkConfigForm).AddSlaveDev(tag.Type, tag.PortNum, tag.DeviceIdentification.Type, tag.DeviceIdentification.Id, tag.DeviceIdentification.Version, e.Node.Text, tag.DeviceInfo.Description);
+                }
+            }
+            this.Close();
+        }
+    }
+}
