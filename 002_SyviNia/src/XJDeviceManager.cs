@@ -43,6 +43,39 @@ namespace SyviNia
 
 		#region 外部接口
 		/// <summary>
+		/// Rebuilds the catalogue on every call from the host's device repository: each description
+		/// goes by its device type to its interface's list, split into the manufacturer's and the
+		/// other vendors' devices except for EtherNet/IP.
+		/// </summary>
+		public Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> GetNetWorkDevice()
+		{
+			var roots = new Dictionary<InterfaceType, XJMgtDeviceLibInfo[]>();
+			foreach (var type in new[] { InterfaceType.IT_COM, InterfaceType.IT_CAN, InterfaceType.IT_ETHERNET, InterfaceType.IT_ETHERCAT })
+				roots[type] = new[] { new XJMgtDeviceLibInfo { IsParent = true, NodeName = "Peltaro" }, new XJMgtDeviceLibInfo { IsParent = true, NodeName = "Others" } };
+			var eipNodes = new List<XJMgtDeviceLibInfo>();
+			var repository = _3S.CoDeSys.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>();
+			foreach (IDeviceDescription desc in repository == null ? new IDeviceDescription[0] : repository.GetAllDevices())
+			{
+				if ((desc.DeviceInfo as IDeviceInfo5)?.SubTypeCagegories == null)
+					continue;
+				int type = desc.DeviceIdentification.Type;
+				if (CanAddAsEtherCATSlave(desc))
+					InitEtherCatDevice(ref roots[InterfaceType.IT_ETHERCAT][0], ref roots[InterfaceType.IT_ETHERCAT][1], desc);
+				else if (type == CanopenDeviceType)
+					InitCanDevice(ref roots[InterfaceType.IT_CAN][0], ref roots[InterfaceType.IT_CAN][1], desc);
+				else if (type == Moubus_Slave)
+					InitCanDevice(ref roots[InterfaceType.IT_COM][0], ref roots[InterfaceType.IT_COM][1], desc);
+				else if (type == Moubus_TCP_Slave)
+					InitCanDevice(ref roots[InterfaceType.IT_ETHERNET][0], ref roots[InterfaceType.IT_ETHERNET][1], desc);
+				else if (type == EtherNetIPSlaveDeviceType)
+					InitEIPDevice(ref eipNodes, desc);
+			}
+			_devicveLstTest = roots.ToDictionary(r => r.Key, r => r.Value.Cast<IXJMgtDeviceInfo>().ToList());
+			_devicveLstTest[InterfaceType.IT_ETHERNETIP] = eipNodes.Cast<IXJMgtDeviceInfo>().ToList();
+			return _devicveLstTest;
+		}
+
+		/// <summary>
 		/// True only when some configured controller entry matches both the type, after converting
 		/// DevType to an integer, and the id.
 		/// </summary>

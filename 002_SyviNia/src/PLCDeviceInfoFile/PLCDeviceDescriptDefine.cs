@@ -72,10 +72,8 @@ namespace SyviNia.PLCDeviceInfoFile
                 culture = manager.SpecificStartupCulture;
             }
 
-            string applicationfiledir = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
-            int index = applicationfiledir.LastIndexOf("\\");
-            // Reads "XINJEPLCDevice.xml" from "Peltaro Data" next to the running executable.
-            string filepath = applicationfiledir.Substring(0, index + 1) + "Peltaro Data\\" + "XINJEPLCDevice.xml";
+            // Reads "XINJEPLCDevice.xml" from "Peltaro Data" in the program's folder.
+            string filepath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Peltaro Data", "XINJEPLCDevice.xml");
             return filepath;
         }
 

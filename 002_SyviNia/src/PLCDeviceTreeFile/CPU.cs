@@ -3,7 +3,7 @@ using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Device;
 using _3S.CoDeSys.Core.Engine;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using System.Xml;
 
 namespace SyviNia.PLCDeviceTreeFile

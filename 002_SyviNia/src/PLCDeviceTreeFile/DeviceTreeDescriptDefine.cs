@@ -6,7 +6,7 @@ using _3S.CoDeSys.Core.Device;
 using _3S.CoDeSys.Core.Engine;
 using System.IO;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using System.Diagnostics;
 
 namespace SyviNia.PLCDeviceTreeFile
@@ -106,11 +106,9 @@ namespace SyviNia.PLCDeviceTreeFile
                 culture = manager.SpecificStartupCulture;
             }
 
-            // The file is looked for in "Peltaro Data" next to the running executable, whatever
-            // the culture is.
-            string applicationfiledir = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
-            int index = applicationfiledir.LastIndexOf("\\");
-            string filepath = applicationfiledir.Substring(0, index + 1) + "Peltaro Data\\" + "PELTARODeviceTree.xml";
+            // The file is looked for in "Peltaro Data" in the program's folder, whatever the
+            // culture is.
+            string filepath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Peltaro Data", "PELTARODeviceTree.xml");
             return filepath;
         }
     }

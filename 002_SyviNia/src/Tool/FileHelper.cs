@@ -11,10 +11,9 @@ namespace SyviNia.Tool
         private const string Default = "Default";
         private static FileHelper _instanceData;
         /// <summary>
-        /// The space before ".." becomes part of the folder name, so the lookup goes to a sibling
-        /// folder whose name ends in " ..", not to the parent of the startup folder.
+        /// The pictures are looked for in the "Photo" folder in the program's folder.
         /// </summary>
-        string _path = System.Windows.Forms.Application.StartupPath + " ..\\Photo\\" ;
+        string _path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Photo");
         Dictionary<string, System.Drawing.Bitmap> _dictBitMap = new Dictionary<string, System.Drawing.Bitmap>();
 
         private FileHelper()
