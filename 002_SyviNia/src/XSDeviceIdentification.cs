@@ -141,7 +141,7 @@ namespace SyviNia
                 string v1 = VerisonDetialInfo.CompatOfficialVersion;
                 string v2 = other.VerisonDetialInfo.CompatOfficialVersion;
 
-                var cr = v1.CompareTo(v2);
+                var cr = new Version(v1).CompareTo(new Version(v2));
                 if (cr != 0)
                 {
                     return cr;

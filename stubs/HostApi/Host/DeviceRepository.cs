@@ -1,5 +1,5 @@
 // Stand-in for the host IDE's device repository: reads the installed device descriptions from
-// Devices.xml next to this assembly; not the IDE's code.
+// Devices.xml in the program's folder; not the IDE's code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -93,7 +93,7 @@ namespace _3S.CoDeSys.Host
 
         public DeviceRepository()
         {
-            string file = Path.Combine(Path.GetDirectoryName(typeof(DeviceRepository).Assembly.Location), "Devices.xml");
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Devices.xml");
             if (File.Exists(file))
                 Load(XDocument.Load(file));
         }
