@@ -1,6 +1,5 @@
 using System;
 using _3S.CoDeSys.Utilities;
-using _3S.CoDeSys.DeviceArchive;
 
 namespace DeviceConfigurationEditor
 {

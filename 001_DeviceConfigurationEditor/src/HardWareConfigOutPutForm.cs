@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.CoDeSys.Core.Views;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using DeviceConfigurationEditor.UI;
 using DeviceConfigurationEditor.Util;
 namespace DeviceConfigurationEditor

@@ -6,7 +6,7 @@ using _3S.CoDeSys.Core.LanguageModel;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.Core.Views;
 using _3S.CoDeSys.Core.Messages;
 using SyviNia;
@@ -289,14 +289,14 @@ namespace DeviceConfigurationEditor
             }
             foreach (ComDevice dev in net.comDevs)
             {
-                if (dev.comType == InterfaceType.Modbus)
+                if (dev.comType == InterfaceType.IT_COM)
                 {
                     // The list is reset for each Modbus device, so duplicate station numbers are
                     // detected per device and not across devices.
                     modbusStationid.Clear();
                     foreach (CommunicateMode com in dev.comModes)
                     {
-                        if (com.bustype == DeviceBusType.MouBus)
+                        if (com.bustype == DeviceBusType.DBT_MODBUS_MASTER)
                         {
                             foreach (SlaveDevive s in com.slaveDevices)
                             {
@@ -323,18 +323,18 @@ namespace DeviceConfigurationEditor
                     }
                 }
 
-                if (dev.comType == InterfaceType.ModbusTCP)
+                if (dev.comType == InterfaceType.IT_ETHERNET)
                 {
                     // Duplicate IPs are checked per Modbus TCP device, and only in master modes on
                     // the Modbus bus type.
                     modbusTcpIP.Clear();
                     foreach (CommunicateMode com in dev.comModes)
                     {
-                        if (com.bustype == DeviceBusType.MouBus && com.isMaster)
+                        if (com.bustype == DeviceBusType.DBT_MODBUS_TCP_MASTER && com.isMaster)
                         {
                             foreach (SlaveDevive s in com.slaveDevices)
                             {
-                                string dstIp = DeviceConfigurationEditor.Controller.CommonClass.GetDeviceIPAddr(ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, s.guid).Object as IDeviceObject, DeviceBusType.MouBus);
+                                string dstIp = DeviceConfigurationEditor.Controller.CommonClass.GetDeviceIPAddr(ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, s.guid).Object as IDeviceObject, DeviceBusType.DBT_MODBUS_TCP_MASTER);
                                 if (modbusTcpIP.Contains(dstIp))
                                 {
                                     ConfigCompileMessage cd = new ConfigCompileMessage(new ConfiguationCompileInformation()
@@ -357,17 +357,17 @@ namespace DeviceConfigurationEditor
                     }
                 } 
                 
-                if (dev.comType == InterfaceType.EthNetIP)
+                if (dev.comType == InterfaceType.IT_ETHERNETIP)
                 {
                     // Reset per EtherNet/IP device; only master modes are checked.
                     ethnetIP.Clear();
                     foreach (CommunicateMode com in dev.comModes)
                     {
-                        if (com.bustype == DeviceBusType.EtherNetIP && com.isMaster)
+                        if (com.bustype == DeviceBusType.DBT_ETHERNETIP_MASTER && com.isMaster)
                         {
                             foreach (SlaveDevive s in com.slaveDevices)
                             {
-                                string dstIp = DeviceConfigurationEditor.Controller.CommonClass.GetDeviceIPAddr(ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, s.guid).Object as IDeviceObject, DeviceBusType.EtherNetIP);
+                                string dstIp = DeviceConfigurationEditor.Controller.CommonClass.GetDeviceIPAddr(ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, s.guid).Object as IDeviceObject, DeviceBusType.DBT_ETHERNETIP_MASTER);
                                 if (ethnetIP.Contains(dstIp))
                                 {
                                     ConfigCompileMessage cd = new ConfigCompileMessage(new ConfiguationCompileInformation()
@@ -602,7 +602,7 @@ namespace DeviceConfigurationEditor
             if (listEthcat.Count > 0)
             {
                 CompileConfig.EtherCATCompile eth = new DeviceConfigurationEditor.CompileConfig.EtherCATCompile();
-                eth.BusInterfaceType = InterfaceType.EtherCAT;
+                eth.BusInterfaceType = InterfaceType.IT_ETHERCAT;
                 eth.ports = listEthcat;
 
                 complieList.Add(eth);
@@ -610,14 +610,14 @@ namespace DeviceConfigurationEditor
             if (listModbus.Count > 0)
             {
                 CompileConfig.ModbusCompile eth = new DeviceConfigurationEditor.CompileConfig.ModbusCompile();
-                eth.BusInterfaceType = InterfaceType.Modbus;
+                eth.BusInterfaceType = InterfaceType.IT_COM;
                 eth.ports = listModbus;
                 complieList.Add(eth);
             }
             if (listModbusTCP.Count > 0)
             {
                 CompileConfig.ModbusTCPCompile eth = new DeviceConfigurationEditor.CompileConfig.ModbusTCPCompile();
-                eth.BusInterfaceType = InterfaceType.ModbusTCP;
+                eth.BusInterfaceType = InterfaceType.IT_ETHERNET;
                 eth.ports = listModbusTCP;
 
                 complieList.Add(eth);
@@ -626,7 +626,7 @@ namespace DeviceConfigurationEditor
             if (listEtherNetIP.Count > 0)
             {
                 CompileConfig.EtherNetIPCompile eth = new DeviceConfigurationEditor.CompileConfig.EtherNetIPCompile();
-                eth.BusInterfaceType = InterfaceType.EthNetIP;
+                eth.BusInterfaceType = InterfaceType.IT_ETHERNETIP;
                 eth.ports = listEtherNetIP;
 
                 complieList.Add(eth);
@@ -634,7 +634,7 @@ namespace DeviceConfigurationEditor
             if (listcanopen.Count > 0)
             {
                 CompileConfig.CANOpenCompile eth = new DeviceConfigurationEditor.CompileConfig.CANOpenCompile();
-                eth.BusInterfaceType = InterfaceType.CANopen;
+                eth.BusInterfaceType = InterfaceType.IT_CAN;
                 eth.ports = listcanopen;
 
                 complieList.Add(eth);

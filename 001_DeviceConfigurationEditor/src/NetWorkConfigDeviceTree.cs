@@ -6,16 +6,14 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.Core.Views;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Device;
-using _3S.CoDeSys.Core.Utilities;
 using SyviNia;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Util;
-using DeviceIdentification;
 using _3S.CoDeSys.DeviceObject;
 using SyviNia.PLCDeviceInfoFile;
 
@@ -144,7 +142,7 @@ namespace DeviceConfigurationEditor
             treeView1.ImageList.Images.Add("node", Properties.Resources.netNodeimg);
              if (Engine.Projects.PrimaryProject == null)
                 return;
-            PLCDeviceInfoFile.PLCDeviceDescriptDefine plcDevices = PLCDeviceInfoFile.PLCDeviceDescriptDefine.InstancePLCData;
+            SyviNia.PLCDeviceInfoFile.PLCDeviceDescriptDefine plcDevices = SyviNia.PLCDeviceInfoFile.PLCDeviceDescriptDefine.InstancePLCData;
 
             // The device manager factory is looked up by this fixed component Guid.
             IXJDeviceManagerFactory factory = ComponentManager.Singleton.CreateInstance<IXJDeviceManagerFactory>(new Guid("C8B71337-BD78-47C6-B1B8-2B154182BFF9"));
@@ -173,7 +171,7 @@ namespace DeviceConfigurationEditor
                 }
                 // Read only for serial ports with dynamicSymbolEnum 3 or 4, and must not be null
                 // when such a port is reached.
-                PLCDeviceInfoFile.PlcDevice thisDevice = CommonClass.DeviceManager.ThisPLCDeviceInfo();
+                SyviNia.PLCDeviceInfoFile.PlcDevice thisDevice = CommonClass.DeviceManager.ThisPLCDeviceInfo();
                 // The five top-level folders are created only when an active PLC exists. They are
                 // added even when the PLC lacks that interface and then stay empty.
                 if (plcDeviceObject != null)
@@ -183,7 +181,7 @@ namespace DeviceConfigurationEditor
                     TreeNode ethernetNode = treeView1.Nodes.Add("ETHERNET");
                     TreeNode eCATIPNode = treeView1.Nodes.Add("ETHERCAT");
                     TreeNode eIPIPNode = treeView1.Nodes.Add("ETHERNETIP");
-                    foreach (PLCDeviceInfoFile.PlcDevice pLCDeviceInfo in plcDevices.PlcDevices)
+                    foreach (SyviNia.PLCDeviceInfoFile.PlcDevice pLCDeviceInfo in plcDevices.PlcDevices)
                     {
                         // Only description entries whose type and id match the active PLC add
                         // ports. If several entries match, their ports are all added.
@@ -196,7 +194,7 @@ namespace DeviceConfigurationEditor
                                 int interfaceType = Convert.ToInt32(pLCDeviceInterface.interfaceType);
                                 switch (interfaceType)
                                 {
-                                    case (int)InterfaceType.ComInterff:         //串口
+                                    case (int)InterfaceType.IT_COM:         //串口
                                         foreach (Port pLCDevicePort in pLCDeviceInterface.ports)
                                         {
                                             // Ports with dynamicSymbolEnum 0 are always listed.
@@ -225,55 +223,55 @@ namespace DeviceConfigurationEditor
                                             }
                                                 
                                                 TreeNode node = serialPortNode.Nodes.Add(pLCDevicePort.value);
-                                                node.Tag = new NWNodeTag(InterfaceType.ComInterff, false);
+                                                node.Tag = new NWNodeTag(InterfaceType.IT_COM, false);
                                                 node.ImageKey = "folder";
                                                 node.SelectedImageKey = "folder";
                                                 // Every port of an interface gets the same device
                                                 // list, so each port shows the full set for that
                                                 // interface.
-                                                List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.ComInterff];
-                                                SetNode(node, xJMgtDevices, InterfaceType.ComInterff,pLCDevicePort.portNum);
+                                                List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.IT_COM];
+                                                SetNode(node, xJMgtDevices, InterfaceType.IT_COM,pLCDevicePort.portNum);
                                         }
                                         break;
-                                    case (int)InterfaceType.EtherCat:         //Ethercat
+                                    case (int)InterfaceType.IT_ETHERCAT:         //Ethercat
                                         foreach (Port pLCDevicePort in pLCDeviceInterface.ports)
                                         {
                                             TreeNode node = eCATIPNode.Nodes.Add(pLCDevicePort.value);
-                                            node.Tag = new NWNodeTag(InterfaceType.EtherCat, false);
+                                            node.Tag = new NWNodeTag(InterfaceType.IT_ETHERCAT, false);
                                             node.ImageKey = "folder";
                                             node.SelectedImageKey = "folder";
-                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.EtherCat];
-                                            SetNode(node, xJMgtDevices, InterfaceType.EtherCat,pLCDevicePort.portNum);
+                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.IT_ETHERCAT];
+                                            SetNode(node, xJMgtDevices, InterfaceType.IT_ETHERCAT,pLCDevicePort.portNum);
                                         }
                                         break;
-                                    case (int)InterfaceType.EtherInterff:           //以太网
+                                    case (int)InterfaceType.IT_ETHERNET:           //以太网
                                         foreach (Port pLCDevicePort in pLCDeviceInterface.ports)
                                         {
                                             TreeNode node = ethernetNode.Nodes.Add(pLCDevicePort.value);
-                                            node.Tag = new NWNodeTag(InterfaceType.EtherInterff, false);
+                                            node.Tag = new NWNodeTag(InterfaceType.IT_ETHERNET, false);
                                             node.ImageKey = "folder";
-                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.EtherInterff];
-                                            SetNode(node, xJMgtDevices, InterfaceType.EtherInterff,pLCDevicePort.portNum);
+                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.IT_ETHERNET];
+                                            SetNode(node, xJMgtDevices, InterfaceType.IT_ETHERNET,pLCDevicePort.portNum);
                                         }
                                         break;
-                                    case (int)InterfaceType.EtherNetIP:           //以太网
+                                    case (int)InterfaceType.IT_ETHERNETIP:           //以太网
                                         foreach (Port pLCDevicePort in pLCDeviceInterface.ports)
                                         {
                                             TreeNode node = eIPIPNode.Nodes.Add(pLCDevicePort.value);
-                                            node.Tag = new NWNodeTag(InterfaceType.EtherNetIP, false);
+                                            node.Tag = new NWNodeTag(InterfaceType.IT_ETHERNETIP, false);
                                             node.ImageKey = "folder";
-                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.EtherNetIP];
-                                            SetNode(node, xJMgtDevices, InterfaceType.EtherNetIP,pLCDevicePort.portNum);
+                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.IT_ETHERNETIP];
+                                            SetNode(node, xJMgtDevices, InterfaceType.IT_ETHERNETIP,pLCDevicePort.portNum);
                                         }
                                         break;
-                                    case (int)InterfaceType.CAN://CAN
+                                    case (int)InterfaceType.IT_CAN://CAN
                                         foreach (Port pLCDevicePort in pLCDeviceInterface.ports)
                                         {
                                             TreeNode node = canNode.Nodes.Add(pLCDevicePort.value);
-                                            node.Tag = new NWNodeTag(InterfaceType.CAN, false);
+                                            node.Tag = new NWNodeTag(InterfaceType.IT_CAN, false);
                                             node.ImageKey = "folder";
-                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.CAN];
-                                            SetNode(node, xJMgtDevices, InterfaceType.CAN,pLCDevicePort.portNum);
+                                            List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.IT_CAN];
+                                            SetNode(node, xJMgtDevices, InterfaceType.IT_CAN,pLCDevicePort.portNum);
                                         }
                                         break;
 

@@ -60,11 +60,11 @@ namespace DeviceConfigurationEditor
             {
                 if (dev.isMultiNetWorkPort)
                 {
-                    if (dev.comType == InterfaceType.NET || dev.comType == InterfaceType.ONLY_NET)
+                    if (dev.comType == InterfaceType.IT_ETHERNET || dev.comType == InterfaceType.IT_ETHERNETIP)
                     {
                         return 160;
                     }
-                    if (dev.comType == InterfaceType.CAT || dev.comType == InterfaceType.ONLY_NET)
+                    if (dev.comType == InterfaceType.IT_ETHERCAT || dev.comType == InterfaceType.IT_ETHERNETIP)
                     {
                         return 110;
                     }
@@ -87,14 +87,14 @@ namespace DeviceConfigurationEditor
                     // multi-network ports.
                     if (port.dynamicSymbolEnum != 0)
                     {
-                        if (inter.interfaceType == (int)InterfaceType.NET)
+                        if (inter.interfaceType == (int)InterfaceType.IT_ETHERNET)
                         {
                             List<CommunicateMode> CommunicateModes_Init = GetCommunicateModes((InterfaceType)inter.interfaceType);
                             ComDevice comdev = new ComDevice((InterfaceType)inter.interfaceType, port.value, CommunicateModes_Init, port.portNum);
                             comdev.isMultiNetWorkPort = true;
                             AddComDevice(comdev);
                         }
-                        else if (inter.interfaceType == (int)InterfaceType.ONLY_NET)
+                        else if (inter.interfaceType == (int)InterfaceType.IT_ETHERNETIP)
                         {
                             List<CommunicateMode> CommunicateModes_Init = GetCommunicateModes((InterfaceType)inter.interfaceType);
                             ComDevice comdev = new ComDevice((InterfaceType)inter.interfaceType, port.value, CommunicateModes_Init, port.portNum);
@@ -120,7 +120,7 @@ namespace DeviceConfigurationEditor
             {
                 foreach (Port port in inter.ports)
                 {
-                    if (port.dynamicSymbolEnum != 0 && inter.interfaceType == (int)InterfaceType.CAT)
+                    if (port.dynamicSymbolEnum != 0 && inter.interfaceType == (int)InterfaceType.IT_ETHERCAT)
                     {
                         List<CommunicateMode> CommunicateModes_Init = GetCommunicateModes((InterfaceType)inter.interfaceType);
                         ComDevice comdev = new ComDevice((InterfaceType)inter.interfaceType, port.value, CommunicateModes_Init, port.portNum);
@@ -223,7 +223,7 @@ namespace DeviceConfigurationEditor
             {
                 // Only numbered EtherCAT ports have their module slots compacted, and only in the
                 // first mode, which is the EtherCAT master.
-                if (v1.comType == InterfaceType.CAT && v1.order != 0)
+                if (v1.comType == InterfaceType.IT_ETHERCAT && v1.order != 0)
                 {
                     foreach (var v2 in v1.comModes[0].slaveDevices)
                     {
@@ -260,7 +260,7 @@ namespace DeviceConfigurationEditor
         {
             foreach (ComDevice com in comDevs)
             {
-                if (com.comType == InterfaceType.CAT)
+                if (com.comType == InterfaceType.IT_ETHERCAT)
                 {
                     foreach (SlaveDevive dev in com.comModes[0].slaveDevices)
                     {
@@ -278,7 +278,7 @@ namespace DeviceConfigurationEditor
         {
             foreach (ComDevice com in comDevs)
             {
-                if (com.comType == InterfaceType.CAT)
+                if (com.comType == InterfaceType.IT_ETHERCAT)
                 {
                     foreach (SlaveDevive dev in com.comModes[0].slaveDevices)
                     {
@@ -336,7 +336,7 @@ namespace DeviceConfigurationEditor
             CommunicateMode comMode = null;
             foreach (ComDevice comdevice in temList)
             {
-                if (interfaceType == InterfaceType.COM) //ModbusRtu
+                if (interfaceType == InterfaceType.IT_COM) //ModbusRtu
                 {
                     Guid parentID = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, nodeguid).ParentObjectGuid;
                     if (parentID == Guid.Empty)
@@ -347,7 +347,7 @@ namespace DeviceConfigurationEditor
                     // The RTU-from and free protocol nodes carry their own COMx parameter, so it
                     // is read from the node itself; other Modbus RTU nodes take it from the parent
                     // object.
-                    if (deviceBusType == DeviceBusType.rtu_execute_peltaro || deviceBusType == DeviceBusType.free)
+                    if (deviceBusType == DeviceBusType.DBT_MODBUS_SLAVE_PELTARO || deviceBusType == DeviceBusType.DBT_FREE_PROTOCOL)
                     {
                         //解决从rtu客户端切换到free协议后，无法正确配置COMx端口的问题
                         Port = ParameterHelper.GetParameter(nodeguid, 0, deviceBusType);
@@ -380,7 +380,7 @@ namespace DeviceConfigurationEditor
                 ComDevice comDevTemp = new ComDevice();
                 foreach (ComDevice comdevice in temList)
                 {
-                    if (interfaceType == InterfaceType.COM) //ModbusRtu
+                    if (interfaceType == InterfaceType.IT_COM) //ModbusRtu
                     {
                         Guid parentID = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, nodeguid).ParentObjectGuid;
                         if (parentID == Guid.Empty)
@@ -388,7 +388,7 @@ namespace DeviceConfigurationEditor
                             continue;
                         }
                         int Port = -1;
-                        if (deviceBusType == DeviceBusType.rtu_execute_peltaro || deviceBusType == DeviceBusType.free)
+                        if (deviceBusType == DeviceBusType.DBT_MODBUS_SLAVE_PELTARO || deviceBusType == DeviceBusType.DBT_FREE_PROTOCOL)
                         {
                             //解决从rtu客户端切换到free协议后，无法正确配置COMx端口的问题
                             Port = ParameterHelper.GetParameter(nodeguid, 0, deviceBusType);
@@ -424,11 +424,11 @@ namespace DeviceConfigurationEditor
                 {
                     comDevTemp.order = FindNextOrderNum();
                 }
-                if (interfaceType == InterfaceType.CAN || interfaceType == InterfaceType.COM || interfaceType == InterfaceType.ONLY_NET || interfaceType == InterfaceType.NET)
+                if (interfaceType == InterfaceType.IT_CAN || interfaceType == InterfaceType.IT_COM || interfaceType == InterfaceType.IT_ETHERNETIP || interfaceType == InterfaceType.IT_ETHERNET)
                 {
                     // These slave and free bus types leave the port's guid untouched, so only
                     // master-type nodes record their parent object as the port owner.
-                    if (deviceBusType != DeviceBusType.ModbusTcpSlavePeltaRo && deviceBusType != DeviceBusType.rtu_execute_peltaro && deviceBusType != DeviceBusType.rtu_on_can && deviceBusType != DeviceBusType.canSlave && deviceBusType != DeviceBusType.free)
+                    if (deviceBusType != DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO && deviceBusType != DeviceBusType.DBT_MODBUS_SLAVE_PELTARO && deviceBusType != DeviceBusType.DBT_FREECAN && deviceBusType != DeviceBusType.DBT_FREECAN && deviceBusType != DeviceBusType.DBT_FREE_PROTOCOL)
                     {
                         comDevTemp.guid = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, nodeguid).ParentObjectGuid;
                     }
@@ -522,7 +522,7 @@ namespace DeviceConfigurationEditor
             CommunicateMode comMode = null;
             foreach (ComDevice comdevice in temList)
             {
-                if (interfaceType == InterfaceType.COM) //ModbusRtu
+                if (interfaceType == InterfaceType.IT_COM) //ModbusRtu
                 {
                     Guid parentID = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, nodeguid).ParentObjectGuid;
                     if (parentID == Guid.Empty)
@@ -531,8 +531,8 @@ namespace DeviceConfigurationEditor
                     }
 
                     int Port = -1;
-                    if (deviceBusType == DeviceBusType.rtu_execute_peltaro 
-                        || deviceBusType == DeviceBusType.free)
+                    if (deviceBusType == DeviceBusType.DBT_MODBUS_SLAVE_PELTARO 
+                        || deviceBusType == DeviceBusType.DBT_FREE_PROTOCOL)
                     {
                         //解决从rtu客户端切换到free协议后，无法正确配置COMx端口的问题
                         Port = ParameterHelper.GetParameter(nodeguid, 0, deviceBusType);
@@ -559,7 +559,7 @@ namespace DeviceConfigurationEditor
                     // An RTU master may share a CAN port that already has an owner, since both CAN
                     // master and slave can carry an RTU master; other bus types skip ports already
                     // owned.
-                    if (deviceBusType != DeviceBusType.rtu_execute_other && deviceBusType != DeviceBusType.rtu_master)//RTU转CAN 会存在CAN主从站都有rtu主站
+                    if (deviceBusType != DeviceBusType.DBT_MODBUS_SLAVE && deviceBusType != DeviceBusType.DBT_MODBUS_MASTER)//RTU转CAN 会存在CAN主从站都有rtu主站
                     {
                         if (comdevice.guid != Guid.Empty)
                         {
@@ -580,9 +580,9 @@ namespace DeviceConfigurationEditor
                     }
                     comMode.guid = nodeguid;
                     comMode.isChecked = true;
-                    if (interfaceType == InterfaceType.CAN || interfaceType == InterfaceType.COM || interfaceType == InterfaceType.ONLY_NET || interfaceType == InterfaceType.NET)
+                    if (interfaceType == InterfaceType.IT_CAN || interfaceType == InterfaceType.IT_COM || interfaceType == InterfaceType.IT_ETHERNETIP || interfaceType == InterfaceType.IT_ETHERNET)
                     {
-                        if (deviceBusType != DeviceBusType.ModbusTcpSlavePeltaRo && deviceBusType != DeviceBusType.rtu_execute_peltaro && deviceBusType != DeviceBusType.rtu_on_can && deviceBusType != DeviceBusType.canSlave && deviceBusType != DeviceBusType.free)
+                        if (deviceBusType != DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO && deviceBusType != DeviceBusType.DBT_MODBUS_SLAVE_PELTARO && deviceBusType != DeviceBusType.DBT_FREECAN && deviceBusType != DeviceBusType.DBT_FREECAN && deviceBusType != DeviceBusType.DBT_FREE_PROTOCOL)
                         {
                             comdevice.guid = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, nodeguid).ParentObjectGuid;
                         }
@@ -755,13 +755,13 @@ namespace DeviceConfigurationEditor
         public void SpecMTcpAndEip(Guid nodeguid)
         {
             if (comDevs == null) return;
-            List<ComDevice> commTCPList = comDevs.FindAll(b => b.comType == InterfaceType.NET);
-            List<ComDevice> commEIPList = comDevs.FindAll(b => b.comType == InterfaceType.ONLY_NET);
+            List<ComDevice> commTCPList = comDevs.FindAll(b => b.comType == InterfaceType.IT_ETHERNET);
+            List<ComDevice> commEIPList = comDevs.FindAll(b => b.comType == InterfaceType.IT_ETHERNETIP);
             foreach (ComDevice temp in commTCPList)
             {
                 // Only the first Modbus TCP or EtherNet/IP master port owned by this node is
                 // released, then the method returns.
-                if (temp.comModes.FirstOrDefault(master => master.bustype == DeviceBusType.EtherNetMaster && master.isMaster == true && temp.guid == nodeguid) != null)
+                if (temp.comModes.FirstOrDefault(master => master.bustype == DeviceBusType.DBT_MODBUS_TCP_MASTER && master.isMaster == true && temp.guid == nodeguid) != null)
                 {
                     temp.guid = Guid.Empty;
                     return;
@@ -769,7 +769,7 @@ namespace DeviceConfigurationEditor
             }
             foreach (ComDevice temp in commEIPList)
             {
-                if (temp.comModes.FirstOrDefault(master => master.bustype == DeviceBusType.EIPMaster && master.isMaster == true && temp.guid == nodeguid) != null)
+                if (temp.comModes.FirstOrDefault(master => master.bustype == DeviceBusType.DBT_ETHERNETIP_MASTER && master.isMaster == true && temp.guid == nodeguid) != null)
                 {
                     temp.guid = Guid.Empty;
                     return;
@@ -932,89 +932,89 @@ namespace DeviceConfigurationEditor
                 return null;
             }
             List<CommunicateMode> comModes = new List<CommunicateMode>();
-            if (type == InterfaceType.COM)
+            if (type == InterfaceType.IT_COM)
             {
                 // Mode order here is the list position; COM lists master, RTU-from, RTU-other and
                 // free, which differs from the InsertSlotNum values in the overload below.
                 if (plcselect.busField["MODBUS"]["master_identify"] != null)
                 {
-                    CommunicateMode master = new CommunicateMode(Res.MODBUSMasterStation, GetBus(plcselect.busField["MODBUS"]["master_identify"]), false, true, DeviceBusType.rtu_master);
+                    CommunicateMode master = new CommunicateMode(Res.MODBUSMasterStation, GetBus(plcselect.busField["MODBUS"]["master_identify"]), false, true, DeviceBusType.DBT_MODBUS_MASTER);
                     comModes.Add(master);
                 }
 
                 if (plcselect.busField["MODBUS"]["slave_identify_PELTARO"] != null)
                 {
-                    CommunicateMode slavePeltaro = new CommunicateMode(Res.MODBUSSlaveStation_PELTARO, GetBus(plcselect.busField["MODBUS"]["slave_identify_PELTARO"]), false, false, DeviceBusType.rtu_execute_peltaro);
+                    CommunicateMode slavePeltaro = new CommunicateMode(Res.MODBUSSlaveStation_PELTARO, GetBus(plcselect.busField["MODBUS"]["slave_identify_PELTARO"]), false, false, DeviceBusType.DBT_MODBUS_SLAVE_PELTARO);
                     comModes.Add(slavePeltaro);
                 }
 
                 if (plcselect.busField["MODBUS"]["slave_identify"] != null)
                 {
-                    CommunicateMode slave = new CommunicateMode(Res.MODBUSSlaveStation, GetBus(plcselect.busField["MODBUS"]["slave_identify"]), false, false, DeviceBusType.rtu_execute_other);
+                    CommunicateMode slave = new CommunicateMode(Res.MODBUSSlaveStation, GetBus(plcselect.busField["MODBUS"]["slave_identify"]), false, false, DeviceBusType.DBT_MODBUS_SLAVE);
                     comModes.Add(slave);
                 }
 
                 if (plcselect.busField["FREE_PROTOCOL"]["master_identify"] != null)
                 {
-                    CommunicateMode freeP = new CommunicateMode(Res.FreeAgreement, GetBus(plcselect.busField["FREE_PROTOCOL"]["master_identify"]), false, false, DeviceBusType.free);
+                    CommunicateMode freeP = new CommunicateMode(Res.FreeAgreement, GetBus(plcselect.busField["FREE_PROTOCOL"]["master_identify"]), false, false, DeviceBusType.DBT_FREE_PROTOCOL);
                     comModes.Add(freeP);
                 }
             }
-            else if (type == InterfaceType.CAN)
+            else if (type == InterfaceType.IT_CAN)
             {
                 if (plcselect.busField["CANOPEN"]["master_identify"] != null)
                 {
-                    CommunicateMode master = new CommunicateMode(Res.CANOpenMaster, GetBus(plcselect.busField["CANOPEN"]["master_identify"]), false, true, DeviceBusType.canMaster);
+                    CommunicateMode master = new CommunicateMode(Res.CANOpenMaster, GetBus(plcselect.busField["CANOPEN"]["master_identify"]), false, true, DeviceBusType.DBT_CANOPEN);
                     comModes.Add(master);
                 }
 
                 if (plcselect.busField["CANOPEN"]["free_identify"] != null)
                 {
-                    CommunicateMode free = new CommunicateMode(Res.CANBus, GetBus(plcselect.busField["CANOPEN"]["free_identify"]), false, false, DeviceBusType.rtu_on_can);
+                    CommunicateMode free = new CommunicateMode(Res.CANBus, GetBus(plcselect.busField["CANOPEN"]["free_identify"]), false, false, DeviceBusType.DBT_FREECAN);
                     comModes.Add(free);
                 }
             }
-            else if (type == InterfaceType.NET)
+            else if (type == InterfaceType.IT_ETHERNET)
             {
                 if (plcselect.busField["MODBUS_TCP"]["master_identify"] != null)
                 {
-                    CommunicateMode master = new CommunicateMode(Res.ModbusTCPMasterStation, GetBus(plcselect.busField["MODBUS_TCP"]["master_identify"]), false, true, DeviceBusType.EtherNetMaster);
+                    CommunicateMode master = new CommunicateMode(Res.ModbusTCPMasterStation, GetBus(plcselect.busField["MODBUS_TCP"]["master_identify"]), false, true, DeviceBusType.DBT_MODBUS_TCP_MASTER);
                     comModes.Add(master);
                 }
 
                 if (plcselect.busField["MODBUS_TCP"]["slave_identify"] != null)
                 {
-                    CommunicateMode slave = new CommunicateMode(Res.ModbusTCPSlave_PELTARO, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify"]), false, false, DeviceBusType.ModbusTcpSlavePeltaRo);
+                    CommunicateMode slave = new CommunicateMode(Res.ModbusTCPSlave_PELTARO, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify"]), false, false, DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO);
                     comModes.Add(slave);
                 }
 
                 if (plcselect.busField["MODBUS_TCP"]["slave_identify_System"] != null)
                 {
-                    CommunicateMode slaveSystem = new CommunicateMode(Res.ModbusTCPSlave_Other, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify_System"]), false, false, DeviceBusType.ModbusTcpSlaveOther);
+                    CommunicateMode slaveSystem = new CommunicateMode(Res.ModbusTCPSlave_Other, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify_System"]), false, false, DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS);
                     comModes.Add(slaveSystem);
                 }
             }
-            else if (type == InterfaceType.CAT)
+            else if (type == InterfaceType.IT_ETHERCAT)
             {
                 // EtherCAT uses only the first bus info entry; an empty BusInfos list throws here.
                 if (plcselect.busField["ETHERCAT"].BusInfos[0] != null)
                 {
                     //ETHERCAT 设备共用一个id BusInfos[0] 所有其余下标为 = 0
-                    CommunicateMode master = new CommunicateMode(Res.EtherCATMasterStation, GetBus(plcselect.busField["ETHERCAT"].BusInfos[0]), false, true, DeviceBusType.EtherCATMaster);
+                    CommunicateMode master = new CommunicateMode(Res.EtherCATMasterStation, GetBus(plcselect.busField["ETHERCAT"].BusInfos[0]), false, true, DeviceBusType.DBT_ETHERCAT_MASTER);
                     comModes.Add(master);
                 }
             }
-            else if (type == InterfaceType.ONLY_NET)
+            else if (type == InterfaceType.IT_ETHERNETIP)
             {
                 if (plcselect.busField["EtherNetIP"]["master_identify"] != null)
                 {
-                    CommunicateMode master = new CommunicateMode(Res.EthernetIpMasterStation, GetBus(plcselect.busField["EtherNetIP"]["master_identify"]), false, true, DeviceBusType.EIPMaster);
+                    CommunicateMode master = new CommunicateMode(Res.EthernetIpMasterStation, GetBus(plcselect.busField["EtherNetIP"]["master_identify"]), false, true, DeviceBusType.DBT_ETHERNETIP_MASTER);
                     comModes.Add(master);
                 }
 
                 if (plcselect.busField["EtherNetIP"]["slave_identify"] != null)
                 {
-                    CommunicateMode slave = new CommunicateMode(Res.EthernetIpSlaveStation, GetBus(plcselect.busField["EtherNetIP"]["slave_identify"]), false, false, DeviceBusType.EIPSlave);
+                    CommunicateMode slave = new CommunicateMode(Res.EthernetIpSlaveStation, GetBus(plcselect.busField["EtherNetIP"]["slave_identify"]), false, false, DeviceBusType.DBT_ETHERNETIP_SLAVE);
                     comModes.Add(slave);
                 }
             }
@@ -1033,80 +1033,80 @@ namespace DeviceConfigurationEditor
                 return null;
             }
             CommunicateMode comMode = new CommunicateMode();
-            if (type == InterfaceType.COM)
+            if (type == InterfaceType.IT_COM)
             {
-                if (plcselect.busField["MODBUS"]["master_identify"] != null && busType == DeviceBusType.rtu_master)
+                if (plcselect.busField["MODBUS"]["master_identify"] != null && busType == DeviceBusType.DBT_MODBUS_MASTER)
                 {
-                    comMode = new CommunicateMode(Res.MODBUSMasterStation, GetBus(plcselect.busField["MODBUS"]["master_identify"]), false, true, DeviceBusType.rtu_master);
+                    comMode = new CommunicateMode(Res.MODBUSMasterStation, GetBus(plcselect.busField["MODBUS"]["master_identify"]), false, true, DeviceBusType.DBT_MODBUS_MASTER);
                     InsertSlotNum = 0;
                 }
-                if (plcselect.busField["MODBUS"]["slave_identify"] != null && busType == DeviceBusType.rtu_execute_other)
+                if (plcselect.busField["MODBUS"]["slave_identify"] != null && busType == DeviceBusType.DBT_MODBUS_SLAVE)
                 {
-                    comMode = new CommunicateMode(Res.MODBUSSlaveStation, GetBus(plcselect.busField["MODBUS"]["slave_identify"]), false, false, DeviceBusType.rtu_execute_other);
+                    comMode = new CommunicateMode(Res.MODBUSSlaveStation, GetBus(plcselect.busField["MODBUS"]["slave_identify"]), false, false, DeviceBusType.DBT_MODBUS_SLAVE);
                     InsertSlotNum = 2;
                 }
-                if (plcselect.busField["MODBUS"]["slave_identify_PELTARO"] != null && busType == DeviceBusType.rtu_execute_peltaro)
+                if (plcselect.busField["MODBUS"]["slave_identify_PELTARO"] != null && busType == DeviceBusType.DBT_MODBUS_SLAVE_PELTARO)
                 {
-                    comMode = new CommunicateMode(Res.MODBUSSlaveStation_PELTARO, GetBus(plcselect.busField["MODBUS"]["slave_identify_PELTARO"]), false, false, DeviceBusType.rtu_execute_peltaro);
+                    comMode = new CommunicateMode(Res.MODBUSSlaveStation_PELTARO, GetBus(plcselect.busField["MODBUS"]["slave_identify_PELTARO"]), false, false, DeviceBusType.DBT_MODBUS_SLAVE_PELTARO);
                     InsertSlotNum = 1;
                 }
-                if (plcselect.busField["FREE_PROTOCOL"]["master_identify"] != null && busType == DeviceBusType.free)
+                if (plcselect.busField["FREE_PROTOCOL"]["master_identify"] != null && busType == DeviceBusType.DBT_FREE_PROTOCOL)
                 {
-                    comMode = new CommunicateMode(Res.FreeAgreement, GetBus(plcselect.busField["FREE_PROTOCOL"]["master_identify"]), false, false, DeviceBusType.free);
+                    comMode = new CommunicateMode(Res.FreeAgreement, GetBus(plcselect.busField["FREE_PROTOCOL"]["master_identify"]), false, false, DeviceBusType.DBT_FREE_PROTOCOL);
                     InsertSlotNum = 3;
                 }
             }
-            else if (type == InterfaceType.CAN)
+            else if (type == InterfaceType.IT_CAN)
             {
-                if (plcselect.busField["CANOPEN"]["master_identify"] != null && busType == DeviceBusType.canMaster)
+                if (plcselect.busField["CANOPEN"]["master_identify"] != null && busType == DeviceBusType.DBT_CANOPEN)
                 {
-                    comMode = new CommunicateMode(Res.CANOpenMaster, GetBus(plcselect.busField["CANOPEN"]["master_identify"]), false, true, DeviceBusType.canMaster);
+                    comMode = new CommunicateMode(Res.CANOpenMaster, GetBus(plcselect.busField["CANOPEN"]["master_identify"]), false, true, DeviceBusType.DBT_CANOPEN);
                     InsertSlotNum = 0;
                 }
-                if (plcselect.busField["CANOPEN"]["free_identify"] != null && busType == DeviceBusType.rtu_on_can)
+                if (plcselect.busField["CANOPEN"]["free_identify"] != null && busType == DeviceBusType.DBT_FREECAN)
                 {
-                    comMode = new CommunicateMode(Res.CANBus, GetBus(plcselect.busField["CANOPEN"]["free_identify"]), false, false, DeviceBusType.rtu_on_can);
+                    comMode = new CommunicateMode(Res.CANBus, GetBus(plcselect.busField["CANOPEN"]["free_identify"]), false, false, DeviceBusType.DBT_FREECAN);
                     InsertSlotNum = 1;
                 }
             }
-            else if (type == InterfaceType.NET)
+            else if (type == InterfaceType.IT_ETHERNET)
             {
-                if (plcselect.busField["MODBUS_TCP"]["master_identify"] != null && busType == DeviceBusType.EtherNetMaster)
+                if (plcselect.busField["MODBUS_TCP"]["master_identify"] != null && busType == DeviceBusType.DBT_MODBUS_TCP_MASTER)
                 {
-                    comMode = new CommunicateMode(Res.ModbusTCPMasterStation, GetBus(plcselect.busField["MODBUS_TCP"]["master_identify"]), false, true, DeviceBusType.EtherNetMaster);
+                    comMode = new CommunicateMode(Res.ModbusTCPMasterStation, GetBus(plcselect.busField["MODBUS_TCP"]["master_identify"]), false, true, DeviceBusType.DBT_MODBUS_TCP_MASTER);
                     InsertSlotNum = 0;
                 }
-                if (plcselect.busField["MODBUS_TCP"]["slave_identify"] != null && busType == DeviceBusType.ModbusTcpSlavePeltaRo)
+                if (plcselect.busField["MODBUS_TCP"]["slave_identify"] != null && busType == DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO)
                 {
-                    comMode = new CommunicateMode(Res.ModbusTCPSlave_PELTARO, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify"]), false, false, DeviceBusType.ModbusTcpSlavePeltaRo);
+                    comMode = new CommunicateMode(Res.ModbusTCPSlave_PELTARO, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify"]), false, false, DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO);
                     InsertSlotNum = 1;
                 }
-                if (plcselect.busField["MODBUS_TCP"]["slave_identify_System"] != null && busType == DeviceBusType.ModbusTcpSlaveOther)
+                if (plcselect.busField["MODBUS_TCP"]["slave_identify_System"] != null && busType == DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS)
                 {
-                    comMode = new CommunicateMode(Res.ModbusTCPSlave_Other, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify_System"]), false, false, DeviceBusType.ModbusTcpSlaveOther);
+                    comMode = new CommunicateMode(Res.ModbusTCPSlave_Other, GetBus(plcselect.busField["MODBUS_TCP"]["slave_identify_System"]), false, false, DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS);
                     InsertSlotNum = 2;
                 }
             }
-            else if (type == InterfaceType.CAT)
+            else if (type == InterfaceType.IT_ETHERCAT)
             {
-                if (plcselect.busField["ETHERCAT"].BusInfos[0] != null && busType == DeviceBusType.EtherCATMaster)
+                if (plcselect.busField["ETHERCAT"].BusInfos[0] != null && busType == DeviceBusType.DBT_ETHERCAT_MASTER)
                 {
                     //ETHERCAT 设备共用一个id BusInfos[0] 所有其余下标为 = 0
-                    comMode = new CommunicateMode(Res.EtherCATMasterStation, GetBus(plcselect.busField["ETHERCAT"].BusInfos[0]), false, true, DeviceBusType.EtherCATMaster);
+                    comMode = new CommunicateMode(Res.EtherCATMasterStation, GetBus(plcselect.busField["ETHERCAT"].BusInfos[0]), false, true, DeviceBusType.DBT_ETHERCAT_MASTER);
                     InsertSlotNum = 0;
                 }
             }
-            else if (type == InterfaceType.ONLY_NET)
+            else if (type == InterfaceType.IT_ETHERNETIP)
             {
-                if (plcselect.busField["EtherNetIP"]["master_identify"] != null && busType == DeviceBusType.EIPMaster)
+                if (plcselect.busField["EtherNetIP"]["master_identify"] != null && busType == DeviceBusType.DBT_ETHERNETIP_MASTER)
                 {
-                    comMode = new CommunicateMode(Res.EthernetIpMasterStation, GetBus(plcselect.busField["EtherNetIP"]["master_identify"]), false, true, DeviceBusType.EIPMaster);
+                    comMode = new CommunicateMode(Res.EthernetIpMasterStation, GetBus(plcselect.busField["EtherNetIP"]["master_identify"]), false, true, DeviceBusType.DBT_ETHERNETIP_MASTER);
                     InsertSlotNum = 0;
                 }
 
-                if (plcselect.busField["EtherNetIP"]["slave_identify"] != null && busType == DeviceBusType.EIPSlave)
+                if (plcselect.busField["EtherNetIP"]["slave_identify"] != null && busType == DeviceBusType.DBT_ETHERNETIP_SLAVE)
                 {
-                    comMode = new CommunicateMode(Res.EthernetIpSlaveStation, GetBus(plcselect.busField["EtherNetIP"]["slave_identify"]), false, false, DeviceBusType.EIPSlave);
+                    comMode = new CommunicateMode(Res.EthernetIpSlaveStation, GetBus(plcselect.busField["EtherNetIP"]["slave_identify"]), false, false, DeviceBusType.DBT_ETHERNETIP_SLAVE);
                     InsertSlotNum = 1;
                 }
             }

@@ -14,8 +14,6 @@ using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Utilities;
 
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.Objects.Xml;
-using _3S.CoDeSys.Core.Storages;
 using _3S.CoDeSys.Core.Commands;
 
 using _3S.CoDeSys.Core.Views;
@@ -195,18 +193,18 @@ namespace DeviceConfigurationEditor
        /// <returns></returns>
        private string GetAddr(string com,Guid g, DeviceBusType deviceBusType)
        {
-           if (deviceBusType == DeviceBusType.ModbusRTU)
+           if (deviceBusType == DeviceBusType.DBT_MODBUS_MASTER)
            {      
                int num = CommonClass.GetMouBusStationId(SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle,g).Object as IDeviceObject);
                // Modbus RTU slaves are labelled with their station number.
                return string.Format("station :{0}", num.ToString());
            }
-           else if (deviceBusType == DeviceBusType.CanOpen
-               || deviceBusType == DeviceBusType.PELTARO_Hostlink)
+           else if (deviceBusType == DeviceBusType.DBT_MODBUS_TCP_MASTER
+               || deviceBusType == DeviceBusType.DBT_ETHERNETIP_MASTER)
            {
                return CommonClass.GetDeviceIPAddr(SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, g).Object as IDeviceObject, deviceBusType);
            }
-           else if (deviceBusType == DeviceBusType.EtherCAT)
+           else if (deviceBusType == DeviceBusType.DBT_ETHERCAT_MASTER)
            {
                string addr = "";
                IDeviceObject obj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, g).Object as IDeviceObject;
@@ -233,23 +231,23 @@ namespace DeviceConfigurationEditor
        {
            //设置宽度  大于0.6为3倍缩放比例,否则为2
            float width = Zoom > 0.6f ? 3 * Zoom : 2;
-           if (type == InterfaceType.CANOPEN)
+           if (type == InterfaceType.IT_CAN)
            {
                return new Pen(System.Drawing.Color.FromArgb(6, 158, 239), width);
            }
-           else if (type == InterfaceType.RS485)
+           else if (type == InterfaceType.IT_COM)
            {
                return new Pen(System.Drawing.Color.FromArgb(255, 177, 93), width);
            }
-           else if (type == InterfaceType.ETHERCAT)
+           else if (type == InterfaceType.IT_ETHERCAT)
            {
                return new Pen(System.Drawing.Color.FromArgb(0, 59, 190), width);
            }
-           else if (type == InterfaceType.ETHERNET)
+           else if (type == InterfaceType.IT_ETHERNET)
            {
                return new Pen(System.Drawing.Color.FromArgb(89, 236, 115), width);
            }
-           else if (type == InterfaceType.RS232)
+           else if (type == InterfaceType.IT_ETHERNETIP)
            {
                return new Pen(System.Drawing.Color.FromArgb(74, 244, 253), width);
            }
@@ -539,7 +537,7 @@ namespace DeviceConfigurationEditor
            // after a prompt. Only then is the project object for the new mode created.
            if (isChecked)
            {
-               if (comDev.comType == InterfaceType.RS485)
+               if (comDev.comType == InterfaceType.IT_COM)
                {
                    //RS485 两种制单口模式互斥
                    CommunicateMode mode = comDev.comModes.Find((CommunicateMode x) => { return x.isChecked; });
@@ -556,8 +554,8 @@ namespace DeviceConfigurationEditor
                        // Switching from a non-internal mode to an internal Modbus RTU or Hostlink
                        // mode deletes the port-level device and clears the port's device and frame
                        // guids. Otherwise only the old mode's object is removed.
-                       if ((comMode.bustype == DeviceBusType.InternalModbusRTU || comMode.bustype == DeviceBusType.InternalPELTARO_Hostlink)
-                           && mode.bustype != DeviceBusType.InternalModbusRTU && mode.bustype != DeviceBusType.InternalPELTARO_Hostlink)
+                       if ((comMode.bustype == DeviceBusType.DBT_MODBUS_SLAVE_PELTARO || comMode.bustype == DeviceBusType.DBT_FREE_PROTOCOL)
+                           && mode.bustype != DeviceBusType.DBT_MODBUS_SLAVE_PELTARO && mode.bustype != DeviceBusType.DBT_FREE_PROTOCOL)
                        {
                            CommonClass.DelectObject(comDev.guid);
                            comDev.guid = Guid.Empty;
@@ -578,7 +576,7 @@ namespace DeviceConfigurationEditor
                    }
                }
                //多功能网口EtherNet模式与从站设备主模块模式互斥
-               if (comDev.comType == InterfaceType.ETHERNET && !comMode.isMaster && isChecked)
+               if (comDev.comType == InterfaceType.IT_ETHERNET && !comMode.isMaster && isChecked)
                {
                    CommunicateMode old = comDev.comModes.Find((CommunicateMode mode) => { return mode.isChecked && !mode.isMaster; });
                    if (old != null)
@@ -595,14 +593,14 @@ namespace DeviceConfigurationEditor
                        old.guid = Guid.Empty;
 
                        //将原有的从站模块删除
-                       if (old.bustype == DeviceBusType.Generic)
+                       if (old.bustype == DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS)
                        {
                            comDev.DeleteAndClearComGuid();
                        }
                    }
                }
                 //网口聚合和网口选择互斥
-               if (comDev.comType == InterfaceType.CANOPEN)
+               if (comDev.comType == InterfaceType.IT_CAN)
                {
                    if (isChecked)
                    {
@@ -616,7 +614,7 @@ namespace DeviceConfigurationEditor
                            return;
                        }
                        //之前为网口聚合
-                       if (comMode.bustype == DeviceBusType.EthernetMerge && old.bustype==DeviceBusType.XE10)
+                       if (comMode.bustype == DeviceBusType.DBT_FREECAN && old.bustype==DeviceBusType.DBT_CANOPEN)
                        {
                            CommonClass.DelectObject(comDev.guid);
                            if (comDev.frameGuid != Guid.Empty)
@@ -688,14 +686,14 @@ namespace DeviceConfigurationEditor
            CommonClass.DelectObject(comMode.guid);
            comMode.guid = Guid.Empty;
 
-           if (comDev.comType == InterfaceType.ETHERNET)
+           if (comDev.comType == InterfaceType.IT_ETHERNET)
            {
                if (comDev.guid!=Guid.Empty)
                {
                    // On Ethernet the port device is kept while any other mode except ModbusTCP
                    // still holds an object. A remaining ModbusTCP mode alone does not keep it
                    // alive.
-                   if (comDev.comModes.Find((CommunicateMode x) => { return x.guid != Guid.Empty&&x.bustype!=DeviceBusType.ModbusTCP;}) == null)
+                   if (comDev.comModes.Find((CommunicateMode x) => { return x.guid != Guid.Empty&&x.bustype!=DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO;}) == null)
                    {
                        CommonClass.DelectObject(comDev.guid);
                        comDev.guid = Guid.Empty;
@@ -757,10 +755,10 @@ namespace DeviceConfigurationEditor
            {
                if (comMode.isMaster && dev.frameGuid == Guid.Empty)
                {
-                   if (dev.comType == InterfaceType.CANOPEN)
+                   if (dev.comType == InterfaceType.IT_CAN)
                    {
                        //存在其他网口已经存在帧结构信息，使用该帧结构信息
-                       ComDevice canDev = net.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.CANOPEN; }).FirstOrDefault((ComDevice dev1) => { return dev1.frameGuid != Guid.Empty; });
+                       ComDevice canDev = net.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_CAN; }).FirstOrDefault((ComDevice dev1) => { return dev1.frameGuid != Guid.Empty; });
                        if (canDev != null)
                        {
                            dev.frameGuid = canDev.frameGuid;
@@ -770,10 +768,10 @@ namespace DeviceConfigurationEditor
                            dev.frameGuid = AddCanOpenNode();
                        }
                    }
-                   if (dev.comType == InterfaceType.ETHERCAT)
+                   if (dev.comType == InterfaceType.IT_ETHERCAT)
                    {
                        //存在其他网口已经存在帧结构信息，使用该帧结构信息
-                       ComDevice canDev = net.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.ETHERCAT; }).FirstOrDefault((ComDevice dev1) => { return dev1.frameGuid != Guid.Empty; });
+                       ComDevice canDev = net.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT; }).FirstOrDefault((ComDevice dev1) => { return dev1.frameGuid != Guid.Empty; });
                        if (canDev != null)
                        {
                            dev.frameGuid = canDev.frameGuid;
@@ -787,12 +785,12 @@ namespace DeviceConfigurationEditor
            {
                if (comMode.isMaster && dev.frameGuid != Guid.Empty)
                {
-                   if (dev.comType == InterfaceType.CANOPEN)
+                   if (dev.comType == InterfaceType.IT_CAN)
                    {
                        // The count includes this port. If another port of the same type still
                        // references the frame, only this port's reference is cleared and the
                        // shared object is kept.
-                       if (net.comDevs.FindAll((ComDevice device) => { return device.comType == InterfaceType.CANOPEN && device.frameGuid != Guid.Empty; }).Count > 1)
+                       if (net.comDevs.FindAll((ComDevice device) => { return device.comType == InterfaceType.IT_CAN && device.frameGuid != Guid.Empty; }).Count > 1)
                        {
                            dev.frameGuid = Guid.Empty;
                            return;
@@ -801,9 +799,9 @@ namespace DeviceConfigurationEditor
                        dev.frameGuid = Guid.Empty;
                        return;
                    }
-                   if (dev.comType == InterfaceType.ETHERCAT)
+                   if (dev.comType == InterfaceType.IT_ETHERCAT)
                    {
-                       if (net.comDevs.FindAll((ComDevice device) => { return device.comType == InterfaceType.ETHERCAT && device.frameGuid != Guid.Empty; }).Count > 1)
+                       if (net.comDevs.FindAll((ComDevice device) => { return device.comType == InterfaceType.IT_ETHERCAT && device.frameGuid != Guid.Empty; }).Count > 1)
                        {
                            dev.frameGuid = Guid.Empty;
                            return;
@@ -947,7 +945,7 @@ namespace DeviceConfigurationEditor
                  {
                      //多功能网口，EtherNet高度155   EtherCAT高度105
                      var yHeight = com.isMultiNetWorkPort ? 50 : 45;
-                     if (com.isMultiNetWorkPort && com.comType == InterfaceType.ETHERNET)
+                     if (com.isMultiNetWorkPort && com.comType == InterfaceType.IT_ETHERNET)
                      {
                          etherNetButton.Checked = true;
                          // The outer group is 155 tall in EtherNet mode and 105 tall in EtherCAT
@@ -955,7 +953,7 @@ namespace DeviceConfigurationEditor
                          groupBox.Size = new Size(790, 155);
                          groupBox.Tag = com;
                      }
-                     else if (com.isMultiNetWorkPort && com.comType == InterfaceType.ETHERCAT)
+                     else if (com.isMultiNetWorkPort && com.comType == InterfaceType.IT_ETHERCAT)
                      {
                          etherCATButton.Checked = true;
                          groupBox.Size = new Size(790, 105);
@@ -1150,7 +1148,7 @@ namespace DeviceConfigurationEditor
                return;
            }
 
-           Multibutton_CheckedChanged((int)InterfaceType.ETHERCAT);
+           Multibutton_CheckedChanged((int)InterfaceType.IT_ETHERCAT);
        }
 
        private void etherNetButton_CheckedChanged(object sender, EventArgs e)
@@ -1167,7 +1165,7 @@ namespace DeviceConfigurationEditor
                return;
            }
 
-           Multibutton_CheckedChanged((int)InterfaceType.ETHERNET);
+           Multibutton_CheckedChanged((int)InterfaceType.IT_ETHERNET);
        }
 
        private void Multibutton_CheckedChanged(int dynamicSymbolEnum)
@@ -1969,11 +1967,11 @@ namespace DeviceConfigurationEditor
                {
                    return;
                }
-               if (comtype == InterfaceType.ETHERNET)
+               if (comtype == InterfaceType.IT_ETHERNET)
                {
                    CommonClass.SetStandardModbusTcpStationNO(guid);
                }
-               else if (comtype == InterfaceType.RS485)
+               else if (comtype == InterfaceType.IT_COM)
                {
                    CommonClass.SetStandardModbusStationNO(guid, true);
                }
@@ -2839,11 +2837,11 @@ namespace DeviceConfigurationEditor
                            SlaveDevive nameSlave = old.comModes[0].slaveDevices[index];
                            SlaveDevive slaveDevice = new SlaveDevive(nameSlave.salveDeviveName, nameSlave.type, nameSlave.id, nameSlave.version, nameSlave.guid, nameSlave.Description, nameSlave.isSelect, nameSlave.isEtherCatModule, nameSlave.moduleConfig);
                            slaveDevice.guid = CommonClass.CreateDeviceObject(com.comModes[0].guid, nameSlave.type, nameSlave.id, nameSlave.version, names[nameSlave.guid], index, 0);
-                           if (com.comType == InterfaceType.ETHERNET)
+                           if (com.comType == InterfaceType.IT_ETHERNET)
                            {
                                CommonClass.SetStandardModbusTcpStationNO(slaveDevice.guid);
                            }
-                           else if (com.comType == InterfaceType.RS485)
+                           else if (com.comType == InterfaceType.IT_COM)
                            {
                                CommonClass.SetStandardModbusStationNO(slaveDevice.guid, true);
                            }
@@ -2963,11 +2961,11 @@ namespace DeviceConfigurationEditor
                            slaveDevice.guid = CommonClass.CreateDeviceObject(com.comModes[0].guid, nameSlave.type, nameSlave.id, nameSlave.version, names[nameSlave.guid], index, 0);
                            // The standard station number is set again for Ethernet and RS485, just
                            // as AddSlaveDev does for a new device.
-                           if (com.comType == InterfaceType.ETHERNET)
+                           if (com.comType == InterfaceType.IT_ETHERNET)
                            {
                                CommonClass.SetStandardModbusTcpStationNO(slaveDevice.guid);
                            }
-                           else if (com.comType == InterfaceType.RS485)
+                           else if (com.comType == InterfaceType.IT_COM)
                            {
                                CommonClass.SetStandardModbusStationNO(slaveDevice.guid, true);
                            }
@@ -3360,7 +3358,7 @@ namespace DeviceConfigurationEditor
                                if (comMode.slaveDevices[k].isSelect)
                                {
                                    //网口聚合和独立CAN直接打开网口聚合的
-                                   if (networkCfg.comDevs[i].comType == InterfaceType.CANOPEN|| networkCfg.comDevs[i].comType == InterfaceType.ETHERCAT)
+                                   if (networkCfg.comDevs[i].comType == InterfaceType.IT_CAN|| networkCfg.comDevs[i].comType == InterfaceType.IT_ETHERCAT)
                                    {
                                        CommonClass.OpenEditorView(networkCfg.comDevs[i].frameGuid);
                                        return;

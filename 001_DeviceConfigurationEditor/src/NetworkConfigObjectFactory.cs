@@ -6,25 +6,13 @@ using _3S.CoDeSys.Core.Components;
 using System.Drawing;
 using System.Drawing.Design;
 using _3S.CoDeSys.Core.Engine;
-using _3S.CoDeSys.Engine;
-using _3S.CoDeSys.Engine.TargetSetting;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.DeviceArchive;
 using _3S.CoDeSys.Utilities;
 using _3S.CoDeSys.Core.Online;
-using _3S.CoDeSys.LibraryManager;
 using System.ComponentModel.Design;
 using _3S.CoDeSys.ApplicationObject;
 using System.Xml.Schema;
-using _3S.CoDeSys.Core.Compiler;
-using _3S.CoDeSys.Core.Project;
 using System.Runtime.InteropServices;
-using _3S.CoDeSys.Core.CompileMessage;
-using _3S.CoDeSys.SystemInstances;
-using _3S.CoDeSys.Core.MessageStorage;
-using _3S.CoDeSys.ObjectsForms;
-using _3S.CoDeSys.VarConfigAccess;
-using _3S.CoDeSys.DeviceControl;
 
 
 namespace DeviceConfigurationEditor

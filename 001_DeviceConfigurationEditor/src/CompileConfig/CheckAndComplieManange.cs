@@ -10,22 +10,17 @@ using System.Windows.Forms;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Extensions;
-using _3S.CoDeSys.Core.LibraryManager;
 using _3S.CoDeSys.Core.Messages;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Online;
-using _3S.CoDeSys.Core.Persistence;
 using _3S.CoDeSys.Core.UndoManager;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.Device;
-using _3S.CoDeSys.DeviceIdentification;
 using System.Windows.Forms.Design;
 using SyviNia.PLCDeviceInfoFile;
 using SyviNia.PLCDeviceTreeFile;
 using SyviNia;
 using static SyviNia.PLCDeviceInfoFile.PlcDevice;
-using DeviceConfigurationEditor.Controller.CommonClass;
+using static DeviceConfigurationEditor.Controller.CommonClass;
 
 namespace DeviceConfigurationEditor.CompileConfig
 {
@@ -298,35 +293,35 @@ namespace DeviceConfigurationEditor.CompileConfig
             {
                 //根据端口个数控制编译配置
                 EtherCATCompile ec = new EtherCATCompile();
-                ec.BusInterfaceType = SyviNia.InterfaceType.EtherCAT;
+                ec.BusInterfaceType = SyviNia.InterfaceType.IT_ETHERCAT;
                 ec.ports = etherCATPorts;
                 compileConfigClass.Add(ec);
             }
             if (ModbusPorts.Count > 0)
             {
                 ModbusCompile ec = new ModbusCompile();
-                ec.BusInterfaceType = SyviNia.InterfaceType.ModBus;
+                ec.BusInterfaceType = SyviNia.InterfaceType.IT_COM;
                 ec.ports = ModbusPorts;
                 compileConfigClass.Add(ec);
             }
             if (ModbusTCPPorts.Count > 0)
             {
                 ModbusTCPCompile ec = new ModbusTCPCompile();
-                ec.BusInterfaceType = SyviNia.InterfaceType.ModBusTCP;
+                ec.BusInterfaceType = SyviNia.InterfaceType.IT_ETHERNET;
                 ec.ports = ModbusTCPPorts;
                 compileConfigClass.Add(ec);
             }
             if (EtherNetIPPorts.Count > 0)
             {
                 EtherNetIPCompile ec = new EtherNetIPCompile();
-                ec.BusInterfaceType = SyviNia.InterfaceType.EtherNetIP;
+                ec.BusInterfaceType = SyviNia.InterfaceType.IT_ETHERNETIP;
                 ec.ports = EtherNetIPPorts;
                 compileConfigClass.Add(ec);
             }
             if (CANOpenPorts.Count > 0)
             {
                 CANOpenCompile ec = new CANOpenCompile();
-                ec.BusInterfaceType = SyviNia.InterfaceType.CANopen;
+                ec.BusInterfaceType = SyviNia.InterfaceType.IT_CAN;
                 ec.ports = CANOpenPorts;
                 compileConfigClass.Add(ec);
             }
@@ -354,7 +349,7 @@ namespace DeviceConfigurationEditor.CompileConfig
             {
                 // Invalid is skipped; every other interface type is checked against the target's
                 // ports. The first failing type stops the loop.
-                if ((SyviNia.InterfaceType)comType == SyviNia.InterfaceType.Invalid) continue;
+                if ((SyviNia.InterfaceType)comType == SyviNia.InterfaceType.IT_NULL) continue;
                 var comList = netWorkAccess.comDevs.FindAll(dev => dev.comType == (SyviNia.InterfaceType)comType);
                 if (!CheckEveryCom(comList, proj.Handle, (SyviNia.InterfaceType)comType, errMsg))
                 {

@@ -1,11 +1,10 @@
 using _3S.CoDeSys.Core.Messages;
-using DeviceConfigurationEditor.Controller.CommonClass;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.Core.Components;
 using SyviNia.PLCDeviceInfoFile;
 using _3S.CoDeSys.Core.Objects;
@@ -93,11 +92,11 @@ namespace DeviceConfigurationEditor.CompileConfig
         {
             switch (communicationPortType)
             {
-                case InterfaceType.MODBUS: return "MODBUS";
-                case InterfaceType.CAN: return "CAN";
-                case InterfaceType.ModbusTCP: return "ModbusTCP";
-                case InterfaceType.EtherCAT: return "EtherCAT";
-                case InterfaceType.EtherNetIP: return "EtherNet/IP";
+                case InterfaceType.IT_COM: return "MODBUS";
+                case InterfaceType.IT_CAN: return "CAN";
+                case InterfaceType.IT_ETHERNET: return "ModbusTCP";
+                case InterfaceType.IT_ETHERCAT: return "EtherCAT";
+                case InterfaceType.IT_ETHERNETIP: return "EtherNet/IP";
                 default:
                     return string.Empty;
             }
@@ -111,11 +110,11 @@ namespace DeviceConfigurationEditor.CompileConfig
 
             switch (communicationPortType)
             {
-                case InterfaceType.MODBUS: return "MODBUS Com" + temp;
-                case InterfaceType.CAN: return "CAN" + temp;
-                case InterfaceType.ModbusTCP: return "ModbusTCP" + temp;
-                case InterfaceType.EtherCAT: return "EtherCAT" + temp;
-                case InterfaceType.EtherNetIP: return "EtherNet/IP" + temp;
+                case InterfaceType.IT_COM: return "MODBUS Com" + temp;
+                case InterfaceType.IT_CAN: return "CAN" + temp;
+                case InterfaceType.IT_ETHERNET: return "ModbusTCP" + temp;
+                case InterfaceType.IT_ETHERCAT: return "EtherCAT" + temp;
+                case InterfaceType.IT_ETHERNETIP: return "EtherNet/IP" + temp;
                 default:
                     return string.Empty;
             }
@@ -143,7 +142,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                     string portName = GetPortName(BusInterfaceType);
                     string name = DeviceName + Res.DeviceNotSupported + DeviceName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
-                    var db = ports[index] as CommunicationPort;
+                    var db = ports[index];
                     var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));
                     AddCompileInfo(result);
                 }
@@ -167,9 +166,9 @@ namespace DeviceConfigurationEditor.CompileConfig
             // ports plus 1 usable dynamic port gives a limit of 3 masters.
             int defaultInterCount = Array.FindAll(arrInterface.ports, (b => { return b.dynamicSymbolEnum == (int)PortDynamicType.noDynamic; })).Length;
 
-            if (BusInterfaceType == InterfaceType.MODBUS)
+            if (BusInterfaceType == InterfaceType.IT_COM)
             {
-                foreach (PLCDeviceInfoFile.Port item in interFacePort.ports)
+                foreach (SyviNia.PLCDeviceInfoFile.Port item in interFacePort.ports)
                 {
                     // Without a local bus object no dynamic port can be confirmed, so only the
                     // fixed count applies.
@@ -222,7 +221,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                     string portName = GetPortName(BusInterfaceType, interfaceIndex, ports);
                     string name = DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
-                    var db = portsElect[index] as CommunicationPort;
+                    var db = portsElect[index];
                     var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));
                     AddCompileInfo(result);
                 }

@@ -1,10 +1,8 @@
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.SystemInstances;
-using DeviceConfigurationEditor.Controller.CommonClass;
+using static _3S.CoDeSys.Core.SystemInstances;
 using SyviNia.PLCDeviceInfoFile;
 using DeviceConfigurationEditor.Util;
 using DeviceConfigurationEditor.Controller.Device;
-using DeviceConfigurationEditor.Model;
 using DeviceConfigurationEditor.Service;
 using _3S.CoDeSys.Core.Messages;
 using SyviNia;

@@ -1,9 +1,8 @@
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Messages;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.DeviceObject;
 using DeviceConfigurationEditor.Controller;
-using DeviceConfigurationEditor.Controller.CommonClass;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Util;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using _3S.CoDeSys.Core.Messages;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Util;
 using System;

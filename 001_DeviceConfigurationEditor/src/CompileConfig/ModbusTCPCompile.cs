@@ -43,7 +43,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                     string portName = GetPortName(BusInterfaceType, interfaceIndex, ports);
                     string name = DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
-                    var db = portsElect[index] as CommunicationPort;
+                    var db = portsElect[index];
                     var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));
                     AddCompileInfo(result);
                 }

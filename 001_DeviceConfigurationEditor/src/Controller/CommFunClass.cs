@@ -4,7 +4,8 @@ using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Messages;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Online;
-using _3S.CoDeSys.Core.SystemInstances;
+using _3S.CoDeSys.Core.Views;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.ProjectCompare;
 using System;
@@ -86,50 +87,12 @@ namespace DeviceConfigurationEditor.Controller
         {
             // Falls back to the passed description when there is no active PLC device, no tree
             // data for it, or no matching module.
-            IXJDeviceManagerFactory xjDeviceManagerFactory = (IXJDeviceManagerFactory)ComponentManager.Singleton.CreateInstance<IXJDeviceManagerFactory>(new Guid("C8B71337-BD78-47C6-B1B8-2B154182BFF9"));
-            IFenbeMexDeviceManager xjDeviceManager = xjDeviceManagerFactory.CreatDeviceManage();
-            IDeviceObject deviceObject = xjDeviceManager.ActivePLCCDevice();
-            if (deviceObject == null)
+            SyviNia.PLCDeviceTreeFile.ModuleInfo moduleInfo = CommonClass.GetModuleInfo(type, id, moduleType);
+            if (moduleInfo == null)
             {
                 return description;
             }
-            SyviNia.PLCDeviceTreeFile.HardwareDev temp = SyviNia.PLCDeviceTreeFile.DeviceTreeDescriptDefine.InstancePLCData[deviceObject.DeviceInfo.Name];
-            if (temp == null)
-            {
-                return description;
-            }
-            SyviNia.PLCDeviceTreeFile.CPU cpu = temp.cpu;
-            //条件判断筛选
-            foreach (SyviNia.PLCDeviceTreeFile.IOModule ioModule in cpu.CpuIoModule.Where(x => x.name == moduleType.ToString()).ToList())
-            {
-                        foreach (SyviNia.PLCDeviceTreeFile.ModuleInfos ModuleInfos in ioModule.BDModules)
-                        {
-                            if (ModuleInfos.Modules == null)
-                                continue;
-                            foreach (SyviNia.PLCDeviceTreeFile.ModuleInfo ModuleInfo in ModuleInfos.Modules)
-                            {
-                                //BU信息匹配
-                                if (ModuleInfo.DevType == (int)ModuleType.BU)
-                                {
-                                    // BU modules match on the first two '_' parts of the id. Both
-                                    // ids need at least three parts. For example "A_B_1" matches
-                                    // "A_B_7".
-                                    String[] tempstr1 =id.Split('_');
-                                    String[] tempstr2 =ModuleInfo.DevId.Split('_');
-                                    if (tempstr2.Length>2&&tempstr1.Length>2&&tempstr2[0]==tempstr1[0] && tempstr2[1]==tempstr1[1])
-                                    {
-                                        return ModuleInfo.description;
-                                    }
-                                }
-                                //其他类型匹配
-                                if (ModuleInfo.DevId == id && ModuleInfo.DevType == type)
-                                {
-                                    return ModuleInfo.description;
-                                }
-                            }
-                        }
-            }
-                    return description;
+            return moduleInfo.description;
         }
 
         /// <summary>

@@ -99,26 +99,26 @@ namespace DeviceConfigurationEditor.Controller
                             // selection unchanged.
                             if (mDeviceObject.DeviceIdentification.Type == 65)
                             {
-                                networkConfigAccess.SelectDeviceNode(DeviceBusType.CANOpenMaster, InterfaceType.CANopen, odDeviceObjectNode.ObjectGuid);
+                                networkConfigAccess.SelectDeviceNode(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, odDeviceObjectNode.ObjectGuid);
 
                             }
                             //点击左右扩展模块
                             if (mDeviceObject.DeviceIdentification.Type == 91)
                             {
-                                networkConfigAccess.SelectDeviceNode(DeviceBusType.LocalBus, InterfaceType.LocalBus, odDeviceObjectNode.ObjectGuid);
+                                networkConfigAccess.SelectDeviceNode(DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM, odDeviceObjectNode.ObjectGuid);
                             }
                             if (mDeviceObject.DeviceIdentification.Type == 101)
                             {
-                                networkConfigAccess.SelectDeviceNode(DeviceBusType.ModbusTcp, InterfaceType.EtherNet, odDeviceObjectNode.ObjectGuid);
+                                networkConfigAccess.SelectDeviceNode(DeviceBusType.DBT_ETHERNETIP_MASTER, InterfaceType.IT_ETHERNETIP, odDeviceObjectNode.ObjectGuid);
 
                             }
                             if (mDeviceObject.DeviceIdentification.Type == 89)
                             {
-                                networkConfigAccess.SelectDeviceNode(DeviceBusType.Ethercat, InterfaceType.EtherCAT, odDeviceObjectNode.ObjectGuid);
+                                networkConfigAccess.SelectDeviceNode(DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET, odDeviceObjectNode.ObjectGuid);
                             }
                             if (mDeviceObject.DeviceIdentification.Type == 18)
                             {
-                                networkConfigAccess.SelectDeviceNode(DeviceBusType.Modbus, InterfaceType.Modbus, odDeviceObjectNode.ObjectGuid);
+                                networkConfigAccess.SelectDeviceNode(DeviceBusType.DBT_CANOPEN, InterfaceType.IT_CAN, odDeviceObjectNode.ObjectGuid);
                             }
                         }
                         catch (Exception)

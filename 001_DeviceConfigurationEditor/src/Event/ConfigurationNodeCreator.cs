@@ -2,19 +2,11 @@ using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Device;
 using _3S.CoDeSys.Core.Engine;
-using _3S.CoDeSys.Core.Language;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.CoreWin.Objects;
 using _3S.CoDeSys.Core.Views;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.Engine;
-using _3S.CoDeSys.Engine.DeviceTypeSystem;
-using _3S.CoDeSys.Engine.UI;
 using _3S.CoDeSys.LibManObject;
-using _3S.CoDeSys.Core.Messaging;
-using _3S.CoDeSys.MessageService;
 using _3S.CoDeSys.NavigatorControl;
-using _3S.CoDeSys.PersistenceService;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,18 +21,13 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using _3S.CoDeSys.ProjectCompare;
-using _3S.CoDeSys.UndoManager;
 using _3S.CoDeSys.Utilities;
-using _3S.CoDeSys.Compiler;
-using _3S.CoDeSys.MultiViewer;
-using _3S.CoDeSys.LibManAddObjectCommands;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.Util;
 using DeviceConfigurationEditor.UI;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using _3S.CoDeSys.DeviceEditor;
 using SyviNia;
-using _3S.CoDeSys.DeviceEditor.UI;
 using DeviceConfigurationEditor.Net;
 using DeviceConfigurationEditor.CompileConfig;
 using DeviceConfigurationEditor.AccessObject;
@@ -698,7 +685,7 @@ namespace DeviceConfigurationEditor.Event
                                 {
 
                                     EtherCatAccess etherCatConfAccess = new EtherCatAccess();
-                                    List<ComDevice> ecComDevs = networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.EtherCAT; });//获取值为ECT的COM列表
+                                    List<ComDevice> ecComDevs = networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT; });//获取值为ECT的COM列表
                                     if (ecComDevs != null && ecComDevs.Count > 0)
                                     {
                                         // The frame node is added as a child of the network
@@ -710,7 +697,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
 
 
-                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_CX9020, InterfaceType.EtherCAT, true, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order))
+                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, true, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order))
                                 {
                                     com_order++;
                                 }
@@ -730,7 +717,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_XD, InterfaceType.XD
+                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM
                                     , true, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order))
                                 {
                                     com_order++;
@@ -751,7 +738,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_Modbus_Tcp, InterfaceType.Modbus_Tcp
+                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_ETHERNETIP_MASTER, InterfaceType.IT_ETHERNETIP
                                 , true, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order))
                                 {
                                     com_order++;
@@ -772,7 +759,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_PROFIBUS_MASTER, InterfaceType.PROFIBUS_MASTER
+                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET
                                    , true, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order))
                                 {
                                     com_order++;
@@ -801,14 +788,14 @@ namespace DeviceConfigurationEditor.Event
                                 {
                                     CanOpenAccess canOpenAccess = new CanOpenAccess();
 
-                                    List<ComDevice> ecComDevs = networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.CANOPEN; });//获取值为CANOPEN的COM列表
+                                    List<ComDevice> ecComDevs = networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_CAN; });//获取值为CANOPEN的COM列表
                                     if (ecComDevs != null && ecComDevs.Count > 0)
                                     {
                                         cnMetaGuid = SystemInstances.ObjectMgr.AddObject(dpProj.Handle, networkMetaObject.ObjectGuid, System.Guid.NewGuid(), canOpenAccess, Res.CANOpenFrame, -1);//将配置对象添加到关系树上面
                                         _bCanopenConfigNodeExist = true;
                                     }
                                 }
-                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_CANOpen, InterfaceType.CANOPEN
+                                if (networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_CANOPEN, InterfaceType.IT_CAN
                            , true, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order))
                                 {
                                     com_order++;
@@ -831,8 +818,8 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 // These device types pass false and ignore the return value, so
                                 // they never advance the COM order.
-                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_PeltaRo_Can,
-                                    InterfaceType.PROFIBUS_MASTER, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
+                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO,
+                                    InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
                             {
@@ -849,7 +836,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_peltaro_ad, InterfaceType.PROFIBUS_MASTER, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
+                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
                             {
@@ -866,7 +853,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_EtherNetRemoteMaster, InterfaceType.XD, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
+                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
                             {
@@ -883,7 +870,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DeviceBusType_Ethernet, InterfaceType.Modbus_Tcp
+                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_ETHERNETIP_SLAVE, InterfaceType.IT_ETHERNETIP
                                , false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
                             if (deviceObj.DeviceIdentification.Type == CANBUSFREETYPE)
@@ -901,7 +888,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.CANBUSFREE, InterfaceType.CANOPEN, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
+                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
                             {
@@ -918,7 +905,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.peltaro_ad, InterfaceType.XD, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
+                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
                             {
@@ -935,7 +922,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.PeltaRo_K483, InterfaceType.XD, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
+                                networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_SLAVE_PELTARO, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
                         }
                     }
@@ -946,11 +933,11 @@ namespace DeviceConfigurationEditor.Event
                 // otherwise it stays Guid.Empty.
                 if (networkWorkAccessInstance != null)
                 {
-                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.EtherCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = egMetaGuid;
                     }
-                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.CANOPEN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_CAN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = cnMetaGuid;
                     }
@@ -1132,7 +1119,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_CX9020, InterfaceType.EtherCAT
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT
                                     , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet)
@@ -1150,7 +1137,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_XD, InterfaceType.XD
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM
                                     , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.NetCNType)
@@ -1168,7 +1155,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_Modbus_Tcp, InterfaceType.Modbus_Tcp
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_ETHERNETIP_MASTER, InterfaceType.IT_ETHERNETIP
                                 , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
 
@@ -1187,7 +1174,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_PROFIBUS_MASTER, InterfaceType.PROFIBUS_MASTER
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET
                                    , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_CANOPEN)
@@ -1206,7 +1193,7 @@ namespace DeviceConfigurationEditor.Event
                                     }
                                 }
 
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_CANOpen, InterfaceType.CANOPEN
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_CANOPEN, InterfaceType.IT_CAN
                                     , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
 
                             }
@@ -1225,8 +1212,8 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_PeltaRo_Can,
-                                    InterfaceType.PROFIBUS_MASTER, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO,
+                                    InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
                             {
@@ -1243,7 +1230,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_peltaro_ad, InterfaceType.PROFIBUS_MASTER, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
 
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
@@ -1261,7 +1248,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_EtherNetRemoteMaster, InterfaceType.XD, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
                             {
@@ -1278,7 +1265,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DeviceBusType_Ethernet, InterfaceType.Modbus_Tcp
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_ETHERNETIP_SLAVE, InterfaceType.IT_ETHERNETIP
                                 , false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
 
@@ -1297,7 +1284,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.CANBUSFREE, InterfaceType.CANOPEN, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
                             {
@@ -1314,7 +1301,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.peltaro_ad, InterfaceType.XD, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                             if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
                             {
@@ -1331,7 +1318,7 @@ namespace DeviceConfigurationEditor.Event
                                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                                     }
                                 }
-                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.PeltaRo_K483, InterfaceType.XD, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
+                                networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_SLAVE_PELTARO, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
                         }
                     }
@@ -1339,11 +1326,11 @@ namespace DeviceConfigurationEditor.Event
 
                 if (networkWorkAccessInstance != null)
                 {
-                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.EtherCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = egMetaGuid;
                     }
-                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.CANOPEN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_CAN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = cnMetaGuid;
                     }
@@ -1447,7 +1434,7 @@ namespace DeviceConfigurationEditor.Event
                         networkMetaObject = SystemInstances.ObjectMgr.GetObjectToModify(primaryProject.Handle, GetNetWorkAccessGuid());
                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_CX9020, InterfaceType.EtherCAT, true, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, true, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == 92)
                 {
@@ -1464,7 +1451,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_XD, InterfaceType.XD, true, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM, true, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.NetCNType || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
                 {
@@ -1487,7 +1474,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     else
                     {
-                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_Modbus_Tcp, InterfaceType.Modbus_Tcp, true, metaObject2.ObjectGuid);
+                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERNETIP_MASTER, InterfaceType.IT_ETHERNETIP, true, metaObject2.ObjectGuid);
                     }
 
                 }
@@ -1512,7 +1499,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     else
                     {
-                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_PROFIBUS_MASTER, InterfaceType.PROFIBUS_MASTER, true, metaObject2.ObjectGuid);
+                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET, true, metaObject2.ObjectGuid);
                     }
 
 
@@ -1532,7 +1519,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_CANOpen, InterfaceType.CANOPEN, true, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_CANOPEN, InterfaceType.IT_CAN, true, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
                 {
@@ -1549,7 +1536,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_EtherNetRemoteMaster, InterfaceType.XD, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, metaObject2.ObjectGuid);
 
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_Can)
@@ -1567,7 +1554,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_PeltaRo_Can, InterfaceType.PROFIBUS_MASTER, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO, InterfaceType.IT_ETHERNET, false, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == CANBUSFREETYPE)
                 {
@@ -1584,7 +1571,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.CANBUSFREE, InterfaceType.CANOPEN, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
                 {
@@ -1601,7 +1588,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.peltaro_ad, InterfaceType.XD, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
                 {
@@ -1618,7 +1605,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.PeltaRo_K483, InterfaceType.XD, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE_PELTARO, InterfaceType.IT_COM, false, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
                 {
@@ -1635,7 +1622,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_peltaro_ad, InterfaceType.PROFIBUS_MASTER, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, metaObject2.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
                 {
@@ -1652,7 +1639,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DeviceBusType_Ethernet, InterfaceType.Modbus_Tcp, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERNETIP_SLAVE, InterfaceType.IT_ETHERNETIP, false, metaObject2.ObjectGuid);
                 }
                 else if ((deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || (parentobject != null && parentobject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED)) && !childAndParentNode.Contains(metaObject2.ObjectGuid))
                 {
@@ -1736,32 +1723,32 @@ namespace DeviceConfigurationEditor.Event
         {
             IProject primaryProject = SystemInstances.Engine.Projects.PrimaryProject;
             Object selectedObject = metaObject2.Object;
-            PLCDeviceInfoFile.PlcDevice thisPLC = CommonClass.DeviceManager.ThisPLCDeviceInfo();
+            SyviNia.PLCDeviceInfoFile.PlcDevice thisPLC = CommonClass.DeviceManager.ThisPLCDeviceInfo();
             if (thisPLC == null)
             {
                 return;
             }
             // Extension modules sit on the PLC's XD interface. Without that interface, or without
             // the matching port, nothing is deleted.
-            PLCDeviceInfoFile.Interface plcInterface = thisPLC.elecInterface.Interfaces.FirstOrDefault((PLCDeviceInfoFile.Interface b) => { return b.interfaceType == (int)SyviNia.InterfaceType.XD; });
+            SyviNia.PLCDeviceInfoFile.Interface plcInterface = thisPLC.elecInterface.Interfaces.FirstOrDefault((SyviNia.PLCDeviceInfoFile.Interface b) => { return b.interfaceType == (int)SyviNia.InterfaceType.IT_COM; });
             if (plcInterface == null)
             {
                 return;
             }
-            PLCDeviceInfoFile.Port port = null;
+            SyviNia.PLCDeviceInfoFile.Port port = null;
             if (extendLocationEnum == ExtendLocationEnum.BD)
             {
-                port = plcInterface.ports.ToList().Find((PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == 2; });//符号2表示主动模块
+                port = plcInterface.ports.ToList().Find((SyviNia.PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == 2; });//符号2表示主动模块
             }
             if (extendLocationEnum == ExtendLocationEnum.ED)
             {
-                port = plcInterface.ports.ToList().Find((PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == 1; });//符号1表示线程扩展模块
+                port = plcInterface.ports.ToList().Find((SyviNia.PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == 1; });//符号1表示线程扩展模块
             }
             if (port == null)
             {
                 return;
             }
-            ComDevice targetModule = metaObject.comDevs.Find((ComDevice x) => { return x.comType == InterfaceType.XD && x.comPort==port.portNum; });
+            ComDevice targetModule = metaObject.comDevs.Find((ComDevice x) => { return x.comType == InterfaceType.IT_COM && x.comPort==port.portNum; });
             if (targetModule == null)
             {
                 return;
@@ -2312,11 +2299,11 @@ namespace DeviceConfigurationEditor.Event
                 }
                 if (obj != null)
                 {
-                    foreach (ComDevice comDev in obj.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.EtherCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in obj.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = egMetaGuid;
                     }
-                    foreach (ComDevice comDev in obj.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.CANOPEN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in obj.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_CAN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = cnMetaGuid;
                     }
@@ -2365,13 +2352,13 @@ namespace DeviceConfigurationEditor.Event
             {
                 return false;
             }
-            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.XD; }))
+            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_COM; }))
             {
                 foreach (CommunicateMode mode in comDev.comModes)
                 {
                     // DevType is stored as text, so the protocol number is compared in its string
                     // form.
-                    if (mode.bustype == SyviNia.DeviceBusType.peltaro_ad && mode.isChecked && mode.info.DevType == FreeComProtGuid.ToString())
+                    if (mode.bustype == SyviNia.DeviceBusType.DBT_FREE_PROTOCOL && mode.isChecked && mode.info.DevType == FreeComProtGuid.ToString())
                     {
                         flag = true;
                         // A port with several matching modes is added once per match.
@@ -2389,11 +2376,11 @@ namespace DeviceConfigurationEditor.Event
         /// <param name="upgradeList"></param>
         private void UpgradeFreeProtocolV1_1_0(NetworkConfigAccess networkConfigAccess, List<int> upgradeList)
         {
-            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice dev) => { return dev.comType == InterfaceType.XD; }))
+            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice dev) => { return dev.comType == InterfaceType.IT_COM; }))
             {
                 // Only the first peltaro_ad mode of each XD port is looked at. If it is checked,
                 // it is unchecked and its GUID cleared.
-                CommunicateMode com = comDev.comModes.Find((CommunicateMode mode) => { return mode.bustype == DeviceBusType.peltaro_ad; });
+                CommunicateMode com = comDev.comModes.Find((CommunicateMode mode) => { return mode.bustype == DeviceBusType.DBT_FREE_PROTOCOL; });
                 if (com != null && com.isChecked)
                 {
                     com.isChecked = false;

@@ -4,7 +4,8 @@ using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Online;
-using _3S.CoDeSys.Core.SystemInstances;
+using _3S.CoDeSys.Core.Views;
+using static _3S.CoDeSys.Core.SystemInstances;
 using System;
 using System.Windows.Forms;
 

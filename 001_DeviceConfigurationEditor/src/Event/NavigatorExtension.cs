@@ -4,7 +4,7 @@ using DeviceConfigurationEditor.Util;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.Core.Views;
 using _3S.CoDeSys.NavigatorControl;
 using System;

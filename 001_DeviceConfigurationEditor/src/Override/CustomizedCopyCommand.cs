@@ -1,11 +1,9 @@
 using System;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Objects.Extend;
 using _3S.CoDeSys.Core.Objects;
 using DeviceConfigurationEditor.UI;
 using _3S.CoDeSys.Core;
-using _3S.CoDeSys.Controls;
 using _3S.CoDeSys.NavigatorControl;
 
 namespace DeviceConfigurationEditor.Override

@@ -1,10 +1,8 @@
 using System;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Objects.Extend;
 using DeviceConfigurationEditor.UI;
 using _3S.CoDeSys.Core;
-using _3S.CoDeSys.Controls;
 using DeviceConfigurationEditor.Controller;
 using _3S.CoDeSys.NavigatorControl;
 

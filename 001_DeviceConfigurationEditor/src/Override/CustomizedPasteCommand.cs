@@ -1,7 +1,6 @@
 using System;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Objects.Extend;
 using DeviceConfigurationEditor.UI;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.NavigatorControl;

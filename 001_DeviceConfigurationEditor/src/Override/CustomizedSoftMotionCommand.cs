@@ -1,7 +1,6 @@
 using System;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Objects.Extend;
 using _3S.CoDeSys.DeviceObject;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.UI;

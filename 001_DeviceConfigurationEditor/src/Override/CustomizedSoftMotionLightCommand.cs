@@ -2,7 +2,6 @@ using System;
 using DeviceConfigurationEditor.UI;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Objects.Extend;
 using _3S.CoDeSys.Core;
 using SyviNia.PLCDeviceInfoFile;
 using DeviceConfigurationEditor.Controller;

@@ -199,12 +199,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                     if (ParentNodeMo.Object is IDeviceObject)
                     {
                         IDeviceIdentification devDI = (ParentNodeMo.Object as IDeviceObject).DeviceIdentification;
-                        if (devDI.Id == "83_0000006400010000" ||
-                            devDI.Id == "83_0000007C00010000" ||
-                            devDI.Id == "83_0000006500010000" ||
-                            devDI.Id == "100000_10F4093000010000" ||
-                            devDI.Id == "100000_10F4093100010000" ||
-                            devDI.Id == "100000_10F4093200010000")
+                        if (Array.IndexOf(CommonClass.EtherCatCouplerIds, devDI.Id) >= 0)
                         {
                             return true;
                         }

@@ -4,7 +4,6 @@ using DeviceConfigurationEditor.Util;
 using System;
 using _3S.CoDeSys;
 using _3S.CoDeSys.Core;
-using _3S.CoDeSys.Core.Application;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;

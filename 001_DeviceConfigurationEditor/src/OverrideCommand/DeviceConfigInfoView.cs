@@ -3,6 +3,8 @@ using DeviceConfigurationEditor.Util;
 using System;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Core;
+using _3S.CoDeSys.Core.Messages;
 
 namespace DeviceConfigurationEditor.OverrideCommand
 {
@@ -138,6 +140,22 @@ namespace DeviceConfigurationEditor.OverrideCommand
             // Batch path "View DeviceConfigInfoView"; the same shared array is returned on every
             // call.
             get { return BATCH_COMMAND; }
+        }
+
+        /// <summary>
+        /// 配置编译信息的消息类别（CompileConfig.Catgory）
+        /// </summary>
+        private static readonly Guid GUID_CONFIGCOMPILE_CATEGORY = new Guid("{2B538967-F477-4CF4-87FE-CB00009D3CF4}");
+
+        /// <summary>
+        /// 查看设备配置信息：打开消息视图的配置编译信息页
+        /// Shows the host's message view on the plug-in's message category ("configure device
+        /// information output"), which holds the results of the configuration compile checks.
+        /// </summary>
+        public void ExecuteBatch(string[] arguments)
+        {
+            IMessageCategory category = ComponentManager.Singleton.CreateInstance<IMessageCategory>(GUID_CONFIGCOMPILE_CATEGORY);
+            SystemInstances.Engine.Frame.OpenMessageView(category);
         }
 
         #endregion

@@ -399,15 +399,15 @@ namespace DeviceConfigurationEditor.OverrideCommand
             string portNo = nPortNo > 0 ? "(" + portName + ")" : string.Empty;
             switch (communicationPortType)
             {
-                case InterfaceType.Com:
+                case InterfaceType.IT_COM:
                     return "MODBUS Com" + portNo;
-                case InterfaceType.CANOpen:
+                case InterfaceType.IT_CAN:
                     return "CAN" + portNo;
-                case InterfaceType.ModbusTCP:
+                case InterfaceType.IT_ETHERNET:
                     return "ModbusTCP" + portNo;
-                case InterfaceType.EtherCAT:
+                case InterfaceType.IT_ETHERCAT:
                     return "EtherCAT" + portNo;
-                case InterfaceType.EtherNetIP:
+                case InterfaceType.IT_ETHERNETIP:
                     return "EtherNet/IP" + portNo;
                 default:
                     return string.Empty;

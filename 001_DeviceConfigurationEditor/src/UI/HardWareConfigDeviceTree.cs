@@ -9,7 +9,6 @@ using SyviNia.PLCDeviceTreeFile;
 using _3S.CoDeSys.Core.Device;
 using _3S.CoDeSys.Core;
 using DeviceConfigurationEditor.Controller;
-using DeviceConfigurationEditor.UI.DescriptionInfo;
 using _3S.CoDeSys.Core.Components;
 using DeviceConfigurationEditor.UI;
 using _3S.CoDeSys.Core.Objects;
@@ -72,6 +71,18 @@ namespace DeviceConfigurationEditor.UI
         /// is i + 1.
         /// </summary>
         string[] nodelst;
+
+        /// <summary>
+        /// Builds the tree control and the folder captions; an uninstalled description drops out
+        /// of the list while it is shown.
+        /// </summary>
+        public HardWareConfigDeviceTree()
+        {
+            InitializeComponent();
+            nodelst = new string[] { Res.BDmodule, Res.EDmodule, Res.DigitalInputModule, Res.DigitalOutputModule, Res.DigitalIOModule,
+                Res.AnalogInputModule, Res.AnalogOutputModule, Res.AnalogIOModule, Res.TemperatureModule, Res.WeighingModule, Res.SpecialModule };
+            CommonClass.DeviceRepos.DescriptionUninstalled += new DeviceRepositoryEventHandler(DeviceRepository6_DescriptionUninstalled);
+        }
         /// <summary>
         /// If there is no active controller or no data for its name, this returns before clearing,
         /// so the previous tree stays.

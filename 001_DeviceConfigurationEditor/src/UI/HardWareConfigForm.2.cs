@@ -146,11 +146,11 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
             // A CANOpen frame has no add branch. It only refreshes the view.
-            if (frameType == InterfaceType.EtherCatFrame)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 AddEtherCatIO(type, id, version, name, descrip);
             }
-            else if (frameType == InterfaceType.CPUFrame)
+            else if (frameType == InterfaceType.IT_NULL)
             {
                 AddCpuIO(moduleType, type, id, version, name, descrip);
             }
@@ -164,7 +164,7 @@ namespace DeviceConfigurationEditor.UI
 
         private void ReFreshScroll()
         {
-            if (frameType == InterfaceType.CPUFrame)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 // Fixed origin (150, 10), independent of the current Xloction/Yloction, so the
                 // width depends only on the module layout.
@@ -184,7 +184,7 @@ namespace DeviceConfigurationEditor.UI
                 sizeY = 500;
             }
 
-            if (frameType == InterfaceType.EtherCatFrame)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 int maxX = 0;
                 int maxY = 0;
@@ -220,7 +220,7 @@ namespace DeviceConfigurationEditor.UI
                 sizeX = ((int)(maxX / 10) * multiple) > (150 * multiple) ? ((int)(maxX / 10) * multiple) : (150 * multiple);
             }
 
-            if (frameType == InterfaceType.CANOpenFrame)
+            if (frameType == InterfaceType.IT_CAN)
             {
                 int maxY = 0;
                 if (!ObjectMgr.ExistsObject(this._projecthandle, this._netWorkConfigAccess))
@@ -356,11 +356,11 @@ namespace DeviceConfigurationEditor.UI
                     netWorkConfigAccess.comDevs.ForEach(x =>
                     {
                         // Only network devices with a nonzero order get a frame entry.
-                        if (x.order != 0 && x.comType == InterfaceType.EtherCatFrame)
+                        if (x.order != 0 && x.comType == InterfaceType.IT_ETHERCAT)
                         {
                             lists.Add(Res.EtherCatFrame);
                         }
-                        if (x.order != 0 && x.comType == InterfaceType.CANOpenFrame)
+                        if (x.order != 0 && x.comType == InterfaceType.IT_CAN)
                         {
                             lists.Add(Res.CANOpenFrame);
                         }
@@ -376,15 +376,15 @@ namespace DeviceConfigurationEditor.UI
             lists.ForEach(x => this.tsbSelect.Items.Add(x));
             if (tsbSelect.Items.Count != 0)
             {
-                if (frameType == InterfaceType.CANOpenFrame && this.tsbSelect.FindString(Res.CANOpenFrame) != -1)
+                if (frameType == InterfaceType.IT_CAN && this.tsbSelect.FindString(Res.CANOpenFrame) != -1)
                 {
                     this.tsbSelect.SelectedIndex = this.tsbSelect.FindString(Res.CANOpenFrame);
                 }
-                if (frameType == InterfaceType.CPUFrame && this.tsbSelect.FindString(Res.CPUFrame) != -1)
+                if (frameType == InterfaceType.IT_NULL && this.tsbSelect.FindString(Res.CPUFrame) != -1)
                 {
                     this.tsbSelect.SelectedIndex = this.tsbSelect.FindString(Res.CPUFrame);
                 }
-                if (frameType == InterfaceType.EtherCatFrame && this.tsbSelect.FindString(Res.EtherCatFrame) != -1)
+                if (frameType == InterfaceType.IT_ETHERCAT && this.tsbSelect.FindString(Res.EtherCatFrame) != -1)
                 {
                     this.tsbSelect.SelectedIndex = this.tsbSelect.FindString(Res.EtherCatFrame);
                 }
@@ -466,7 +466,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 return;
             }
-            if (frameType == InterfaceType.CPUFrame)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 var locations = GetCpuLocationInfo(TempPoint);
                 if (locations == null) { return; }
@@ -490,7 +490,7 @@ namespace DeviceConfigurationEditor.UI
                     }
                 }
             }
-            if (frameType == InterfaceType.EtherCatFrame)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 var locations = GetPointLocationInfo(TempPoint, false);
                 // In the EtherCAT frame only I/O modules can be copied.
@@ -590,15 +590,15 @@ namespace DeviceConfigurationEditor.UI
             {
                 return;
             }
-            if (frameType == InterfaceType.CPUFrame)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 DrawCPUFrame();
             }
-            else if (frameType == InterfaceType.CANOpenFrame)
+            else if (frameType == InterfaceType.IT_CAN)
             {
                 DrawCANFrame();
             }
-            else if (frameType == InterfaceType.EtherCatFrame)
+            else if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 DrawEtherCat();
             }

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DeviceObject;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Views;
 using _3S.CoDeSys.DeviceObject;
@@ -13,10 +12,8 @@ using _3S.CoDeSys.DeviceEditor;
 using SyviNia;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.Util;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using DeviceConfigurationEditor.HardworkConfigObject;
-using _3S.CoDeSys.DeviceEditor.compiler;
-using _3S.CoDeSys.DeviceIdentification;
 using System.Drawing.Imaging;
 using _3S.CoDeSys.Core.Commands;
 
@@ -558,16 +555,16 @@ namespace DeviceConfigurationEditor.UI
         public void DealToolEnable()
         {
             // Frame types other than these three leave the toolbar unchanged.
-            if (frameType == InterfaceType.TYPE_CPU)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 UpdateCpuToolStrip();
             }
-            if (frameType == InterfaceType.TYPE_CAN)
+            if (frameType == InterfaceType.IT_CAN)
             {
                 UpdateCanToolStrip();
             }
 
-            if (frameType == InterfaceType.TYPE_ETHERCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 UpdateEthercatToolStrip();
             }

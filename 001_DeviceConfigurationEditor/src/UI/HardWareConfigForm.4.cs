@@ -12,13 +12,9 @@ using SyviNia;
 using _3S.CoDeSys.Core;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.Core.UI;
 using _3S.CoDeSys;
-using _3S.CoDeSys.ObjectsWin;
 using DeviceConfigurationEditor.Controller;
-using MessageStorageData;
 using DeviceConfigurationEditor.Properties;
-using _3S.CoDeSys.Commands;
 
 namespace DeviceConfigurationEditor.UI
 {
@@ -50,7 +46,7 @@ namespace DeviceConfigurationEditor.UI
                 }
 
                 //点击的为plc设备
-                if (info.frameEnum == FrameLocationEnum.PLCDEV)
+                if (info.frameEnum == FrameLocationEnum.PLC)
                 {
                     DeviceConfigurationEditor.Controller.CommonClass.OpenEditorView(GetPlcDevice().MetaObject.ObjectGuid);
                 }
@@ -169,11 +165,11 @@ namespace DeviceConfigurationEditor.UI
             rmenu.Items[3].Enabled = false;
             rmenu.Items[4].Enabled = false;
 
-            if (frameType == InterfaceType.CAN ||  DeviceConfigurationEditor.Controller.CommFunClass.IsOnlineMode())
+            if (frameType == InterfaceType.IT_CAN ||  DeviceConfigurationEditor.Controller.CommFunClass.IsOnlineMode())
             {
                 return;
             }
-            if (frameType == InterfaceType.EtherCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 // EtherCAT and CPU views keep separate undo and redo stacks.
                 if (RevokeDatas.Count > 0)
@@ -237,7 +233,7 @@ namespace DeviceConfigurationEditor.UI
                 }
             }
 
-            if (frameType == InterfaceType.CPU)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 if (CPURevokeDatas.Count > 0)
                 {
@@ -309,17 +305,17 @@ namespace DeviceConfigurationEditor.UI
                 {
                     return;
                 }
-                if (frameType == InterfaceType.EtherCAT)
+                if (frameType == InterfaceType.IT_ETHERCAT)
                 {
                     EtherCatDoubleClik();
                 }
 
-                if (frameType == InterfaceType.CPU)
+                if (frameType == InterfaceType.IT_NULL)
                 {
                     CpuDoubleClik();
                 }
 
-                if (frameType == InterfaceType.CAN)
+                if (frameType == InterfaceType.IT_CAN)
                 {
                     CanDoubleClik();
                 }
@@ -370,7 +366,7 @@ namespace DeviceConfigurationEditor.UI
         //设置当前位置
         public void SetCurrentPoint(Guid g)
         {
-            if (frameType == InterfaceType.CPU)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 // An exception leaves TempPoint as it was and still falls through to the refresh
                 // below.
@@ -423,7 +419,7 @@ namespace DeviceConfigurationEditor.UI
                 }
             }
 
-            if (frameType == InterfaceType.EtherCAT || frameType == InterfaceType.CAN)
+            if (frameType == InterfaceType.IT_ETHERCAT || frameType == InterfaceType.IT_CAN)
             {
                 try
                 {
@@ -659,12 +655,12 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
 
-            if (frameType == InterfaceType.CPU)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 CpuDragDrop(e);
             }
 
-            if (frameType == InterfaceType.EtherCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 EtherCatDragDrop(e);
             }
@@ -682,7 +678,7 @@ namespace DeviceConfigurationEditor.UI
 
         private void panel1_Scroll(object sender, ScrollEventArgs e)
         {
-            if (frameType == InterfaceType.CPU)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
                 {
@@ -705,7 +701,7 @@ namespace DeviceConfigurationEditor.UI
                 }
             }
 
-            if (frameType == InterfaceType.EtherCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
                 {
@@ -759,7 +755,7 @@ namespace DeviceConfigurationEditor.UI
 
         private void MoveUp()
         {
-            if (frameType == InterfaceType.EtherCAT || frameType == InterfaceType.CAN)
+            if (frameType == InterfaceType.IT_ETHERCAT || frameType == InterfaceType.IT_CAN)
             {
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
@@ -832,7 +828,7 @@ namespace DeviceConfigurationEditor.UI
 
         private void MoveDown()
         {
-            if (frameType == InterfaceType.EtherCAT || frameType == InterfaceType.CAN)
+            if (frameType == InterfaceType.IT_ETHERCAT || frameType == InterfaceType.IT_CAN)
             {
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
@@ -900,7 +896,7 @@ namespace DeviceConfigurationEditor.UI
         private void MoveLeft()
         {
             // Left movement is handled for EtherCAT and CPU views only, not for CAN.
-            if (frameType == InterfaceType.EtherCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
@@ -969,7 +965,7 @@ namespace DeviceConfigurationEditor.UI
                 }
             }
 
-            if (frameType == InterfaceType.CPU)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 LoaclBusAccess lba = GetLoaclBusAccessToRead();
                 if (lba == null)

@@ -1,24 +1,14 @@
 using _3S.CoDeSys.Core.Engine;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Online;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.Core.Views;
 using DeviceConfigurationEditor.Controller;
-using DeviceConfigurationEditor.Language;
-using DeviceConfigurationEditor.UI.Enum;
-using DeviceConfigurationEditor.UI.Language;
-using DeviceObject;
-using GlobalStringDictionary;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using SyviNia;
-using _3S.CoDeSys.Core.Utilities;
-using _3S.CoDeSys.Core.DeviceObject;
-using _3S.CoDeSys.Core.Language;
-using MessageStorage;
-using DeviceConfigurationEditor.BDUnitPlugin_valrarel_;
 
 namespace DeviceConfigurationEditor.UI
 {
@@ -27,7 +17,7 @@ namespace DeviceConfigurationEditor.UI
         private void MoveRight()
         {
             #region 以太网模块
-            if (frameType == InterfaceType.ETHERCAT_Master_model)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 if (!ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                 {
@@ -101,7 +91,7 @@ namespace DeviceConfigurationEditor.UI
             }
             #endregion
             #region 本地扩展
-            if (frameType == InterfaceType.LoaclBus_Master)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 var _cpu = GetLoaclBusAccessToRead();
                 if (_cpu == null)
@@ -153,7 +143,7 @@ namespace DeviceConfigurationEditor.UI
 
         private void panel1_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (frameType==InterfaceType.LoaclBus_Master)
+            if (frameType==InterfaceType.IT_NULL)
             {
                 if ((Control.ModifierKeys & Keys.Control) != Keys.Control)
                 {
@@ -182,7 +172,7 @@ namespace DeviceConfigurationEditor.UI
                     panel1.AutoScrollPosition = new Point(-Xloction + 10, -Yloction + 10);
                 }
             }
-            if ( frameType== InterfaceType.ETHERCAT_Master_model||frameType==InterfaceType.Modbus_Master)
+            if ( frameType== InterfaceType.IT_ETHERCAT||frameType==InterfaceType.IT_CAN)
             {
                 if ((Control.ModifierKeys & Keys.Control) != Keys.Control)
                 {
@@ -283,15 +273,15 @@ namespace DeviceConfigurationEditor.UI
             }
 
             // The module tree is rebuilt for the kind of module the current frame accepts.
-            if (frameType == InterfaceType.Modbus_Master)
+            if (frameType == InterfaceType.IT_CAN)
             {
                 _devTreeWnd.Init(ModuleType.IO_MODULE);
             }
-            else if (frameType == InterfaceType.LoaclBus_Master)
+            else if (frameType == InterfaceType.IT_NULL)
             {
                 _devTreeWnd.Init(ModuleType.IO_MODULE);
             }
-            else if (frameType == InterfaceType.ETHERCAT_Master_model)
+            else if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 _devTreeWnd.Init(ModuleType.ETHERCAT_MODULE);
             }
@@ -335,13 +325,13 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
             #region 以太网模块
-            if (frameType == InterfaceType.ETHERCAT_Master_model)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
 
                 LocationInfo point = GetPointLocationInfo(TempPoint, false);
                 // Only modules can be deleted; a point on the network frame or outside any frame
                 // does nothing.
-                if (point == null || point.frameEnum == FrameLocationEnum.NETWORK)
+                if (point == null || point.frameEnum == FrameLocationEnum.PLC)
                 {
                     return;
                 }
@@ -404,7 +394,7 @@ namespace DeviceConfigurationEditor.UI
       
             #endregion
             #region 本地扩展
-            if (frameType == InterfaceType.LoaclBus_Master)
+            if (frameType == InterfaceType.IT_NULL)
             {
 
                 CpuLocationInfo point = GetCpuLocationInfo(TempPoint);

@@ -13,7 +13,6 @@ using DeviceConfigurationEditor.HardworkConfigObject;
 using _3S.CoDeSys.Core;
 using System.Runtime.Remoting.Lifetime;
 
-using _3S.CoDeSys.Engine;
 using SyviNia;
 
 namespace DeviceConfigurationEditor.UI
@@ -24,7 +23,7 @@ namespace DeviceConfigurationEditor.UI
         {
             // No configuration change is made while the project is online.
             if (CommFunClass.IsOnlineMode()) return;
-            if (frameType == InterfaceType.EtherCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 if (RevokeDatas.Count == 0)
                 {
@@ -169,7 +168,7 @@ namespace DeviceConfigurationEditor.UI
                  
                 }
             }
-            if (frameType == InterfaceType.LOCAL)
+            if (frameType == InterfaceType.IT_NULL)
             {
 
                 if (CPURevokeDatas.Count == 0) return;
@@ -362,7 +361,7 @@ namespace DeviceConfigurationEditor.UI
         public void Redo()
         {
             if (CommFunClass.IsOnlineMode()) return;
-            if (frameType == InterfaceType.EtherCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 if (RedoDatas.Count == 0)
                 {
@@ -486,7 +485,7 @@ namespace DeviceConfigurationEditor.UI
 
                 }
             }
-            if (frameType == InterfaceType.LOCAL)
+            if (frameType == InterfaceType.IT_NULL)
             {
 
                 if (CPURedoDatas.Count == 0) return;

@@ -6,11 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using PELTARO.HardWockConfiguration;
 using _3S.CoDeSys.Core.Commands;
 using DeviceConfigurationEditor.HardworkConfigObject;
-using PELTARO.DeviceIcon;
-using PELTARO.Device;
 using SyviNia;
 namespace DeviceConfigurationEditor.UI
 {
@@ -18,7 +15,7 @@ namespace DeviceConfigurationEditor.UI
     {
         private void panel1_DoubleClick(object sender, System.EventArgs e)
         {
-            if (frameType == InterfaceType.IF_RS232)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 CpuLocationInfo info = GetCpuLocationInfo(MousePointToLocal(panel1.PointToClient(Control.MousePosition)));
                 if (info == null)
@@ -51,7 +48,7 @@ namespace DeviceConfigurationEditor.UI
                     CommonClass.OpenEditorView(moduleConfig.guid);
                 }
             }
-            if (frameType == InterfaceType.IF_ETHERCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 LocationInfo info = GetPointLocationInfo(MousePointToLocal(panel1.PointToClient(Control.MousePosition)), false);
                 if(info == null)
@@ -76,7 +73,7 @@ namespace DeviceConfigurationEditor.UI
                 // lines up with info.order from the drawn layout.
                 int count = 0;
                 bool isFind = false;
-                if (info.frameEnum == FrameLocationEnum.MASTER)
+                if (info.frameEnum == FrameLocationEnum.PLC)
                 {
                     CommonClass.OpenEditorView(GetPlcDevice().MetaObject.ObjectGuid);
                     isFind = true;
@@ -115,7 +112,7 @@ namespace DeviceConfigurationEditor.UI
                     tempForm.ShowDialog();
                 }
             }
-            if (frameType == InterfaceType.IF_CANOPEN)
+            if (frameType == InterfaceType.IT_CAN)
             {
                 LocationInfo info = GetCanLocationInfo(MousePointToLocal(panel1.PointToClient(Control.MousePosition)));
                 if (info != null)
@@ -422,7 +419,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 return;
             }
-            if (frameType == InterfaceType.IF_ETHERCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 // TempPoint is already in local coordinates, while e.Location still has to go
                 // through MousePointToLocal.
@@ -432,7 +429,7 @@ namespace DeviceConfigurationEditor.UI
                 {
                     // Master and slave frames cannot be dragged or used as a drop target. Only IO
                     // slots of the same slave, which have the same order, can trade places.
-                    if (infoDown.frameEnum == FrameLocationEnum.MASTER || infoDown.frameEnum == FrameLocationEnum.SLAVE)
+                    if (infoDown.frameEnum == FrameLocationEnum.PLC || infoDown.frameEnum == FrameLocationEnum.SLAVE)
                     {
                         return;
                     }
@@ -440,7 +437,7 @@ namespace DeviceConfigurationEditor.UI
                     {
                         return;
                     }
-                    if (infoUp.frameEnum == FrameLocationEnum.MASTER || infoUp.frameEnum == FrameLocationEnum.SLAVE)
+                    if (infoUp.frameEnum == FrameLocationEnum.PLC || infoUp.frameEnum == FrameLocationEnum.SLAVE)
                     {
                         return;
                     }
@@ -541,14 +538,14 @@ namespace DeviceConfigurationEditor.UI
                     }
                 }
             }
-            if (frameType == InterfaceType.IF_RS232)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 CpuLocationInfo infoDown = GetCpuLocationInfo(TempPoint);
                 CpuLocationInfo infoUp = GetCpuLocationInfo(MousePointToLocal(e.Location));
                 // Only local IO cards can be dragged, and only onto another local IO card slot.
-                if (infoDown != null && infoDown.cpuEnum == CpuLocationEnum.LOCAL_IO_CARD)
+                if (infoDown != null && infoDown.cpuEnum == ExtendLocationEnum.EX)
                 {
-                    if (infoUp == null || infoUp.cpuEnum != CpuLocationEnum.LOCAL_IO_CARD)
+                    if (infoUp == null || infoUp.cpuEnum != ExtendLocationEnum.EX)
                     {
                         return;
                     }
@@ -659,15 +656,15 @@ namespace DeviceConfigurationEditor.UI
             // RS232 ports. Nothing is refreshed until the tree window has been found.
             if (_devTreeWnd != null)
             {
-                if(frameType == InterfaceType.IF_CANOPEN)
+                if(frameType == InterfaceType.IT_CAN)
                 {
                     _devTreeWnd.Init(ModuleType.IO_MODULE);
                 }
-                else if(frameType == InterfaceType.IF_RS232)
+                else if(frameType == InterfaceType.IT_NULL)
                 {
                     _devTreeWnd.Init(ModuleType.IO_MODULE);
                 }
-                else if(frameType == InterfaceType.IF_ETHERCAT)
+                else if(frameType == InterfaceType.IT_ETHERCAT)
                 {
                     _devTreeWnd.Init(ModuleType.ETHERCAT_MODULE);
                 }
@@ -777,15 +774,15 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         public void UpdateOutputForm(bool isDeviceSelectedSync)
         {
-            if (frameType == InterfaceType.IF_RS232)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 ShowCpuInfo(isDeviceSelectedSync);
             }
-            if (frameType == InterfaceType.IF_CANOPEN)
+            if (frameType == InterfaceType.IT_CAN)
             {
                 ShowCanInfo(isDeviceSelectedSync);
             }
-            if (frameType == InterfaceType.IF_ETHERCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 ShowEtherCatInfo(isDeviceSelectedSync);
             }

@@ -9,17 +9,6 @@ using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.HardworkConfigObject;
 namespace DeviceConfigurationEditor.UI
 {
-    public partial class HardWareConfigForm : Form, _3S.CoDeSys.Core.Views.IEditorView
-    {
-        /// <summary>
-        /// The form is its own view control, and the host frame embeds this instance.
-        /// </summary>
-        public System.Windows.Forms.Control Control
-        {
-            get { return this; }
-        } 
-    }
-
     public class ComboBoxData
     {
         public string ComboBoxName;
@@ -124,7 +113,7 @@ namespace DeviceConfigurationEditor.UI
         /// Set by AcceptsObjectType and read by Create. This is factory state, so the last accepted
         /// object decides the frame type of the next view.
         /// </summary>
-        private InterfaceType type = InterfaceType.NONE;
+        private InterfaceType type = InterfaceType.IT_NULL;
         public string Name
         {
             get { return DeviceConfigurationEditor.Util.Res.HardwareConfiguration; }
@@ -180,17 +169,17 @@ namespace DeviceConfigurationEditor.UI
         {
             if (typeof(LoaclBusAccess).IsAssignableFrom(objectType))
             {
-                type = InterfaceType.NONE;
+                type = InterfaceType.IT_NULL;
                 return true;
             }
             if (typeof(DeviceConfigurationEditor.AccessObject.CanOpenAccess).IsAssignableFrom(objectType))
             {
-                type = InterfaceType.CANOPEN;
+                type = InterfaceType.IT_CAN;
                 return  true ;
             }
             if (typeof(DeviceConfigurationEditor.AccessObject.EtherCatAccess).IsAssignableFrom(objectType))
             {
-                type = InterfaceType.ETHERCAT;
+                type = InterfaceType.IT_ETHERCAT;
                 return  true ;
             }               
             // The object type is not accepted, and the type field keeps its previous value.

@@ -17,7 +17,6 @@ using interfaceType = SyviNia.InterfaceType;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.Util;
-using _3S.CoDeSys.Online;
 
 
 namespace DeviceConfigurationEditor.UI
@@ -113,20 +112,6 @@ namespace DeviceConfigurationEditor.UI
 
         #region 控件
         private IContainer components;
-        private ToolStrip toolStrip1;
-        private ToolStripButton tsbUpdate;
-        private ToolStripButton tsbCopy;
-        private ToolStripButton tsbPaste;
-        private ToolStripButton tsbDelete;
-        private ToolStripButton tsbRevoke;
-        private ToolStripButton tsbRedo;
-        private ToolStripButton tsbEnlarge;
-        private ToolStripButton tsbNarrow;
-        private ToolStripLabel toolStripLabel1;
-        private ToolStripComboBox tsbSelect;
-        private Panel panel1;
-        private TableLayoutPanel tableLayoutPanel1;
-        private ToolStripComboBox toolStripComboBox1;
         #endregion
 
         #endregion
@@ -235,7 +220,7 @@ namespace DeviceConfigurationEditor.UI
                 {
                     foreach(ComDevice com in networkConfigAccess.comDevs)
                     {
-                        if (com.comType == interfaceType.ETHERCAT || com.comType == interfaceType.CAN)
+                        if (com.comType == interfaceType.IT_ETHERCAT || com.comType == interfaceType.IT_CAN)
                         {
                             if (com.order != 0)
                             {
@@ -297,7 +282,7 @@ namespace DeviceConfigurationEditor.UI
                 {
                     foreach(ComDevice com in networkConfigAccess.comDevs)
             {
-                        if (com.comType == interfaceType.ETHERCAT || com.comType == interfaceType.CAN)
+                        if (com.comType == interfaceType.IT_ETHERCAT || com.comType == interfaceType.IT_CAN)
                     {
                             if (com.order != 0)
                     {
@@ -328,9 +313,9 @@ namespace DeviceConfigurationEditor.UI
                 }
             }
 
-            // RS232 always means the CPU frame, which is registered with port 0 below. This keeps
+            // IT_NULL always means the CPU frame, which is registered with port 0 below. This keeps
             // the lookup at the selection step consistent.
-            if (frameType == interfaceType.RS232)
+            if (frameType == interfaceType.IT_NULL)
             {
                 ComPort = 0;
             }
@@ -341,7 +326,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 if (plcdevice.ARMCPU == true)
                 {
-                    ComboBoxData d = new ComboBoxData(Res.CPUFrame, interfaceType.RS232, 0);
+                    ComboBoxData d = new ComboBoxData(Res.CPUFrame, interfaceType.IT_NULL, 0);
                     comboBoxDatas.Add(d);
                     tsbSelect.Items.Add(Res.CPUFrame);
                 }
@@ -369,17 +354,17 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
 
-            if (frameType == interfaceType.CAN)
+            if (frameType == interfaceType.IT_CAN)
             {
                 _devTreeWnd.Init(ModuleType.IO_MODULE);
             }
 
-            else if (frameType == interfaceType.RS232)
+            else if (frameType == interfaceType.IT_NULL)
             {
                 _devTreeWnd.Init(ModuleType.IO_MODULE);
             }
 
-            else if (frameType == interfaceType.ETHERCAT)
+            else if (frameType == interfaceType.IT_ETHERCAT)
             {
                 _devTreeWnd.Init(ModuleType.ETHERCAT_MODULE);
             }
@@ -655,7 +640,7 @@ namespace DeviceConfigurationEditor.UI
 
             LocationInfo info = GetPointLocationInfo(TempPoint, true);
 
-            if (info == null || info.frameEnum == FrameLocationEnum.NULL)
+            if (info == null || info.frameEnum == FrameLocationEnum.PLC)
             {
                 return;
             }
@@ -825,7 +810,7 @@ namespace DeviceConfigurationEditor.UI
 
                 foreach (Interface inter in deviceInfo.elecInterface.Interfaces)
                 {
-                    if (inter.interfaceType == (int)interfaceType.RS485)
+                    if (inter.interfaceType == (int)interfaceType.IT_COM)
                     {
                         Port port = null;
 
@@ -843,7 +828,7 @@ namespace DeviceConfigurationEditor.UI
 
                         if (port != null)
                         {
-                            if (networkConfigAccess.comDevs.Find(x => x.comType == interfaceType.RS485 && x.comPort == port.portNum) != null)
+                            if (networkConfigAccess.comDevs.Find(x => x.comType == interfaceType.IT_COM && x.comPort == port.portNum) != null)
                             {
                                 // This return leaves the whole method, not just this interface. No
                                 // duplicate RS485 entry is created for a port that already has
@@ -851,20 +836,20 @@ namespace DeviceConfigurationEditor.UI
                                 return;
                             }
 
-                            List<CommunicateMode> cmlist = networkConfigAccess.GetCommunicateModes(interfaceType.RS485);
+                            List<CommunicateMode> cmlist = networkConfigAccess.GetCommunicateModes(interfaceType.IT_COM);
 
                             if (cmlist == null)
                             {
                                 return;
                             }
 
-                            ComDevice temcomdev = new ComDevice(interfaceType.RS485, port.value, cmlist, port.portNum);
+                            ComDevice temcomdev = new ComDevice(interfaceType.IT_COM, port.value, cmlist, port.portNum);
 
                             // Keeps RS485 entries ordered by port number. With RS485 ports 1 and 3
                             // present and a new port 2, FindLastIndex finds port 1, so the new
                             // entry goes right after it. If no RS485 entry has a lower port, the
                             // index is -1 + 1 = 0 and the entry goes at the very front of comDevs.
-                            int index = networkConfigAccess.comDevs.FindLastIndex(x => x.comType == interfaceType.RS485 && x.comPort < port.portNum) + 1;
+                            int index = networkConfigAccess.comDevs.FindLastIndex(x => x.comType == interfaceType.IT_COM && x.comPort < port.portNum) + 1;
                             networkConfigAccess.comDevs.Insert(index, temcomdev);
                         }
                     }
@@ -918,7 +903,7 @@ namespace DeviceConfigurationEditor.UI
 
             foreach (Interface inter in deviceInfo.elecInterface.Interfaces)
             {
-                if (inter.interfaceType == (int)interfaceType.RS485)
+                if (inter.interfaceType == (int)interfaceType.IT_COM)
                 {
                     Port port = null;
 
@@ -933,7 +918,7 @@ namespace DeviceConfigurationEditor.UI
 
                     if (port != null)
                     {
-                        ComDevice comdevice = networkConfigAccess.comDevs.Find(x => x.comType == interfaceType.RS485 && x.comPort == port.portNum);
+                        ComDevice comdevice = networkConfigAccess.comDevs.Find(x => x.comType == interfaceType.IT_COM && x.comPort == port.portNum);
 
                         if (comdevice == null)
                         {

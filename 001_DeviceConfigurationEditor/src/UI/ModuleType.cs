@@ -15,6 +15,12 @@ namespace DeviceConfigurationEditor.UI
         /// <summary>
         /// ethercat_module
         /// </summary>
-        ETHERCAT_MODULE
+        ETHERCAT_MODULE,
+
+        /// <summary>
+        /// BU module entries of the device-tree catalog; CommFunClass.ChangeDescription compares
+        /// this value with a module's dev_type.
+        /// </summary>
+        BU
     }
 }

@@ -129,13 +129,13 @@ namespace DeviceConfigurationEditor.UI
                                             if (comPort == port.portNum)
                                             {
                                                 var portchild = node.Nodes.Add(port.value);
-                                                portchild.Tag = new NWNodeTag(InterfaceType.SerialPort, false);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.IT_COM, false);
                                                 portchild.ImageKey = "folder";
                                                 portchild.SelectedImageKey = "folder";
                                                 // The dictionary indexer throws if GetNetWorkDevice
                                                 // returned no entry for this interface type.
-                                                var list = dic[InterfaceType.SerialPort];
-                                                this.SetNode(portchild, list, InterfaceType.SerialPort, port.portNum);
+                                                var list = dic[InterfaceType.IT_COM];
+                                                this.SetNode(portchild, list, InterfaceType.IT_COM, port.portNum);
                                                 // Only the first port with the requested number is
                                                 // added.
                                                 break;
@@ -149,11 +149,11 @@ namespace DeviceConfigurationEditor.UI
                                             if (comPort == port.portNum)
                                             {
                                                 var portchild = Ethercatnode.Nodes.Add(port.value);
-                                                portchild.Tag = new NWNodeTag(InterfaceType.ETHERCAT, false);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERCAT, false);
                                                 portchild.ImageKey = "folder";
                                                 portchild.SelectedImageKey = "folder";
-                                                var list = dic[InterfaceType.ETHERCAT];
-                                                this.SetNode(portchild, list, InterfaceType.ETHERCAT, port.portNum);
+                                                var list = dic[InterfaceType.IT_ETHERCAT];
+                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERCAT, port.portNum);
                                                 break;
                                             }
                                         }
@@ -165,10 +165,10 @@ namespace DeviceConfigurationEditor.UI
                                             if (comPort == port.portNum)
                                             {
                                                 var portchild = EthernetNode.Nodes.Add(port.value);
-                                                portchild.Tag = new NWNodeTag(InterfaceType.ETHERNET, false);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNET, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.ETHERNET];
-                                                this.SetNode(portchild, list, InterfaceType.ETHERNET, port.portNum);
+                                                var list = dic[InterfaceType.IT_ETHERNET];
+                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERNET, port.portNum);
                                                 break;
                                             }
                                         }
@@ -180,10 +180,10 @@ namespace DeviceConfigurationEditor.UI
                                             if (comPort == port.portNum)
                                             {
                                                 var portchild = ETHERNETIPNode.Nodes.Add(port.value);
-                                                portchild.Tag = new NWNodeTag(InterfaceType.ETHERNETIP, false);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNETIP, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.ETHERNETIP];
-                                                this.SetNode(portchild, list, InterfaceType.ETHERNETIP, port.portNum);
+                                                var list = dic[InterfaceType.IT_ETHERNETIP];
+                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERNETIP, port.portNum);
                                                 break;
                                             }
                                         }
@@ -195,10 +195,10 @@ namespace DeviceConfigurationEditor.UI
                                             if (comPort == port.portNum)
                                             {
                                                 var portchild = canOpenNode.Nodes.Add(port.value);
-                                                portchild.Tag = new NWNodeTag(InterfaceType.CANOPEN, false);
+                                                portchild.Tag = new NWNodeTag(InterfaceType.IT_CAN, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.CANOPEN];
-                                                this.SetNode(portchild, list, InterfaceType.CANOPEN, port.portNum);
+                                                var list = dic[InterfaceType.IT_CAN];
+                                                this.SetNode(portchild, list, InterfaceType.IT_CAN, port.portNum);
                                                 break;
                                             }
                                         }

@@ -1,16 +1,10 @@
-using _3S.CoDeSys.Controls;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Device;
-using _3S.CoDeSys.Core.UM.UndoRedo;
 using _3S.CoDeSys.Core.Views;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.DeviceObjectView;
-using _3S.CoDeSys.FieldbusFirmware;
-using _3S.CoDeSys.PeltaRoLib;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.Util;
-using Function_Interface_Class;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +30,18 @@ namespace DeviceConfigurationEditor.UI
             // Subscribing here lets an uninstalled description drop out of a list that is already
             // open.
             CommonClass.DeviceRepos.DescriptionUninstalled += new DeviceRepositoryEventHandler(DeviceRepository6_DescriptionUninstalled);
+        }
+
+        /// <summary>
+        /// Popup for one kind of module, with the folder captions indexed like IoModuleType - 1 and
+        /// the given title.
+        /// </summary>
+        public TempForm1(ModuleType moduleType, string caption) : this()
+        {
+            nodelst = new string[] { Res.BDmodule, Res.EDmodule, Res.DigitalInputModule, Res.DigitalOutputModule, Res.DigitalIOModule,
+                Res.AnalogInputModule, Res.AnalogOutputModule, Res.AnalogIOModule, Res.TemperatureModule, Res.WeighingModule, Res.SpecialModule };
+            this.Text = caption;
+            Init(moduleType);
         }
 
         void DeviceRepository6_DescriptionUninstalled(object sender, DeviceRepositoryEventArgs e)

@@ -1,4 +1,5 @@
 // Stand-in for the host IDE's API (device descriptions and the device repository): not the IDE's code.
+using System;
 using System.Collections.Generic;
 
 namespace _3S.CoDeSys.Core.Device
@@ -33,14 +34,11 @@ namespace _3S.CoDeSys.Core.Device
         Child
     }
 
-    public interface IConnector
+    /// <summary>A connector as a device description declares it.</summary>
+    public interface IConnector7
     {
         ConnectorRole ConnectorRole { get; }
         string Interface { get; }
-    }
-
-    public interface IConnector7 : IConnector
-    {
         string[] AdditionalInterfaces { get; }
     }
 
@@ -48,9 +46,23 @@ namespace _3S.CoDeSys.Core.Device
     {
         IDeviceIdentification DeviceIdentification { get; }
         IDeviceInfo DeviceInfo { get; }
-        IConnector[] Connectors { get; }
+        IConnector7[] Connectors { get; }
     }
 
+    public delegate void DeviceRepositoryEventHandler(object sender, DeviceRepositoryEventArgs e);
+
+    public class DeviceRepositoryEventArgs : EventArgs
+    {
+        public DeviceRepositoryEventArgs(IDeviceIdentification deviceIdentification)
+        {
+            DeviceIdentification = deviceIdentification;
+        }
+
+        /// <summary>The device description concerned.</summary>
+        public IDeviceIdentification DeviceIdentification { get; }
+    }
+
+    /// <summary>The host's device repository (a system instance): the installed device descriptions.</summary>
     public interface IDeviceRepository
     {
         IDeviceDescription[] GetAllDevices();
@@ -58,5 +70,10 @@ namespace _3S.CoDeSys.Core.Device
 
     public interface IDeviceRepository2 : IDeviceRepository
     {
+        IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion);
+        /// <summary>The installed description of this device, null if none is installed.</summary>
+        IDeviceDescription GetDevice(IDeviceIdentification deviceIdentification);
+        /// <summary>Raised after a device description has been uninstalled.</summary>
+        event DeviceRepositoryEventHandler DescriptionUninstalled;
     }
 }

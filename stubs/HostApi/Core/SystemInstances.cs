@@ -1,6 +1,9 @@
 // Stand-in for the host IDE's API (static accessors of the host's services): not the IDE's code.
 using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Core.LanguageModel;
+using _3S.CoDeSys.Core.Messages;
 using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.Core.Online;
 
 namespace _3S.CoDeSys.Core
 {
@@ -15,29 +18,20 @@ namespace _3S.CoDeSys.Core
         {
             get { return ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IObjectManager>(); }
         }
-    }
 
-    public interface IProject
-    {
-        int Handle { get; }
-    }
+        public static IOnlineManager OnlineMgr
+        {
+            get { return ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IOnlineManager>(); }
+        }
 
-    public interface IProjects
-    {
-        IProject PrimaryProject { get; }
-    }
+        public static ILanguageModelManager LanguageModelMgr
+        {
+            get { return ComponentManager.Singleton.InstanceFactory.GetSystemInstance<ILanguageModelManager>(); }
+        }
 
-    public interface IMessageService
-    {
-        void Error(string message);
-    }
-}
-
-namespace _3S.CoDeSys.Core.Engine
-{
-    public interface IEngine
-    {
-        IProjects Projects { get; }
-        IMessageService MessageService { get; }
+        public static IMessageStorage MessageStorage
+        {
+            get { return ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IMessageStorage>(); }
+        }
     }
 }

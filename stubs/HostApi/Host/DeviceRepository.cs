@@ -83,7 +83,7 @@ namespace _3S.CoDeSys.Host
     {
         public IDeviceIdentification DeviceIdentification { get; set; }
         public IDeviceInfo DeviceInfo { get; set; }
-        public IConnector[] Connectors { get; set; }
+        public IConnector7[] Connectors { get; set; }
         public List<DefaultChild> DefaultChildren { get; } = new List<DefaultChild>();
     }
 
@@ -113,7 +113,7 @@ namespace _3S.CoDeSys.Host
                         SubTypeCagegories = d.Elements("Category").Select(c => (ISubTypeCategory)new SubTypeCategoryInfo { SubTypeCategory = c.Value }).ToList()
                     }
                 };
-                var connectors = new List<IConnector>();
+                var connectors = new List<IConnector7>();
                 foreach (XElement c in d.Elements("Connector"))
                 {
                     var con = new ConnectorDescription
@@ -146,5 +146,29 @@ namespace _3S.CoDeSys.Host
         }
 
         public IDeviceDescription[] GetAllDevices() { return _devices.ToArray(); }
+
+        public IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion)
+        {
+            return new DeviceIdentification(nType, stId, stVersion);
+        }
+
+        public IDeviceDescription GetDevice(IDeviceIdentification deviceIdentification)
+        {
+            return _devices.FirstOrDefault(d => d.DeviceIdentification.Type == deviceIdentification.Type
+                && d.DeviceIdentification.Id == deviceIdentification.Id
+                && d.DeviceIdentification.Version == deviceIdentification.Version);
+        }
+
+        public event DeviceRepositoryEventHandler DescriptionUninstalled;
+
+        /// <summary>Removes the installed description of this device and tells the subscribers.</summary>
+        public void Uninstall(IDeviceIdentification deviceIdentification)
+        {
+            IDeviceDescription description = GetDevice(deviceIdentification);
+            if (description == null)
+                return;
+            _devices.Remove((DeviceDescription)description);
+            DescriptionUninstalled?.Invoke(this, new DeviceRepositoryEventArgs(description.DeviceIdentification));
+        }
     }
 }

@@ -8,8 +8,17 @@ namespace _3S.CoDeSys.Host
         /// <summary>The host's own services, created before any plug-in instance.</summary>
         public static void Create(InstanceFactory factory)
         {
-            factory.AddSystemInstance(new HostEngine());
+            var engine = new HostEngine();
+            var libraryLoader = new LibraryLoader();
+            var messageStorage = new MessageStorage();
+            messageStorage.RegisterCategory(new HostCompileMessageCategory());
+            factory.AddSystemInstance(engine);
             factory.AddSystemInstance(new DeviceRepository());
+            factory.AddSystemInstance(new ObjectManager((Projects)engine.Projects, libraryLoader));
+            factory.AddSystemInstance(libraryLoader);
+            factory.AddSystemInstance(messageStorage);
+            factory.AddSystemInstance(new OnlineManager());
+            factory.AddSystemInstance(new LanguageModelManager());
         }
     }
 }

@@ -2,7 +2,6 @@ using _3S.CoDeSys.Core.Components;
 using System;
 using SyviNia;
 using System.Windows.Forms;
-using DeviceConfigurationEditor.Model;
 using _3S.CoDeSys.Core.Objects;
 
 namespace DeviceConfigurationEditor.Controller.Api

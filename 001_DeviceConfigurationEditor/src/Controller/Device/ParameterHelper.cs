@@ -58,17 +58,17 @@ namespace DeviceConfigurationEditor.Controller.Device
             // throws and the result is -1.
             long id = 0;
             string typeName = "";
-            if (deviceBusType == DeviceBusType.Modbus)
+            if (deviceBusType == DeviceBusType.DBT_FREE_PROTOCOL)
             {
                 id = 412000;
                 typeName = "SlaveID";
             }
-            else if (deviceBusType == DeviceBusType.CanOpen)
+            else if (deviceBusType == DeviceBusType.DBT_FREECAN)
             {
                 id = 10000;
                 typeName = "PortID";
             }
-            else if (deviceBusType == DeviceBusType.EtherNetIP)
+            else if (deviceBusType == DeviceBusType.DBT_MODBUS_SLAVE_PELTARO)
             {
                 id = 10000;
                 typeName = "iPort";

@@ -1,0 +1,45 @@
+// Stand-in for the host IDE: loads the plug-in the way the IDE does and creates its system instances;
+// the start program and the tests both start the host through this class. Not the IDE's code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using _3S.CoDeSys.Core.Components;
+
+namespace _3S.CoDeSys.Host
+{
+    public static class HostSetup
+    {
+        /// <summary>The plug-in assemblies the host loads from the program's folder.</summary>
+        public static readonly string[] PlugInFiles = { "SyviNia.dll", "DeviceConfigurationEditor.dll" };
+
+        public static List<Assembly> PlugIns { get; } = new List<Assembly>();
+
+        /// <summary>The plug-ins' system instances, in the order they were created.</summary>
+        public static List<object> SystemInstances { get; } = new List<object>();
+
+        /// <summary>
+        /// Creates the host's own services, loads the plug-ins, creates their [SystemInterface] classes
+        /// and then calls OnAllSystemInstancesAvailable on those that ask for it. Runs once.
+        /// </summary>
+        public static void Start()
+        {
+            if (PlugIns.Count > 0)
+                return;
+            InstanceFactory factory = ComponentManager.Singleton.InstanceFactory;
+            foreach (string file in PlugInFiles)
+                PlugIns.Add(Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file)));
+            foreach (Type type in PlugIns.SelectMany(a => a.GetTypes()))
+            {
+                if (type.IsAbstract || !type.IsDefined(typeof(SystemInterfaceAttribute), false))
+                    continue;
+                object instance = Activator.CreateInstance(type, true);
+                SystemInstances.Add(instance);
+                factory.AddSystemInstance(instance);
+            }
+            foreach (ISystemInstanceRequiresInitialization instance in SystemInstances.OfType<ISystemInstanceRequiresInitialization>())
+                instance.OnAllSystemInstancesAvailable();
+        }
+    }
+}
