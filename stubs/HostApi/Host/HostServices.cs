@@ -8,7 +8,7 @@ namespace _3S.CoDeSys.Host
         /// <summary>The host's own services, created before any plug-in instance.</summary>
         public static void Create(InstanceFactory factory)
         {
-            var engine = new HostEngine();
+            var engine = new HostEngine { Frame = new Frame() };
             var libraryLoader = new LibraryLoader();
             var messageStorage = new MessageStorage();
             messageStorage.RegisterCategory(new HostCompileMessageCategory());

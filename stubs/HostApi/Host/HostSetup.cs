@@ -5,7 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Core.Device;
 
 namespace _3S.CoDeSys.Host
 {
@@ -40,6 +42,20 @@ namespace _3S.CoDeSys.Host
             }
             foreach (ISystemInstanceRequiresInitialization instance in SystemInstances.OfType<ISystemInstanceRequiresInitialization>())
                 instance.OnAllSystemInstancesAvailable();
+        }
+
+        /// <summary>
+        /// File ▸ New project: an empty project is opened (its load events are raised) and the chosen
+        /// PLC is added at its root, as the project wizard does.
+        /// </summary>
+        public static Project NewProject(string name, IDeviceIdentification plc)
+        {
+            var objectManager = (ObjectManager)_3S.CoDeSys.Core.SystemInstances.ObjectMgr;
+            var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository2>();
+            Project project = objectManager.CreateProject(name);
+            objectManager.RaiseProjectLoadEvents(project.Handle);
+            objectManager.AddDevice(project.Handle, Guid.Empty, plc, repository.GetDevice(plc).DeviceInfo.Name, -1);
+            return project;
         }
     }
 }
