@@ -47,8 +47,13 @@ namespace DeviceConfigurationEditor.Tests
             get { return _3S.CoDeSys.Core.Components.ComponentManager.Singleton.GetSystemInstance<IDeviceRepository2>(); }
         }
 
+        protected static Frame Frame { get { return (Frame)SystemInstances.Engine.Frame; } }
+
+        /// <summary>Closes the views the test opened and the test's project.</summary>
         public virtual void Dispose()
         {
+            foreach (var view in Frame.GetViews())
+                Frame.CloseView(view);
             if (Project != null)
                 Objects.CloseProject(Project.Handle);
         }
