@@ -49,10 +49,18 @@ namespace DeviceConfigurationEditor.Tests
 
         protected static Frame Frame { get { return (Frame)SystemInstances.Engine.Frame; } }
 
+        private static NavigatorControl _navigator;
+
+        /// <summary>The host's project tree, as the main window has it (one for all tests).</summary>
+        protected static NavigatorControl Navigator
+        {
+            get { return _navigator ?? (_navigator = new NavigatorControl()); }
+        }
+
         /// <summary>Closes the views the test opened and the test's project.</summary>
         public virtual void Dispose()
         {
-            foreach (var view in Frame.GetViews())
+            foreach (var view in Frame.GetViews().Where(v => v != _navigator))
                 Frame.CloseView(view);
             if (Project != null)
                 Objects.CloseProject(Project.Handle);

@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using _3S.CoDeSys.DeviceObject;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using SyviNia;
@@ -21,6 +24,17 @@ namespace DeviceConfigurationEditor.Tests
             var cpuFrame = Find<LoaclBusAccess>();
             Assert.NotNull(cpuFrame);
             Assert.Equal(network.ObjectGuid, cpuFrame.ParentObjectGuid);
+
+            // The project tree draws them with the texts of the plug-in's navigator extension.
+            var tree = Navigator.Controls.OfType<TreeView>().Single();
+            var texts = tree.Nodes.Cast<TreeNode>().SelectMany(Flatten).ToDictionary(n => (Guid)n.Tag, n => n.Text);
+            Assert.Equal("Network Configuration", texts[network.ObjectGuid]);
+            Assert.Equal("CPU Frame", texts[cpuFrame.ObjectGuid]);
+        }
+
+        private static IEnumerable<TreeNode> Flatten(TreeNode node)
+        {
+            return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
         }
 
         [Fact]
