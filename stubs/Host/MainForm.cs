@@ -41,6 +41,9 @@ namespace _3S.CoDeSys.Host
             file.DropDownItems.Add(new ToolStripSeparator());
             file.DropDownItems.Add("E&xit", null, (sender, e) => Close());
             menu.Items.Add(file);
+            var build = new ToolStripMenuItem("&Build");
+            build.DropDownItems.Add("&Build", null, (sender, e) => HostCommands.Build());
+            menu.Items.Add(build);
 
             _views.Panel1.Controls.Add(_documents);
             _views.Panel2.Controls.Add(_tools);
@@ -199,9 +202,16 @@ namespace _3S.CoDeSys.Host
 
         private static string ObjectName(IMessage message)
         {
-            if (!SystemInstances.ObjectMgr.ExistsObject(message.ProjectHandle, message.ObjectGuid))
+            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandleOf(message), message.ObjectGuid))
                 return "";
-            return SystemInstances.ObjectMgr.GetMetaObjectStub(message.ProjectHandle, message.ObjectGuid).Name;
+            return SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandleOf(message), message.ObjectGuid).Name;
+        }
+
+        /// <summary>The project of the message's object; a message with handle -1 names no project and means the primary one.</summary>
+        private static int ProjectHandleOf(IMessage message)
+        {
+            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+            return message.ProjectHandle == -1 && project != null ? project.Handle : message.ProjectHandle;
         }
 
         /// <summary>The message view was asked for on a category: its messages are selected.</summary>
@@ -220,9 +230,9 @@ namespace _3S.CoDeSys.Host
             if (_messageList.SelectedItems.Count == 0)
                 return;
             var message = (IMessage)_messageList.SelectedItems[0].Tag;
-            if (!SystemInstances.ObjectMgr.ExistsObject(message.ProjectHandle, message.ObjectGuid))
+            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandleOf(message), message.ObjectGuid))
                 return;
-            IStructuredView view = SystemInstances.ObjectMgr.GetStructuredView(message.ProjectHandle, _navigator.StructuredViewGuid);
+            IStructuredView view = SystemInstances.ObjectMgr.GetStructuredView(ProjectHandleOf(message), _navigator.StructuredViewGuid);
             _navigator.SelectedSVNodes = new[] { view.GetNode(message.ObjectGuid) };
         }
         #endregion

@@ -90,9 +90,13 @@ namespace DeviceConfigurationEditor.CompileConfig
             IProject proj = SystemInstances.Engine.Projects.PrimaryProject;
             int projhandle = proj.Handle;
 
-            // Limits come from the current PLC's tree entry, looked up by name. A name missing
-            // from InstancePLCData throws.
+            // Limits come from the current PLC's tree entry, looked up by name. A PLC missing
+            // from the PLC device file is not checked, like the other compile checks.
             var curDevData = DeviceManager.ThisPLCDeviceInfo();
+            if (curDevData == null)
+            {
+                return true;
+            }
             string curPlcDevName = curDevData.name;
             //当前使用设备是否支持扩展模块
             HardwareDev tarDeviceTree = DeviceTreeDescriptDefine.InstancePLCData[curPlcDevName];
@@ -191,6 +195,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                         cp.portNum = etherCATPorts.Count + 1;
                         cp.value = md.Name;
                         cp.Guid = guid;
+                        cp.IsMaster = true;
                         etherCATPorts.Add(cp);
                     }
                     if (device.DeviceIdentification.Type == 90 || device.DeviceIdentification.Type == 94)//Modbus
@@ -252,6 +257,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                         cp.portNum = CANOpenPorts.Count + 1;
                         cp.Guid = guid;
                         cp.value = md.Name;
+                        cp.IsMaster = true;
                         CANOpenPorts.Add(cp);
                     }
                     if (device.DeviceIdentification.Type == 40102)//右边扩展

@@ -132,15 +132,15 @@ namespace DeviceConfigurationEditor.CompileConfig
             Interface arrInterface = deviceInterface.FirstOrDefault(b => b.interfaceType == (int)BusInterfaceType);
 
             #region 新增
-            // Unsupported bus: one error per port, master or not. The message names the device,
-            // not the individual port.
+            // Unsupported bus: one error per port, master or not. The message names the bus, not
+            // the individual port.
             if (arrInterface == null)
             {
                 ///添加一个消息提示
                 for (int index = 0; index < ports.Count(); index++)
                 {
                     string portName = GetPortName(BusInterfaceType);
-                    string name = DeviceName + Res.DeviceNotSupported + DeviceName + "," + Res.PleaseDelete;
+                    string name = DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
                     var db = ports[index];
                     var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));

@@ -8,6 +8,7 @@ using System.Reflection;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Device;
+using _3S.CoDeSys.Core.Objects;
 
 namespace _3S.CoDeSys.Host
 {
@@ -56,6 +57,23 @@ namespace _3S.CoDeSys.Host
             objectManager.RaiseProjectLoadEvents(project.Handle);
             objectManager.AddDevice(project.Handle, Guid.Empty, plc, repository.GetDevice(plc).DeviceInfo.Name, -1);
             return project;
+        }
+    }
+
+    /// <summary>The host's commands that the main window and batch runs call.</summary>
+    public static class HostCommands
+    {
+        /// <summary>
+        /// Build ▸ Build: the host's build messages are cleared and the active application of the
+        /// primary project is compiled (BeforeCompile, then AfterCompile). Nothing without one.
+        /// </summary>
+        public static void Build()
+        {
+            IProject project = _3S.CoDeSys.Core.SystemInstances.Engine.Projects.PrimaryProject;
+            if (project == null || project.ActiveApplication == Guid.Empty)
+                return;
+            _3S.CoDeSys.Core.SystemInstances.MessageStorage.ClearMessages(new HostCompileMessageCategory());
+            ((LanguageModelManager)_3S.CoDeSys.Core.SystemInstances.LanguageModelMgr).Compile(project.ActiveApplication);
         }
     }
 }
