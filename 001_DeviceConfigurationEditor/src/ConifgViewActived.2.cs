@@ -3,6 +3,7 @@ using System.Linq;
 using _3S.CoDeSys.Core.Views;
 using static _3S.CoDeSys.Core.SystemInstances;
 using DeviceConfigurationEditor.UI;
+using DeviceConfigurationEditor.Controller;
 
 namespace DeviceConfigurationEditor
 {
@@ -13,12 +14,17 @@ namespace DeviceConfigurationEditor
         /// When a configuration editor becomes the active view, its companion views (device trees
         /// and output window) are opened and bound again if one of them was closed while the
         /// editor was inactive. When they are all open nothing is done, so the module list and the
-        /// focus stay as they are.
+        /// focus stay as they are. The editors then follow the selection in the device navigator.
         /// </summary>
         private void ActiveDeviceTreeView(object sender, EventArgs e)
         {
             IView activeView = Engine.Frame.ActiveView;
             IView[] views = Engine.Frame.GetViews();
+            if (activeView is NetWorkConfigForm || activeView is HardWareConfigForm)
+            {
+                ConfigTool.RemoveNavigatorNodeSelectChangeEvent();
+                ConfigTool.AddNavigatorNodeSelectChangeEvent();
+            }
             if (activeView is NetWorkConfigForm)
             {
                 if (!views.Any(v => v is NetWorkConfigDeviceTree) || !views.Any(v => v is HardWareConfigOutPutForm))

@@ -166,6 +166,8 @@ namespace DeviceConfigurationEditor
             // toolTip1
             // 
             this.toolTip1.AutoPopDelay = 5000;
+            // The form is docked in the host's window and never the active form itself.
+            this.toolTip1.ShowAlways = true;
             this.toolTip1.InitialDelay = 500;
             this.toolTip1.ReshowDelay = 100;
             // 

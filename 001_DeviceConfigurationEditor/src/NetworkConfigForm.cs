@@ -631,6 +631,13 @@ namespace DeviceConfigurationEditor
                        
                        old.isChecked = false;
                        old.guid = Guid.Empty;
+                       // As on RS485, a replaced master takes its slaves and its row with it.
+                       if (old.isMaster)
+                       {
+                           old.slaveDevices.Clear();
+                           comDev.order = 0;
+                           ClearRevokeAndRedoDatas();
+                       }
                    }
                    }
                   
@@ -1138,6 +1145,12 @@ namespace DeviceConfigurationEditor
            {
                return;
            }
+           // Unchecking the variant in use switches nothing; the rebuilt panel shows it checked.
+           if (!((CheckBox)sender).Checked)
+           {
+               UpdateEnableView(true);
+               return;
+           }
 
            string message = Util.Res.AreYouSureToSwitchToTheMultiFunctionalNetworkPort;
            // Declining rebuilds the panel from stored data, which returns the check box to its
@@ -1155,6 +1168,12 @@ namespace DeviceConfigurationEditor
        {
            if (!(sender is CheckBox))
            {
+               return;
+           }
+           // Unchecking the variant in use switches nothing; the rebuilt panel shows it checked.
+           if (!((CheckBox)sender).Checked)
+           {
+               UpdateEnableView(true);
                return;
            }
 
@@ -1852,7 +1871,8 @@ namespace DeviceConfigurationEditor
                   
                }
            }
-           this.Refresh();
+           // The panel is repainted itself: under Mono a form's refresh does not reach its grandchildren.
+           panel1.Refresh();
            DealToolEnable();        
            UpdaScroll();
        }
@@ -1870,31 +1890,27 @@ namespace DeviceConfigurationEditor
                {
                    Narrow();
                }
-               panel1.AutoScrollPosition = new Point(-PlcDevRect.X + firstpoint.Y, -PlcDevRect.Y + firstpoint.X);
+               // The scroll bars follow the drawing's offset at the new zoom.
+               panel1.AutoScrollPosition = new Point((int)((firstpoint.X - PlcDevRect.X) * Zoom), (int)((firstpoint.Y - PlcDevRect.Y) * Zoom));
 
            }
            else
            {
                // Without Ctrl, the wheel scrolls the panel, and the controller rectangle follows
-               // the new scroll offset.
-               PlcDevRect.Y = firstpoint.Y + panel1.AutoScrollPosition.Y;
-               PlcDevRect.X = firstpoint.X + panel1.AutoScrollPosition.X;
+               // the new scroll offset, unzoomed as in panel1_Scroll.
+               PlcDevRect.Y = firstpoint.Y + (int)(panel1.AutoScrollPosition.Y / Zoom);
+               PlcDevRect.X = firstpoint.X + (int)(panel1.AutoScrollPosition.X / Zoom);
            }
        }
        #endregion
 
        private void panel1_Scroll(object sender, ScrollEventArgs e)
        {
-           if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
-           {
-               // Layout coordinates move against the scroll bar. Scrolling 40 to the right gives
-               // PlcDevRect.X = 150 - 40 = 110.
-               PlcDevRect.X = -(e.NewValue - firstpoint.X);
-           }
-           else
-           {
-               PlcDevRect.Y = -(e.NewValue - firstpoint.Y);
-           }
+           // Layout coordinates move against the scroll bars, by the scrolled pixels unzoomed.
+           // Scrolling 40 to the right at zoom 1 gives PlcDevRect.X = 150 - 40 = 110. Both bars
+           // are read: Mono reports a panel's vertical scrolling as horizontal.
+           PlcDevRect.X = firstpoint.X - (int)(panel1.HorizontalScroll.Value / Zoom);
+           PlcDevRect.Y = firstpoint.Y - (int)(panel1.VerticalScroll.Value / Zoom);
        }
        private void UpdateFrameGuid()
        {

@@ -1,6 +1,7 @@
 // Stand-in for the host IDE: the main window of the start program (project tree, views, messages);
 // not the IDE's code.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -38,12 +39,22 @@ namespace _3S.CoDeSys.Host
             var menu = new MenuStrip();
             var file = new ToolStripMenuItem("&File");
             file.DropDownItems.Add("&New project...", null, (sender, e) => NewProject());
+            file.DropDownItems.Add("&Open project...", null, (sender, e) => OpenProject());
+            file.DropDownItems.Add("&Save project", null, (sender, e) => SaveProject(false));
+            file.DropDownItems.Add("Save project &as...", null, (sender, e) => SaveProject(true));
             file.DropDownItems.Add(new ToolStripSeparator());
             file.DropDownItems.Add("E&xit", null, (sender, e) => Close());
             menu.Items.Add(file);
             var build = new ToolStripMenuItem("&Build");
             build.DropDownItems.Add("&Build", null, (sender, e) => HostCommands.Build());
             menu.Items.Add(build);
+            menu.Items.Insert(1, CommandMenu("&Edit", StandardCommands.EditCategory));
+            menu.Items.Insert(2, CommandMenu("&Project", StandardCommands.ObjectCategory));
+            var online = new ToolStripMenuItem("&Online");
+            var login = online.DropDownItems.Add("&Login", null, (sender, e) => Login(true));
+            var logout = online.DropDownItems.Add("Log&out", null, (sender, e) => Login(false));
+            online.DropDownOpening += (sender, e) => logout.Enabled = !(login.Enabled = ((OnlineManager)SystemInstances.OnlineMgr).GetLoggedInApplications(false).Length == 0);
+            menu.Items.Add(online);
 
             _views.Panel1.Controls.Add(_documents);
             _views.Panel2.Controls.Add(_tools);
@@ -57,6 +68,9 @@ namespace _3S.CoDeSys.Host
 
             var tabMenu = new ContextMenuStrip();
             tabMenu.Items.Add("Close", null, (sender, e) => CloseSelectedView((TabControl)tabMenu.SourceControl));
+            // The menu is the tab headers' own: a right click inside a view is left to the view.
+            tabMenu.Opening += (sender, e) => e.Cancel = !OverTabHeader((TabControl)tabMenu.SourceControl);
+            Application.AddMessageFilter(new ViewMouseFilter(this));
             foreach (TabControl tabs in new[] { _documents, _tools })
             {
                 tabs.ContextMenuStrip = tabMenu;
@@ -104,6 +118,78 @@ namespace _3S.CoDeSys.Host
                 ((ObjectManager)SystemInstances.ObjectMgr).CloseProject(project.Handle);
             }
             HostSetup.NewProject("Untitled", plc);
+            _projectPath = null;
+        }
+
+        /// <summary>The file of the open project; null until it is saved or when it was not opened from one.</summary>
+        private string _projectPath;
+        private const string ProjectFilter = "Project files (*.xml)|*.xml|All files (*.*)|*.*";
+
+        /// <summary>File ▸ Open project: the open project and its views are closed, then the chosen file is opened.</summary>
+        private void OpenProject()
+        {
+            string path;
+            using (var dialog = new OpenFileDialog { Filter = ProjectFilter })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+                path = dialog.FileName;
+            }
+            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+            if (project != null)
+            {
+                foreach (IView view in _frame.GetViews().Where(v => v != _navigator))
+                    _frame.CloseView(view);
+                ((ObjectManager)SystemInstances.ObjectMgr).CloseProject(project.Handle);
+            }
+            // What the load reports through the message service (the IDE shows it in a message box) is shown once the project is open.
+            List<string> shown = ((MessageService)SystemInstances.Engine.MessageService).Shown;
+            int before = shown.Count;
+            ProjectFile.Open(path);
+            _projectPath = path;
+            if (shown.Count > before)
+                MessageBox.Show(this, string.Join(Environment.NewLine, shown.Skip(before)), Text);
+        }
+
+        /// <summary>File ▸ Save project (to its file; asks for one if it has none) and Save project as.</summary>
+        private void SaveProject(bool bAs)
+        {
+            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+            if (project == null)
+                return;
+            if (bAs || _projectPath == null)
+            {
+                using (var dialog = new SaveFileDialog { Filter = ProjectFilter })
+                {
+                    if (dialog.ShowDialog(this) != DialogResult.OK)
+                        return;
+                    _projectPath = dialog.FileName;
+                }
+            }
+            ProjectFile.Save(project.Handle, _projectPath);
+        }
+
+        /// <summary>A menu of the command manager's commands of the category, filled each time it opens.</summary>
+        private static ToolStripMenuItem CommandMenu(string text, Guid category)
+        {
+            var commands = (CommandManager)SystemInstances.Engine.CommandManager;
+            var item = new ToolStripMenuItem(text);
+            commands.FillMenu(item.DropDownItems, false, category);
+            item.DropDownOpening += (sender, e) => commands.FillMenu(item.DropDownItems, false, category);
+            return item;
+        }
+
+        /// <summary>Online ▸ Login / Logout of the primary project's active application; the simulated controller accepts every login.</summary>
+        private static void Login(bool bLogin)
+        {
+            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
+            if (project == null || project.ActiveApplication == Guid.Empty)
+                return;
+            var onlineManager = (OnlineManager)SystemInstances.OnlineMgr;
+            if (bLogin)
+                onlineManager.Login(project.ActiveApplication);
+            else
+                onlineManager.Logout(project.ActiveApplication);
         }
 
         #region Views
@@ -171,6 +257,68 @@ namespace _3S.CoDeSys.Host
             {
                 if (tabs.GetTabRect(i).Contains(e.Location))
                     tabs.SelectedIndex = i;
+            }
+        }
+
+        private static bool OverTabHeader(TabControl tabs)
+        {
+            Point point = tabs.PointToClient(MousePosition);
+            return Enumerable.Range(0, tabs.TabCount).Any(i => tabs.GetTabRect(i).Contains(point));
+        }
+
+        /// <summary>
+        /// As the IDE's docking windows do: a mouse press inside a view makes it the active view and gives it
+        /// the keyboard when the keyboard is elsewhere; arrow keys stay with a view form that has the keyboard
+        /// (the main window's containers would move the keyboard with them); the wheel goes to the control
+        /// under the mouse (Mono hands it to the control with the keyboard).
+        /// </summary>
+        private sealed class ViewMouseFilter : IMessageFilter
+        {
+            private const int WM_KEYDOWN = 0x0100, WM_LBUTTONDOWN = 0x0201, WM_RBUTTONDOWN = 0x0204, WM_MOUSEWHEEL = 0x020A;
+            private readonly MainForm _owner;
+
+            public ViewMouseFilter(MainForm owner) { _owner = owner; }
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                Keys key = (Keys)(int)m.WParam;
+                if (m.Msg == WM_KEYDOWN && (key == Keys.Left || key == Keys.Right || key == Keys.Up || key == Keys.Down))
+                {
+                    Form form = Control.FromHandle(m.HWnd) as Form;
+                    if (form == null || !_owner._frame.GetViews().Any(v => v.Control == form))
+                        return false;
+                    Send(form, m);
+                    return true;
+                }
+                if (m.Msg == WM_MOUSEWHEEL)
+                {
+                    Control under = _owner;
+                    for (Control child = under; child != null; child = under.GetChildAtPoint(under.PointToClient(MousePosition), GetChildAtPointSkip.Invisible))
+                        under = child;
+                    if (under == _owner || under.Handle == m.HWnd)
+                        return false;
+                    Send(under, Message.Create(under.Handle, m.Msg, m.WParam, m.LParam));
+                    return true;
+                }
+                if (m.Msg != WM_LBUTTONDOWN && m.Msg != WM_RBUTTONDOWN)
+                    return false;
+                for (Control control = Control.FromChildHandle(m.HWnd); control != null; control = control.Parent)
+                {
+                    IView view = (control as TabPage)?.Tag as IView;
+                    if (view == null)
+                        continue;
+                    _owner._frame.ActiveView = view;
+                    if (!view.Control.ContainsFocus)
+                        view.Control.Focus();
+                    break;
+                }
+                return false;
+            }
+
+            /// <summary>The control handles the message itself, without the key preprocessing of its containers.</summary>
+            private static void Send(Control control, Message m)
+            {
+                typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { m });
             }
         }
 

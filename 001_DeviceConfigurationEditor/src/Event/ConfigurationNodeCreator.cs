@@ -1782,12 +1782,13 @@ namespace DeviceConfigurationEditor.Event
             {
                 IMetaObject metaObject2 = SystemInstances.ObjectMgr.GetObjectToRead(e.ProjectHandle, guid);
                 // The check depends on the destination being a device, but it tests each dragged
-                // object. One disallowed dragged device blocks the whole drop.
+                // object. One disallowed dragged device blocks the whole drop; dragged objects that
+                // are no devices are not checked.
                 if (typeof(IDeviceObject).IsAssignableFrom(stubNode2.ObjectType))
                 {
 
                     IDeviceObject deviceObject2 = metaObject2.Object as IDeviceObject;
-                    if (!CanCopyAndDraDropDevivce(deviceObject2))
+                    if (deviceObject2 != null && !CanCopyAndDraDropDevivce(deviceObject2))
                     {
                         e.Effects = DragDropEffects.None;
                         DragOver = false;

@@ -11,7 +11,7 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
     public class ModuleConfig : GenericObject2
     {
         /// <summary>
-        /// ModuleConfigType.GetSlotNum hands out numbers from 1 for IO, 0 for BD and -1 elsewhere.
+        /// ModuleConfigType.GetSlotNum hands out numbers from 1 for EX, 0 for BD and -1 elsewhere.
         /// A -2 from it means no free slot, not a slot number.
         /// </summary>
         [DefaultSerialization("slotNum")]

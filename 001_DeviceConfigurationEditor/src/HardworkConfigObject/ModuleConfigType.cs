@@ -77,9 +77,9 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
         {
         }
         /// <summary>
-        /// Returns the lowest unused slot number, or -2 when none is free. IO counts from 1, BD
-        /// from 0, and every other location from -1. The scan stops at 100. Example: IO slots {1,
-        /// 2, 4} give 3, and an empty IO list gives 1.
+        /// Returns the lowest unused slot number, or -2 when none is free. EX counts from 1, BD
+        /// from 0, and every other location from -1. The scan stops at 100. Example: EX slots {1,
+        /// 2, 4} give 3, and an empty EX list gives 1.
         /// </summary>
         public int GetSlotNum()
         {
@@ -91,7 +91,7 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
             moduleCfg.ForEach(x=>lists.Add(x.slotNum));
             int index = 0;
           
-                if (moduleType == ExtendLocationEnum.IO)
+                if (moduleType == ExtendLocationEnum.EX)
                 {
                     index = 1;
                 }else if (moduleType == ExtendLocationEnum.BD)
@@ -168,11 +168,11 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
             {
                 return true;
             }
-            if (moduleType == ExtendLocationEnum.IO && moduleCfg.Count >= devPro.cpu.IOModuleCount)
+            if (moduleType == ExtendLocationEnum.EX && moduleCfg.Count >= devPro.cpu.IOModuleCount)
             {
                 return true;
             }
-            // Locations other than BD, ED and IO are never reported full.
+            // Locations other than BD, ED and EX are never reported full.
             return false;
         }
     }

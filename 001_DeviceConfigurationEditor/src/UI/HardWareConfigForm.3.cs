@@ -751,7 +751,7 @@ namespace DeviceConfigurationEditor.UI
             if (module == null)
             {
                 TempForm1 temp1 = new TempForm1(ModuleType.IO_MODULE, Res.InsertOntologyExtensionModule);
-                temp1.Location = panel1.PointToClient(Control.MousePosition);
+                temp1.Location = Control.MousePosition;
                 temp1.Show();
             }
             else
@@ -831,7 +831,7 @@ namespace DeviceConfigurationEditor.UI
             if (!isProperty)
             {
                 TempForm1 temp1 = new TempForm1(ModuleType.ETHERCAT_MODULE, Res.InsertRemoteIOModule);
-                temp1.Location = panel1.PointToClient(Control.MousePosition);
+                temp1.Location = Control.MousePosition;
                 temp1.Show();
             }
             panel1.Refresh();

@@ -378,8 +378,7 @@ namespace DeviceConfigurationEditor.UI
                         return;
                     }
 
-                    // The guid is looked up in BD, then ED, then EX configurations. EX modules are
-                    // drawn in IO slots.
+                    // The guid is looked up in BD, then ED, then EX configurations.
                     ModuleConfig mConfig = lba.BDCfgs.moduleCfg.Find(delegate(ModuleConfig x)
                     { return x.guid == g; });
                     if (mConfig != null)
@@ -407,7 +406,7 @@ namespace DeviceConfigurationEditor.UI
                             if (mConfig != null)
                             {
                                 ModuleLocation ml = GetCpuModuleLocations(Xloction, Yloction).Find(delegate(ModuleLocation x)
-                                { return x.moduleType == ExtendLocationEnum.IO && x.slotNum == mConfig.slotNum; });
+                                { return x.moduleType == ExtendLocationEnum.EX && x.slotNum == mConfig.slotNum; });
 
                                 TempPoint = ml.rect.Location;
                             }

@@ -141,6 +141,8 @@ namespace DeviceConfigurationEditor.UI
                                         RedoDatas.RemoveAt(RedoDatas.Count - 1);
                                         continue;
                                     }
+                                    slave.Sort();
+                                    slave.moduleConfig.ForEach(x => CommonClass.MoveObject(x.guid, slave.moduleConfig.IndexOf(x)));
                                 }
                                 else
                                 {
@@ -286,6 +288,8 @@ namespace DeviceConfigurationEditor.UI
                                     moduleConfig.slotNum = modulecon.slotNum;
                                 }
                             }
+                            tl.Sort();
+                            tl.moduleCfg.ForEach(x => CommonClass.MoveObject(x.guid, tl.moduleCfg.IndexOf(x)));
                         }
 
                         // Popped unconditionally after a group was chosen, even if the lookup
@@ -319,10 +323,10 @@ namespace DeviceConfigurationEditor.UI
             ReFreshScroll();
         }
         /// <summary>
-        /// Returns true when two module groups differ in count or in the set of occupied slot
-        /// numbers. For example, slots {1,2} against {1,3} gives true. Slots {1,2} against {2,1}
-        /// gives false, because order and module identity are not compared. Two empty groups give
-        /// false.
+        /// Returns true when two module groups differ in count, in the set of occupied slot
+        /// numbers or in the module (by project name) at a slot. For example, slots {1,2} against
+        /// {1,3} gives true, and two modules that traded slots give true. List order is not
+        /// compared. Two empty groups give false.
         /// </summary>
         private bool Dealdata(ModuleConfigType type1, ModuleConfigType type2)
         {
@@ -334,7 +338,7 @@ namespace DeviceConfigurationEditor.UI
             // difference.
             foreach (ModuleConfig cfg in type2.moduleCfg)
             {
-                if (type1.moduleCfg.Find(x => x.slotNum == cfg.slotNum) == null)
+                if (type1.moduleCfg.Find(x => x.slotNum == cfg.slotNum && names[x.guid] == SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, cfg.guid).Name) == null)
                 {
                     return true;
                 }
@@ -461,6 +465,8 @@ namespace DeviceConfigurationEditor.UI
                                         RevokeDatas.RemoveAt(RevokeDatas.Count - 1);
                                         continue;
                                     }
+                                    slave.Sort();
+                                    slave.moduleConfig.ForEach(x => CommonClass.MoveObject(x.guid, slave.moduleConfig.IndexOf(x)));
                                 }
                                 else
                                 {
@@ -594,6 +600,8 @@ namespace DeviceConfigurationEditor.UI
                                     moduleConfig.slotNum = modulecon.slotNum;
                                 }
                             }
+                            tl.Sort();
+                            tl.moduleCfg.ForEach(x => CommonClass.MoveObject(x.guid, tl.moduleCfg.IndexOf(x)));
                         }
 
                         // Popped once a differing group was handled, matching the undo path.

@@ -503,6 +503,7 @@ namespace DeviceConfigurationEditor.UI
                                 {
                                     cfg.slotNum = infoUp.slot;
                                     moduleTemp.slotNum = infoDown.slot;
+                                    item.Sort();
                                     var db1 = SystemInstances.Engine.Projects.PrimaryProject;
                                     IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, cfg.guid);
                                     IMetaObject metaObjectTemp = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, moduleTemp.guid);
@@ -592,6 +593,7 @@ namespace DeviceConfigurationEditor.UI
                         {
                             cfg.slotNum = infoUp.slot;
                             moduleTemp.slotNum = infoDown.slot;
+                            moduleConfigType.Sort();
                             var db1 = SystemInstances.Engine.Projects.PrimaryProject;
                             IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, cfg.guid);
                             IMetaObject metaObjectTemp = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, moduleTemp.guid);

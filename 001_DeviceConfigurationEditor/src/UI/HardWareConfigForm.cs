@@ -595,8 +595,8 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         private Guid CreatModuleParentGuid(ExtendLocationEnum e)
         {
-            // The flag is raised before creation. It is cleared here only for an unknown kind. For
-            // EX, ED and BD it is still set on return, so clearing it is left to the caller.
+            // The flag is raised before creation. It is cleared here for an unknown kind, and by
+            // CreatExModuleMaster for EX, ED and BD.
             CommonClass.AddingDeviceObject = true;
             switch (e)
             {
@@ -680,8 +680,6 @@ namespace DeviceConfigurationEditor.UI
                     // slot uses that slot number.
                     if (info.frameEnum == FrameLocationEnum.SLAVE && order == info.order && slave.isEtherCatModule == true)
                     {
-                        AddRevokeDatas(comdev,true);//添加回退节点
-
                         int slotNum = slave.GetSlotNum();
 
                         // -2 from GetSlotNum stops the add without creating a device.
@@ -689,13 +687,14 @@ namespace DeviceConfigurationEditor.UI
                         {
                             return;
                         }
+                        AddRevokeDatas(comdev,true);//添加回退节点
 
                         slave.Sort();
                         // The insert position is one past the last module whose slot is below the
-                        // target. With slots 1, 2 and 5 and info.slot 4, FindLastIndex gives 1, so
+                        // target. With slots 1, 2 and 5 and slotNum 4, FindLastIndex gives 1, so
                         // the new device object is created at index 2. Sort must run first or the
                         // index is meaningless.
-                        int index = slave.moduleConfig.FindLastIndex(x => x.slotNum < info.slot);
+                        int index = slave.moduleConfig.FindLastIndex(x => x.slotNum < slotNum);
                         index++;
                         Guid g = CommonClass.CreateDeviceObject(slave.guid, type, id, version, name, index, 0);
 
@@ -710,7 +709,7 @@ namespace DeviceConfigurationEditor.UI
                         temp = slave;
                         moduleConfig = new ModuleConfig(slotNum, name, g, type, id, version, descrip);
 
-                        temp.moduleConfig.Add(moduleConfig);
+                        temp.moduleConfig.Insert(index, moduleConfig);
                         ModuleLocation ml = GetModuleLocations(slave.guid, slave.salveDeviveName, order).Find(y => y.slotNum == moduleConfig.slotNum);
                         // TempPoint is moved onto the new module's rectangle.
                         TempPoint = ml.rect.Location;

@@ -138,7 +138,7 @@ namespace _3S.CoDeSys.Host
         }
 
         /// <summary>The installed description the device was made from.</summary>
-        public DeviceDescription Description { get; private set; }
+        public DeviceDescription Description { get; internal set; }
         /// <summary>True once the host has added the default children the description names.</summary>
         public bool DefaultChildrenCreated { get; internal set; }
 
@@ -155,10 +155,10 @@ namespace _3S.CoDeSys.Host
         public Guid Namespace { get { return DeviceNamespace; } }
         public IUniqueIdGenerator UniqueIdGenerator { get { return null; } }
 
-        public IDeviceIdentification DeviceIdentification { get; private set; }
+        public IDeviceIdentification DeviceIdentification { get; internal set; }
         /// <summary>Simulation is not modelled: the device's own identification.</summary>
         public IDeviceIdentification DeviceIdentificationNoSimulation { get { return DeviceIdentification; } }
-        public IDeviceInfo DeviceInfo { get; private set; }
+        public IDeviceInfo DeviceInfo { get; internal set; }
         public bool Disable { get; set; }
         /// <summary>The connectors in description order: the index is the position in the description.</summary>
         public IConnector[] Connectors { get; private set; }

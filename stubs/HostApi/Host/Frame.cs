@@ -9,12 +9,14 @@ using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Messages;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Views;
+using _3S.CoDeSys.DeviceObject;
 
 namespace _3S.CoDeSys.Host
 {
     public class Frame : IFrame8
     {
         private readonly List<IView> _views = new List<IView>();
+        private readonly Dictionary<IView, Guid> _factoryOfView = new Dictionary<IView, Guid>();
         private IView _activeView;
 
         public event ViewCancelEventHandler ViewClosing;
@@ -56,18 +58,24 @@ namespace _3S.CoDeSys.Host
             ViewOpened?.Invoke(this, new ViewEventArgs(view));
         }
 
+        /// <summary>Opens the view of the factory with that TypeGuid; a view of that factory that is still open is handed back instead.</summary>
         public IView OpenView(Guid factoryGuid, object parameter)
         {
+            IView open = _views.FirstOrDefault(v => _factoryOfView.ContainsKey(v) && _factoryOfView[v] == factoryGuid);
+            if (open != null)
+                return open;
             IView view = ComponentManager.Singleton.CreateInstance<IViewFactory>(factoryGuid).Create();
             if (view == null)
                 return null;
+            _factoryOfView[view] = factoryGuid;
             AddView(view);
             return view;
         }
 
         /// <summary>
         /// Opens the object's editor through the first editor factory of the plug-ins that accepts the
-        /// object's type; a factory may hand back a view that is already open.
+        /// object's type; a factory may hand back a view that is already open. A device object that no
+        /// factory accepts opens in the host's generic device editor.
         /// </summary>
         public IEditorView OpenEditorView(int nProjectHandle, Guid objectGuid)
         {
@@ -91,7 +99,14 @@ namespace _3S.CoDeSys.Host
                 ActiveView = view;
                 return view;
             }
-            return null;
+            // No plug-in edits the object: a device object gets the host's generic device editor, one per object.
+            if (!typeof(IDeviceObject).IsAssignableFrom(stub.ObjectType))
+                return null;
+            DeviceEditorView deviceEditor = _views.OfType<DeviceEditorView>().FirstOrDefault(v => v.ProjectHandle == nProjectHandle && v.ObjectGuid == objectGuid) ?? new DeviceEditorView();
+            deviceEditor.SetObject(nProjectHandle, objectGuid);
+            AddView(deviceEditor);
+            ActiveView = deviceEditor;
+            return deviceEditor;
         }
 
         public void CloseView(IView view)
@@ -103,6 +118,7 @@ namespace _3S.CoDeSys.Host
             if (args.Cancel)
                 return;
             _views.Remove(view);
+            _factoryOfView.Remove(view);
             if (_activeView == view)
                 ActiveView = _views.LastOrDefault();
             ViewClosed?.Invoke(this, new ViewEventArgs(view));

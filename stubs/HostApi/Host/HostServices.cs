@@ -8,7 +8,8 @@ namespace _3S.CoDeSys.Host
         /// <summary>The host's own services, created before any plug-in instance.</summary>
         public static void Create(InstanceFactory factory)
         {
-            var engine = new HostEngine { Frame = new Frame() };
+            var engine = new HostEngine { Frame = new Frame(), CommandManager = new CommandManager() };
+            ((CommandManager)engine.CommandManager).AddCommand(new UpdateDeviceStandardCommand());
             var libraryLoader = new LibraryLoader();
             var messageStorage = new MessageStorage();
             messageStorage.RegisterCategory(new HostCompileMessageCategory());

@@ -15,7 +15,8 @@ namespace _3S.CoDeSys.Host
     /// <summary>
     /// The device view of the primary project as a tree. The plug-ins' filters decide which nodes
     /// are shown, their rendering callbacks the node texts and colours. It refills itself when
-    /// objects are added or removed and when a project is loaded or closed.
+    /// objects are added, removed or moved and when a project is loaded or closed. Its context menu holds
+    /// the command manager's commands; a node dragged onto another moves below it.
     /// </summary>
     public class NavigatorControl : UserControl, INavigatorControl7
     {
@@ -47,6 +48,7 @@ namespace _3S.CoDeSys.Host
             }
             var objectManager = (ObjectManager)SystemInstances.ObjectMgr;
             objectManager.ObjectAdded += (sender, e) => Refill();
+            objectManager.ObjectMoved += (sender, e) => Refill();
             objectManager.ObjectRemoved += (sender, e) => Refill();
             objectManager.ProjectLoadFinished += (sender, e) => Refill();
             objectManager.ProjectClosing += OnProjectClosing;
@@ -54,6 +56,20 @@ namespace _3S.CoDeSys.Host
             _tree.AfterCollapse += (sender, e) => { if (!_filling) _collapsed.Add((Guid)e.Node.Tag); };
             _tree.AfterExpand += (sender, e) => { if (!_filling) _collapsed.Remove((Guid)e.Node.Tag); };
             _tree.NodeMouseDoubleClick += OnNodeMouseDoubleClick;
+            // A right click selects the node; the context menu holds the commands visible there.
+            _tree.NodeMouseClick += (sender, e) => { if (e.Button == MouseButtons.Right) _tree.SelectedNode = e.Node; };
+            var commandManager = (CommandManager)SystemInstances.Engine.CommandManager;
+            var contextMenu = new ContextMenuStrip();
+            contextMenu.Opening += (sender, e) =>
+            {
+                commandManager.FillMenu(contextMenu.Items, true, StandardCommands.EditCategory, StandardCommands.ObjectCategory);
+                e.Cancel = contextMenu.Items.Count == 0;
+            };
+            _tree.ContextMenuStrip = contextMenu;
+            _tree.AllowDrop = true;
+            _tree.ItemDrag += (sender, e) => _tree.DoDragDrop(CreateDragData(new[] { (Guid)((TreeNode)e.Item).Tag }), DragDropEffects.Move);
+            _tree.DragOver += (sender, e) => e.Effect = NodeAt(e) == null ? DragDropEffects.None : DragEffect(e.Data, (Guid)NodeAt(e).Tag);
+            _tree.DragDrop += (sender, e) => { if (NodeAt(e) != null) Drop(e.Data, (Guid)NodeAt(e).Tag); };
             // The navigator is the active view once the user works in it (focus or a click while it has the focus).
             _tree.Enter += (sender, e) => SystemInstances.Engine.Frame.ActiveView = this;
             _tree.MouseDown += (sender, e) => SystemInstances.Engine.Frame.ActiveView = this;
@@ -168,6 +184,58 @@ namespace _3S.CoDeSys.Host
         {
             return SystemInstances.ObjectMgr.GetStructuredView(_project.Handle, StructuredViewGuid).GetNode((Guid)node.Tag);
         }
+
+        #region Drag and drop
+        /// <summary>What a drag of these objects carries: their NavigatorDragData in the "NavigatorDragData" format.</summary>
+        public IDataObject CreateDragData(Guid[] objectGuids)
+        {
+            var data = new DataObject();
+            data.SetData("NavigatorDragData", ArchiveWriter.Save(new NavigatorDragData(_project.Handle, objectGuids)));
+            return data;
+        }
+
+        /// <summary>
+        /// The effect of dropping the data on the object: a move of the dragged objects of this
+        /// project, not onto themselves or below; then as the drag-over interception leaves it.
+        /// </summary>
+        public DragDropEffects DragEffect(IDataObject data, Guid destinationGuid)
+        {
+            NavigatorDragData dragData = DragDataOf(data);
+            if (dragData == null || _project == null || dragData.ProjectHandle != _project.Handle)
+                return DragDropEffects.None;
+            Project project = (Project)_project;
+            if (dragData.ObjectGuids.Any(g => g == destinationGuid || project.GetNode(g) == null || ProjectTree.Ancestors(project, destinationGuid).Contains(g)))
+                return DragDropEffects.None;
+            return ((ObjectManager)SystemInstances.ObjectMgr).InterceptDragOver(_project.Handle, destinationGuid, data, DragDropEffects.Move);
+        }
+
+        /// <summary>Drops the data on the object: the dragged objects move below it, unless the drop interception refuses (None). True when they moved.</summary>
+        public bool Drop(IDataObject data, Guid destinationGuid)
+        {
+            if (DragEffect(data, destinationGuid) == DragDropEffects.None)
+                return false;
+            if (((ObjectManager)SystemInstances.ObjectMgr).InterceptDragDrop(_project.Handle, destinationGuid, data, DragDropEffects.Move) == DragDropEffects.None)
+                return false;
+            foreach (Guid objectGuid in DragDataOf(data).ObjectGuids)
+                ProjectTree.Move(_project.Handle, objectGuid, destinationGuid);
+            return true;
+        }
+
+        private static NavigatorDragData DragDataOf(IDataObject data)
+        {
+            byte[] bytes = data == null ? null : data.GetData("NavigatorDragData") as byte[];
+            if (bytes == null)
+                return null;
+            var reader = new ArchiveReader();
+            reader.Initialize(new System.IO.MemoryStream(bytes));
+            return reader.Load() as NavigatorDragData;
+        }
+
+        private TreeNode NodeAt(DragEventArgs e)
+        {
+            return _tree.GetNodeAt(_tree.PointToClient(new Point(e.X, e.Y)));
+        }
+        #endregion
 
         /// <summary>The user selected a node: the project's selection follows and SelectionChanged is raised.</summary>
         private void OnAfterSelect(object sender, TreeViewEventArgs e)

@@ -143,6 +143,8 @@ namespace _3S.CoDeSys.Host
         public event EventHandler<UnserializableDataErrorEventArgs> UnserializableDataError;
         public event EventHandler<UnknownDataWarningEventArgs> UnknownDataWarning;
         public event ObjectEventHandler ObjectAdded;
+        /// <summary>MoveObject moved an object (the navigator shows the new order).</summary>
+        public event ObjectEventHandler ObjectMoved;
         public event ObjectRemovedEventHandler ObjectRemoved;
         public event ProjectLoadFinishedEventHandler ProjectLoadFinished;
         public event ProjectClosingEventHandler ProjectClosing;
@@ -339,6 +341,7 @@ namespace _3S.CoDeSys.Host
             List<Guid> siblings = project.ChildrenOf(newParentObjectGuid);
             siblings.Insert(nIndex < 0 || nIndex > siblings.Count ? siblings.Count : nIndex, objectGuid);
             node.ParentObjectGuid = newParentObjectGuid;
+            ObjectMoved?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
         }
 
         private ObjectNode GetNode(int nProjectHandle, Guid objectGuid)
@@ -349,7 +352,7 @@ namespace _3S.CoDeSys.Host
             return node;
         }
 
-        private static void Insert(Project project, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex, List<ObjectNode> added)
+        internal static void Insert(Project project, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex, List<ObjectNode> added)
         {
             var node = new ObjectNode(project, objectGuid, parentObjectGuid, stName, obj);
             project.Nodes.Add(objectGuid, node);

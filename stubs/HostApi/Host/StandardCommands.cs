@@ -1,0 +1,312 @@
+// Stand-in for the host IDE: its standard commands on the project tree (Add Device, Cut, Copy, Paste,
+// Delete), the clipboard they share and the moves of a drag in the tree; not the IDE's code.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.CoDeSys.Core;
+using _3S.CoDeSys.Core.Commands;
+using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Core.Device;
+using _3S.CoDeSys.Core.Objects;
+
+namespace _3S.CoDeSys.Host
+{
+    public static class StandardCommands
+    {
+        /// <summary>The Edit menu's commands.</summary>
+        public static readonly Guid EditCategory = new Guid("{5C0E2A71-3B94-4D6F-8E15-A2F7C9D04B38}");
+        /// <summary>The object commands (the Project menu).</summary>
+        public static readonly Guid ObjectCategory = new Guid("{02ABB186-7154-49dd-9B61-6357AC0D60EE}");
+
+        /// <summary>The host's standard commands on the project tree, in menu order.</summary>
+        public static ICommand[] Create()
+        {
+            return new ICommand[] { new CutCommand(), new CopyCommand(), new PasteCommand(), new DeleteCommand(), new AddDeviceCommand() };
+        }
+    }
+
+    /// <summary>An object with its subtree as it was when it was copied (or taken for a move).</summary>
+    public class CopiedObject
+    {
+        public Guid ObjectGuid { get; private set; }
+        public string Name { get; private set; }
+        public IObject Object { get; private set; }
+        public List<CopiedObject> Children { get; } = new List<CopiedObject>();
+
+        /// <summary>The object and its subtree: copies of the objects (bCopy), else the stored objects themselves. An object that cannot be copied is left out with its subtree.</summary>
+        public static CopiedObject Of(Project project, Guid objectGuid, bool bCopy)
+        {
+            ObjectNode node = project.GetNode(objectGuid);
+            IObject obj = bCopy ? CopyOf(node.Object) : node.Object;
+            if (obj == null)
+                return null;
+            var copied = new CopiedObject { ObjectGuid = objectGuid, Name = node.Name, Object = obj };
+            copied.Children.AddRange(node.Children.Select(g => Of(project, g, bCopy)).Where(c => c != null));
+            return copied;
+        }
+
+        /// <summary>Adds a new copy of the object and its subtree under the parent; the Guid of the new object.</summary>
+        public Guid AddCopy(int nProjectHandle, Guid parentObjectGuid)
+        {
+            IObject obj = CopyOf(Object);
+            if (obj == null)
+                return Guid.Empty;
+            Guid objectGuid = SystemInstances.ObjectMgr.AddObject(nProjectHandle, parentObjectGuid, Guid.NewGuid(), obj, Name, -1);
+            foreach (CopiedObject child in Children)
+                child.AddCopy(nProjectHandle, objectGuid);
+            return objectGuid;
+        }
+
+        /// <summary>Adds the objects themselves again, with their Guids, under the parent (the end of a move).</summary>
+        public void AddAgain(int nProjectHandle, Guid parentObjectGuid)
+        {
+            SystemInstances.ObjectMgr.AddObject(nProjectHandle, parentObjectGuid, ObjectGuid, Object, Name, -1);
+            foreach (CopiedObject child in Children)
+                child.AddAgain(nProjectHandle, ObjectGuid);
+        }
+
+        private static IObject CopyOf(IObject obj)
+        {
+            ICloneable cloneable = obj as ICloneable;
+            return cloneable == null ? null : (IObject)cloneable.Clone();
+        }
+    }
+
+    public class PastedObject : IPastedObject
+    {
+        public PastedObject(Guid objectGuid) { ObjectGuid = objectGuid; }
+        public Guid ObjectGuid { get; }
+    }
+
+    /// <summary>What the user works on in the project tree: the primary project and its selection.</summary>
+    public static class ProjectTree
+    {
+        /// <summary>What Copy or Cut put on the clipboard last.</summary>
+        public static List<CopiedObject> Clipboard { get; } = new List<CopiedObject>();
+
+        public static Project Project { get { return SystemInstances.Engine.Projects.PrimaryProject as Project; } }
+
+        public static ObjectManager ObjectManager { get { return (ObjectManager)SystemInstances.ObjectMgr; } }
+
+        /// <summary>The selected objects without those below another selected one.</summary>
+        public static List<Guid> SelectedTopObjects()
+        {
+            Project project = Project;
+            if (project == null)
+                return new List<Guid>();
+            var selected = new HashSet<Guid>(project.SelectedSVNodes.Select(n => n.ObjectGuid).Where(g => project.GetNode(g) != null));
+            return selected.Where(g => !Ancestors(project, g).Any(selected.Contains)).ToList();
+        }
+
+        /// <summary>The single selected object, Guid.Empty (the root) when nothing is selected.</summary>
+        public static Guid SelectedParent(Project project)
+        {
+            return project.SelectedSVNodes.Length == 1 ? project.SelectedSVNodes[0].ObjectGuid : Guid.Empty;
+        }
+
+        public static IEnumerable<Guid> Ancestors(Project project, Guid objectGuid)
+        {
+            for (Guid g = project.GetNode(objectGuid).ParentObjectGuid; g != Guid.Empty; g = project.GetNode(g).ParentObjectGuid)
+                yield return g;
+        }
+
+        /// <summary>
+        /// A move in the tree: the object and its subtree are removed (ObjectRemoved, children
+        /// first) and added again with the same Guids under the new parent (ObjectAdded, parents
+        /// first).
+        /// </summary>
+        public static void Move(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid)
+        {
+            CopiedObject moved = CopiedObject.Of(ObjectManager.GetProject(nProjectHandle), objectGuid, false);
+            ObjectManager.RemoveObject(nProjectHandle, objectGuid);
+            moved.AddAgain(nProjectHandle, newParentObjectGuid);
+        }
+    }
+
+    /// <summary>A command on the project tree's selection; it takes no batch arguments unless it says so.</summary>
+    public abstract class ProjectTreeCommand : IStandardCommand
+    {
+        public virtual Guid Category { get { return StandardCommands.EditCategory; } }
+        public abstract string Name { get; }
+        public string Description { get { return Name; } }
+        public string ToolTipText { get { return Name; } }
+        public Icon SmallIcon { get { return null; } }
+        public Icon LargeIcon { get { return null; } }
+        public abstract bool Enabled { get; }
+        public abstract string[] BatchCommand { get; }
+        public bool IsVisible(bool bContextMenu) { return true; }
+        public abstract void ExecuteBatch(string[] arguments);
+        public void AddedToUI() { }
+        public void RemovedFromUI() { }
+        public virtual string[] CreateBatchArguments() { return new string[0]; }
+
+        protected static bool HasSelection { get { return ProjectTree.SelectedTopObjects().Count > 0; } }
+    }
+
+    /// <summary>Copy: the selected objects go to the clipboard, unless the copying interception leaves none.</summary>
+    [TypeGuid("{e76b8e0b-9247-41e7-93d5-80fe36af9449}")]
+    public class CopyCommand : ProjectTreeCommand
+    {
+        public override string Name { get { return "Copy"; } }
+        public override bool Enabled { get { return HasSelection; } }
+        public override string[] BatchCommand { get { return new[] { "edit", "copy" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            List<Guid> objects = ProjectTree.SelectedTopObjects();
+            if (objects.Count == 0 || !ProjectTree.ObjectManager.InterceptCopying(objects))
+                return;
+            ProjectTree.Clipboard.Clear();
+            ProjectTree.Clipboard.AddRange(objects.Select(g => CopiedObject.Of(ProjectTree.Project, g, true)).Where(c => c != null));
+        }
+    }
+
+    /// <summary>Cut: copied as by Copy, then removed (after the removing interception).</summary>
+    [TypeGuid("{586fb001-60ca-4dd1-a2f9-f9319ee13c95}")]
+    public class CutCommand : ProjectTreeCommand
+    {
+        public override string Name { get { return "Cut"; } }
+        public override bool Enabled { get { return HasSelection; } }
+        public override string[] BatchCommand { get { return new[] { "edit", "cut" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            List<Guid> objects = ProjectTree.SelectedTopObjects();
+            if (objects.Count == 0 || !ProjectTree.ObjectManager.InterceptCopying(objects))
+                return;
+            Project project = ProjectTree.Project;
+            ProjectTree.Clipboard.Clear();
+            ProjectTree.Clipboard.AddRange(objects.Select(g => CopiedObject.Of(project, g, true)).Where(c => c != null));
+            ProjectTree.ObjectManager.InterceptRemoving();
+            foreach (Guid objectGuid in objects)
+                ProjectTree.ObjectManager.RemoveObject(project.Handle, objectGuid);
+        }
+    }
+
+    /// <summary>Paste: new copies of the clipboard's objects under the selected object, those the pasting interception leaves.</summary>
+    [TypeGuid("{73a7678b-2707-44f6-963b-8a4b3c05a331}")]
+    public class PasteCommand : ProjectTreeCommand
+    {
+        public override string Name { get { return "Paste"; } }
+        public override bool Enabled { get { return ProjectTree.Project != null && ProjectTree.Clipboard.Count > 0 && ProjectTree.Project.SelectedSVNodes.Length <= 1; } }
+        public override string[] BatchCommand { get { return new[] { "edit", "paste" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            Project project = ProjectTree.Project;
+            if (project == null)
+                return;
+            var pasted = new ArrayList(ProjectTree.Clipboard.Select(c => new PastedObject(c.ObjectGuid)).ToList());
+            if (!ProjectTree.ObjectManager.InterceptPasting(pasted))
+                return;
+            Guid parent = ProjectTree.SelectedParent(project);
+            foreach (CopiedObject copied in ProjectTree.Clipboard.ToList())
+            {
+                if (pasted.Cast<IPastedObject>().Any(p => p.ObjectGuid == copied.ObjectGuid))
+                    copied.AddCopy(project.Handle, parent);
+            }
+        }
+    }
+
+    /// <summary>Delete: the selected objects are removed, after the removing interception.</summary>
+    [TypeGuid("{c5aaecf0-f55a-4864-871e-4584d1ccc9af}")]
+    public class DeleteCommand : ProjectTreeCommand
+    {
+        public override string Name { get { return "Delete"; } }
+        public override bool Enabled { get { return HasSelection; } }
+        public override string[] BatchCommand { get { return new[] { "edit", "delete" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            List<Guid> objects = ProjectTree.SelectedTopObjects();
+            if (objects.Count == 0)
+                return;
+            ProjectTree.ObjectManager.InterceptRemoving();
+            foreach (Guid objectGuid in objects)
+                ProjectTree.ObjectManager.RemoveObject(ProjectTree.Project.Handle, objectGuid);
+        }
+    }
+
+    /// <summary>
+    /// Add Device: a device from the repository under the selected object (at the root when
+    /// nothing is selected). With no arguments the user picks it in a dialog; the batch form takes
+    /// project handle, type, id, version and name (empty: the description's name).
+    /// </summary>
+    [TypeGuid("{b3ffc7be-394a-4e9c-8e85-2fe445849ef6}")]
+    public class AddDeviceCommand : ProjectTreeCommand
+    {
+        public override Guid Category { get { return StandardCommands.ObjectCategory; } }
+        public override string Name { get { return "Add Device..."; } }
+        public override bool Enabled { get { return ProjectTree.Project != null && ProjectTree.Project.SelectedSVNodes.Length <= 1; } }
+        public override string[] BatchCommand { get { return new[] { "device", "add" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            Project project;
+            IDeviceIdentification identification;
+            string name = null;
+            if (arguments.Length >= 5)
+            {
+                project = ProjectTree.ObjectManager.GetProject(int.Parse(arguments[0]));
+                identification = new DeviceIdentification(int.Parse(arguments[1]), arguments[2], arguments[3]);
+                if (arguments[4] != "")
+                    name = arguments[4];
+            }
+            else
+            {
+                project = ProjectTree.Project;
+                using (var dialog = new AddDeviceDialog())
+                {
+                    if (project == null || dialog.ShowDialog() != DialogResult.OK || dialog.Device == null)
+                        return;
+                    identification = dialog.Device;
+                }
+            }
+            if (ProjectTree.ObjectManager.AddDevice(project.Handle, ProjectTree.SelectedParent(project), identification, name, -1) == Guid.Empty)
+                SystemInstances.Engine.MessageService.Error("The device " + identification.Type + " " + identification.Id + " " + identification.Version + " is not installed.");
+        }
+    }
+
+    /// <summary>Add Device: the user picks a device of the device repository.</summary>
+    public class AddDeviceDialog : Form
+    {
+        private readonly ListView _list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
+
+        public AddDeviceDialog()
+        {
+            Text = "Add Device";
+            Size = new Size(750, 450);
+            StartPosition = FormStartPosition.CenterParent;
+            _list.Columns.Add("Name", 180);
+            _list.Columns.Add("Vendor", 140);
+            _list.Columns.Add("Type", 50);
+            _list.Columns.Add("Id", 160);
+            _list.Columns.Add("Version", 180);
+            _list.DoubleClick += (sender, e) => { DialogResult = DialogResult.OK; };
+            foreach (IDeviceDescription device in ComponentManager.Singleton.GetSystemInstance<IDeviceRepository2>().GetAllDevices())
+            {
+                IDeviceIdentification id = device.DeviceIdentification;
+                var item = new ListViewItem(new[] { device.DeviceInfo.Name, device.DeviceInfo.Vendor, id.Type.ToString(), id.Id, id.Version }) { Tag = id };
+                _list.Items.Add(item);
+            }
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+            buttons.Controls.Add(cancel);
+            buttons.Controls.Add(ok);
+            AcceptButton = ok;
+            CancelButton = cancel;
+            Controls.Add(_list);
+            Controls.Add(buttons);
+        }
+
+        /// <summary>The chosen device, null if none is selected.</summary>
+        public IDeviceIdentification Device
+        {
+            get { return _list.SelectedItems.Count == 0 ? null : (IDeviceIdentification)_list.SelectedItems[0].Tag; }
+        }
+    }
+}
