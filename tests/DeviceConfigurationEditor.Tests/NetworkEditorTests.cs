@@ -214,6 +214,7 @@ namespace DeviceConfigurationEditor.Tests
         {
             NetWorkConfigForm form = OpenEditor();
             NavigatorControl navigator = Navigator;
+            Frame.AddView(navigator);
             AddFromLibrary("PTR-RTU-IO16", 1);
             AddFromLibrary("OV-RTU-Meter", 1);
             AddFromLibrary("PTR-TCP-IO16", 1);

@@ -28,7 +28,6 @@ namespace DeviceConfigurationEditor.Tests
         public override void Dispose()
         {
             base.Dispose();
-            Console.WriteLine("LEFT " + string.Join(",", Frame.GetViews().Select(v => v.GetType().Name)) + " active " + Frame.ActiveView);
             Directory.Delete(_dir, true);
         }
 
@@ -135,6 +134,10 @@ namespace DeviceConfigurationEditor.Tests
             Assert.Equal(listedVersion, ((IDeviceObject)Root.Object).DeviceIdentification.Version);
             Assert.Equal(Find<EtherCatAccess>().ObjectGuid, EtherCatPort().frameGuid);
             Assert.True(Project.UndoManager.ClearCount > 0);
+
+            // A version of another basic version has no listed counterpart: the PLC stays as stored.
+            Reopen(path, "otherbasic", doc => ObjectNamed(doc, "PTR-2416T").Element("Device").SetAttributeValue("version", "3.5.16.0_1.0.0_P1"));
+            Assert.Equal("3.5.16.0_1.0.0_P1", ((IDeviceObject)Root.Object).DeviceIdentification.Version);
         }
 
         [Fact]
