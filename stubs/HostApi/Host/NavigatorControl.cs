@@ -67,7 +67,18 @@ namespace _3S.CoDeSys.Host
             };
             _tree.ContextMenuStrip = contextMenu;
             _tree.AllowDrop = true;
-            _tree.ItemDrag += (sender, e) => _tree.DoDragDrop(CreateDragData(new[] { (Guid)((TreeNode)e.Item).Tag }), DragDropEffects.Move);
+            // A drag starts once the mouse moved a little with the left button down on a node (the
+            // tree's own ItemDrag comes only once under Mono).
+            Point dragStart = Point.Empty;
+            _tree.MouseDown += (sender, e) => dragStart = e.Button == MouseButtons.Left && _tree.GetNodeAt(e.Location) != null ? e.Location : Point.Empty;
+            _tree.MouseMove += (sender, e) =>
+            {
+                if (dragStart.IsEmpty || e.Button != MouseButtons.Left || (Math.Abs(e.X - dragStart.X) < SystemInformation.DragSize.Width && Math.Abs(e.Y - dragStart.Y) < SystemInformation.DragSize.Height))
+                    return;
+                TreeNode dragged = _tree.GetNodeAt(dragStart);
+                dragStart = Point.Empty;
+                _tree.DoDragDrop(CreateDragData(new[] { (Guid)dragged.Tag }), DragDropEffects.Move);
+            };
             _tree.DragOver += (sender, e) => e.Effect = NodeAt(e) == null ? DragDropEffects.None : DragEffect(e.Data, (Guid)NodeAt(e).Tag);
             _tree.DragDrop += (sender, e) => { if (NodeAt(e) != null) Drop(e.Data, (Guid)NodeAt(e).Tag); };
             // The navigator is the active view once the user works in it (focus or a click while it has the focus).
