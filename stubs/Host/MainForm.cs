@@ -50,6 +50,7 @@ namespace _3S.CoDeSys.Host
             menu.Items.Add(build);
             menu.Items.Insert(1, CommandMenu("&Edit", StandardCommands.EditCategory));
             menu.Items.Insert(2, CommandMenu("&Project", StandardCommands.ObjectCategory));
+            menu.Items.Insert(2, CommandMenu("&View", StandardCommands.ViewCategory));
             var online = new ToolStripMenuItem("&Online");
             var login = online.DropDownItems.Add("&Login", null, (sender, e) => Login(true));
             var logout = online.DropDownItems.Add("Log&out", null, (sender, e) => Login(false));
@@ -166,7 +167,8 @@ namespace _3S.CoDeSys.Host
                     _projectPath = dialog.FileName;
                 }
             }
-            ProjectFile.Save(project.Handle, _projectPath);
+            // Through the command manager, so that a plug-in's customization of File Save runs it.
+            ((CommandManager)SystemInstances.Engine.CommandManager).ExecuteCommand(new Guid("{0e1415d3-e28c-46ec-93b1-10a1d470f9df}"), new[] { _projectPath });
         }
 
         /// <summary>A menu of the command manager's commands of the category, filled each time it opens.</summary>

@@ -28,6 +28,7 @@ namespace DeviceConfigurationEditor.Override
             {
                 if (ConfigRefNodeSelected()) return;
             }
+            originalCommand.ExecuteBatch(arguments);
         }
 
         public override bool GetEnabled(ICommand originalCommand)

@@ -130,13 +130,10 @@ namespace DeviceConfigurationEditor.OverrideCommand
                     IDeviceObject curDevObj = SystemInstances.ObjectMgr.GetObjectToRead(handle, childnode.NodeGuid).Object as IDeviceObject;
                     if (curDevObj.DeviceIdentification.Type == 65)
                     {
-                        // callBack is the field, not the cb argument, so this line needs a
-                        // progress bar to have been started.
-                        callBack.TaskProgress(string.Format("{0}", curDevObj.MetaObject.Name));
-
                         CommonClass.Add402Axis(curDevObj.DeviceIdentification.Id, curDevObj);
 
-                        callBack.TaskProgress(string.Format("{0}", curDevObj.MetaObject.Name));
+                        if (cb != null)
+                            cb.TaskProgress(string.Format("{0}", curDevObj.MetaObject.Name));
                     }
                 }
                 AddNodeAxis(childnode,cb);

@@ -601,7 +601,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 {
                     return false;
                 }
-                strMsg = DeviceConfigurationEditor.Util.Res.TheDeviceManufacturerIsDifferentAndCannotUpdateTheDevice;
+                strMsg = DeviceConfigurationEditor.Util.Res.TheDeviceIDIsDifferentAndCannotBeUpdated;
                 return true;
             }
             return false;

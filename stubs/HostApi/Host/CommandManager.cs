@@ -42,6 +42,7 @@ namespace _3S.CoDeSys.Host
         /// <summary>The command with this Guid, null if there is none.</summary>
         public ICommand GetCommand(Guid commandGuid)
         {
+            Customizations();
             ICommand command;
             return _commands.TryGetValue(commandGuid, out command) ? command : null;
         }
@@ -49,28 +50,47 @@ namespace _3S.CoDeSys.Host
         /// <summary>The Guids of the commands of the category, in their order.</summary>
         public Guid[] GetCommands(Guid category)
         {
+            Customizations();
             return _order.Where(g => _commands[g].Category == category).ToArray();
         }
 
         public string GetName(Guid commandGuid)
         {
-            return GetCommand(commandGuid).Name;
+            ICustomizedStandardCommand customization = CustomizationOf(commandGuid);
+            return customization != null ? customization.GetName(GetCommand(commandGuid)) : GetCommand(commandGuid).Name;
         }
 
         public bool GetEnabled(Guid commandGuid)
         {
-            return GetCommand(commandGuid).Enabled;
+            ICustomizedStandardCommand customization = CustomizationOf(commandGuid);
+            return customization != null ? customization.GetEnabled(GetCommand(commandGuid)) : GetCommand(commandGuid).Enabled;
         }
 
         public bool IsVisible(Guid commandGuid, bool bContextMenu)
         {
-            return GetCommand(commandGuid).IsVisible(bContextMenu);
+            ICustomizedStandardCommand customization = CustomizationOf(commandGuid);
+            return customization != null ? customization.IsVisible(bContextMenu, GetCommand(commandGuid)) : GetCommand(commandGuid).IsVisible(bContextMenu);
+        }
+
+        /// <summary>The command whose BatchCommand words are these (compared without case), Guid.Empty if none.</summary>
+        public Guid FindBatchCommand(string[] words)
+        {
+            Customizations();
+            return _order.FirstOrDefault(g =>
+            {
+                ICustomizedStandardCommand customization = CustomizationOf(g);
+                string[] batch = customization != null ? customization.GetBatchCommand(_commands[g]) : _commands[g].BatchCommand;
+                return batch != null && batch.Length > 0 && batch.SequenceEqual(words, StringComparer.OrdinalIgnoreCase);
+            });
         }
 
         /// <summary>The arguments a click on the command's menu item runs it with.</summary>
         public string[] CreateBatchArguments(Guid commandGuid, bool bContextMenu)
         {
             IStandardCommand command = GetCommand(commandGuid) as IStandardCommand;
+            ICustomizedStandardCommand customization = CustomizationOf(commandGuid);
+            if (command != null && customization != null)
+                return customization.CreateBatchArguments(bContextMenu, command);
             return command == null ? new string[0] : command.CreateBatchArguments();
         }
 
@@ -83,7 +103,7 @@ namespace _3S.CoDeSys.Host
             ICommand command = GetCommand(commandGuid);
             if (command == null)
                 throw new ArgumentException("The host has no command " + commandGuid.ToString("B") + ".", nameof(commandGuid));
-            ICustomizedStandardCommand customization = Customizations().FirstOrDefault(c => c.OriginalCommandGuid == commandGuid);
+            ICustomizedStandardCommand customization = CustomizationOf(commandGuid);
             if (customization != null)
                 customization.ExecuteBatch(arguments, command);
             else
@@ -118,16 +138,26 @@ namespace _3S.CoDeSys.Host
             }
         }
 
-        /// <summary>The plug-ins' customizations of standard commands, created once.</summary>
+        private ICustomizedStandardCommand CustomizationOf(Guid commandGuid)
+        {
+            return Customizations().FirstOrDefault(c => c.OriginalCommandGuid == commandGuid);
+        }
+
+        /// <summary>
+        /// The plug-ins' customizations of standard commands, created once the plug-ins are loaded;
+        /// the plug-ins' own standard commands (classes with a TypeGuid) are added with them.
+        /// </summary>
         private List<ICustomizedStandardCommand> Customizations()
         {
-            if (_customizations == null)
+            if (_customizations == null && HostSetup.PlugIns.Count > 0)
             {
-                _customizations = HostSetup.PlugIns.SelectMany(a => a.GetTypes())
-                    .Where(t => !t.IsAbstract && typeof(ICustomizedStandardCommand).IsAssignableFrom(t))
+                Type[] types = HostSetup.PlugIns.SelectMany(a => a.GetTypes()).Where(t => !t.IsAbstract && t.IsDefined(typeof(TypeGuidAttribute), false)).ToArray();
+                _customizations = types.Where(t => typeof(ICustomizedStandardCommand).IsAssignableFrom(t))
                     .Select(t => (ICustomizedStandardCommand)Activator.CreateInstance(t, true)).ToList();
+                foreach (Type type in types.Where(t => typeof(IStandardCommand).IsAssignableFrom(t)))
+                    AddCommand((ICommand)Activator.CreateInstance(type, true));
             }
-            return _customizations;
+            return _customizations ?? new List<ICustomizedStandardCommand>();
         }
     }
 }

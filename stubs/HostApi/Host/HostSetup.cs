@@ -56,6 +56,7 @@ namespace _3S.CoDeSys.Host
             Project project = objectManager.CreateProject(name);
             objectManager.RaiseProjectLoadEvents(project.Handle);
             objectManager.AddDevice(project.Handle, Guid.Empty, plc, repository.GetDevice(plc).DeviceInfo.Name, -1);
+            objectManager.GetUndoManager(project.Handle).Clear();
             return project;
         }
     }

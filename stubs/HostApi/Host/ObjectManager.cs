@@ -12,15 +12,55 @@ using _3S.CoDeSys.Core.UndoManager;
 
 namespace _3S.CoDeSys.Host
 {
-    /// <summary>The undo history of a project; nothing is recorded, Clear is counted.</summary>
+    /// <summary>
+    /// The undo history of a project: the object manager records each add, removal and modification;
+    /// those made inside another one's events (the plug-ins' handlers) belong to its step. A step is
+    /// undone last change first and redone in its order.
+    /// </summary>
     public class UndoManager : IUndoManager
     {
+        private readonly Stack<List<Action[]>> _undo = new Stack<List<Action[]>>(), _redo = new Stack<List<Action[]>>();
+
         /// <summary>How often Clear was called.</summary>
         public int ClearCount { get; private set; }
+
+        public bool CanUndo { get { return _undo.Count > 0; } }
+        public bool CanRedo { get { return _redo.Count > 0; } }
+        internal bool Replaying { get; private set; }
 
         public void Clear()
         {
             ClearCount++;
+            _undo.Clear();
+            _redo.Clear();
+        }
+
+        internal void Record(Action undo, Action redo, bool bNested)
+        {
+            if (Replaying)
+                return;
+            if (!bNested || _undo.Count == 0)
+                _undo.Push(new List<Action[]>());
+            _undo.Peek().Add(new[] { undo, redo });
+            _redo.Clear();
+        }
+
+        public void Undo() { Replay(_undo, _redo, 0); }
+        public void Redo() { Replay(_redo, _undo, 1); }
+
+        private void Replay(Stack<List<Action[]>> from, Stack<List<Action[]>> to, int index)
+        {
+            if (from.Count == 0)
+                return;
+            List<Action[]> step = from.Pop();
+            Replaying = true;
+            try
+            {
+                foreach (Action[] change in index == 0 ? Enumerable.Reverse(step) : step)
+                    change[index]();
+            }
+            finally { Replaying = false; }
+            to.Push(step);
         }
     }
 
@@ -267,9 +307,10 @@ namespace _3S.CoDeSys.Host
         public void SetObject(IMetaObject metaObject, bool bCommit = true, object editor = null)
         {
             ObjectNode node = GetNode(metaObject.ProjectHandle, metaObject.ObjectGuid);
-            IObject obj = metaObject.Object;
+            IObject obj = metaObject.Object, old = node.Object;
             node.Object = obj;
             obj.MetaObject = new MetaObject(node, obj, false);
+            RecordChange(node.Project, () => SetObject(new MetaObject(node, old, true)), () => SetObject(new MetaObject(node, obj, true)));
         }
 
         /// <summary>
@@ -291,8 +332,15 @@ namespace _3S.CoDeSys.Host
                 throw new ArgumentException("The parent object " + parentObjectGuid + " does not exist.", nameof(parentObjectGuid));
             var added = new List<ObjectNode>();
             Insert(project, parentObjectGuid, objectGuid, obj, stName, nIndex, added);
-            foreach (ObjectNode node in added)
-                ObjectAdded?.Invoke(this, new ObjectEventArgs(nProjectHandle, node.ObjectGuid));
+            CopiedObject again = null;
+            RecordChange(project, () => { again = CopiedObject.Of(project, objectGuid, false); RemoveObject(nProjectHandle, objectGuid); }, () => again.AddAgain(nProjectHandle, parentObjectGuid));
+            _changing++;
+            try
+            {
+                foreach (ObjectNode node in added)
+                    ObjectAdded?.Invoke(this, new ObjectEventArgs(nProjectHandle, node.ObjectGuid));
+            }
+            finally { _changing--; }
             return objectGuid;
         }
 
@@ -322,7 +370,20 @@ namespace _3S.CoDeSys.Host
         public void RemoveObject(int nProjectHandle, Guid objectGuid)
         {
             Project project = GetProject(nProjectHandle);
-            Remove(project, GetNode(nProjectHandle, objectGuid));
+            ObjectNode removed = GetNode(nProjectHandle, objectGuid);
+            CopiedObject again = CopiedObject.Of(project, objectGuid, false);
+            RecordChange(project, () => again.AddAgain(nProjectHandle, removed.ParentObjectGuid), () => RemoveObject(nProjectHandle, objectGuid));
+            _changing++;
+            try { Remove(project, removed); }
+            finally { _changing--; }
+        }
+
+        /// <summary>Changes made inside another change's events (_changing) belong to its undo step.</summary>
+        private int _changing;
+
+        private void RecordChange(Project project, Action undo, Action redo)
+        {
+            project.UndoManager.Record(undo, redo, _changing > 0);
         }
 
         /// <summary>Moves the object under the new parent (Guid.Empty: the root) so that it has the index there (-1: last).</summary>

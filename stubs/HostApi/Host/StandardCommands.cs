@@ -1,5 +1,6 @@
-// Stand-in for the host IDE: its standard commands on the project tree (Add Device, Cut, Copy, Paste,
-// Delete), the clipboard they share and the moves of a drag in the tree; not the IDE's code.
+// Stand-in for the host IDE: its standard commands on the project tree (Add and Insert Device, Cut, Copy,
+// Paste, Delete, Edit object with, Undo, Redo, Scan for devices, the add-axis commands) and File Save,
+// the clipboard they share and the moves of a drag in the tree; not the IDE's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,10 +22,17 @@ namespace _3S.CoDeSys.Host
         /// <summary>The object commands (the Project menu).</summary>
         public static readonly Guid ObjectCategory = new Guid("{02ABB186-7154-49dd-9B61-6357AC0D60EE}");
 
-        /// <summary>The host's standard commands on the project tree, in menu order.</summary>
+        /// <summary>The File menu's commands.</summary>
+        public static readonly Guid FileCategory = new Guid("{8D3B6A20-51C4-4E0F-9B72-3F0A6C1E5D94}");
+        /// <summary>The View menu's commands.</summary>
+        public static readonly Guid ViewCategory = new Guid("{7550cc92-8a35-4635-a6a8-7b1882215928}");
+
+        /// <summary>The host's standard commands, in menu order.</summary>
         public static ICommand[] Create()
         {
-            return new ICommand[] { new CutCommand(), new CopyCommand(), new PasteCommand(), new DeleteCommand(), new AddDeviceCommand() };
+            return new ICommand[] { new UndoCommand(), new RedoCommand(), new CutCommand(), new CopyCommand(), new PasteCommand(), new DeleteCommand(),
+                new AddDeviceCommand(), new InsertDeviceCommand(), new EditObjectWithCommand(), new ScanDevicesCommand(), new AddSoftMotionAxisCommand(), new AddSoftMotionLightAxisCommand(),
+                new FileSaveCommand() };
         }
     }
 
@@ -246,28 +254,182 @@ namespace _3S.CoDeSys.Host
         public override void ExecuteBatch(string[] arguments)
         {
             Project project;
-            IDeviceIdentification identification;
-            string name = null;
+            string name;
+            IDeviceIdentification identification = Choose(arguments, out project, out name);
+            if (identification == null)
+                return;
+            Add(project, ProjectTree.SelectedParent(project), identification, name, -1);
+        }
+
+        /// <summary>Adds the device; an error message when it is not installed.</summary>
+        public static void Add(Project project, Guid parent, IDeviceIdentification identification, string name, int nIndex)
+        {
+            if (ProjectTree.ObjectManager.AddDevice(project.Handle, parent, identification, name, nIndex) == Guid.Empty)
+                SystemInstances.Engine.MessageService.Error("The device " + identification.Type + " " + identification.Id + " " + identification.Version + " is not installed.");
+        }
+
+        /// <summary>The device of the batch arguments (handle, type, id, version, name) or the one the user picks; null: none.</summary>
+        public static IDeviceIdentification Choose(string[] arguments, out Project project, out string name)
+        {
+            name = null;
             if (arguments.Length >= 5)
             {
                 project = ProjectTree.ObjectManager.GetProject(int.Parse(arguments[0]));
-                identification = new DeviceIdentification(int.Parse(arguments[1]), arguments[2], arguments[3]);
                 if (arguments[4] != "")
                     name = arguments[4];
+                return new DeviceIdentification(int.Parse(arguments[1]), arguments[2], arguments[3]);
             }
-            else
-            {
-                project = ProjectTree.Project;
-                using (var dialog = new AddDeviceDialog())
-                {
-                    if (project == null || dialog.ShowDialog() != DialogResult.OK || dialog.Device == null)
-                        return;
-                    identification = dialog.Device;
-                }
-            }
-            if (ProjectTree.ObjectManager.AddDevice(project.Handle, ProjectTree.SelectedParent(project), identification, name, -1) == Guid.Empty)
-                SystemInstances.Engine.MessageService.Error("The device " + identification.Type + " " + identification.Id + " " + identification.Version + " is not installed.");
+            project = ProjectTree.Project;
+            using (var dialog = new AddDeviceDialog())
+                return project == null || dialog.ShowDialog() != DialogResult.OK ? null : dialog.Device;
         }
+    }
+
+    /// <summary>Insert Device: a device put before the selected object, under its parent; arguments as Add Device.</summary>
+    [TypeGuid("{99c26731-71f6-42cd-8184-434991a5bbc2}")]
+    public class InsertDeviceCommand : ProjectTreeCommand
+    {
+        public override Guid Category { get { return StandardCommands.ObjectCategory; } }
+        public override string Name { get { return "Insert Device..."; } }
+        public override bool Enabled { get { return ProjectTree.Project != null && ProjectTree.Project.SelectedSVNodes.Length == 1; } }
+        public override string[] BatchCommand { get { return new[] { "device", "insert" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            Project project;
+            string name;
+            IDeviceIdentification identification = AddDeviceCommand.Choose(arguments, out project, out name);
+            if (identification == null || project.SelectedSVNodes.Length != 1)
+                return;
+            ObjectNode selected = project.GetNode(project.SelectedSVNodes[0].ObjectGuid);
+            AddDeviceCommand.Add(project, selected.ParentObjectGuid, identification, name, selected.Index);
+        }
+    }
+
+    /// <summary>Edit Object With: opens the editor of the selected object (batch: project handle, object Guid).</summary>
+    [TypeGuid("{27d7527d-cfe3-485a-83b4-fa64b7b7a29e}")]
+    public class EditObjectWithCommand : ProjectTreeCommand
+    {
+        public override Guid Category { get { return StandardCommands.ObjectCategory; } }
+        public override string Name { get { return "Edit Object With..."; } }
+        public override bool Enabled { get { return ProjectTree.Project != null && ProjectTree.Project.SelectedSVNodes.Length == 1; } }
+        public override string[] BatchCommand { get { return new[] { "object", "edit" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            Project project = ProjectTree.Project;
+            if (arguments.Length >= 2)
+                SystemInstances.Engine.Frame.OpenEditorView(int.Parse(arguments[0]), new Guid(arguments[1]));
+            else if (project != null && project.SelectedSVNodes.Length == 1)
+                SystemInstances.Engine.Frame.OpenEditorView(project.Handle, project.SelectedSVNodes[0].ObjectGuid);
+        }
+    }
+
+    /// <summary>Undo: the last recorded change of the primary project is taken back.</summary>
+    [TypeGuid("{9eccaf22-3293-4165-943e-88c2c40b4a58}")]
+    public class UndoCommand : ProjectTreeCommand
+    {
+        public override string Name { get { return "Undo"; } }
+        public override bool Enabled { get { return ProjectTree.Project != null && ProjectTree.Project.UndoManager.CanUndo; } }
+        public override string[] BatchCommand { get { return new[] { "edit", "undo" }; } }
+        public override void ExecuteBatch(string[] arguments) { ProjectTree.Project?.UndoManager.Undo(); }
+    }
+
+    /// <summary>Redo: the last undone change is made again.</summary>
+    [TypeGuid("{871b29a1-9e9f-47f9-a5ce-d56c40976743}")]
+    public class RedoCommand : ProjectTreeCommand
+    {
+        public override string Name { get { return "Redo"; } }
+        public override bool Enabled { get { return ProjectTree.Project != null && ProjectTree.Project.UndoManager.CanRedo; } }
+        public override string[] BatchCommand { get { return new[] { "edit", "redo" }; } }
+        public override void ExecuteBatch(string[] arguments) { ProjectTree.Project?.UndoManager.Redo(); }
+    }
+
+    /// <summary>File Save: the primary project is written to the file given (batch: path), else to the file it was saved to last.</summary>
+    [TypeGuid("{0e1415d3-e28c-46ec-93b1-10a1d470f9df}")]
+    public class FileSaveCommand : ProjectTreeCommand
+    {
+        /// <summary>The file the project was saved to last.</summary>
+        public static string ProjectPath { get; set; }
+
+        public override Guid Category { get { return StandardCommands.FileCategory; } }
+        public override string Name { get { return "Save project"; } }
+        public override bool Enabled { get { return ProjectTree.Project != null; } }
+        public override string[] BatchCommand { get { return new[] { "file", "save" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            if (arguments.Length > 0)
+                ProjectPath = arguments[0];
+            if (ProjectTree.Project == null || ProjectPath == null)
+                throw new ArgumentException("File save takes the path of the project file.", nameof(arguments));
+            ProjectFile.Save(ProjectTree.Project.Handle, ProjectPath);
+        }
+    }
+
+    /// <summary>
+    /// Scan For Devices on the selected EtherCAT master: the slaves on the simulated bus
+    /// (SimulatedEtherCatBus.xml in the program's folder) that the master does not hold yet are
+    /// added under it, in bus order.
+    /// </summary>
+    [TypeGuid("{73b2ca6f-8b4e-45cb-9533-eaa108aaf7f7}")]
+    public class ScanDevicesCommand : ProjectTreeCommand
+    {
+        public override Guid Category { get { return StandardCommands.ObjectCategory; } }
+        public override string Name { get { return "Scan For Devices..."; } }
+        public override bool Enabled { get { return SelectedMaster() != null; } }
+        public override string[] BatchCommand { get { return new[] { "device", "scan" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            ObjectNode master = SelectedMaster();
+            if (master == null)
+                return;
+            List<IDeviceIdentification> present = master.Children.Select(g => (master.Project.GetNode(g).Object as DeviceObject)?.DeviceIdentification).Where(i => i != null).ToList();
+            var bus = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SimulatedEtherCatBus.xml"));
+            foreach (System.Xml.Linq.XElement slave in bus.Root.Elements("Slave"))
+            {
+                var identification = new DeviceIdentification((int)slave.Attribute("type"), (string)slave.Attribute("id"), (string)slave.Attribute("version"));
+                IDeviceIdentification found = present.FirstOrDefault(i => i.Type == identification.Type && i.Id == identification.Id);
+                if (found != null)
+                    present.Remove(found);
+                else
+                    AddDeviceCommand.Add(master.Project, master.ObjectGuid, identification, null, -1);
+            }
+        }
+
+        private static ObjectNode SelectedMaster()
+        {
+            Project project = ProjectTree.Project;
+            ObjectNode node = project == null || project.SelectedSVNodes.Length != 1 ? null : project.GetNode(project.SelectedSVNodes[0].ObjectGuid);
+            DeviceObject device = node?.Object as DeviceObject;
+            return device != null && device.DeviceIdentification.Type == 64 ? node : null;
+        }
+    }
+
+    /// <summary>Add SoftMotion axis: a DS402 axis (type 1027) under the selected drive or axis pool.</summary>
+    [TypeGuid("{A9B7850C-B309-4931-838A-BB8C928A2528}")]
+    public class AddSoftMotionAxisCommand : ProjectTreeCommand
+    {
+        public override Guid Category { get { return StandardCommands.ObjectCategory; } }
+        public override string Name { get { return "Add SoftMotion Axis"; } }
+        public override bool Enabled { get { return ProjectTree.Project != null && ProjectTree.Project.SelectedSVNodes.Length == 1; } }
+        public override string[] BatchCommand { get { return new[] { "softmotion", "addaxis" }; } }
+
+        public override void ExecuteBatch(string[] arguments)
+        {
+            Project project = ProjectTree.Project;
+            if (project != null && project.SelectedSVNodes.Length == 1)
+                AddDeviceCommand.Add(project, project.SelectedSVNodes[0].ObjectGuid, new DeviceIdentification(1027, "0000 0001", "3.5.17.0"), null, -1);
+        }
+    }
+
+    /// <summary>Add SoftMotion Light axis: the same for the light variant.</summary>
+    [TypeGuid("{6BACCA9E-B0E1-4D69-934E-6AB2767471FA}")]
+    public class AddSoftMotionLightAxisCommand : AddSoftMotionAxisCommand
+    {
+        public override string Name { get { return "Add SoftMotion Light Axis"; } }
+        public override string[] BatchCommand { get { return new[] { "softmotionlight", "addaxis" }; } }
     }
 
     /// <summary>Add Device: the user picks a device of the device repository.</summary>
