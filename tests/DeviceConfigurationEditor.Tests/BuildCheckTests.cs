@@ -16,8 +16,6 @@ namespace DeviceConfigurationEditor.Tests
     /// <summary>Issue 9: after a build the plug-in checks the configuration and posts its errors.</summary>
     public class BuildCheckTests : HostTest
     {
-        private static NavigatorControl _navigator;
-
         /// <summary>
         /// A project of the maker's PLC whose network configuration has the PLC's ports (as the network
         /// editor sets them up when it opens), with the device tree as the active view: the plug-in then
@@ -28,7 +26,7 @@ namespace DeviceConfigurationEditor.Tests
             NewProject();
             Modify<NetworkConfigAccess>(network => CommonClass.InitNetworkConfigAccess(
                 CommonClass.DeviceManager.ThisPLCDeviceInfo(), network, (LoaclBusAccess)Find<LoaclBusAccess>().Object));
-            Frame.ActiveView = _navigator ?? (_navigator = new NavigatorControl());
+            Frame.ActiveView = Navigator;
         }
 
         /// <summary>Adds the installed device through the plug-in (name from its description; comPort for port devices).</summary>

@@ -46,7 +46,7 @@ namespace DeviceConfigurationEditor.Tests
             NewProject();
             var network = (NetWorkConfigForm)Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
             network.AddSlaveDev(InterfaceType.IT_ETHERCAT, 1, 65, "100000_10F4093000010000", "1.0.0.0", "LC3-AP-EC", "coupler");
-            Frame.ActiveView = new NavigatorControl();
+            Frame.ActiveView = Navigator;
             Guid holder = AddDevice(Root.ObjectGuid, 40102, "1057 0102", "1.0.0.0");
             AddDevice(holder, 40203, "1003", "1.0.0.0");
             string path = Path.Combine(_dir, "configured.xml");
@@ -61,7 +61,7 @@ namespace DeviceConfigurationEditor.Tests
             edit?.Invoke(doc);
             string edited = Path.Combine(_dir, name + ".xml");
             doc.Save(edited);
-            foreach (var view in Frame.GetViews())
+            foreach (var view in Frame.GetViews().Where(v => v != Navigator))
                 Frame.CloseView(view);
             Objects.CloseProject(Project.Handle);
             Project = ProjectFile.Open(edited);
