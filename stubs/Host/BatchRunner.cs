@@ -29,11 +29,11 @@ namespace _3S.CoDeSys.Host
                 switch (words[0].ToLowerInvariant())
                 {
                     case "newproject":
-                        CloseProject();
+                        HostSetup.CloseProject();
                         HostSetup.NewProject("Untitled", new DeviceIdentification(int.Parse(words[1]), words[2], words[3]));
                         continue;
                     case "open":
-                        CloseProject();
+                        HostSetup.CloseProject();
                         ProjectFile.Open(words[1]);
                         continue;
                     case "save":
@@ -65,13 +65,6 @@ namespace _3S.CoDeSys.Host
             if (word.StartsWith("@") && project != null)
                 return project.AllNodes().First(n => n.Name == word.Substring(1)).ObjectGuid.ToString();
             return word;
-        }
-
-        private static void CloseProject()
-        {
-            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
-            if (project != null)
-                ((ObjectManager)SystemInstances.ObjectMgr).CloseProject(project.Handle);
         }
 
         private static void PrintMessages()

@@ -105,19 +105,13 @@ namespace _3S.CoDeSys.Host
         private void NewProject()
         {
             IDeviceIdentification plc;
-            using (var dialog = new NewProjectDialog())
+            using (var dialog = new DeviceDialog("New project", true))
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK || dialog.Device == null)
                     return;
                 plc = dialog.Device;
             }
-            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
-            if (project != null)
-            {
-                foreach (IView view in _frame.GetViews().Where(v => v != _navigator))
-                    _frame.CloseView(view);
-                ((ObjectManager)SystemInstances.ObjectMgr).CloseProject(project.Handle);
-            }
+            HostSetup.CloseProject();
             HostSetup.NewProject("Untitled", plc);
             _projectPath = null;
         }
@@ -136,13 +130,7 @@ namespace _3S.CoDeSys.Host
                     return;
                 path = dialog.FileName;
             }
-            IProject project = SystemInstances.Engine.Projects.PrimaryProject;
-            if (project != null)
-            {
-                foreach (IView view in _frame.GetViews().Where(v => v != _navigator))
-                    _frame.CloseView(view);
-                ((ObjectManager)SystemInstances.ObjectMgr).CloseProject(project.Handle);
-            }
+            HostSetup.CloseProject();
             // What the load reports through the message service (the IDE shows it in a message box) is shown once the project is open.
             List<string> shown = ((MessageService)SystemInstances.Engine.MessageService).Shown;
             int before = shown.Count;
@@ -386,60 +374,5 @@ namespace _3S.CoDeSys.Host
             _navigator.SelectedSVNodes = new[] { view.GetNode(message.ObjectGuid) };
         }
         #endregion
-    }
-
-    /// <summary>File ▸ New project: the user picks the project's PLC from the device repository.</summary>
-    public class NewProjectDialog : Form
-    {
-        private readonly CheckBox _plcsOnly = new CheckBox { Text = "PLCs only (type 4096)", Checked = true, Dock = DockStyle.Top };
-        private readonly ListView _list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
-
-        public NewProjectDialog()
-        {
-            Text = "New project";
-            Size = new Size(750, 400);
-            StartPosition = FormStartPosition.CenterParent;
-            _list.Columns.Add("Name", 180);
-            _list.Columns.Add("Vendor", 140);
-            _list.Columns.Add("Type", 50);
-            _list.Columns.Add("Id", 160);
-            _list.Columns.Add("Version", 180);
-            _list.DoubleClick += (sender, e) => { DialogResult = DialogResult.OK; };
-            _plcsOnly.CheckedChanged += (sender, e) => FillDevices();
-
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.Add(_list);
-            Controls.Add(_plcsOnly);
-            Controls.Add(buttons);
-            FillDevices();
-        }
-
-        /// <summary>The chosen device, null if none is selected.</summary>
-        public IDeviceIdentification Device
-        {
-            get { return _list.SelectedItems.Count == 0 ? null : (IDeviceIdentification)_list.SelectedItems[0].Tag; }
-        }
-
-        private void FillDevices()
-        {
-            _list.Items.Clear();
-            foreach (IDeviceDescription device in ComponentManager.Singleton.GetSystemInstance<IDeviceRepository2>().GetAllDevices())
-            {
-                IDeviceIdentification id = device.DeviceIdentification;
-                if (_plcsOnly.Checked && id.Type != 4096)
-                    continue;
-                var item = new ListViewItem(new[] { device.DeviceInfo.Name, device.DeviceInfo.Vendor, id.Type.ToString(), id.Id, id.Version });
-                item.Tag = id;
-                _list.Items.Add(item);
-            }
-            if (_list.Items.Count > 0)
-                _list.Items[0].Selected = true;
-        }
     }
 }

@@ -59,6 +59,18 @@ namespace _3S.CoDeSys.Host
             objectManager.GetUndoManager(project.Handle).Clear();
             return project;
         }
+
+        /// <summary>The open project's views (not the project tree) and then the project are closed.</summary>
+        public static void CloseProject()
+        {
+            IProject project = _3S.CoDeSys.Core.SystemInstances.Engine.Projects.PrimaryProject;
+            if (project == null)
+                return;
+            var frame = (Frame)_3S.CoDeSys.Core.SystemInstances.Engine.Frame;
+            foreach (var view in frame.GetViews().Where(v => !(v is NavigatorControl)))
+                frame.CloseView(view);
+            ((ObjectManager)_3S.CoDeSys.Core.SystemInstances.ObjectMgr).CloseProject(project.Handle);
+        }
     }
 
     /// <summary>The host's commands that the main window and batch runs call.</summary>

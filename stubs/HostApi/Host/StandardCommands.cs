@@ -280,7 +280,7 @@ namespace _3S.CoDeSys.Host
                 return new DeviceIdentification(int.Parse(arguments[1]), arguments[2], arguments[3]);
             }
             project = ProjectTree.Project;
-            using (var dialog = new AddDeviceDialog())
+            using (var dialog = new DeviceDialog("Add Device", false))
                 return project == null || dialog.ShowDialog() != DialogResult.OK ? null : dialog.Device;
         }
     }
@@ -432,14 +432,20 @@ namespace _3S.CoDeSys.Host
         public override string[] BatchCommand { get { return new[] { "softmotionlight", "addaxis" }; } }
     }
 
-    /// <summary>Add Device: the user picks a device of the device repository.</summary>
-    public class AddDeviceDialog : Form
+    /// <summary>
+    /// The user picks a device of the device repository (Add Device, and File ▸ New project with the
+    /// list narrowed to the PLCs).
+    /// </summary>
+    public class DeviceDialog : Form
     {
+        private readonly CheckBox _plcsOnly = new CheckBox { Text = "PLCs only (type 4096)", Checked = true, Dock = DockStyle.Top };
         private readonly ListView _list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
+        private readonly bool _offerPlcFilter;
 
-        public AddDeviceDialog()
+        public DeviceDialog(string caption, bool offerPlcFilter)
         {
-            Text = "Add Device";
+            Text = caption;
+            _offerPlcFilter = offerPlcFilter;
             Size = new Size(750, 450);
             StartPosition = FormStartPosition.CenterParent;
             _list.Columns.Add("Name", 180);
@@ -448,12 +454,7 @@ namespace _3S.CoDeSys.Host
             _list.Columns.Add("Id", 160);
             _list.Columns.Add("Version", 180);
             _list.DoubleClick += (sender, e) => { DialogResult = DialogResult.OK; };
-            foreach (IDeviceDescription device in ComponentManager.Singleton.GetSystemInstance<IDeviceRepository2>().GetAllDevices())
-            {
-                IDeviceIdentification id = device.DeviceIdentification;
-                var item = new ListViewItem(new[] { device.DeviceInfo.Name, device.DeviceInfo.Vendor, id.Type.ToString(), id.Id, id.Version }) { Tag = id };
-                _list.Items.Add(item);
-            }
+            _plcsOnly.CheckedChanged += (sender, e) => FillDevices();
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
@@ -462,13 +463,31 @@ namespace _3S.CoDeSys.Host
             AcceptButton = ok;
             CancelButton = cancel;
             Controls.Add(_list);
+            if (offerPlcFilter)
+                Controls.Add(_plcsOnly);
             Controls.Add(buttons);
+            FillDevices();
         }
 
         /// <summary>The chosen device, null if none is selected.</summary>
         public IDeviceIdentification Device
         {
             get { return _list.SelectedItems.Count == 0 ? null : (IDeviceIdentification)_list.SelectedItems[0].Tag; }
+        }
+
+        /// <summary>Lists the devices; with the PLC filter offered, the first one is preselected.</summary>
+        private void FillDevices()
+        {
+            _list.Items.Clear();
+            foreach (IDeviceDescription device in ComponentManager.Singleton.GetSystemInstance<IDeviceRepository2>().GetAllDevices())
+            {
+                IDeviceIdentification id = device.DeviceIdentification;
+                if (_offerPlcFilter && _plcsOnly.Checked && id.Type != 4096)
+                    continue;
+                _list.Items.Add(new ListViewItem(new[] { device.DeviceInfo.Name, device.DeviceInfo.Vendor, id.Type.ToString(), id.Id, id.Version }) { Tag = id });
+            }
+            if (_offerPlcFilter && _list.Items.Count > 0)
+                _list.Items[0].Selected = true;
         }
     }
 }
