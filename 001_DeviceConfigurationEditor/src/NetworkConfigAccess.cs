@@ -160,13 +160,18 @@ namespace DeviceConfigurationEditor
         {
             int count = comDevs.Count;
             // Each pass removes one multi-network port; the loop is bounded by the starting count
-            // and stops when none remain. Guids are released before removal.
+            // and stops when none remain. Guids are released before removal; a frame that
+            // another port still uses is kept, and only this port's reference is cleared.
             for (int i = 0; i < count; i++)
             {
                 int index = comDevs.FindIndex(x => x.isMultiNetWorkPort);
                 if (index == -1)
                 {
                     break;
+                }
+                if (comDevs.FindAll(x => x.frameGuid == comDevs[index].frameGuid).Count > 1)
+                {
+                    comDevs[index].frameGuid = Guid.Empty;
                 }
                 comDevs[index].DeleteAllGuid();
                 comDevs.RemoveAt(index);

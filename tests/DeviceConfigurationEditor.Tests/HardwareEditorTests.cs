@@ -345,10 +345,20 @@ namespace DeviceConfigurationEditor.Tests
 
             int x = CpuSlot(f, ExtendLocationEnum.ED).X;
             Call(f, "panel1_Scroll", Panel(f), new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, 100, ScrollOrientation.HorizontalScroll));
-            Assert.Equal(x - 100, CpuSlot(f, ExtendLocationEnum.ED).X);
+            // At 50 % the 100 scrolled pixels are 200 layout units.
+            Assert.Equal(x - 200, CpuSlot(f, ExtendLocationEnum.ED).X);
 
             Call(f, "tsbUpdate_Click", null, null);
             Assert.Equal("1:PTR-E16X,2:PTR-E16YT", Slots(LocalBus.EXCfgs.moduleCfg));
+
+            // The CAN frame at 200 %, scrolled to the bottom: the end of the layout meets the panel's bottom.
+            var network = (NetWorkConfigForm)Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+            network.AddSlaveDev(InterfaceType.IT_CAN, 1, 18, "1057 1801", "1.0.0.0", "DS5N-20CO", "drive");
+            Open<CanOpenAccess>();
+            Get<ToolStripComboBox>(f, "toolStripComboBox1").SelectedItem = "200";
+            int far = Panel(f).AutoScrollMinSize.Height - Panel(f).ClientSize.Height;
+            Call(f, "panel1_Scroll", Panel(f), new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, far, ScrollOrientation.VerticalScroll));
+            Assert.Equal(Get<Point>(f, "firstpoint").Y - far / 2, Get<Rectangle>(f, "PlcDevRect").Y);
         }
 
         [Fact]

@@ -210,6 +210,20 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void SwitchingTheMultifunctionPortBackKeepsTheSharedEtherCatFrame()
+        {
+            NetWorkConfigForm form = OpenEditor();
+            AddFromLibrary("LC3-AP-EC", 1);
+            Guid frame = Port(form, InterfaceType.IT_ETHERCAT, 1).frameGuid;
+            ModeBox(form, null, "EtherCAT").Checked = true;
+            ModeBox(form, Port(form, InterfaceType.IT_ETHERCAT, 2).comName, "EtherCAT master").Checked = true;
+            Assert.Equal(frame, Port(form, InterfaceType.IT_ETHERCAT, 2).frameGuid);
+            ModeBox(form, null, "EtherNet").Checked = true;
+            Assert.True(Objects.ExistsObject(Project.Handle, frame));
+            Assert.Equal(frame, Port(form, InterfaceType.IT_ETHERCAT, 1).frameGuid);
+        }
+
+        [Fact]
         public void SelectionFollowsMouseKeysOutputGridAndProjectTree()
         {
             NetWorkConfigForm form = OpenEditor();

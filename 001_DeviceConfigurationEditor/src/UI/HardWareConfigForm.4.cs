@@ -682,10 +682,10 @@ namespace DeviceConfigurationEditor.UI
                 if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
                 {
                     int oldLocation = Xloction;
-                    // At scroll 0 the drawing origin sits 20 px in, so a scroll value of 100 gives
-                    // Xloction = -80. The same delta is added to TempPoint so the selection stays
-                    // on the item it marked.
-                    Xloction = -(e.NewValue - 20);
+                    // At scroll 0 the drawing origin sits 20 px in; the scrolled pixels are unzoomed,
+                    // so a scroll value of 100 at zoom 1 gives Xloction = -80. The same delta is added
+                    // to TempPoint so the selection stays on the item it marked.
+                    Xloction = 20 - (int)(e.NewValue / Zoom);
                     int temp = Xloction - oldLocation;
                     TempPoint.X += temp;
                 }
@@ -694,27 +694,27 @@ namespace DeviceConfigurationEditor.UI
                     int oldLocation = Yloction;
                     // This is the vertical counterpart with a 10 px margin: a value of 50 gives
                     // Yloction = -40.
-                    Yloction = -(e.NewValue - 10);
+                    Yloction = 10 - (int)(e.NewValue / Zoom);
                     int temp = Yloction - oldLocation;
                     TempPoint.Y += temp;
                 }
             }
 
-            if (frameType == InterfaceType.IT_ETHERCAT)
+            if (frameType == InterfaceType.IT_ETHERCAT || frameType == InterfaceType.IT_CAN)
             {
                 if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
                 {
                     int oldLocation = PlcDevRect.X;
                     // Slave rows are laid out from PlcDevRect, so moving it scrolls the bus
                     // drawing. firstpoint is its position at scroll 0.
-                    PlcDevRect.X = -(e.NewValue - firstpoint.X);
+                    PlcDevRect.X = firstpoint.X - (int)(e.NewValue / Zoom);
                     int temp = PlcDevRect.X - oldLocation;
                     TempPoint.X += temp;
                 }
                 else
                 {
                     int oldLocation = PlcDevRect.Y;
-                    PlcDevRect.Y = -(e.NewValue - firstpoint.Y);
+                    PlcDevRect.Y = firstpoint.Y - (int)(e.NewValue / Zoom);
                     int temp = PlcDevRect.Y - oldLocation;
                     TempPoint.Y += temp;
                 }

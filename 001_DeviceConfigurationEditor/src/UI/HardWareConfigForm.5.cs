@@ -149,13 +149,13 @@ namespace DeviceConfigurationEditor.UI
                 {
 
                     // Plain scrolling keeps the selection's offset from the drawing origin and
-                    // re-anchors the origin to the new scroll position. AutoScrollPosition reads
-                    // negative when scrolled, so with TempPoint.X 150 and Xloction 10, scrolling
-                    // to -40 gives Xloction -30 and TempPoint.X 110.
+                    // re-anchors the origin to the new scroll position, unzoomed. AutoScrollPosition
+                    // reads negative when scrolled, so with TempPoint.X 150 and Xloction 10, scrolling
+                    // to -40 at zoom 1 gives Xloction -30 and TempPoint.X 110.
                     int movex = TempPoint.X - Xloction;
                     int movey = TempPoint.Y - Yloction;
-                    Yloction = 10 + panel1.AutoScrollPosition.Y;
-                    Xloction = 10 + panel1.AutoScrollPosition.X;
+                    Yloction = 10 + (int)(panel1.AutoScrollPosition.Y / Zoom);
+                    Xloction = 10 + (int)(panel1.AutoScrollPosition.X / Zoom);
                     TempPoint = new Point(movex + Xloction, movey + Yloction);
                 }
                 else
@@ -169,7 +169,7 @@ namespace DeviceConfigurationEditor.UI
                         Narrow();
                     }
                     //重新定位滚动条
-                    panel1.AutoScrollPosition = new Point(-Xloction + 10, -Yloction + 10);
+                    panel1.AutoScrollPosition = new Point((int)((10 - Xloction) * Zoom), (int)((10 - Yloction) * Zoom));
                 }
             }
             if ( frameType== InterfaceType.IT_ETHERCAT||frameType==InterfaceType.IT_CAN)
@@ -180,8 +180,8 @@ namespace DeviceConfigurationEditor.UI
                     // and firstpoint is its unscrolled position.
                     int movex = TempPoint.X - PlcDevRect.X;
                     int movey = TempPoint.Y - PlcDevRect.Y;
-                    PlcDevRect.Y = firstpoint.Y + panel1.AutoScrollPosition.Y;
-                    PlcDevRect.X = firstpoint.X + panel1.AutoScrollPosition.X;
+                    PlcDevRect.Y = firstpoint.Y + (int)(panel1.AutoScrollPosition.Y / Zoom);
+                    PlcDevRect.X = firstpoint.X + (int)(panel1.AutoScrollPosition.X / Zoom);
                     TempPoint = new Point(movex + PlcDevRect.X, movey + PlcDevRect.Y);
 
                 }
@@ -197,7 +197,7 @@ namespace DeviceConfigurationEditor.UI
                         Narrow();
                     }
                     //重新定位滚动条
-                    panel1.AutoScrollPosition = new Point(-PlcDevRect.X + firstpoint.X, -PlcDevRect.Y + firstpoint.Y);
+                    panel1.AutoScrollPosition = new Point((int)((firstpoint.X - PlcDevRect.X) * Zoom), (int)((firstpoint.Y - PlcDevRect.Y) * Zoom));
                 }
 
             }
