@@ -1,7 +1,6 @@
 // Stand-in for the host IDE: the main window of the start program (project tree, views, messages);
 // not the IDE's code.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -29,6 +28,7 @@ namespace _3S.CoDeSys.Host
         private readonly SplitContainer _main = new SplitContainer { Dock = DockStyle.Fill };
         private readonly SplitContainer _work = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
         private readonly SplitContainer _views = new SplitContainer { Dock = DockStyle.Fill };
+        /// <summary>True while the host adds, selects or removes a tab: the tabs' own events then make no view active.</summary>
         private bool _showing;
 
         public MainForm()
@@ -85,11 +85,23 @@ namespace _3S.CoDeSys.Host
             _messageList.Columns.Add("Object", 200);
             _messageList.DoubleClick += OnMessageDoubleClick;
 
-            _frame.ViewOpened += (sender, e) => ShowView(e.View);
-            _frame.ViewClosed += (sender, e) => RemoveView(e.View);
-            _frame.ActiveViewChanged += (sender, e) => SelectTab(_frame.ActiveView);
-            _frame.MessageViewRequested += (sender, e) => SelectCategory(e.Category);
-            _messageStorage.MessagesChanged += (sender, e) => FillMessages();
+            EventHandler<ViewEventArgs> viewOpened = (sender, e) => ShowView(e.View), viewClosed = (sender, e) => RemoveView(e.View);
+            EventHandler activeViewChanged = (sender, e) => SelectTab(_frame.ActiveView), messagesChanged = (sender, e) => FillMessages();
+            EventHandler<MessageViewEventArgs> messageViewRequested = (sender, e) => SelectCategory(e.Category);
+            _frame.ViewOpened += viewOpened;
+            _frame.ViewClosed += viewClosed;
+            _frame.ActiveViewChanged += activeViewChanged;
+            _frame.MessageViewRequested += messageViewRequested;
+            _messageStorage.MessagesChanged += messagesChanged;
+            // A closed window no longer follows the host's views and messages.
+            FormClosed += (sender, e) =>
+            {
+                _frame.ViewOpened -= viewOpened;
+                _frame.ViewClosed -= viewClosed;
+                _frame.ActiveViewChanged -= activeViewChanged;
+                _frame.MessageViewRequested -= messageViewRequested;
+                _messageStorage.MessagesChanged -= messagesChanged;
+            };
             FillMessages();
         }
 
@@ -131,13 +143,8 @@ namespace _3S.CoDeSys.Host
                 path = dialog.FileName;
             }
             HostSetup.CloseProject();
-            // What the load reports through the message service (the IDE shows it in a message box) is shown once the project is open.
-            List<string> shown = ((MessageService)SystemInstances.Engine.MessageService).Shown;
-            int before = shown.Count;
             ProjectFile.Open(path);
             _projectPath = path;
-            if (shown.Count > before)
-                MessageBox.Show(this, string.Join(Environment.NewLine, shown.Skip(before)), Text);
         }
 
         /// <summary>File ▸ Save project (to its file; asks for one if it has none) and Save project as.</summary>
@@ -197,7 +204,7 @@ namespace _3S.CoDeSys.Host
             var page = new TabPage(view.Caption) { Tag = view };
             page.Controls.Add(control);
             control.Show();
-            page.Enter += (sender, e) => _frame.ActiveView = view;
+            page.Enter += (sender, e) => { if (!_showing) _frame.ActiveView = view; };
             TabControl tabs = view is IEditorView || (view.DefaultDockingPosition & DockingPosition.Document) != 0 ? _documents : _tools;
             _showing = true;
             tabs.TabPages.Add(page);
@@ -211,7 +218,9 @@ namespace _3S.CoDeSys.Host
             TabPage page = PageOf(view);
             if (page == null)
                 return;
+            _showing = true;
             ((TabControl)page.Parent).TabPages.Remove(page);
+            _showing = false;
             page.Dispose();
         }
 

@@ -26,8 +26,8 @@ namespace DeviceConfigurationEditor.Tests
         private static readonly Guid AddAxisLight = new Guid("{6BACCA9E-B0E1-4D69-934E-6AB2767471FA}");
         private static readonly Guid AddDeviceCmd = new Guid("{b3ffc7be-394a-4e9c-8e85-2fe445849ef6}");
         private static readonly Guid InsertDevice = new Guid("{99c26731-71f6-42cd-8184-434991a5bbc2}");
-        private static readonly Guid Undo = new Guid("{9eccaf22-3293-4165-943e-88c2c40b4a58}");
-        private static readonly Guid Redo = new Guid("{871b29a1-9e9f-47f9-a5ce-d56c40976743}");
+        internal static readonly Guid Undo = new Guid("{9eccaf22-3293-4165-943e-88c2c40b4a58}");
+        internal static readonly Guid Redo = new Guid("{871b29a1-9e9f-47f9-a5ce-d56c40976743}");
         private static readonly Guid Save = new Guid("{0e1415d3-e28c-46ec-93b1-10a1d470f9df}");
         private static readonly Guid Scan = new Guid("{73b2ca6f-8b4e-45cb-9533-eaa108aaf7f7}");
         private static readonly Guid Update = new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}");
@@ -196,7 +196,7 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
-        public void ScanGivesEveryNewDriveOneDs402Axis()
+        public void ScanGivesEveryNewDriveOneDs402AxisAndScannedOrPastedDevicesUniqueNames()
         {
             NewProject();
             Guid master = AddDevice(Root.ObjectGuid, 64, "0000 0001", "3.5.17.0");
@@ -204,9 +204,14 @@ namespace DeviceConfigurationEditor.Tests
             Commands.Invoke(Scan, true);
             Commands.Invoke(Scan, true);
             Guid[] slaves = Project.GetNode(master).Children.ToArray();
-            Assert.Equal(3, slaves.Length);
+            Assert.Equal(3, slaves.Select(s => Project.GetNode(s).Name).Distinct(StringComparer.OrdinalIgnoreCase).Count());
             Assert.All(slaves.Take(2), s => Assert.Equal(1027, Device(Project.GetNode(s).Children.Single()).DeviceIdentification.Type));
             Assert.Empty(Project.GetNode(slaves[2]).Children);
+            Select(slaves[0]);
+            Commands.Invoke(Copy, true);
+            Select(master);
+            Commands.Invoke(Paste, true);
+            Assert.Equal(4, Project.GetNode(master).Children.Select(s => Project.GetNode(s).Name).Distinct(StringComparer.OrdinalIgnoreCase).Count());
         }
 
         [Fact]

@@ -386,6 +386,20 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void EditMenuUndoThenRedoReachTheActiveEditor()
+        {
+            HardWareConfigForm f = OpenCpu();
+            DoubleClickTree("PTR-E16X");
+            var commands = (CommandManager)_3S.CoDeSys.Core.SystemInstances.Engine.CommandManager;
+            Frame.ActiveView = f;
+            commands.ExecuteCommand(CommandTests.Undo, new string[0]);
+            Assert.Equal("Application,Network Configuration", PlcChildren);
+            Assert.True(commands.GetEnabled(CommandTests.Redo));
+            commands.ExecuteCommand(CommandTests.Redo, new string[0]);
+            Assert.Equal("PTR-E16X", Children(LocalBus.EXCfgs.guid));
+        }
+
+        [Fact]
         public void ExpansionSlotsFillUpToTheCpuCount()
         {
             HardWareConfigForm f = OpenCpu();

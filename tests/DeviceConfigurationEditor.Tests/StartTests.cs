@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.CoDeSys.DeviceObject;
+using _3S.CoDeSys.Host;
 using DeviceConfigurationEditor.HardworkConfigObject;
+using DeviceConfigurationEditor.UI;
 using SyviNia;
 using Xunit;
 
@@ -35,6 +37,26 @@ namespace DeviceConfigurationEditor.Tests
         private static IEnumerable<TreeNode> Flatten(TreeNode node)
         {
             return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
+        }
+
+        [Fact]
+        public void ANewProjectInTheWindowClosesTheOldViewsAndItsEditorsGetTheirCompanionViews()
+        {
+            var window = new MainForm();
+            window.Show();
+            try
+            {
+                NewProject();
+                Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+                Frame.OpenEditorView(Project.Handle, Find<LoaclBusAccess>().ObjectGuid);
+                HostSetup.CloseProject();
+                Assert.All(Frame.GetViews(), v => Assert.IsType<NavigatorControl>(v));
+                NewProject();
+                Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+                Assert.Contains(Frame.GetViews(), v => v is NetWorkConfigDeviceTree);
+                Assert.Contains(Frame.GetViews(), v => v is HardWareConfigOutPutForm);
+            }
+            finally { window.Close(); }
         }
 
         [Fact]

@@ -96,7 +96,8 @@ namespace _3S.CoDeSys.Host
 
         /// <summary>
         /// Runs the command with the arguments (a script's or a plug-in's call); a plug-in's
-        /// customization of the command runs it in its place, given the command.
+        /// customization of the command runs it in its place, given the command. What Undo and
+        /// Redo change is their own step of the undo history.
         /// </summary>
         public void ExecuteCommand(Guid commandGuid, string[] arguments)
         {
@@ -104,10 +105,18 @@ namespace _3S.CoDeSys.Host
             if (command == null)
                 throw new ArgumentException("The host has no command " + commandGuid.ToString("B") + ".", nameof(commandGuid));
             ICustomizedStandardCommand customization = CustomizationOf(commandGuid);
-            if (customization != null)
-                customization.ExecuteBatch(arguments, command);
+            Action run = () =>
+            {
+                if (customization != null)
+                    customization.ExecuteBatch(arguments, command);
+                else
+                    command.ExecuteBatch(arguments);
+            };
+            Project project = ProjectTree.Project;
+            if (project != null && (command is UndoCommand || command is RedoCommand))
+                project.UndoManager.RunCommand(command is UndoCommand, run);
             else
-                command.ExecuteBatch(arguments);
+                run();
         }
 
         /// <summary>The user's click on the command in a menu (bContextMenu: in a context menu).</summary>

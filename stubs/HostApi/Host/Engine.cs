@@ -1,6 +1,7 @@
 // Stand-in for the host IDE's engine (projects and message service), in memory; not the IDE's code.
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Engine;
@@ -9,35 +10,52 @@ using _3S.CoDeSys.Core.Views;
 
 namespace _3S.CoDeSys.Host
 {
+    /// <summary>
+    /// Messages and prompts go to the console and a prompt is answered with the caller's default;
+    /// while the main window runs (Owner set), each is shown in a message box and the user answers.
+    /// </summary>
     public class MessageService : IMessageService
     {
         /// <summary>Every message shown to the user, oldest first.</summary>
         public List<string> Shown { get; } = new List<string>();
 
+        /// <summary>The main window that the message boxes belong to; null: no window (batch runs, tests).</summary>
+        public IWin32Window Owner { get; set; }
+
         public void Error(string message)
         {
-            Shown.Add(message);
-            Console.Error.WriteLine("Error: " + message);
+            Show("Error", message, MessageBoxIcon.Error);
         }
 
         public void Warning(string message)
         {
-            Shown.Add(message);
-            Console.Error.WriteLine("Warning: " + message);
+            Show("Warning", message, MessageBoxIcon.Warning);
         }
 
         public void Information(string message)
         {
-            Shown.Add(message);
-            Console.Error.WriteLine("Information: " + message);
+            Show("Information", message, MessageBoxIcon.Information);
         }
 
-        /// <summary>No user answers here: the prompt is recorded and the caller's default is the answer.</summary>
         public PromptResult Prompt(string message, PromptChoice choice, PromptResult defaultResult)
         {
             Shown.Add(message);
-            Console.Error.WriteLine("Prompt (" + choice + ", answered " + defaultResult + "): " + message);
-            return defaultResult;
+            if (Owner == null)
+            {
+                Console.Error.WriteLine("Prompt (" + choice + ", answered " + defaultResult + "): " + message);
+                return defaultResult;
+            }
+            var defaultButton = defaultResult == PromptResult.Yes ? MessageBoxDefaultButton.Button1 : MessageBoxDefaultButton.Button2;
+            return MessageBox.Show(Owner, message, "Prompt", MessageBoxButtons.YesNo, MessageBoxIcon.Question, defaultButton) == DialogResult.Yes ? PromptResult.Yes : PromptResult.No;
+        }
+
+        private void Show(string caption, string message, MessageBoxIcon icon)
+        {
+            Shown.Add(message);
+            if (Owner == null)
+                Console.Error.WriteLine(caption + ": " + message);
+            else
+                MessageBox.Show(Owner, message, caption, MessageBoxButtons.OK, icon);
         }
     }
 

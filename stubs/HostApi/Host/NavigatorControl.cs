@@ -56,8 +56,9 @@ namespace _3S.CoDeSys.Host
             _tree.AfterCollapse += (sender, e) => { if (!_filling) _collapsed.Add((Guid)e.Node.Tag); };
             _tree.AfterExpand += (sender, e) => { if (!_filling) _collapsed.Remove((Guid)e.Node.Tag); };
             _tree.NodeMouseDoubleClick += OnNodeMouseDoubleClick;
-            // A right click selects the node; the context menu holds the commands visible there.
-            _tree.NodeMouseClick += (sender, e) => { if (e.Button == MouseButtons.Right) _tree.SelectedNode = e.Node; };
+            // The right button selects the node under the mouse when it goes down, before the context
+            // menu opens; the context menu holds the commands visible there.
+            _tree.MouseDown += (sender, e) => { if (e.Button == MouseButtons.Right && _tree.GetNodeAt(e.Location) != null) _tree.SelectedNode = _tree.GetNodeAt(e.Location); };
             var commandManager = (CommandManager)SystemInstances.Engine.CommandManager;
             var contextMenu = new ContextMenuStrip();
             contextMenu.Opening += (sender, e) =>

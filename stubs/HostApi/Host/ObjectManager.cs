@@ -35,10 +35,39 @@ namespace _3S.CoDeSys.Host
             _redo.Clear();
         }
 
+        /// <summary>-1 while the host's Undo command runs, 1 while its Redo command runs, else 0.</summary>
+        private int _command;
+        private bool _commandStepStarted;
+
+        /// <summary>
+        /// Runs the host's Undo (or Redo) command, or the customization in its place: what it changes
+        /// is that command's step and goes onto the redo (or undo) history, which keeps the rest.
+        /// </summary>
+        internal void RunCommand(bool bUndo, Action command)
+        {
+            _command = bUndo ? -1 : 1;
+            _commandStepStarted = false;
+            try { command(); }
+            finally { _command = 0; }
+        }
+
         internal void Record(Action undo, Action redo, bool bNested)
         {
             if (Replaying)
                 return;
+            if (_command != 0)
+            {
+                Stack<List<Action[]>> history = _command < 0 ? _redo : _undo;
+                if (!_commandStepStarted)
+                    history.Push(new List<Action[]>());
+                _commandStepStarted = true;
+                // What Undo changed is taken back by Redo: last change first, with undo and redo swapped.
+                if (_command < 0)
+                    history.Peek().Insert(0, new[] { redo, undo });
+                else
+                    history.Peek().Add(new[] { undo, redo });
+                return;
+            }
             if (!bNested || _undo.Count == 0)
                 _undo.Push(new List<Action[]>());
             _undo.Peek().Add(new[] { undo, redo });

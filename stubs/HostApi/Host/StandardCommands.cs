@@ -62,7 +62,7 @@ namespace _3S.CoDeSys.Host
             IObject obj = CopyOf(Object);
             if (obj == null)
                 return Guid.Empty;
-            Guid objectGuid = SystemInstances.ObjectMgr.AddObject(nProjectHandle, parentObjectGuid, Guid.NewGuid(), obj, Name, -1);
+            Guid objectGuid = SystemInstances.ObjectMgr.AddObject(nProjectHandle, parentObjectGuid, Guid.NewGuid(), obj, ProjectTree.UniqueName(nProjectHandle, parentObjectGuid, obj.Namespace, Name), -1);
             foreach (CopiedObject child in Children)
                 child.AddCopy(nProjectHandle, objectGuid);
             return objectGuid;
@@ -119,6 +119,16 @@ namespace _3S.CoDeSys.Host
         {
             for (Guid g = project.GetNode(objectGuid).ParentObjectGuid; g != Guid.Empty; g = project.GetNode(g).ParentObjectGuid)
                 yield return g;
+        }
+
+        /// <summary>The base name, or with _1, _2 … appended, that no object of the namespace under the parent has (as the plug-ins name what they add).</summary>
+        public static string UniqueName(int nProjectHandle, Guid parentObjectGuid, Guid objectNamespace, string stBaseName)
+        {
+            Guid clash;
+            string name = ObjectManager.GetUniqueName(nProjectHandle, parentObjectGuid, objectNamespace, stBaseName, out clash);
+            for (int i = 1; clash != Guid.Empty; i++)
+                name = ObjectManager.GetUniqueName(nProjectHandle, parentObjectGuid, objectNamespace, stBaseName + "_" + i, out clash);
+            return name;
         }
 
         /// <summary>
@@ -194,7 +204,7 @@ namespace _3S.CoDeSys.Host
         }
     }
 
-    /// <summary>Paste: new copies of the clipboard's objects under the selected object, those the pasting interception leaves.</summary>
+    /// <summary>Paste: new copies of the clipboard's objects under the selected object, those the pasting interception leaves, under names that their siblings don't have.</summary>
     [TypeGuid("{73a7678b-2707-44f6-963b-8a4b3c05a331}")]
     public class PasteCommand : ProjectTreeCommand
     {
@@ -370,7 +380,7 @@ namespace _3S.CoDeSys.Host
     /// <summary>
     /// Scan For Devices on the selected EtherCAT master: the slaves on the simulated bus
     /// (SimulatedEtherCatBus.xml in the program's folder) that the master does not hold yet are
-    /// added under it, in bus order.
+    /// added under it, in bus order, each under a name that none of its siblings has.
     /// </summary>
     [TypeGuid("{73b2ca6f-8b4e-45cb-9533-eaa108aaf7f7}")]
     public class ScanDevicesCommand : ProjectTreeCommand
@@ -394,7 +404,11 @@ namespace _3S.CoDeSys.Host
                 if (found != null)
                     present.Remove(found);
                 else
-                    AddDeviceCommand.Add(master.Project, master.ObjectGuid, identification, null, -1);
+                {
+                    IDeviceDescription description = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository2>().GetDevice(identification);
+                    string name = description == null ? null : ProjectTree.UniqueName(master.Project.Handle, master.ObjectGuid, DeviceObject.DeviceNamespace, description.DeviceInfo.Name);
+                    AddDeviceCommand.Add(master.Project, master.ObjectGuid, identification, name, -1);
+                }
             }
         }
 
