@@ -34,6 +34,9 @@ namespace _3S.CoDeSys.Host
         public NavigatorControl()
         {
             Controls.Add(_tree);
+            // The tree's handle is made at once: Mono raises AfterSelect for a selection made before
+            // the handle exists only when the handle is made, long after the selection.
+            IntPtr handle = _tree.Handle;
             foreach (Type type in HostSetup.PlugIns.SelectMany(a => a.GetTypes()))
             {
                 if (type.IsAbstract || !typeof(INavigatorControlExtension).IsAssignableFrom(type))
