@@ -344,6 +344,7 @@ namespace DeviceConfigurationEditor.Tests
             Assert.False(Get<ToolStripButton>(f, "tsbNarrow").Enabled);
 
             int x = CpuSlot(f, ExtendLocationEnum.ED).X;
+            Panel(f).HorizontalScroll.Value = 100;
             Call(f, "panel1_Scroll", Panel(f), new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, 100, ScrollOrientation.HorizontalScroll));
             // At 50 % the 100 scrolled pixels are 200 layout units.
             Assert.Equal(x - 200, CpuSlot(f, ExtendLocationEnum.ED).X);
@@ -351,14 +352,16 @@ namespace DeviceConfigurationEditor.Tests
             Call(f, "tsbUpdate_Click", null, null);
             Assert.Equal("1:PTR-E16X,2:PTR-E16YT", Slots(LocalBus.EXCfgs.moduleCfg));
 
-            // The CAN frame at 200 %, scrolled to the bottom: the end of the layout meets the panel's bottom.
+            // The CAN frame at 200 %, scrolled to the bottom (Mono reports it as horizontal): the end
+            // of the layout meets the panel's bottom and nothing moves sideways.
             var network = (NetWorkConfigForm)Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
             network.AddSlaveDev(InterfaceType.IT_CAN, 1, 18, "1057 1801", "1.0.0.0", "DS5N-20CO", "drive");
             Open<CanOpenAccess>();
             Get<ToolStripComboBox>(f, "toolStripComboBox1").SelectedItem = "200";
             int far = Panel(f).AutoScrollMinSize.Height - Panel(f).ClientSize.Height;
-            Call(f, "panel1_Scroll", Panel(f), new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, far, ScrollOrientation.VerticalScroll));
-            Assert.Equal(Get<Point>(f, "firstpoint").Y - far / 2, Get<Rectangle>(f, "PlcDevRect").Y);
+            Panel(f).VerticalScroll.Value = far;
+            Call(f, "panel1_Scroll", Panel(f), new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, far, ScrollOrientation.HorizontalScroll));
+            Assert.Equal(Get<Point>(f, "firstpoint") + new Size(0, -far / 2), Get<Rectangle>(f, "PlcDevRect").Location);
         }
 
         [Fact]

@@ -677,47 +677,31 @@ namespace DeviceConfigurationEditor.UI
 
         private void panel1_Scroll(object sender, ScrollEventArgs e)
         {
+            // Both bars are read, each scrolled by its pixels unzoomed: Mono reports a panel's
+            // vertical scrolling as horizontal.
+            int horizontal = (int)(panel1.HorizontalScroll.Value / Zoom);
+            int vertical = (int)(panel1.VerticalScroll.Value / Zoom);
             if (frameType == InterfaceType.IT_NULL)
             {
-                if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
-                {
-                    int oldLocation = Xloction;
-                    // At scroll 0 the drawing origin sits 20 px in; the scrolled pixels are unzoomed,
-                    // so a scroll value of 100 at zoom 1 gives Xloction = -80. The same delta is added
-                    // to TempPoint so the selection stays on the item it marked.
-                    Xloction = 20 - (int)(e.NewValue / Zoom);
-                    int temp = Xloction - oldLocation;
-                    TempPoint.X += temp;
-                }
-                else
-                {
-                    int oldLocation = Yloction;
-                    // This is the vertical counterpart with a 10 px margin: a value of 50 gives
-                    // Yloction = -40.
-                    Yloction = 10 - (int)(e.NewValue / Zoom);
-                    int temp = Yloction - oldLocation;
-                    TempPoint.Y += temp;
-                }
+                int oldX = Xloction, oldY = Yloction;
+                // At scroll 0 the drawing origin sits 20 px in (10 px down); a horizontal value of
+                // 100 at zoom 1 gives Xloction = -80. The same deltas are added to TempPoint so
+                // the selection stays on the item it marked.
+                Xloction = 20 - horizontal;
+                Yloction = 10 - vertical;
+                TempPoint.X += Xloction - oldX;
+                TempPoint.Y += Yloction - oldY;
             }
 
             if (frameType == InterfaceType.IT_ETHERCAT || frameType == InterfaceType.IT_CAN)
             {
-                if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
-                {
-                    int oldLocation = PlcDevRect.X;
-                    // Slave rows are laid out from PlcDevRect, so moving it scrolls the bus
-                    // drawing. firstpoint is its position at scroll 0.
-                    PlcDevRect.X = firstpoint.X - (int)(e.NewValue / Zoom);
-                    int temp = PlcDevRect.X - oldLocation;
-                    TempPoint.X += temp;
-                }
-                else
-                {
-                    int oldLocation = PlcDevRect.Y;
-                    PlcDevRect.Y = firstpoint.Y - (int)(e.NewValue / Zoom);
-                    int temp = PlcDevRect.Y - oldLocation;
-                    TempPoint.Y += temp;
-                }
+                Point old = PlcDevRect.Location;
+                // Slave rows are laid out from PlcDevRect, so moving it scrolls the bus
+                // drawing. firstpoint is its position at scroll 0.
+                PlcDevRect.X = firstpoint.X - horizontal;
+                PlcDevRect.Y = firstpoint.Y - vertical;
+                TempPoint.X += PlcDevRect.X - old.X;
+                TempPoint.Y += PlcDevRect.Y - old.Y;
             }
         }
 

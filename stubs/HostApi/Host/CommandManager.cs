@@ -119,10 +119,12 @@ namespace _3S.CoDeSys.Host
                 run();
         }
 
-        /// <summary>The user's click on the command in a menu (bContextMenu: in a context menu).</summary>
+        /// <summary>The user's click on the command in a menu (bContextMenu: in a context menu); no arguments (the user cancelled) run nothing.</summary>
         public void Invoke(Guid commandGuid, bool bContextMenu)
         {
-            ExecuteCommand(commandGuid, CreateBatchArguments(commandGuid, bContextMenu));
+            string[] arguments = CreateBatchArguments(commandGuid, bContextMenu);
+            if (arguments != null)
+                ExecuteCommand(commandGuid, arguments);
         }
 
         /// <summary>

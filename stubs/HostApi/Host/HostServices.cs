@@ -9,7 +9,6 @@ namespace _3S.CoDeSys.Host
         public static void Create(InstanceFactory factory)
         {
             var engine = new HostEngine { Frame = new Frame(), CommandManager = new CommandManager() };
-            ((CommandManager)engine.CommandManager).AddCommand(new UpdateDeviceStandardCommand());
             var libraryLoader = new LibraryLoader();
             var messageStorage = new MessageStorage();
             messageStorage.RegisterCategory(new HostCompileMessageCategory());

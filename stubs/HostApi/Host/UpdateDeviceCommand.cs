@@ -1,6 +1,7 @@
 // Stand-in for the host IDE: its standard command Update device, batch form only; not the IDE's code.
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
@@ -11,12 +12,13 @@ namespace _3S.CoDeSys.Host
     /// <summary>
     /// Update device. Batch arguments: project handle, type, id, version, object Guid. The device
     /// gets the new identification (and the installed description of it, if there is one) in place:
-    /// its children and parameters stay as they are. Not offered in menus (no device choice dialog).
+    /// its children and parameters stay as they are. In the project tree's context menu, with one
+    /// device selected, the user picks the new device in the device dialog.
     /// </summary>
     [TypeGuid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}")]
     public class UpdateDeviceStandardCommand : IStandardCommand
     {
-        public Guid Category { get { return Guid.Empty; } }
+        public Guid Category { get { return StandardCommands.ObjectCategory; } }
         public string Name { get { return "Update Device..."; } }
         public string Description { get { return "Replaces the device by another version of it"; } }
         public string ToolTipText { get { return Name; } }
@@ -24,10 +26,32 @@ namespace _3S.CoDeSys.Host
         public Icon LargeIcon { get { return null; } }
         public bool Enabled { get { return true; } }
         public string[] BatchCommand { get { return new[] { "device", "update" }; } }
-        public bool IsVisible(bool bContextMenu) { return false; }
+        public bool IsVisible(bool bContextMenu) { return SelectedDevice() != Guid.Empty; }
         public void AddedToUI() { }
         public void RemovedFromUI() { }
-        public string[] CreateBatchArguments() { return new string[0]; }
+
+        /// <summary>The batch arguments for the selected device and the one the user picks; null when the user cancels.</summary>
+        public string[] CreateBatchArguments()
+        {
+            Guid device = SelectedDevice();
+            using (var dialog = new DeviceDialog("Update Device", false))
+            {
+                if (device == Guid.Empty || dialog.ShowDialog() != DialogResult.OK || dialog.Device == null)
+                    return null;
+                IDeviceIdentification id = dialog.Device;
+                return new[] { ProjectTree.Project.Handle.ToString(), id.Type.ToString(), id.Id, id.Version, device.ToString() };
+            }
+        }
+
+        /// <summary>The single selected object if it is a device, else Guid.Empty.</summary>
+        private static Guid SelectedDevice()
+        {
+            Project project = ProjectTree.Project;
+            if (project == null || project.SelectedSVNodes.Length != 1)
+                return Guid.Empty;
+            Guid selected = project.SelectedSVNodes[0].ObjectGuid;
+            return project.GetNode(selected)?.Object is DeviceObject ? selected : Guid.Empty;
+        }
 
         public void ExecuteBatch(string[] arguments)
         {
