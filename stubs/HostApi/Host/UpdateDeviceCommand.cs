@@ -1,4 +1,4 @@
-// Stand-in for the host IDE: its standard command Update device, batch form only; not the IDE's code.
+// Stand-in for the host IDE: its standard command Update device; not the IDE's code.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -34,9 +34,11 @@ namespace _3S.CoDeSys.Host
         public string[] CreateBatchArguments()
         {
             Guid device = SelectedDevice();
+            if (device == Guid.Empty)
+                return null;
             using (var dialog = new DeviceDialog("Update Device", false))
             {
-                if (device == Guid.Empty || dialog.ShowDialog() != DialogResult.OK || dialog.Device == null)
+                if (dialog.ShowDialog() != DialogResult.OK || dialog.Device == null)
                     return null;
                 IDeviceIdentification id = dialog.Device;
                 return new[] { ProjectTree.Project.Handle.ToString(), id.Type.ToString(), id.Id, id.Version, device.ToString() };
@@ -47,10 +49,8 @@ namespace _3S.CoDeSys.Host
         private static Guid SelectedDevice()
         {
             Project project = ProjectTree.Project;
-            if (project == null || project.SelectedSVNodes.Length != 1)
-                return Guid.Empty;
-            Guid selected = project.SelectedSVNodes[0].ObjectGuid;
-            return project.GetNode(selected)?.Object is DeviceObject ? selected : Guid.Empty;
+            Guid selected = project == null ? Guid.Empty : ProjectTree.SelectedParent(project);
+            return project?.GetNode(selected)?.Object is DeviceObject ? selected : Guid.Empty;
         }
 
         public void ExecuteBatch(string[] arguments)
