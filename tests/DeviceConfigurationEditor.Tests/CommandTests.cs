@@ -7,6 +7,7 @@ using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.Host;
+using DeviceConfigurationEditor.AccessObject;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.UI;
@@ -235,8 +236,16 @@ namespace DeviceConfigurationEditor.Tests
             Assert.Equal("30", upgraded.Connectors[1].HostParameterSet.GetParameter(0x30025600).Value);
             Assert.Equal("TRUE", upgraded.Connectors[1].HostParameterSet.GetParameter(0x30025400).Value);
 
+            // The PLC, twice: the second update finds the frame nodes in place and keeps the EtherCAT master port linked.
+            for (int i = 0; i < 2; i++)
+            {
+                Select(Root.ObjectGuid);
+                Commands.ExecuteCommand(Update, Update5(MakersPlc.Type, MakersPlc.Id, MakersPlc.Version, Root.ObjectGuid));
+            }
+            var ports = ((NetworkConfigAccess)Find<NetworkConfigAccess>().Object).comDevs;
+            Assert.Equal(Find<EtherCatAccess>().ObjectGuid, ports.Single(c => c.comType == SyviNia.InterfaceType.IT_ETHERCAT && c.comModes.Any(m => m.isChecked && m.isMaster)).frameGuid);
+
             // The PLC: the configuration tree is rebuilt after the update; more right modules than the PLC takes refuse it.
-            Select(Root.ObjectGuid);
             Objects.RemoveObject(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
             Commands.ExecuteCommand(Update, Update5(MakersPlc.Type, MakersPlc.Id, MakersPlc.Version, Root.ObjectGuid));
             Assert.NotNull(Find<NetworkConfigAccess>());

@@ -329,6 +329,16 @@ namespace DeviceConfigurationEditor.Tests
         [Fact]
         public void ZoomScrollAndUpdateRenumbering()
         {
+            // In the shown window, where the panel's scroll bars are laid out; at this size the CPU
+            // frame's height fits at 200 %.
+            var window = new MainForm { Size = new Size(1600, 1000) };
+            window.Show();
+            try { ZoomScrollAndUpdateRenumberingInTheWindow(); }
+            finally { window.Close(); }
+        }
+
+        private void ZoomScrollAndUpdateRenumberingInTheWindow()
+        {
             HardWareConfigForm f = OpenCpu();
             DropTreeModule(f, "PTR-E16X", Inside(Ex(f, 3)));
             DropTreeModule(f, "PTR-E16YT", Inside(Ex(f, 6)));
@@ -361,7 +371,15 @@ namespace DeviceConfigurationEditor.Tests
             int far = Panel(f).AutoScrollMinSize.Height - Panel(f).ClientSize.Height;
             Panel(f).VerticalScroll.Value = far;
             Call(f, "panel1_Scroll", Panel(f), new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, far, ScrollOrientation.HorizontalScroll));
-            Assert.Equal(Get<Point>(f, "firstpoint") + new Size(0, -far / 2), Get<Rectangle>(f, "PlcDevRect").Location);
+            Assert.Equal(Get<Point>(f, "firstpoint") + new Size(Panel(f).AutoScrollPosition.X / 2, -far / 2), Get<Rectangle>(f, "PlcDevRect").Location);
+
+            // Back on the CPU frame, whose height fits: a horizontal scroll leaves its Y alone
+            // although Mono keeps the hidden vertical bar's old value.
+            Get<ToolStripComboBox>(f, "tsbSelect").SelectedItem = "CPU Frame";
+            int y = CpuSlot(f, ExtendLocationEnum.ED).Y;
+            Panel(f).HorizontalScroll.Value = 20;
+            Call(f, "panel1_Scroll", Panel(f), new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, 20, ScrollOrientation.HorizontalScroll));
+            Assert.Equal(y, CpuSlot(f, ExtendLocationEnum.ED).Y);
         }
 
         [Fact]

@@ -655,6 +655,7 @@ namespace DeviceConfigurationEditor.Event
             {
                 Guid egMetaGuid = Guid.Empty;
                 Guid cnMetaGuid = Guid.Empty;
+                IsExistECTAndCANGuid(ref egMetaGuid, ref cnMetaGuid);
                 foreach (Guid g in SystemInstances.ObjectMgr.GetAllObjects(dpProj.Handle))
                 {
                     if (SystemInstances.ObjectMgr.ExistsObject(dpProj.Handle, g))//存在
@@ -928,9 +929,8 @@ namespace DeviceConfigurationEditor.Event
                     }
                 }
 
-                // Only COM ports that have a checked master mode are linked to a frame node. In
-                // this pass the GUID is set only if the frame node was added during this call;
-                // otherwise it stays Guid.Empty.
+                // Only COM ports that have a checked master mode are linked to a frame node: the
+                // existing one, or the one added during this call.
                 if (networkWorkAccessInstance != null)
                 {
                     foreach (ComDevice comDev in networkWorkAccessInstance.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))

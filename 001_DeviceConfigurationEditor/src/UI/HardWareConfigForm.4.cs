@@ -677,10 +677,11 @@ namespace DeviceConfigurationEditor.UI
 
         private void panel1_Scroll(object sender, ScrollEventArgs e)
         {
-            // Both bars are read, each scrolled by its pixels unzoomed: Mono reports a panel's
-            // vertical scrolling as horizontal.
-            int horizontal = (int)(panel1.HorizontalScroll.Value / Zoom);
-            int vertical = (int)(panel1.VerticalScroll.Value / Zoom);
+            // Both axes are read, each scrolled by its pixels unzoomed: Mono reports a panel's
+            // vertical scrolling as horizontal. The position comes from AutoScrollPosition, which
+            // is reset when a bar hides; Mono keeps a hidden bar's old Value.
+            int horizontal = (int)(-panel1.AutoScrollPosition.X / Zoom);
+            int vertical = (int)(-panel1.AutoScrollPosition.Y / Zoom);
             if (frameType == InterfaceType.IT_NULL)
             {
                 int oldX = Xloction, oldY = Yloction;
