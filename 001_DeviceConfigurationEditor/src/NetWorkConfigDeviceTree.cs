@@ -57,7 +57,7 @@ namespace DeviceConfigurationEditor
     /// interface, then port, then the device manager's folders. Nodes are dragged or double-clicked
     /// into the open NetWorkConfigForm.
     /// </summary>
-    [TypeGuid("{EABD4BEB-F9FB-4AD3-9BB2-4097AA8B93C0}")]
+    [TypeGuid("{DC08105E-93E5-4194-B7CC-23F89310E8DA}")]
     public class NetWorkConfigDeviceTree : UserControl, IView
     {
         public NetWorkConfigForm NetWorkConfigForm;
@@ -137,6 +137,7 @@ namespace DeviceConfigurationEditor
         {
             treeView1.Nodes.Clear();
             treeView1.ShowNodeToolTips = true;
+            treeView1.ImageList?.Dispose();
             treeView1.ImageList = new ImageList();
             treeView1.ImageList.Images.Add("folder", Properties.Resources.folder);
             treeView1.ImageList.Images.Add("node", Properties.Resources.netNodeimg);

@@ -320,9 +320,9 @@ namespace DeviceConfigurationEditor
                 if (dev.order != 0) orderList.Add(dev.order);
             });
             orderList.Sort();
-            // Searches 1..Count-1 for the lowest unused order; if all are taken it returns the
-            // number of used orders. Example: with four ports and orders 1, 3, it returns 2.
-            for (int i = 1; i < comDevs.Count; i++)
+            // Searches 1..Count for the lowest unused order. Example: with four ports and orders
+            // 1, 3, it returns 2.
+            for (int i = 1; i <= comDevs.Count; i++)
             {
                 if (!orderList.Contains(i))
                 {
@@ -419,13 +419,14 @@ namespace DeviceConfigurationEditor
                 }
                 if (comMode == null) return;
 
-                // Slave-only ports keep order 0 so they take no master number; masters get the
-                // lowest free number.
-                if (!isMaster)
+                // Slave-only ports keep order 0 so they take no master number, but a slave never
+                // clears the number of a master checked on the port; masters get the lowest free
+                // number.
+                if (!isMaster && !comDevTemp.comModes.Any(master => master.isMaster && master.isChecked))
                 {
                     comDevTemp.order = 0;
                 }
-                else
+                else if (isMaster)
                 {
                     comDevTemp.order = FindNextOrderNum();
                 }
@@ -596,8 +597,9 @@ namespace DeviceConfigurationEditor
                 }
             }
 
-            // False tells the caller no free matching mode exists for this node.
-            if (comMode == null) return false;
+            // False tells the caller no free matching mode exists for this node, also when the
+            // last matching mode was skipped without being claimed.
+            if (comMode == null || comMode.guid != nodeguid) return false;
 
             comMode.slaveDevices.Clear();
             foreach (Guid guid in subguids)

@@ -617,10 +617,10 @@ namespace DeviceConfigurationEditor
                        if (comMode.bustype == DeviceBusType.DBT_FREECAN && old.bustype==DeviceBusType.DBT_CANOPEN)
                        {
                            CommonClass.DelectObject(comDev.guid);
+                           comDev.guid = Guid.Empty;
                            if (comDev.frameGuid != Guid.Empty)
                            {
                                CommonClass.DelectObject(comDev.frameGuid);
-                               comDev.guid = Guid.Empty;
                                comDev.frameGuid = Guid.Empty;
                            }
                        }
@@ -645,8 +645,8 @@ namespace DeviceConfigurationEditor
 
                // Modes with a parent device need a port-level device first. It is created once per
                // port, and the mode device is then created under it. If the child creation fails
-               // and the parent no longer exists, the port guid is reset so the next attempt
-               // creates the parent again.
+               // the mode stays unchecked, and if the parent no longer exists, the port guid is
+               // reset so the next attempt creates the parent again.
                if (comMode.info.ParentDevId != null)
                {
                    if (comDev.guid == Guid.Empty)
@@ -659,9 +659,12 @@ namespace DeviceConfigurationEditor
                        comDev.guid = guid;
                    }
                    guid = CommonClass.CreateDeviceObject(comDev.guid, Convert.ToInt32(comMode.info.DevType), comMode.info.DevId, comMode.info.Version, comMode.info.DefaultObjectName, -1, comDev.comPort);
-                   if (guid == Guid.Empty && !SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, comDev.guid))
+                   if (guid == Guid.Empty)
                    {
-                       comDev.guid = Guid.Empty;
+                       if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, comDev.guid))
+                       {
+                           comDev.guid = Guid.Empty;
+                       }
                        return;
                    }
                    comMode.guid = guid;
@@ -1360,7 +1363,7 @@ namespace DeviceConfigurationEditor
            {
                return;
            }
-           Graphics g = panel1.CreateGraphics();
+           using Graphics g = panel1.CreateGraphics();
            // The slaves' starting x is the port's vertical line offset (plc.X + maxOrder*5), or
            // plc.Right if that is larger. For example, with X = 150, Right = 250 and maxOrder 3,
            // 165 < 250, so the chain starts at 250.
@@ -1385,7 +1388,8 @@ namespace DeviceConfigurationEditor
                Point to = new Point(rect.X + rect.Width / 2, rect.Y);
 
                //通信口和从站设备连接线
-               g.DrawLine(GetPen(com.comType), LocalToShow(from), LocalToShow(to));
+               using Pen pen = GetPen(com.comType);
+               g.DrawLine(pen, LocalToShow(from), LocalToShow(to));
                //图片背景
                g.DrawImage(bmp, LocalToShow(rect));
                //文字
@@ -1396,11 +1400,12 @@ namespace DeviceConfigurationEditor
                // The caption is cut to 39 characters plus "..." only when it is taller than the
                // box and also longer than 39 characters. Shorter text is drawn even if it
                // overflows.
-               if (g.MeasureString(str, new Font("微软雅黑", Zoom * 8), locatRect.Width).Height > locatRect.Height && str.Length > 39)
+               using Font font = new Font("微软雅黑", Zoom * 8);
+               if (g.MeasureString(str, font, locatRect.Width).Height > locatRect.Height && str.Length > 39)
                {
                    str = str.Substring(0, 39) + "...";
                }
-               g.DrawString(str, new Font("微软雅黑", Zoom * 8), new SolidBrush(Color.Black), locatRect);
+               g.DrawString(str, font, Brushes.Black, locatRect);
 
 
                if (current.isSelect)
@@ -1421,7 +1426,8 @@ namespace DeviceConfigurationEditor
            {
                return;
            }
-           Graphics g = panel1.CreateGraphics();
+           using Graphics g = panel1.CreateGraphics();
+           using Pen pen = GetPen(com.comType);
 
            // The horizontal line sits 50 above the slave row for this order. For example, with
            // plc.Bottom = 150 and order 2, Y = 150 + 50 + 200 = 400.
@@ -1432,7 +1438,7 @@ namespace DeviceConfigurationEditor
            Point to = new Point(plc.X + com.order * 5, Y);
 
            //绘制垂直线段
-           g.DrawLine(GetPen(com.comType), LocalToShow(from), LocalToShow(to));
+           g.DrawLine(pen, LocalToShow(from), LocalToShow(to));
 
            Point fromPlc = new Point(plc.X - 100, Y);
            // The line starts at the first slave's x (plc.X - 100) and its length comes from
@@ -1440,10 +1446,11 @@ namespace DeviceConfigurationEditor
            Point toPlc = new Point(plc.X - 100 + GetEnableLineLength(com), Y);
 
            //绘制水平台阶线段
-           g.DrawLine(GetPen(com.comType), LocalToShow(fromPlc), LocalToShow(toPlc));
+           g.DrawLine(pen, LocalToShow(fromPlc), LocalToShow(toPlc));
            //文字
            Point point = new Point(plc.Right + 100, Y - 30);
-           g.DrawString(com.comName, new Font("微软雅黑", Zoom * 15), new SolidBrush(Color.Red), LocalToShow(point));
+           using Font font = new Font("微软雅黑", Zoom * 15);
+           g.DrawString(com.comName, font, Brushes.Red, LocalToShow(point));
        }
 
        /// <summary>
@@ -1455,7 +1462,7 @@ namespace DeviceConfigurationEditor
            {
                return;
            }
-           Graphics g = panel1.CreateGraphics();
+           using Graphics g = panel1.CreateGraphics();
 
            IDeviceObject obj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, CommonClass.GetPLCDeviceOGuid()).Object as IDeviceObject;
            Bitmap PLCRect = GetBitmap(obj.DeviceInfo.Name);
@@ -1556,7 +1563,10 @@ namespace DeviceConfigurationEditor
            }
            // The whole panel is cleared to white first, because each draw call paints straight
            // onto the panel.
-           panel1.CreateGraphics().Clear(Color.White);
+           using (Graphics g = panel1.CreateGraphics())
+           {
+               g.Clear(Color.White);
+           }
            DrawPLC();
            NetworkConfigAccess net=GetObjectToRead()== null?null : GetObjectToRead().Object as NetworkConfigAccess;
            if (net != null && net.comDevs != null)
@@ -2023,9 +2033,9 @@ namespace DeviceConfigurationEditor
                UpdaScroll();
                panel1.Refresh();
                DealToolEnable();
+               CommonClass.AddingDeviceObject = false;
            }
            UpdateEnableView(false);
-           CommonClass.AddingDeviceObject = false;
        }
 
        public void EnableDrawBitMap(bool enable)
@@ -3448,8 +3458,8 @@ namespace DeviceConfigurationEditor
                    return;
                }
 
-               // Selecting the controller only clears the slave selections. Slaves scanned before
-               // the match are deselected along the way.
+               // Selecting the controller only clears the slave selections. A slave is selected
+               // after all selections are cleared.
                if (CommonClass.GetPLCDeviceOGuid() == guid)
                {
                    networkCfg.CancelAllNodeSelected();
@@ -3461,6 +3471,7 @@ namespace DeviceConfigurationEditor
                {
                    return;
                }
+               networkCfg.CancelAllNodeSelected();
                foreach (ComDevice com in networkCfg.comDevs)
                {
                    foreach (CommunicateMode mode in com.comModes)

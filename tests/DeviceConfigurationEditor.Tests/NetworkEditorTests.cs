@@ -438,6 +438,61 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void AddingADeviceThatCannotBeCreatedEndsTheAddition()
+        {
+            NetWorkConfigForm form = OpenEditor();
+            form.AddSlaveDev(InterfaceType.IT_COM, 1, 94, "1057 9999", "1.0.0.0", "Uninstalled", "");
+            Assert.Empty(Slaves(form, InterfaceType.IT_COM, 1));
+            Assert.False(CommonClass.AddingDeviceObject);
+        }
+
+        [Fact]
+        public void SelectingAnEarlierSlaveFromTheOutputGridClearsTheLaterOne()
+        {
+            NetWorkConfigForm form = OpenEditor();
+            AddFromLibrary("PTR-RTU-IO16", 1);
+            AddFromLibrary("OV-RTU-Meter", 1);
+            SlaveDevive[] rtu = Slaves(form, InterfaceType.IT_COM, 1);
+            MouseDown(form, SlavePoint(form, Port(form, InterfaceType.IT_COM, 1), rtu[1]));
+            form.SetSelect(rtu[0].guid);
+            Assert.Equal(new[] { true, false }, Slaves(form, InterfaceType.IT_COM, 1).Select(s => s.isSelect));
+        }
+
+        [Fact]
+        public void DevicesAddedInTheProjectTreeKeepTheRowNumbersUnique()
+        {
+            NetWorkConfigForm form = OpenEditor();
+            AddFromLibrary("PTR-TCP-IO16", 1);
+            ModeBox(form, Port(form, InterfaceType.IT_COM, 1).comName, "MODBUS master").Checked = true;
+            ModeBox(form, Port(form, InterfaceType.IT_COM, 2).comName, "MODBUS master").Checked = true;
+            ModeBox(form, Port(form, InterfaceType.IT_CAN, 1).comName, "CANopen master").Checked = true;
+            ModeBox(form, Port(form, InterfaceType.IT_ETHERNET, 2).comName, "Modbus TCP master").Checked = true;
+            ModeBox(form, Port(form, InterfaceType.IT_ETHERCAT, 1).comName, "EtherCAT master").Checked = true;
+            Frame.AddView(Navigator);
+            Frame.ActiveView = Navigator;
+            // A slave protocol on the port of a numbered master leaves the master's row.
+            AddDevice(PlcGuid, 40103, "1057 0103", "1.0.0.0");
+            Assert.Equal(1, Port(form, InterfaceType.IT_ETHERNET, 1).order);
+            // The seventh master port gets the seventh row.
+            AddDevice(AddDevice(PlcGuid, 110, "0000 0001", "3.5.17.0"), 100, "0000 0001", "3.5.17.0");
+            Assert.Equal(Enumerable.Range(1, 7), Config(form).comDevs.Select(c => c.order).OrderBy(o => o));
+        }
+
+        [Fact]
+        public void RebindingAMasterSkipsAPortThatAnotherModeOwns()
+        {
+            NetWorkConfigForm form = OpenEditor();
+            AddFromLibrary("PTR-TCP-IO16", 1);
+            ComDevice eth2 = Port(form, InterfaceType.IT_ETHERNET, 2);
+            ModeBox(form, eth2.comName, eth2.comModes.Single(m => m.bustype == DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS).comModeName).Checked = true;
+            // A second Modbus TCP master finds no free port: ETH1's master is bound and ETH2 is owned.
+            Guid master = Child(Port(form, InterfaceType.IT_ETHERNET, 1).guid, 88).ObjectGuid;
+            var net = (NetworkConfigAccess)Objects.GetObjectToModify(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid).Object;
+            Assert.False(net.InitDataRefresh(DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET, true, new[] { Slaves(form, InterfaceType.IT_ETHERNET, 1).Single().guid }, master, 3));
+            Assert.Empty(net.comDevs.Single(c => c.comType == InterfaceType.IT_ETHERNET && c.comPort == 2).comModes.First(m => m.isMaster).slaveDevices);
+        }
+
+        [Fact]
         public void UncheckingTheMultifunctionVariantInUseKeepsItsDevices()
         {
             NetWorkConfigForm form = OpenEditor();
