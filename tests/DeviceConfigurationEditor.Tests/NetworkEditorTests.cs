@@ -502,6 +502,23 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void ReplacingACanopenMasterWithoutFrameByTheCanBusAndBackCreatesTheMasterAgain()
+        {
+            NetWorkConfigForm form = OpenEditor();
+            Frame.AddView(Navigator);
+            Frame.ActiveView = Navigator;
+            AddDevice(AddDevice(PlcGuid, 15, "0000 0001", "3.5.17.0"), 16, "0000 0001", "3.5.17.0");
+            Frame.ActiveView = form;
+            string can = Port(form, InterfaceType.IT_CAN, 1).comName;
+            Assert.Equal(Guid.Empty, Port(form, InterfaceType.IT_CAN, 1).frameGuid);
+            ModeBox(form, can, "CAN bus").Checked = true;
+            ModeBox(form, can, "CANopen master").Checked = true;
+            ComDevice port = Port(form, InterfaceType.IT_CAN, 1);
+            Assert.True(port.comModes.Single(m => m.bustype == DeviceBusType.DBT_CANOPEN).isChecked);
+            Assert.NotNull(Child(port.guid, 16));
+        }
+
+        [Fact]
         public void UncheckingTheMultifunctionVariantInUseKeepsItsDevices()
         {
             NetWorkConfigForm form = OpenEditor();
