@@ -177,6 +177,7 @@ namespace DeviceConfigurationEditor.Tests
             Assert.Equal("PTR-EC16X:EX,PTR-EC16YT:EX", modules());
             Open<LoaclBusAccess>();
             Assert.Equal("PTR-2RS-BD:BD,PTR-COM-ED:ED,PTR-E16X:EX,PTR-E16YT:EX,PTR-E4AD:EX", modules());
+            Assert.True(new HWNodeTag(IoModuleType.None, true, "1", 1, "1.0.0.0", ExtendLocationEnum.EX, "n", "d", true).IsVersionNode);
         }
 
         [Fact]
@@ -202,6 +203,8 @@ namespace DeviceConfigurationEditor.Tests
             Assert.Equal("Application,Network Configuration,Right_Expansion_Module", PlcChildren);
             Assert.False(CommonClass.AddingDeviceObject);
             Assert.Empty(Application.OpenForms.OfType<TempForm1>());
+            // The closed pop-up no longer listens to the device repository.
+            Assert.DoesNotContain(popup, Get<Delegate>(CommonClass.DeviceRepos, "DescriptionUninstalled").GetInvocationList().Select(d => d.Target));
         }
 
         [Fact]

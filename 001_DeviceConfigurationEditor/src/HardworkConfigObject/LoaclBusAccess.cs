@@ -125,16 +125,20 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
             }
             else
             {
-                // The sorted list is a snapshot of the old numbers. Find matches each old number
-                // against the current slotNum values as they are being rewritten.
+                // The sorted list is a snapshot of the old numbers. Find skips the modules already
+                // renumbered, so each old number matches only a module that still holds it.
                 List<int> numlist = new List<int>();
                 moduleConfig.ForEach(x => numlist.Add(x.slotNum));
                 numlist.Sort();
+                List<ModuleConfig> done = new List<ModuleConfig>();
                 for (int i = 0; i < numlist.Count; i++)
                 {
-                    var vv = moduleConfig.Find(x => x.slotNum == numlist[i]);
+                    var vv = moduleConfig.Find(x => x.slotNum == numlist[i] && !done.Contains(x));
                     if (vv != null)
+                    {
                         vv.slotNum = (i + 1);
+                        done.Add(vv);
+                    }
                 }
             }
         }

@@ -49,6 +49,7 @@ namespace DeviceConfigurationEditor.UI
             this.moduleType = e;
             this.NodeName = name;
             this.descritp = descritp;
+            this.IsVersionNode = isversionNode;
         }
 
         /// <summary>

@@ -100,8 +100,9 @@ namespace DeviceConfigurationEditor.UI
 
             treeView1.Nodes.Clear();
             this.treeView1.ShowNodeToolTips = true;
-            // The ImageList is recreated on every rebuild. The keys "folder" and "node" must match
-            // the ImageKey values set below.
+            // The ImageList is recreated on every rebuild and the previous one disposed. The keys
+            // "folder" and "node" must match the ImageKey values set below.
+            this.treeView1.ImageList?.Dispose();
             this.treeView1.ImageList = new ImageList();
             this.treeView1.ImageList.Images.Add("folder", Resources.folder);
             this.treeView1.ImageList.Images.Add("node", Resources.netNodeimg);
@@ -122,7 +123,7 @@ namespace DeviceConfigurationEditor.UI
                         continue;
 
                     TreeNode subNode1 = root.Nodes.Add(nodelst[i]);
-                    root.Tag = new HWNodeTag((IoModuleType)i, false);
+                    subNode1.Tag = new HWNodeTag((IoModuleType)i, false);
                     subNode1.ImageKey = "folder";
                     subNode1.SelectedImageKey = "folder";
 
@@ -186,6 +187,7 @@ namespace DeviceConfigurationEditor.UI
 
             treeView1.Nodes.Clear();
             this.treeView1.ShowNodeToolTips = true;
+            this.treeView1.ImageList?.Dispose();
             this.treeView1.ImageList = new ImageList();
             this.treeView1.ImageList.Images.Add("folder", Resources.folder);
             this.treeView1.ImageList.Images.Add("node", Resources.netNodeimg);

@@ -157,6 +157,8 @@ namespace DeviceConfigurationEditor.UI
       
             rmenu.Show(panel1, point);
             rmenu.ItemClicked += ContextMenuStrip1_ItemClicked;
+            // A new menu is made on each right click, so each is disposed once it has closed.
+            rmenu.Closed += delegate { BeginInvoke(new MethodInvoker(rmenu.Dispose)); };
             // Every item starts disabled and is enabled only when the clicked position and the
             // editor state allow it. CAN views and online mode keep every item disabled.
             rmenu.Items[0].Enabled = false;

@@ -345,11 +345,13 @@ namespace DeviceConfigurationEditor.UI
                 NetworkConfigAccess network = networkMeta.Object as NetworkConfigAccess;
                 if (network == null || network.comDevs == null)
                 {
+                    ObjectMgr.SetObject(networkMeta, true);
                     return;
                 }
                 ComDevice com = network.comDevs.Find((x => x.comType == frameType && x.comPort == ComPort));
                 if (com == null || !com.IsEnable())
                 {
+                    ObjectMgr.SetObject(networkMeta, true);
                     return;
                 }
                 try

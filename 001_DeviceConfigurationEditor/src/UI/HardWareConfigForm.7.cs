@@ -110,6 +110,7 @@ namespace DeviceConfigurationEditor.UI
                     TempForm1 tempForm = new TempForm1(ModuleType.ETHERCAT_MODULE, Util.Res.InsertOntologyExtensionModule);
                     tempForm.Location = panel1.PointToClient(Control.MousePosition);
                     tempForm.ShowDialog();
+                    tempForm.Dispose();
                 }
             }
             if (frameType == InterfaceType.IT_CAN)

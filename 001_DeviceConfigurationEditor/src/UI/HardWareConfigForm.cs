@@ -658,6 +658,7 @@ namespace DeviceConfigurationEditor.UI
 
             if (networkConfigAccess == null || networkConfigAccess.comDevs == null)
             {
+                _3S.CoDeSys.Core.SystemInstances.ObjectMgr.SetObject(metaObject, true, null);
                 return;
             }
 
@@ -665,6 +666,7 @@ namespace DeviceConfigurationEditor.UI
 
             if (comdev == null || comdev.IsEnable() == false)
             {
+                _3S.CoDeSys.Core.SystemInstances.ObjectMgr.SetObject(metaObject, true, null);
                 return;
             }
 

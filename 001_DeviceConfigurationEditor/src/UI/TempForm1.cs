@@ -89,8 +89,9 @@ namespace DeviceConfigurationEditor.UI
             }
             treeView1.Nodes.Clear();
             treeView1.ShowNodeToolTips = true;
-            // The image list is rebuilt on every call; the keys "folder" and "node" must match the
-            // ImageKey values set below.
+            // The image list is rebuilt on every call and the previous one disposed; the keys
+            // "folder" and "node" must match the ImageKey values set below.
+            treeView1.ImageList?.Dispose();
             treeView1.ImageList = new ImageList();
             treeView1.ImageList.Images.Add("folder", Properties.Resources.folder);
             treeView1.ImageList.Images.Add("node", Properties.Resources.netNodeimg);
@@ -165,6 +166,7 @@ namespace DeviceConfigurationEditor.UI
             }
             treeView1.Nodes.Clear();
             treeView1.ShowNodeToolTips = true;
+            treeView1.ImageList?.Dispose();
             treeView1.ImageList = new ImageList();
             treeView1.ImageList.Images.Add("folder", Properties.Resources.folder);
             treeView1.ImageList.Images.Add("node", Properties.Resources.netNodeimg);
@@ -305,6 +307,11 @@ namespace DeviceConfigurationEditor.UI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                CommonClass.DeviceRepos.DescriptionUninstalled -= new DeviceRepositoryEventHandler(DeviceRepository6_DescriptionUninstalled);
+                treeView1.ImageList?.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
