@@ -141,6 +141,28 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void TheLoadJobsRunWhenTheLibrariesFinishLoadingAfterTheProject()
+        {
+            string path = SaveConfiguredProject();
+            var libraries = ComponentManager.Singleton.GetSystemInstance<_3S.CoDeSys.LibManObject.ILibraryLoader>() as LibraryLoader;
+            libraries.LibrariesFinishLast = true;
+            try
+            {
+                Reopen(path, "noconfiglate", doc =>
+                {
+                    string network = (string)ObjectNamed(doc, "Network Configuration").Attribute("guid");
+                    doc.Root.Elements("Object").Where(e => (string)e.Attribute("guid") == network || (string)e.Attribute("parent") == network).Remove();
+                });
+                Assert.NotNull(Find<NetworkConfigAccess>());
+                Assert.Equal(Find<EtherCatAccess>().ObjectGuid, EtherCatPort().frameGuid);
+
+                Reopen(path, "firstversionlate", doc => doc.Descendants("Entry").Where(e => (string)e.Attribute("key") == "frameNodeGuid").Remove());
+                Assert.Equal(Find<EtherCatAccess>().ObjectGuid, EtherCatPort().frameGuid);
+            }
+            finally { libraries.LibrariesFinishLast = false; }
+        }
+
+        [Fact]
         public void OpeningAProjectWithAnObjectOfUnknownTypeShowsTheError()
         {
             string path = SaveConfiguredProject();

@@ -175,8 +175,13 @@ namespace DeviceConfigurationEditor.Event
         {
             if (SystemInstances.Engine.Projects.PrimaryProject != null && SystemInstances.Engine.Projects.PrimaryProject.Handle == e.ProjectHandle)
             {
+                // When the project finished loading first, its load work runs now.
+                bool bProjectWaiting = !_librarytIsLoadFinished && _projectIsLoadFinished;
                 _librarytIsLoadFinished = true;
-
+                if (bProjectWaiting)
+                {
+                    OnProjectLoadFinished(sender, new ProjectLoadFinishedEventArgs(e.ProjectHandle));
+                }
             }
         }
 

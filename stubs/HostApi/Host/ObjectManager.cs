@@ -249,14 +249,18 @@ namespace _3S.CoDeSys.Host
 
         /// <summary>
         /// The events of a project load, in the host's order: ProjectLoaded, the library loader's
-        /// AfterLoadingAllLibraries, then ProjectLoadFinished.
+        /// AfterLoadingAllLibraries, then ProjectLoadFinished; AfterLoadingAllLibraries comes last
+        /// when the library loader finishes after the project (LibrariesFinishLast).
         /// </summary>
         public void RaiseProjectLoadEvents(int nProjectHandle)
         {
             GetProject(nProjectHandle);
             ProjectLoaded?.Invoke(this, new ProjectLoadedEventArgs());
-            _libraryLoader.RaiseAfterLoadingAllLibraries(nProjectHandle);
+            if (!_libraryLoader.LibrariesFinishLast)
+                _libraryLoader.RaiseAfterLoadingAllLibraries(nProjectHandle);
             ProjectLoadFinished?.Invoke(this, new ProjectLoadFinishedEventArgs(nProjectHandle));
+            if (_libraryLoader.LibrariesFinishLast)
+                _libraryLoader.RaiseAfterLoadingAllLibraries(nProjectHandle);
         }
 
         public void RaiseLossOfDataWarning(Type type, bool bUpgradeProfile)

@@ -216,6 +216,9 @@ namespace _3S.CoDeSys.Host
     {
         public event LoadLibrariesEventHandler AfterLoadingAllLibraries;
 
+        /// <summary>A project's libraries finish loading after the project itself (after ProjectLoadFinished).</summary>
+        public bool LibrariesFinishLast { get; set; }
+
         public void RaiseAfterLoadingAllLibraries(int nProjectHandle)
         {
             AfterLoadingAllLibraries?.Invoke(this, new LoadLibrariesEventArgs(nProjectHandle));
