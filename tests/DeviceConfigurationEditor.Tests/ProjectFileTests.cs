@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -160,6 +161,42 @@ namespace DeviceConfigurationEditor.Tests
                 Assert.Equal(Find<EtherCatAccess>().ObjectGuid, EtherCatPort().frameGuid);
             }
             finally { libraries.LibrariesFinishLast = false; }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control control)
+        {
+            foreach (Control c in control.Controls)
+                foreach (Control k in new[] { c }.Concat(Controls(c)))
+                    yield return k;
+        }
+
+        private static CommunicateMode FreeProtocol(NetworkConfigAccess network, int port)
+        {
+            return network.comDevs.Single(c => c.comType == InterfaceType.IT_COM && c.comPort == port).comModes.Single(m => m.bustype == DeviceBusType.DBT_FREE_PROTOCOL);
+        }
+
+        [Fact]
+        public void OpeningAProjectWithTheOldFreeProtocolOnOnePortKeepsTheFreeProtocolOfTheOthers()
+        {
+            NewProject();
+            var form = (NetWorkConfigForm)Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+            Rectangle plc = Field<Rectangle>(form, "PlcDevRect");
+            form.GetType().GetMethod("panel1_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, plc.X + 10, plc.Y + 10, 0) });
+            foreach (CheckBox box in Controls(Field<Panel>(form, "panel1").Controls["selectUserCtrl1"]).OfType<CheckBox>().Where(b => b.Text == "Free protocol").ToList())
+                box.Checked = true;
+            // The first port keeps the free protocol of the first version (device type 40411).
+            var meta = Objects.GetObjectToModify(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+            FreeProtocol((NetworkConfigAccess)meta.Object, 1).info.DevType = "40411";
+            Objects.SetObject(meta, true);
+            string path = Path.Combine(_dir, "freeprotocol.xml");
+            ProjectFile.Save(Project.Handle, path);
+            Reopen(path, "oldfreeprotocol");
+
+            var network = (NetworkConfigAccess)Find<NetworkConfigAccess>().Object;
+            Assert.False(FreeProtocol(network, 1).isChecked);
+            Assert.True(FreeProtocol(network, 2).isChecked);
+            Assert.NotEqual(Guid.Empty, FreeProtocol(network, 2).guid);
         }
 
         [Fact]

@@ -2382,10 +2382,10 @@ namespace DeviceConfigurationEditor.Event
         /// <param name="upgradeList"></param>
         private void UpgradeFreeProtocolV1_1_0(NetworkConfigAccess networkConfigAccess, List<int> upgradeList)
         {
-            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice dev) => { return dev.comType == InterfaceType.IT_COM; }))
+            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice dev) => { return dev.comType == InterfaceType.IT_COM && upgradeList.Contains(dev.comPort); }))
             {
-                // Only the first peltaro_ad mode of each XD port is looked at. If it is checked,
-                // it is unchecked and its GUID cleared.
+                // Only the first peltaro_ad mode of each listed XD port is looked at. If it is
+                // checked, it is unchecked and its GUID cleared.
                 CommunicateMode com = comDev.comModes.Find((CommunicateMode mode) => { return mode.bustype == DeviceBusType.DBT_FREE_PROTOCOL; });
                 if (com != null && com.isChecked)
                 {
