@@ -113,6 +113,20 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void ADeviceAddedToAnotherOpenProjectIsAdded()
+        {
+            NewProject();
+            Project other = Objects.CreateProject("Other");
+            ((Projects)SystemInstances.Engine.Projects).PrimaryProject = Project;
+            try
+            {
+                Guid plc = Objects.AddDevice(other.Handle, Guid.Empty, OtherPlc, "OV-PLC-100", -1);
+                Assert.NotNull(other.GetNode(plc));
+            }
+            finally { Objects.CloseProject(other.Handle); }
+        }
+
+        [Fact]
         public void RemovingDevicesInTheTreeUpdatesTheConfiguration()
         {
             NewProject();

@@ -413,8 +413,8 @@ namespace DeviceConfigurationEditor.Event
             {
                 return;
             }
-            IDeviceObject selectedDevice = (SystemInstances.ObjectMgr.GetObjectToRead(dpProj.Handle, e.ObjectGuid)).Object as IDeviceObject;
-            CommonClass.ChangeDeviceIdentification(dpProj.Handle, selectedDevice.DeviceIdentification.Type, selectedDevice.DeviceIdentification.Id, selectedDevice.DeviceIdentification.Version, stubNode.ObjectGuid);
+            IDeviceObject selectedDevice = (SystemInstances.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid)).Object as IDeviceObject;
+            CommonClass.ChangeDeviceIdentification(e.ProjectHandle, selectedDevice.DeviceIdentification.Type, selectedDevice.DeviceIdentification.Id, selectedDevice.DeviceIdentification.Version, stubNode.ObjectGuid);
             if (SystemInstances.Engine.Frame.ActiveView is INavigatorControl)
             {
                 DeviceConfigToData();
