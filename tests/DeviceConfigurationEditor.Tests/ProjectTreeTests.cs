@@ -167,6 +167,8 @@ namespace DeviceConfigurationEditor.Tests
             Assert.False(Navigator.Drop(drag, master));
             Assert.True(Navigator.Drop(drag, couplerB));
             Assert.Equal(couplerB, Project.GetNode(module).ParentObjectGuid);
+            // A drop of data that is no navigator drag data is refused.
+            Assert.Equal(DragDropEffects.None, Objects.InterceptDragDrop(Project.Handle, couplerA, new DataObject(DataFormats.Text, "text"), DragDropEffects.Move));
             // A node that is no device may be dragged over devices.
             Assert.Equal(DragDropEffects.Move, Navigator.DragEffect(Navigator.CreateDragData(new[] { Project.ActiveApplication }), couplerA));
         }

@@ -1814,8 +1814,8 @@ namespace DeviceConfigurationEditor.Event
             DragOver = true;
             INavigatorDragData dragData = GetNavigatorDragData(e.DataObject);
             IMetaObjectStub pasetStubNode = SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.DestinationGuid);
-            IMetaObjectStub dragStubNode = SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, dragData.ObjectGuids[0]);
-            if (typeof(IDeviceObject).IsAssignableFrom(dragStubNode.ObjectType))
+            IMetaObjectStub dragStubNode = dragData == null ? null : SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, dragData.ObjectGuids[0]);
+            if (dragStubNode != null && typeof(IDeviceObject).IsAssignableFrom(dragStubNode.ObjectType))
             {
                 // The list is rebuilt on every device drop and holds the dragged nodes plus all
                 // their descendants. OnDeviceRemoved and DelectEnableLine read it.
