@@ -51,11 +51,12 @@ namespace DeviceConfigurationEditor
 
 
         /// <summary>
-        /// Each project load adds another active-view handler and never removes the earlier one, so
-        /// repeated loads stack subscriptions.
+        /// Each project load subscribes the active-view handler again after removing the earlier
+        /// subscription, so it runs once per view change.
         /// </summary>
         public void ProjLoad(object sender, ProjectLoadedEventArgs e)
         {
+            ((IFrame8)Engine.Frame).ActiveViewChanged -= new EventHandler(ActiveDeviceTreeView);
             ((IFrame8)Engine.Frame).ActiveViewChanged += new EventHandler(ActiveDeviceTreeView);
         
         }

@@ -220,6 +220,11 @@ namespace DeviceConfigurationEditor.Tests
         public void AnActivatedEditorGetsItsClosedCompanionViewsBack()
         {
             NewProject();
+            HostSetup.CloseProject();
+            NewProject();
+            // After a second project its handler still runs once per view change.
+            var handlers = ((EventHandler)typeof(Frame).GetField("ActiveViewChanged", All).GetValue(Frame)).GetInvocationList();
+            Assert.Single(handlers, h => h.Method.Name == "ActiveDeviceTreeView");
             var form = OpenNetworkEditor();
             Frame.CloseView(Frame.GetViews().OfType<NetWorkConfigDeviceTree>().Single());
             Frame.ActiveView = Navigator;
