@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -138,6 +139,64 @@ namespace DeviceConfigurationEditor.Tests
             // A version of another basic version has no listed counterpart: the PLC stays as stored.
             Reopen(path, "otherbasic", doc => ObjectNamed(doc, "PTR-2416T").Element("Device").SetAttributeValue("version", "3.5.16.0_1.0.0_P1"));
             Assert.Equal("3.5.16.0_1.0.0_P1", ((IDeviceObject)Root.Object).DeviceIdentification.Version);
+        }
+
+        [Fact]
+        public void TheLoadJobsRunWhenTheLibrariesFinishLoadingAfterTheProject()
+        {
+            string path = SaveConfiguredProject();
+            var libraries = ComponentManager.Singleton.GetSystemInstance<_3S.CoDeSys.LibManObject.ILibraryLoader>() as LibraryLoader;
+            libraries.LibrariesFinishLast = true;
+            try
+            {
+                Reopen(path, "noconfiglate", doc =>
+                {
+                    string network = (string)ObjectNamed(doc, "Network Configuration").Attribute("guid");
+                    doc.Root.Elements("Object").Where(e => (string)e.Attribute("guid") == network || (string)e.Attribute("parent") == network).Remove();
+                });
+                Assert.NotNull(Find<NetworkConfigAccess>());
+                Assert.Equal(Find<EtherCatAccess>().ObjectGuid, EtherCatPort().frameGuid);
+
+                Reopen(path, "firstversionlate", doc => doc.Descendants("Entry").Where(e => (string)e.Attribute("key") == "frameNodeGuid").Remove());
+                Assert.Equal(Find<EtherCatAccess>().ObjectGuid, EtherCatPort().frameGuid);
+            }
+            finally { libraries.LibrariesFinishLast = false; }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control control)
+        {
+            foreach (Control c in control.Controls)
+                foreach (Control k in new[] { c }.Concat(Controls(c)))
+                    yield return k;
+        }
+
+        private static CommunicateMode FreeProtocol(NetworkConfigAccess network, int port)
+        {
+            return network.comDevs.Single(c => c.comType == InterfaceType.IT_COM && c.comPort == port).comModes.Single(m => m.bustype == DeviceBusType.DBT_FREE_PROTOCOL);
+        }
+
+        [Fact]
+        public void OpeningAProjectWithTheOldFreeProtocolOnOnePortKeepsTheFreeProtocolOfTheOthers()
+        {
+            NewProject();
+            var form = (NetWorkConfigForm)Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+            Rectangle plc = Field<Rectangle>(form, "PlcDevRect");
+            form.GetType().GetMethod("panel1_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, plc.X + 10, plc.Y + 10, 0) });
+            foreach (CheckBox box in Controls(Field<Panel>(form, "panel1").Controls["selectUserCtrl1"]).OfType<CheckBox>().Where(b => b.Text == "Free protocol").ToList())
+                box.Checked = true;
+            // The first port keeps the free protocol of the first version (device type 40411).
+            var meta = Objects.GetObjectToModify(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+            FreeProtocol((NetworkConfigAccess)meta.Object, 1).info.DevType = "40411";
+            Objects.SetObject(meta, true);
+            string path = Path.Combine(_dir, "freeprotocol.xml");
+            ProjectFile.Save(Project.Handle, path);
+            Reopen(path, "oldfreeprotocol");
+
+            var network = (NetworkConfigAccess)Find<NetworkConfigAccess>().Object;
+            Assert.False(FreeProtocol(network, 1).isChecked);
+            Assert.True(FreeProtocol(network, 2).isChecked);
+            Assert.NotEqual(Guid.Empty, FreeProtocol(network, 2).guid);
         }
 
         [Fact]

@@ -113,6 +113,20 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void ADeviceAddedToAnotherOpenProjectIsAdded()
+        {
+            NewProject();
+            Project other = Objects.CreateProject("Other");
+            ((Projects)SystemInstances.Engine.Projects).PrimaryProject = Project;
+            try
+            {
+                Guid plc = Objects.AddDevice(other.Handle, Guid.Empty, OtherPlc, "OV-PLC-100", -1);
+                Assert.NotNull(other.GetNode(plc));
+            }
+            finally { Objects.CloseProject(other.Handle); }
+        }
+
+        [Fact]
         public void RemovingDevicesInTheTreeUpdatesTheConfiguration()
         {
             NewProject();
@@ -153,6 +167,8 @@ namespace DeviceConfigurationEditor.Tests
             Assert.False(Navigator.Drop(drag, master));
             Assert.True(Navigator.Drop(drag, couplerB));
             Assert.Equal(couplerB, Project.GetNode(module).ParentObjectGuid);
+            // A drop of data that is no navigator drag data is refused.
+            Assert.Equal(DragDropEffects.None, Objects.InterceptDragDrop(Project.Handle, couplerA, new DataObject(DataFormats.Text, "text"), DragDropEffects.Move));
             // A node that is no device may be dragged over devices.
             Assert.Equal(DragDropEffects.Move, Navigator.DragEffect(Navigator.CreateDragData(new[] { Project.ActiveApplication }), couplerA));
         }
@@ -204,6 +220,11 @@ namespace DeviceConfigurationEditor.Tests
         public void AnActivatedEditorGetsItsClosedCompanionViewsBack()
         {
             NewProject();
+            HostSetup.CloseProject();
+            NewProject();
+            // After a second project its handler still runs once per view change.
+            var handlers = ((EventHandler)typeof(Frame).GetField("ActiveViewChanged", All).GetValue(Frame)).GetInvocationList();
+            Assert.Single(handlers, h => h.Method.Name == "ActiveDeviceTreeView");
             var form = OpenNetworkEditor();
             Frame.CloseView(Frame.GetViews().OfType<NetWorkConfigDeviceTree>().Single());
             Frame.ActiveView = Navigator;

@@ -175,8 +175,13 @@ namespace DeviceConfigurationEditor.Event
         {
             if (SystemInstances.Engine.Projects.PrimaryProject != null && SystemInstances.Engine.Projects.PrimaryProject.Handle == e.ProjectHandle)
             {
+                // When the project finished loading first, its load work runs now.
+                bool bProjectWaiting = !_librarytIsLoadFinished && _projectIsLoadFinished;
                 _librarytIsLoadFinished = true;
-
+                if (bProjectWaiting)
+                {
+                    OnProjectLoadFinished(sender, new ProjectLoadFinishedEventArgs(e.ProjectHandle));
+                }
             }
         }
 
@@ -408,8 +413,8 @@ namespace DeviceConfigurationEditor.Event
             {
                 return;
             }
-            IDeviceObject selectedDevice = (SystemInstances.ObjectMgr.GetObjectToRead(dpProj.Handle, e.ObjectGuid)).Object as IDeviceObject;
-            CommonClass.ChangeDeviceIdentification(dpProj.Handle, selectedDevice.DeviceIdentification.Type, selectedDevice.DeviceIdentification.Id, selectedDevice.DeviceIdentification.Version, stubNode.ObjectGuid);
+            IDeviceObject selectedDevice = (SystemInstances.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid)).Object as IDeviceObject;
+            CommonClass.ChangeDeviceIdentification(e.ProjectHandle, selectedDevice.DeviceIdentification.Type, selectedDevice.DeviceIdentification.Id, selectedDevice.DeviceIdentification.Version, stubNode.ObjectGuid);
             if (SystemInstances.Engine.Frame.ActiveView is INavigatorControl)
             {
                 DeviceConfigToData();
@@ -1809,8 +1814,8 @@ namespace DeviceConfigurationEditor.Event
             DragOver = true;
             INavigatorDragData dragData = GetNavigatorDragData(e.DataObject);
             IMetaObjectStub pasetStubNode = SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.DestinationGuid);
-            IMetaObjectStub dragStubNode = SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, dragData.ObjectGuids[0]);
-            if (typeof(IDeviceObject).IsAssignableFrom(dragStubNode.ObjectType))
+            IMetaObjectStub dragStubNode = dragData == null ? null : SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, dragData.ObjectGuids[0]);
+            if (dragStubNode != null && typeof(IDeviceObject).IsAssignableFrom(dragStubNode.ObjectType))
             {
                 // The list is rebuilt on every device drop and holds the dragged nodes plus all
                 // their descendants. OnDeviceRemoved and DelectEnableLine read it.
@@ -2377,10 +2382,10 @@ namespace DeviceConfigurationEditor.Event
         /// <param name="upgradeList"></param>
         private void UpgradeFreeProtocolV1_1_0(NetworkConfigAccess networkConfigAccess, List<int> upgradeList)
         {
-            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice dev) => { return dev.comType == InterfaceType.IT_COM; }))
+            foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice dev) => { return dev.comType == InterfaceType.IT_COM && upgradeList.Contains(dev.comPort); }))
             {
-                // Only the first peltaro_ad mode of each XD port is looked at. If it is checked,
-                // it is unchecked and its GUID cleared.
+                // Only the first peltaro_ad mode of each listed XD port is looked at. If it is
+                // checked, it is unchecked and its GUID cleared.
                 CommunicateMode com = comDev.comModes.Find((CommunicateMode mode) => { return mode.bustype == DeviceBusType.DBT_FREE_PROTOCOL; });
                 if (com != null && com.isChecked)
                 {
