@@ -259,6 +259,23 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
+        public void UpdateDeviceShowsAFailedUpdateAndAMissingPlc()
+        {
+            NewProject();
+            // The host's update fails (the object is no device): the failure is shown and the tree is not rebuilt.
+            Objects.RemoveObject(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+            Select(Root.ObjectGuid);
+            Commands.ExecuteCommand(Update, Update5(MakersPlc.Type, MakersPlc.Id, MakersPlc.Version, Project.ActiveApplication));
+            Assert.Contains(Project.ActiveApplication.ToString(), Messages.Shown.Last());
+            Assert.Null(Find<NetworkConfigAccess>());
+            // No PLC in the project: the device cannot be found.
+            Objects.RemoveObject(Project.Handle, Root.ObjectGuid);
+            Project.SelectedSVNodes = new ISVNode[0];
+            Commands.ExecuteCommand(Update, Update5(64, "0000 0001", "3.5.17.0", Guid.NewGuid()));
+            Assert.StartsWith(Res("TheDeviceCannotBeFound"), Messages.Shown.Last());
+        }
+
+        [Fact]
         public void CollapseApplicationCollapsesTheApplicationAndItsSubtree()
         {
             NewProject();

@@ -525,9 +525,9 @@ namespace DeviceConfigurationEditor.CompileConfig
                             guid = mode1[0].guid;
                         }
                     }
-                    var proj = SystemInstances.ObjectMgr.GetObjectToRead(handle, guid);
+                    var proj = guid == Guid.Empty ? null : SystemInstances.ObjectMgr.GetObjectToRead(handle, guid);
 
-                    string str1 = _targetComDevice.name + Res.DeviceNotSupported + proj.Name;
+                    string str1 = _targetComDevice.name + Res.DeviceNotSupported + (proj == null ? dev.comName : proj.Name);
                     string str2 = Res.PleaseDelete;
                     string errMess = str1 + "," + str2;
                     errMsg.Add(errMess);

@@ -175,11 +175,11 @@ namespace DeviceConfigurationEditor.Controller
             IDeviceObject deviceObject = iMetaObject.Object as IDeviceObject;
             if (deviceObject == null)
             {
+                SystemInstances.ObjectMgr.SetObject(iMetaObject, true);
                 return false;
             }
 
-            // Any exception is swallowed, and the method still reaches the final return true. The
-            // caller cannot tell a failed write from a successful one.
+            // Any exception is swallowed and gives false.
             try
             {
                 //设置IO Mapping参数通道的描述
@@ -198,6 +198,7 @@ namespace DeviceConfigurationEditor.Controller
             }
             catch (Exception)
             {
+                return false;
             }
             finally
             {

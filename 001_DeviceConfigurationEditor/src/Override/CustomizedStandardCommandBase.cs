@@ -103,10 +103,7 @@ namespace DeviceConfigurationEditor.Override
                 {
                     return true;
                 }
-                // This test is written with the object's type as the receiver, so it is true only
-                // when that type is IDeviceConfigurationObject itself or one of its base types,
-                // not a type that implements it.
-                if (selectedMo.Object.GetType().IsAssignableFrom(typeof(IDeviceConfigurationObject)))
+                if (typeof(IDeviceConfigurationObject).IsAssignableFrom(selectedMo.Object.GetType()))
                 {
                     return true;
                 }

@@ -20,9 +20,14 @@ namespace DeviceConfigurationEditor.OverrideCommand
         {
             // Marks that a save is in progress for the duration of the built-in save.
             CommonClass.IsBuildAndSaveMode = true;
-            originalCommand.ExecuteBatch(arguments);
-            // Not reset if the save throws, so the flag can remain true afterwards.
-            CommonClass.IsBuildAndSaveMode = false;            
+            try
+            {
+                originalCommand.ExecuteBatch(arguments);
+            }
+            finally
+            {
+                CommonClass.IsBuildAndSaveMode = false;
+            }
         }
 
         public override bool GetEnabled(ICommand originalCommand)

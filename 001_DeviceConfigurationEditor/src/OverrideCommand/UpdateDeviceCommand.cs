@@ -90,9 +90,10 @@ namespace DeviceConfigurationEditor.OverrideCommand
             ParseUpdatedDevInfo(arguments, out nCpuDevType, out nAimDevType, out sAimDevId, out sVersion, out srcDevGuid);
             string msg = "";
             // The active PLC's GUID is captured before the update runs so the configuration tree
-            // can be rebuilt for it afterwards.
-            Guid guid = ((IObject)CommonClass.DeviceManager.ActivePLCCDevice()).MetaObject.ObjectGuid;
-            string oldplc = ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(nProjHandle, guid).Object).DeviceInfo.Name;
+            // can be rebuilt for it afterwards. Without a PLC, StopUpdateDevice reports it below.
+            IObject activePlc = (IObject)CommonClass.DeviceManager.ActivePLCCDevice();
+            Guid guid = activePlc == null ? Guid.Empty : activePlc.MetaObject.ObjectGuid;
+            string oldplc = activePlc == null ? string.Empty : ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(nProjHandle, guid).Object).DeviceInfo.Name;
             IDeviceIdentification target = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().CreateDeviceIdentification(nAimDevType, sAimDevId, sVersion);
             IDeviceDescription description2 = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().GetDevice(target);
             string PLCDevModel = GetPLCDevModel(description2);
@@ -116,14 +117,16 @@ namespace DeviceConfigurationEditor.OverrideCommand
             bool updateSoftMotionEtherCATMaster =
                 IsUpdateSoftmotionEtherCATMaster(nCpuDevType, nAimDevType, sAimDevId, srcDevGuid);
 
-            // Any exception from the built-in command is swallowed so the tree rebuild and
-            // EtherCAT parameter steps below still run.
+            // An exception from the built-in command is shown and ends the command, so the tree
+            // rebuild and EtherCAT parameter steps below do not run on a device not updated.
             try
             {
                 originalCommand.ExecuteBatch(arguments );
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CommonProc.ShowException(ex.Message, ex);
+                return;
             }
 
 
