@@ -151,6 +151,9 @@ namespace DeviceConfigurationEditor.Tests
             Assert.Equal(InterfaceType.IT_CAN, Get<InterfaceType>(f, "frameType"));
             var drive = Network.comDevs.Single(c => c.comType == InterfaceType.IT_CAN).comModes[0].slaveDevices.Single();
             Assert.Equal(drive.guid, ((LocationInfo)Call(f, "GetCanLocationInfo", CouplerHeader(f))).guid);
+            // The drive's picture is narrower than the PLC's: beside it nothing is hit.
+            Rectangle plc = Get<Rectangle>(f, "PlcDevRect");
+            Assert.Null(Call(f, "GetCanLocationInfo", new Point(plc.Right - 5, plc.Bottom + 32)));
             f.UpdateHardWareConfigForm();
 
             Assert.Same(f, Open<LoaclBusAccess>());
@@ -324,6 +327,42 @@ namespace DeviceConfigurationEditor.Tests
             Cursor.Position = Panel(f).PointToScreen(Inside(Ex(f, 1)));
             Click(f, Inside(Ex(f, 1)), 2);
             Assert.Equal(first.guid, ((IEditorView)Frame.ActiveView).Editor.ObjectGuid);
+        }
+
+        /// <summary>Edit > Delete on an object selected in the project tree while the editor is the active view.</summary>
+        private void DeleteInTheTree(HardWareConfigForm f, Guid objectGuid)
+        {
+            Frame.AddView(Navigator);
+            Navigator.SelectedSVNodes = new[] { Objects.GetStructuredView(Project.Handle, StructuredView.DeviceViewGuid).GetNode(objectGuid) };
+            Frame.ActiveView = f;
+            ((CommandManager)_3S.CoDeSys.Core.SystemInstances.Engine.CommandManager).ExecuteCommand(new Guid("{c5aaecf0-f55a-4864-871e-4584d1ccc9af}"), new string[0]);
+        }
+
+        [Fact]
+        public void ClicksAfterAModuleOrThePlcIsDeletedInTheTree()
+        {
+            HardWareConfigForm f = OpenEtherCat();
+            Click(f, CouplerHeader(f));
+            DoubleClickTree("PTR-EC16X");
+            DeleteInTheTree(f, CouplerSlave.moduleConfig[0].guid);
+            Assert.Equal("", Children(CouplerSlave.guid));
+            Click(f, CouplerHeader(f));
+
+            Rectangle plc = Get<Rectangle>(f, "PlcDevRect");
+            DeleteInTheTree(f, Root.ObjectGuid);
+            Click(f, Inside(plc));
+        }
+
+        [Fact]
+        public void AClickOnThePlcOfTheCanFrameAfterThePlcIsDeleted()
+        {
+            NewProject();
+            var network = (NetWorkConfigForm)Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
+            network.AddSlaveDev(InterfaceType.IT_CAN, 1, 18, "1057 1801", "1.0.0.0", "DS5N-20CO", "drive");
+            HardWareConfigForm f = Open<CanOpenAccess>();
+            Rectangle plc = Get<Rectangle>(f, "PlcDevRect");
+            DeleteInTheTree(f, Root.ObjectGuid);
+            Click(f, Inside(plc));
         }
 
         [Fact]

@@ -612,7 +612,7 @@ namespace DeviceConfigurationEditor.UI
         private bool DrawBitmap(Bitmap bmp, Rectangle r)
         {
             Point p = LocalToShow(TempPoint);
-            Graphics g = panel1.CreateGraphics();
+            using Graphics g = panel1.CreateGraphics();
             g.DrawImage(bmp, LocalToShow(r));
             if (LocalToShow(r).Contains(p))
             {
@@ -625,8 +625,8 @@ namespace DeviceConfigurationEditor.UI
         private bool DrawRect(Rectangle r)
         {
             Point p = LocalToShow(TempPoint);
-            Graphics g = panel1.CreateGraphics();
-            g.FillRectangle(new SolidBrush(Color.SteelBlue), LocalToShow(r));
+            using Graphics g = panel1.CreateGraphics();
+            g.FillRectangle(Brushes.SteelBlue, LocalToShow(r));
             if (LocalToShow(r).Contains(p))
             {
                 g.DrawRectangle(backPen, LocalToShow(r));
@@ -636,8 +636,8 @@ namespace DeviceConfigurationEditor.UI
         }
         void DrawString(ModuleLocation m)
         {
-            var g = panel1.CreateGraphics();
-            var stringFormat = new StringFormat();
+            using var g = panel1.CreateGraphics();
+            using var stringFormat = new StringFormat();
             stringFormat.LineAlignment = StringAlignment.Center; //垂直居中
             stringFormat.Alignment = StringAlignment.Center;//水平居中
             // EX modules are labelled by slot number, other modules by type name.
@@ -647,10 +647,11 @@ namespace DeviceConfigurationEditor.UI
             {
                 // BD modules get a 20 x 20 green square centred behind the label.
                 var r = new Rectangle(p.X - 10, p.Y - 10, 20, 20);
-                g.FillRectangle(new SolidBrush(Color.LightGreen), LocalToShow(r));
+                g.FillRectangle(Brushes.LightGreen, LocalToShow(r));
             }
             // Font size follows the zoom, so it is 10 at zoom 1.0.
-            g.DrawString(slotNumStr, new Font("微软雅黑", Zoom * 10), new SolidBrush(Color.White), LocalToShow(p), stringFormat);
+            using var font = new Font("微软雅黑", Zoom * 10);
+            g.DrawString(slotNumStr, font, Brushes.White, LocalToShow(p), stringFormat);
 
         }
 
@@ -708,6 +709,10 @@ namespace DeviceConfigurationEditor.UI
             if (PlcDevRect.Contains(TempPoint))
             {
                 var device = GetPlcDevice();
+                if (device == null)
+                {
+                    return;
+                }
                 if (isDeviceSelectedSync)
                 {
                     CommonClass.DeviceSelectedSync(device.MetaObject.ObjectGuid);

@@ -32,6 +32,8 @@ namespace DeviceConfigurationEditor.UI
                 // The controller is tested before the network configuration is read, so it can be
                 // selected even when no network config exists.
                 IDeviceObject plc = GetPlcDevice();//获取PLC对象
+                if (plc == null)
+                    return;
                 if (isDeviceSelectedSync)
                 {
                     CommonClass.DeviceSelectedSync(plc.MetaObject.ObjectGuid);//设备树选择同步
@@ -77,6 +79,10 @@ namespace DeviceConfigurationEditor.UI
                         return;
 
                     keyValues.Add(slave.guid, new string[] { "0", SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, slave.guid).Name, slave.Description });
+
+                    //如果对象都不存在直接退出
+                    if (slave.moduleConfig.Exists((x) => !SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, x.guid)))
+                        return;
 
                     // Dictionary.Add throws on a repeated guid, so the module guids of a slave
                     // must differ from each other and from the slave's own guid.
@@ -150,16 +156,17 @@ namespace DeviceConfigurationEditor.UI
             // The label is centred horizontally under the rect, one font size below its bottom
             // edge. The font scales with the zoom so the label keeps pace with the modules.
             Point pos = new Point(r.X + r.Width / 2, r.Bottom + slotNumFontSize);
-            StringFormat f = new StringFormat();
+            using StringFormat f = new StringFormat();
             f.LineAlignment = StringAlignment.Center;
             f.Alignment = StringAlignment.Center;
-            g.DrawString(str, new Font("微软雅黑", this.Zoom * slotNumFontSize), new SolidBrush(Color.Red), LocalToShow(pos), f);
+            using Font font = new Font("微软雅黑", this.Zoom * slotNumFontSize);
+            g.DrawString(str, font, Brushes.Red, LocalToShow(pos), f);
         }
         #region cpu框架绘制
         void DrawCPUFrame()
         {
             #region 获取数据
-            Graphics g = panel1.CreateGraphics();//获取图形处理对象
+            using Graphics g = panel1.CreateGraphics();//获取图形处理对象
             g.Clear(Color.White);//清空背景
 
             LoaclBusAccess local = this.GetLoaclBusAccessToRead();
@@ -207,7 +214,7 @@ namespace DeviceConfigurationEditor.UI
         void DrawCANFrame()
         {
             #region 绘制
-            Graphics g = panel1.CreateGraphics();//获取图形处理对象
+            using Graphics g = panel1.CreateGraphics();//获取图形处理对象
             g.Clear(Color.White);//清空背景
             DrawPlcBitmap(PlcDevRect);
             #endregion
@@ -237,7 +244,8 @@ namespace DeviceConfigurationEditor.UI
                             // end of the line. The first pass joins the controller to slave 0, and
                             // later passes join each slave to the one before it.
                             Point[] points = GetPoints(last, cur);
-                            g.DrawLines(new Pen(new SolidBrush(Color.Blue), 3 * Zoom), points);
+                            using Pen pen = new Pen(Color.Blue, 3 * Zoom);
+                            g.DrawLines(pen, points);
                             last = cur;
                             Bitmap bmp = GetSlaveBmp(slave.salveDeviveName);
                             DrawBitmap(bmp, cur);
@@ -251,7 +259,7 @@ namespace DeviceConfigurationEditor.UI
 
         void DrawPlcBitmap(Rectangle rectTemp)
         {
-            Graphics g = panel1.CreateGraphics();//获取图形处理对象
+            using Graphics g = panel1.CreateGraphics();//获取图形处理对象
             Bitmap plcBmp = GetPLCBmp();
             if (plcBmp == null) return;
             g.DrawImage(plcBmp, this.LocalToShow(rectTemp));
@@ -272,7 +280,8 @@ namespace DeviceConfigurationEditor.UI
                 // The BD module is overlaid at a fixed offset of (26, 29) inside the controller
                 // image, at half its bitmap size. Only the first BD entry is drawn.
                 Rectangle rect = new Rectangle(rectTemp.X + 26, rectTemp.Y + 29, bdBmp.Width / 2, bdBmp.Height / 2);//要绘制的区域坐标
-                g.DrawImage(new Bitmap(bdBmp), this.LocalToShow(rect));
+                using Bitmap bdCopy = new Bitmap(bdBmp);
+                g.DrawImage(bdCopy, this.LocalToShow(rect));
             }
         }
         #endregion
@@ -281,7 +290,7 @@ namespace DeviceConfigurationEditor.UI
         void DrawEtherCat()
         {
             #region 绘制
-            Graphics g = panel1.CreateGraphics();//获取图形处理对象
+            using Graphics g = panel1.CreateGraphics();//获取图形处理对象
             // The background is cleared before DrawPlcBitmap, which paints through its own
             // Graphics; reversing the order would erase the controller.
             g.Clear(Color.White);//清空背景
@@ -311,7 +320,8 @@ namespace DeviceConfigurationEditor.UI
 
                 //绘制连接线
                 Point[] points = GetPoints(last, cur);
-                g.DrawLines(new Pen(new SolidBrush(Color.Blue), 3 * Zoom), points);
+                using Pen pen = new Pen(Color.Blue, 3 * Zoom);
+                g.DrawLines(pen, points);
                 last = cur;
 
                 //绘制从站
@@ -473,9 +483,9 @@ namespace DeviceConfigurationEditor.UI
             Rectangle cur = PlcDevRect;
             foreach (var item in com.comModes[0].slaveDevices)
             {
-                // Only Y moves, so each slave's hit area keeps the controller's width and height,
-                // not the size of the slave's bitmap.
+                // The hit area is the slave's bitmap size, as drawn.
                 cur.Y = PlcDevRect.Bottom + 30 + j * 130;//计算新的f对象区域
+                cur.Size = GetSlaveBmpSize(item.salveDeviveName);
                 if (cur.Contains(p))
                 {
                     return new LocationInfo(FrameLocationEnum.SLAVE, j, -1, item.guid);
