@@ -342,11 +342,22 @@ namespace DeviceConfigurationEditor.Tests
         public void ClicksAfterAModuleOrThePlcIsDeletedInTheTree()
         {
             HardWareConfigForm f = OpenEtherCat();
+            var grid = Get<DataGridView>(Frame.GetViews().OfType<HardWareConfigOutPutForm>().Single(), "DeviceInfodgv");
+            Open<LoaclBusAccess>();
+            DoubleClickTree("PTR-E16X");
+            DoubleClickTree("PTR-E16YT");
+            DeleteInTheTree(f, LocalBus.EXCfgs.moduleCfg[0].guid);
+            Assert.Equal("PTR-E16YT", Children(LocalBus.EXCfgs.guid));
+            Click(f, Inside(Ex(f, 2)));
+            Assert.Equal("PTR-E16YT", string.Join(",", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value)));
+
+            Open<EtherCatAccess>();
             Click(f, CouplerHeader(f));
             DoubleClickTree("PTR-EC16X");
             DeleteInTheTree(f, CouplerSlave.moduleConfig[0].guid);
             Assert.Equal("", Children(CouplerSlave.guid));
             Click(f, CouplerHeader(f));
+            Assert.Equal(Project.GetNode(CouplerSlave.guid).Name, string.Join(",", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value)));
 
             Rectangle plc = Get<Rectangle>(f, "PlcDevRect");
             DeleteInTheTree(f, Root.ObjectGuid);

@@ -675,24 +675,25 @@ namespace DeviceConfigurationEditor.UI
             if (imodule != null)
             {
 
-                // The output lists every ED, BD and EX module, in that order, with the selected
-                // guid passed alongside. Dictionary.Add throws if a guid repeats.
+                // The output lists every ED, BD and EX module whose project object exists, in that
+                // order, with the selected guid passed alongside. Dictionary.Add throws if a guid
+                // repeats.
                 Dictionary<Guid, string[]> keyValues = new Dictionary<Guid, string[]>();
                 if (isDeviceSelectedSync)
                 {
                     CommonClass.DeviceSelectedSync(imodule.guid);
                 }
-                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.ED).moduleCfg.ForEach(x =>
+                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.ED).moduleCfg.FindAll(x => ObjectMgr.ExistsObject(ProjectHandle, x.guid)).ForEach(x =>
                 {
                     keyValues.Add(x.guid, new string[] { x.slotNum.ToString(),
                        ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description });
                 });
-                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.BD).moduleCfg.ForEach(x =>
+                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.BD).moduleCfg.FindAll(x => ObjectMgr.ExistsObject(ProjectHandle, x.guid)).ForEach(x =>
                 {
                     keyValues.Add(x.guid, new string[] { x.slotNum.ToString(),
                        ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description });
                 });
-                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.EX).moduleCfg.ForEach(x =>
+                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.EX).moduleCfg.FindAll(x => ObjectMgr.ExistsObject(ProjectHandle, x.guid)).ForEach(x =>
                 {
                     keyValues.Add(x.guid, new string[] { x.slotNum.ToString(),
                        ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description });

@@ -80,13 +80,10 @@ namespace DeviceConfigurationEditor.UI
 
                     keyValues.Add(slave.guid, new string[] { "0", SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, slave.guid).Name, slave.Description });
 
-                    //如果对象都不存在直接退出
-                    if (slave.moduleConfig.Exists((x) => !SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, x.guid)))
-                        return;
-
                     // Dictionary.Add throws on a repeated guid, so the module guids of a slave
-                    // must differ from each other and from the slave's own guid.
-                    slave.moduleConfig.ForEach((x) => keyValues.Add(x.guid, new string[] { x.slotNum.ToString(), SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description }));
+                    // must differ from each other and from the slave's own guid. Modules whose
+                    // project object no longer exists are left out.
+                    slave.moduleConfig.FindAll((x) => SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, x.guid)).ForEach((x) => keyValues.Add(x.guid, new string[] { x.slotNum.ToString(), SystemInstances.ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description }));
                     if (isDeviceSelectedSync)
                     {
                         CommonClass.DeviceSelectedSync(slave.guid);//设备树选择同步
