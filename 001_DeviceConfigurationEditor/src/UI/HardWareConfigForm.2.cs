@@ -612,7 +612,7 @@ namespace DeviceConfigurationEditor.UI
         private bool DrawBitmap(Bitmap bmp, Rectangle r)
         {
             Point p = LocalToShow(TempPoint);
-            Graphics g = panel1.CreateGraphics();
+            using Graphics g = panel1.CreateGraphics();
             g.DrawImage(bmp, LocalToShow(r));
             if (LocalToShow(r).Contains(p))
             {
@@ -625,8 +625,8 @@ namespace DeviceConfigurationEditor.UI
         private bool DrawRect(Rectangle r)
         {
             Point p = LocalToShow(TempPoint);
-            Graphics g = panel1.CreateGraphics();
-            g.FillRectangle(new SolidBrush(Color.SteelBlue), LocalToShow(r));
+            using Graphics g = panel1.CreateGraphics();
+            g.FillRectangle(Brushes.SteelBlue, LocalToShow(r));
             if (LocalToShow(r).Contains(p))
             {
                 g.DrawRectangle(backPen, LocalToShow(r));
@@ -636,8 +636,8 @@ namespace DeviceConfigurationEditor.UI
         }
         void DrawString(ModuleLocation m)
         {
-            var g = panel1.CreateGraphics();
-            var stringFormat = new StringFormat();
+            using var g = panel1.CreateGraphics();
+            using var stringFormat = new StringFormat();
             stringFormat.LineAlignment = StringAlignment.Center; //垂直居中
             stringFormat.Alignment = StringAlignment.Center;//水平居中
             // EX modules are labelled by slot number, other modules by type name.
@@ -647,10 +647,11 @@ namespace DeviceConfigurationEditor.UI
             {
                 // BD modules get a 20 x 20 green square centred behind the label.
                 var r = new Rectangle(p.X - 10, p.Y - 10, 20, 20);
-                g.FillRectangle(new SolidBrush(Color.LightGreen), LocalToShow(r));
+                g.FillRectangle(Brushes.LightGreen, LocalToShow(r));
             }
             // Font size follows the zoom, so it is 10 at zoom 1.0.
-            g.DrawString(slotNumStr, new Font("微软雅黑", Zoom * 10), new SolidBrush(Color.White), LocalToShow(p), stringFormat);
+            using var font = new Font("微软雅黑", Zoom * 10);
+            g.DrawString(slotNumStr, font, Brushes.White, LocalToShow(p), stringFormat);
 
         }
 
@@ -674,24 +675,25 @@ namespace DeviceConfigurationEditor.UI
             if (imodule != null)
             {
 
-                // The output lists every ED, BD and EX module, in that order, with the selected
-                // guid passed alongside. Dictionary.Add throws if a guid repeats.
+                // The output lists every ED, BD and EX module whose project object exists, in that
+                // order, with the selected guid passed alongside. Dictionary.Add throws if a guid
+                // repeats.
                 Dictionary<Guid, string[]> keyValues = new Dictionary<Guid, string[]>();
                 if (isDeviceSelectedSync)
                 {
                     CommonClass.DeviceSelectedSync(imodule.guid);
                 }
-                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.ED).moduleCfg.ForEach(x =>
+                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.ED).moduleCfg.FindAll(x => ObjectMgr.ExistsObject(ProjectHandle, x.guid)).ForEach(x =>
                 {
                     keyValues.Add(x.guid, new string[] { x.slotNum.ToString(),
                        ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description });
                 });
-                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.BD).moduleCfg.ForEach(x =>
+                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.BD).moduleCfg.FindAll(x => ObjectMgr.ExistsObject(ProjectHandle, x.guid)).ForEach(x =>
                 {
                     keyValues.Add(x.guid, new string[] { x.slotNum.ToString(),
                        ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description });
                 });
-                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.EX).moduleCfg.ForEach(x =>
+                loaclBusAccess.GetModuleConfigType(ExtendLocationEnum.EX).moduleCfg.FindAll(x => ObjectMgr.ExistsObject(ProjectHandle, x.guid)).ForEach(x =>
                 {
                     keyValues.Add(x.guid, new string[] { x.slotNum.ToString(),
                        ObjectMgr.GetMetaObjectStub(ProjectHandle, x.guid).Name, x.Description });
@@ -708,6 +710,10 @@ namespace DeviceConfigurationEditor.UI
             if (PlcDevRect.Contains(TempPoint))
             {
                 var device = GetPlcDevice();
+                if (device == null)
+                {
+                    return;
+                }
                 if (isDeviceSelectedSync)
                 {
                     CommonClass.DeviceSelectedSync(device.MetaObject.ObjectGuid);
