@@ -458,6 +458,8 @@ namespace DeviceConfigurationEditor
 
            cms.Show(panel1, point);
            cms.ItemClicked += new ToolStripItemClickedEventHandler(ContextMenuStrip1_ItemClicked);
+           // A new menu is made on each right click, so each is disposed once it has closed.
+           cms.Closed += delegate { BeginInvoke(new MethodInvoker(cms.Dispose)); };
            // In online mode every item is disabled.
            if (CommFunClass.IsOnlineMode())
            {
