@@ -261,6 +261,11 @@ namespace DeviceConfigurationEditor.Tests
             typeof(CommonClass).Assembly.GetType("DeviceConfigurationEditor.Controller.ConfigTool").GetMethod("DeviceNavigatorSelectChanged").Invoke(null, new object[] { navigator, EventArgs.Empty });
             Assert.Equal(new[] { true, false }, rtu.Select(s => s.isSelect));
             Assert.Equal("PTR-RTU-IO16", grid.Rows[0].Cells[1].Value);
+
+            // The output grid selects an earlier slave while a later one is selected.
+            MouseDown(form, SlavePoint(form, com1, rtu[1]));
+            form.SetSelect(rtu[0].guid);
+            Assert.Equal(new[] { true, false }, rtu.Select(s => s.isSelect));
         }
 
         [Fact]
@@ -453,18 +458,6 @@ namespace DeviceConfigurationEditor.Tests
             form.AddSlaveDev(InterfaceType.IT_COM, 1, 94, "1057 9999", "1.0.0.0", "Uninstalled", "");
             Assert.Empty(Slaves(form, InterfaceType.IT_COM, 1));
             Assert.False(CommonClass.AddingDeviceObject);
-        }
-
-        [Fact]
-        public void SelectingAnEarlierSlaveFromTheOutputGridClearsTheLaterOne()
-        {
-            NetWorkConfigForm form = OpenEditor();
-            AddFromLibrary("PTR-RTU-IO16", 1);
-            AddFromLibrary("OV-RTU-Meter", 1);
-            SlaveDevive[] rtu = Slaves(form, InterfaceType.IT_COM, 1);
-            MouseDown(form, SlavePoint(form, Port(form, InterfaceType.IT_COM, 1), rtu[1]));
-            form.SetSelect(rtu[0].guid);
-            Assert.Equal(new[] { true, false }, Slaves(form, InterfaceType.IT_COM, 1).Select(s => s.isSelect));
         }
 
         [Fact]
