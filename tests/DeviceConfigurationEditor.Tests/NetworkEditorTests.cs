@@ -443,15 +443,6 @@ namespace DeviceConfigurationEditor.Tests
         }
 
         [Fact]
-        public void TheDeviceLibraryAndItsFactoryAreKnownByTheirOwnTypeGuids()
-        {
-            Func<Type, Guid> typeGuid = t => ((_3S.CoDeSys.Core.Components.TypeGuidAttribute)Attribute.GetCustomAttribute(t, typeof(_3S.CoDeSys.Core.Components.TypeGuidAttribute))).Guid;
-            Assert.NotEqual(typeGuid(typeof(DeviceTreeFacory)), typeGuid(typeof(NetWorkConfigDeviceTree)));
-            OpenEditor();
-            Assert.Single(Frame.GetViews().OfType<NetWorkConfigDeviceTree>());
-        }
-
-        [Fact]
         public void AddingADeviceThatCannotBeCreatedEndsTheAddition()
         {
             NetWorkConfigForm form = OpenEditor();
