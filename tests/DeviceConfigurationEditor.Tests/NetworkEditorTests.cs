@@ -84,7 +84,7 @@ namespace DeviceConfigurationEditor.Tests
         private static void Tool(NetWorkConfigForm form, string handler) { Call(form, handler, null, EventArgs.Empty); }
 
         /// <summary>The check box of the mode panel, which a click on the PLC opens.</summary>
-        private static CheckBox ModeBox(NetWorkConfigForm form, string port, string mode)
+        internal static CheckBox ModeBox(NetWorkConfigForm form, string port, string mode)
         {
             Control panel = Field<Panel>(form, "panel1").Controls["selectUserCtrl1"];
             if (panel == null)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -163,13 +162,6 @@ namespace DeviceConfigurationEditor.Tests
             finally { libraries.LibrariesFinishLast = false; }
         }
 
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control control)
-        {
-            foreach (Control c in control.Controls)
-                foreach (Control k in new[] { c }.Concat(Controls(c)))
-                    yield return k;
-        }
-
         private static CommunicateMode FreeProtocol(NetworkConfigAccess network, int port)
         {
             return network.comDevs.Single(c => c.comType == InterfaceType.IT_COM && c.comPort == port).comModes.Single(m => m.bustype == DeviceBusType.DBT_FREE_PROTOCOL);
@@ -180,11 +172,8 @@ namespace DeviceConfigurationEditor.Tests
         {
             NewProject();
             var form = (NetWorkConfigForm)Frame.OpenEditorView(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
-            Rectangle plc = Field<Rectangle>(form, "PlcDevRect");
-            form.GetType().GetMethod("panel1_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, plc.X + 10, plc.Y + 10, 0) });
-            foreach (CheckBox box in Controls(Field<Panel>(form, "panel1").Controls["selectUserCtrl1"]).OfType<CheckBox>().Where(b => b.Text == "Free protocol").ToList())
-                box.Checked = true;
+            foreach (ComDevice com in ((NetworkConfigAccess)Find<NetworkConfigAccess>().Object).comDevs.Where(c => c.comType == InterfaceType.IT_COM && c.comPort <= 2).ToList())
+                NetworkEditorTests.ModeBox(form, com.comName, "Free protocol").Checked = true;
             // The first port keeps the free protocol of the first version (device type 40411).
             var meta = Objects.GetObjectToModify(Project.Handle, Find<NetworkConfigAccess>().ObjectGuid);
             FreeProtocol((NetworkConfigAccess)meta.Object, 1).info.DevType = "40411";
