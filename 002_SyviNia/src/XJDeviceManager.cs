@@ -18,13 +18,13 @@ namespace SyviNia
 		private const int EtherNetIPSlaveDeviceType = 101;
 		private const int EtherCatSlaveDeviceType = 65;
 		private const int CanopenDeviceType = 18;
-		private const int Moubus_Slave = 91;
-		private const int Moubus_TCP_Slave = 89;
+		private const int ModbusSlaveDeviceType = 91;
+		private const int ModbusTcpSlaveDeviceType = 89;
 		private const int EtherCatMasterDeviceType = 64;
 		#endregion
 		#region 变量申明
 		private Dictionary<InterfaceType, IXJMgtDeviceInfo> _devicveLst;
-		private Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> _devicveLstTest;
+		private Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> _netWorkDeviceLst;
 		private readonly string EtherCAT_SLAVE_INTERFACE = "Common.Ethercat";
 		private SyviNia.PLCDeviceInfoFile.PLCDeviceDescriptDefine _pLCDeviceDescript;
 		private SyviNia.PLCDeviceTreeFile.DeviceTreeDescriptDefine _deviceTreeFile;
@@ -36,7 +36,7 @@ namespace SyviNia
 			_pLCDeviceDescript = SyviNia.PLCDeviceInfoFile.PLCDeviceDescriptDefine.InstancePLCData;
 			_devicveLst = new Dictionary<InterfaceType, IXJMgtDeviceInfo>();
 			_deviceTreeFile = SyviNia.PLCDeviceTreeFile.DeviceTreeDescriptDefine.InstancePLCData;
-			_devicveLstTest = new Dictionary<InterfaceType, List<IXJMgtDeviceInfo>>();
+			_netWorkDeviceLst = new Dictionary<InterfaceType, List<IXJMgtDeviceInfo>>();
 		}
 
 
@@ -63,16 +63,16 @@ namespace SyviNia
 					InitEtherCatDevice(ref roots[InterfaceType.IT_ETHERCAT][0], ref roots[InterfaceType.IT_ETHERCAT][1], desc);
 				else if (type == CanopenDeviceType)
 					InitCanDevice(ref roots[InterfaceType.IT_CAN][0], ref roots[InterfaceType.IT_CAN][1], desc);
-				else if (type == Moubus_Slave)
+				else if (type == ModbusSlaveDeviceType)
 					InitCanDevice(ref roots[InterfaceType.IT_COM][0], ref roots[InterfaceType.IT_COM][1], desc);
-				else if (type == Moubus_TCP_Slave)
+				else if (type == ModbusTcpSlaveDeviceType)
 					InitCanDevice(ref roots[InterfaceType.IT_ETHERNET][0], ref roots[InterfaceType.IT_ETHERNET][1], desc);
 				else if (type == EtherNetIPSlaveDeviceType)
 					InitEIPDevice(ref eipNodes, desc);
 			}
-			_devicveLstTest = roots.ToDictionary(r => r.Key, r => r.Value.Cast<IXJMgtDeviceInfo>().ToList());
-			_devicveLstTest[InterfaceType.IT_ETHERNETIP] = eipNodes.Cast<IXJMgtDeviceInfo>().ToList();
-			return _devicveLstTest;
+			_netWorkDeviceLst = roots.ToDictionary(r => r.Key, r => r.Value.Cast<IXJMgtDeviceInfo>().ToList());
+			_netWorkDeviceLst[InterfaceType.IT_ETHERNETIP] = eipNodes.Cast<IXJMgtDeviceInfo>().ToList();
+			return _netWorkDeviceLst;
 		}
 
 		/// <summary>
@@ -154,13 +154,13 @@ namespace SyviNia
 		/// Follows only the first child at each level: the loop returns on its first pass. A node
 		/// with no children is its own last node.
 		/// </summary>
-		IXJMgtDeviceInfo findLastNode(IXJMgtDeviceInfo name)
+		IXJMgtDeviceInfo findLastNode(IXJMgtDeviceInfo node)
 		{
-			foreach (XJMgtDeviceLibInfo item in name.xJMgtDeviceInfoList)
+			foreach (XJMgtDeviceLibInfo item in node.xJMgtDeviceInfoList)
 			{
 				return findLastNode(item);
 			}
-			return name;
+			return node;
 		}
 
 
@@ -358,11 +358,11 @@ namespace SyviNia
 		/// EtherNet/IP devices are not split by vendor: all of them are grouped by first sub-type
 		/// category in one flat list, or added directly when they have none.
 		/// </summary>
-		void InitEIPDevice(ref List<XJMgtDeviceLibInfo> otherNode, IDeviceDescription deviceDescription)
+		void InitEIPDevice(ref List<XJMgtDeviceLibInfo> eipNodes, IDeviceDescription deviceDescription)
 		{
 			if (((IDeviceInfo5)deviceDescription.DeviceInfo).SubTypeCagegories.Count > 0)
 			{										
-				if (!otherNode.Exists(d => d.NodeName == ((IDeviceInfo5)deviceDescription.DeviceInfo).SubTypeCagegories[0].SubTypeCategory))
+				if (!eipNodes.Exists(d => d.NodeName == ((IDeviceInfo5)deviceDescription.DeviceInfo).SubTypeCagegories[0].SubTypeCategory))
 				{
 					XJMgtDeviceLibInfo xJMgtDevice = new XJMgtDeviceLibInfo();
 					xJMgtDevice.NodeName = ((IDeviceInfo5)deviceDescription.DeviceInfo).SubTypeCagegories[0].SubTypeCategory;
@@ -379,11 +379,11 @@ namespace SyviNia
 						xJMgtDevice.xJMgtDeviceInfoList = new List<IXJMgtDeviceInfo>();
 					}
 					xJMgtDevice.xJMgtDeviceInfoList.Add(node);
-					otherNode.Add(xJMgtDevice);
+					eipNodes.Add(xJMgtDevice);
 				}
 				else
 				{
-					IXJMgtDeviceInfo xJMgtDevice = otherNode.FirstOrDefault(d => d.NodeName == ((IDeviceInfo5)deviceDescription.DeviceInfo).SubTypeCagegories[0].SubTypeCategory);
+					IXJMgtDeviceInfo xJMgtDevice = eipNodes.FirstOrDefault(d => d.NodeName == ((IDeviceInfo5)deviceDescription.DeviceInfo).SubTypeCagegories[0].SubTypeCategory);
 					if (xJMgtDevice != null)
 					{
 						XJMgtDeviceLibInfo node = new XJMgtDeviceLibInfo()
@@ -410,7 +410,7 @@ namespace SyviNia
 					DeviceIdentification = deviceDescription.DeviceIdentification,
 					DeviceInfo = deviceDescription.DeviceInfo as IDeviceInfo5
 				};
-				otherNode.Add(node);
+				eipNodes.Add(node);
 			}
 		}
         #endregion
@@ -437,11 +437,10 @@ namespace SyviNia
         /// </summary>
         public PLCDeviceInfoFile.PlcDevice ThisPLCDeviceInfo()
         {
-            PLCDeviceInfoFile.PlcDevice plcDevice = null;
             IDeviceObject plc = ActivePLCCDevice();
             if (plc != null)
                 return _pLCDeviceDescript[plc.DeviceInfo.Name];
-            return plcDevice;
+            return null;
         }
 	
         /// <summary>
@@ -453,8 +452,7 @@ namespace SyviNia
             int limitNum;
             try
             {
-                int handle;
-                handle = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                int handle = SystemInstances.Engine.Projects.PrimaryProject.Handle;
                 limitNum = 0;
                 Guid[] moAll = SystemInstances.ObjectMgr.GetAllObjects(handle);
 

@@ -47,7 +47,7 @@ namespace SyviNia.PLCDeviceInfoFile
         {
             // A missing file gives null. Deserialization errors are not caught here and reach the
             // caller.
-            string file = GetPlcDevTreeFileName();
+            string file = GetPlcDeviceFileName();
             PLCDeviceDescriptDefine plcDes = null;
             if (System.IO.File.Exists(file))
             {
@@ -59,7 +59,7 @@ namespace SyviNia.PLCDeviceInfoFile
             }
             return plcDes;
         }
-        public static string GetPlcDevTreeFileName()
+        public static string GetPlcDeviceFileName()
         {
             ComponentManager manager = ComponentManager.Singleton;
             System.Globalization.CultureInfo culture;
@@ -73,8 +73,7 @@ namespace SyviNia.PLCDeviceInfoFile
             }
 
             // Reads "XINJEPLCDevice.xml" from "Peltaro Data" in the program's folder.
-            string filepath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Peltaro Data", "XINJEPLCDevice.xml");
-            return filepath;
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Peltaro Data", "XINJEPLCDevice.xml");
         }
 
         public PlcDevice this[string name]
@@ -127,9 +126,9 @@ namespace SyviNia.PLCDeviceInfoFile
         {
             patchInfo = "";
             // Only a version with a patch part has patch notes.
-            XSDeviceIdentification dif1 = new XSDeviceIdentification(idt);
+            XSDeviceIdentification identification = new XSDeviceIdentification(idt);
             //只处理带有P的
-            if (string.IsNullOrEmpty(dif1.VerisonDetialInfo.PatchNum))
+            if (string.IsNullOrEmpty(identification.VerisonDetialInfo.PatchNum))
             {
                 return false;
             }
@@ -143,8 +142,8 @@ namespace SyviNia.PLCDeviceInfoFile
 
                 // Takes the first listed version that compares equal, meaning the same official
                 // version and the same patch.
-                var vers = device.VersionLst.Select(v => { return new { v = v , dif2 = new XSDeviceIdentification { Version = v.Version } }; })
-                    .Where(d => d.dif2.CompareTo(dif1) == 0).Select(d=>d.v);
+                var vers = device.VersionLst.Select(v => { return new { v = v , listed = new XSDeviceIdentification { Version = v.Version } }; })
+                    .Where(d => d.listed.CompareTo(identification) == 0).Select(d=>d.v);
                 VersionInfo ver = vers.FirstOrDefault();
                 if (ver == null)
                     return false;

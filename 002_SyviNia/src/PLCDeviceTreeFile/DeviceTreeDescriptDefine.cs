@@ -108,8 +108,7 @@ namespace SyviNia.PLCDeviceTreeFile
 
             // The file is looked for in "Peltaro Data" in the program's folder, whatever the
             // culture is.
-            string filepath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Peltaro Data", "PELTARODeviceTree.xml");
-            return filepath;
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Peltaro Data", "PELTARODeviceTree.xml");
         }
     }
 
