@@ -22,7 +22,7 @@ namespace SyviNia
         /// <summary>
         /// 格式2的版本
         /// </summary>
-        static System.Text.RegularExpressions.Regex versionRgx1 =
+        static System.Text.RegularExpressions.Regex letterPatchVersionRgx =
             new System.Text.RegularExpressions.Regex(
             @"(?<basicVersion>(\d+\.?){4})" +// 5.2.1.0
             @"(_(?<officialVersion>(\d+\.?){3}))?" +    //1.0.0
@@ -85,8 +85,8 @@ namespace SyviNia
         private void ParseVersionDetailInfo()
         {
             System.Text.RegularExpressions.Match match = versionRgx.Match(_stVersion);
-            System.Text.RegularExpressions.Match match1 = versionRgx1.Match(_stVersion);
-            if (match.Success && match1.Success)
+            System.Text.RegularExpressions.Match letterPatchMatch = letterPatchVersionRgx.Match(_stVersion);
+            if (match.Success && letterPatchMatch.Success)
             {
                 _bIsXSVersionFormat = true;
                 System.Text.RegularExpressions.Match officialVersionMatch = officialVersionRgx.Match(match.Groups["officialVersion"].Value);
@@ -95,7 +95,7 @@ namespace SyviNia
                     BasicVersion = match.Groups["basicVersion"].Value,
                     OfficialVersion = string.IsNullOrEmpty(match.Groups["officialVersion"].Value) ? "1.0.0" : match.Groups["officialVersion"].Value,
 
-                    PatchNum = string.IsNullOrEmpty(match.Groups["patchNum"].Value) ? match1.Groups["patchNum"].Value : match.Groups["patchNum"].Value,
+                    PatchNum = string.IsNullOrEmpty(match.Groups["patchNum"].Value) ? letterPatchMatch.Groups["patchNum"].Value : match.Groups["patchNum"].Value,
                     PatchDate = match.Groups["patchDate"].Value,
 
                     PatentVersion = string.IsNullOrEmpty(officialVersionMatch.Groups["PatentVersion"].Value) ? "1" : officialVersionMatch.Groups["PatentVersion"].Value,
@@ -163,9 +163,9 @@ namespace SyviNia
                 // is compared as a string.
                 if (VerisonDetialInfo.PatchNum.Contains("P") && other.VerisonDetialInfo.PatchNum.Contains("P"))
                 {
-                    int num = int.Parse(VerisonDetialInfo.PatchNum.Replace("P", ""));
-                    int num1 = int.Parse(other.VerisonDetialInfo.PatchNum.Replace("P", ""));
-                    return num.CompareTo(num1);
+                    int patch = int.Parse(VerisonDetialInfo.PatchNum.Replace("P", ""));
+                    int otherPatch = int.Parse(other.VerisonDetialInfo.PatchNum.Replace("P", ""));
+                    return patch.CompareTo(otherPatch);
                 }
                 else
                 {

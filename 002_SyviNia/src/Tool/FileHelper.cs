@@ -29,10 +29,10 @@ namespace SyviNia.Tool
             {
                 return;
             }
-            DirectoryInfo direction = new DirectoryInfo(_path);
+            DirectoryInfo directory = new DirectoryInfo(_path);
             // Because AllDirectories is used, two PNG files with the same base name in different
             // subfolders make Add throw, and that aborts the scan.
-            FileInfo[] files = direction.GetFiles("*.png", SearchOption.AllDirectories);
+            FileInfo[] files = directory.GetFiles("*.png", SearchOption.AllDirectories);
             for(int i=0;i<files.Length;i++)
             {
                 // The key is the file name without extension, and it keeps the case of the file
