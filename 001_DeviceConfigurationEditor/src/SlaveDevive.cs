@@ -161,7 +161,7 @@ namespace DeviceConfigurationEditor
             if (numList.Count!=0)
             {
                 numList.Sort();
-                return (int)numList.Last();
+                return numList.Last();
             }
             // An empty module list yields -1, which is distinct from any slot this class hands
             // out, since GetSlotNum starts counting at 1.

@@ -364,10 +364,9 @@ namespace DeviceConfigurationEditor.UI
             if (CommFunClass.IsOnlineMode())
                 return;
 
-            TreeNode node = e.Item as TreeNode;
             // The dragged node is selected first so the selection shows what is being dragged.
             // Only the left button starts a drag, and it carries the TreeNode itself as a Copy.
-            this.treeView1.SelectedNode = node;
+            this.treeView1.SelectedNode = e.Item as TreeNode;
             if (e.Button == MouseButtons.Left)
             {
                 this.DoDragDrop(e.Item, DragDropEffects.Copy);

@@ -145,7 +145,7 @@ namespace DeviceConfigurationEditor.UI
                 {
                     // The existing view is activated before it is set up again, so the refresh and
                     // tool state apply to the visible editor.
-                    _3S.CoDeSys.Core.SystemInstances.Engine.Frame.ActiveView = (_3S.CoDeSys.Core.Views.IView)obj;
+                    _3S.CoDeSys.Core.SystemInstances.Engine.Frame.ActiveView = obj;
                     ((HardWareConfigForm)obj)._bNeedDispose = false;
                     ((HardWareConfigForm)obj).SetFrameType(type);
                     ((HardWareConfigForm)obj).Refresh();

@@ -116,11 +116,10 @@ namespace DeviceConfigurationEditor.UI
                         {
                             if (inter.interfaceType == (int)type)
                             {
-                                var interfaceType = System.Convert.ToInt32(inter.interfaceType);
                                 // Each case builds a root node for the interface type it names in
                                 // its tags: 1 serial, 2 CANopen, 3 Ethernet, 4 EtherCAT, 5
                                 // EtherNet/IP. Any other value adds nothing.
-                                switch (interfaceType)
+                                switch (inter.interfaceType)
                                 {
                                     case 1:
                                         var node = treeView1.Nodes.Add(DeviceConfigurationEditor.Util.Res.SerialPort);
@@ -134,8 +133,7 @@ namespace DeviceConfigurationEditor.UI
                                                 portchild.SelectedImageKey = "folder";
                                                 // The dictionary indexer throws if GetNetWorkDevice
                                                 // returned no entry for this interface type.
-                                                var list = dic[InterfaceType.IT_COM];
-                                                this.SetNode(portchild, list, InterfaceType.IT_COM, port.portNum);
+                                                this.SetNode(portchild, dic[InterfaceType.IT_COM], InterfaceType.IT_COM, port.portNum);
                                                 // Only the first port with the requested number is
                                                 // added.
                                                 break;
@@ -152,8 +150,7 @@ namespace DeviceConfigurationEditor.UI
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERCAT, false);
                                                 portchild.ImageKey = "folder";
                                                 portchild.SelectedImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_ETHERCAT];
-                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERCAT, port.portNum);
+                                                this.SetNode(portchild, dic[InterfaceType.IT_ETHERCAT], InterfaceType.IT_ETHERCAT, port.portNum);
                                                 break;
                                             }
                                         }
@@ -167,8 +164,7 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = EthernetNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNET, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_ETHERNET];
-                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERNET, port.portNum);
+                                                this.SetNode(portchild, dic[InterfaceType.IT_ETHERNET], InterfaceType.IT_ETHERNET, port.portNum);
                                                 break;
                                             }
                                         }
@@ -182,8 +178,7 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = ETHERNETIPNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNETIP, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_ETHERNETIP];
-                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERNETIP, port.portNum);
+                                                this.SetNode(portchild, dic[InterfaceType.IT_ETHERNETIP], InterfaceType.IT_ETHERNETIP, port.portNum);
                                                 break;
                                             }
                                         }
@@ -197,8 +192,7 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = canOpenNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_CAN, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_CAN];
-                                                this.SetNode(portchild, list, InterfaceType.IT_CAN, port.portNum);
+                                                this.SetNode(portchild, dic[InterfaceType.IT_CAN], InterfaceType.IT_CAN, port.portNum);
                                                 break;
                                             }
                                         }
@@ -226,8 +220,7 @@ namespace DeviceConfigurationEditor.UI
         {
             // The drag payload is the TreeNode itself, so the drop target has to read TreeNode
             // data.
-            TreeNode node = e.Item as TreeNode;
-            this.treeView1.SelectedNode = node;
+            this.treeView1.SelectedNode = e.Item as TreeNode;
             if (e.Button == MouseButtons.Left)
             {
                 // Only a left-button drag starts the transfer. DoDragDrop returns when the drop

@@ -261,8 +261,7 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         private void treeView1_ItemDrag(object sender, ItemDragEventArgs e)
         {
-            TreeNode draggingNode = e.Item as TreeNode;
-            this.treeView1.SelectedNode = draggingNode;
+            this.treeView1.SelectedNode = e.Item as TreeNode;
             if (e.Button == MouseButtons.Left)
             {
                 DoDragDrop(e.Item, DragDropEffects.Copy);
