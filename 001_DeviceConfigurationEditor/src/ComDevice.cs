@@ -164,7 +164,7 @@ namespace DeviceConfigurationEditor
             }
             // A mismatch returns the enum's zero value, so a caller cannot tell a mismatch from a
             // real match on a type whose value is 0.
-            return 0;
+            return InterfaceType.IT_NULL;
         }
         public ComDevice()
         {

@@ -121,7 +121,7 @@ namespace DeviceConfigurationEditor.UI
                                 // EtherNet/IP. Any other value adds nothing.
                                 switch (inter.interfaceType)
                                 {
-                                    case 1:
+                                    case (int)InterfaceType.IT_COM:
                                         var node = treeView1.Nodes.Add(DeviceConfigurationEditor.Util.Res.SerialPort);
                                         foreach (var port in inter.ports)
                                         {
@@ -140,7 +140,7 @@ namespace DeviceConfigurationEditor.UI
                                             }
                                         }
                                         break;
-                                    case 4:
+                                    case (int)InterfaceType.IT_ETHERCAT:
                                         var Ethercatnode = treeView1.Nodes.Add("ETHERCAT");
                                         foreach (var port in inter.ports)
                                         {
@@ -155,7 +155,7 @@ namespace DeviceConfigurationEditor.UI
                                             }
                                         }
                                         break;
-                                    case 3:
+                                    case (int)InterfaceType.IT_ETHERNET:
                                         var EthernetNode = treeView1.Nodes.Add("ETHERNET");
                                         foreach (var port in inter.ports)
                                         {
@@ -169,7 +169,7 @@ namespace DeviceConfigurationEditor.UI
                                             }
                                         }
                                         break;
-                                    case 5:
+                                    case (int)InterfaceType.IT_ETHERNETIP:
                                         var ETHERNETIPNode = treeView1.Nodes.Add("ETHERNETIP");
                                         foreach (var port in inter.ports)
                                         {
@@ -183,7 +183,7 @@ namespace DeviceConfigurationEditor.UI
                                             }
                                         }
                                         break;
-                                    case 2:
+                                    case (int)InterfaceType.IT_CAN:
                                         var canOpenNode = treeView1.Nodes.Add("CANOPEN");
                                         foreach (var port in inter.ports)
                                         {
