@@ -58,10 +58,10 @@ namespace DeviceConfigurationEditor
 
         /// <summary>
         /// Replaces all rows with one row per entry, and each value array needs at least three
-        /// strings. The row whose key equals g ends up as the only selected row. If no key matches,
-        /// the selection stays as the grid left it.
+        /// strings. The row whose key equals selectedGuid ends up as the only selected row. If no
+        /// key matches, the selection stays as the grid left it.
         /// </summary>
-        public void AddRow(Dictionary<Guid, string[]> keyValues, Guid g)
+        public void AddRow(Dictionary<Guid, string[]> keyValues, Guid selectedGuid)
         {
             this.DeviceInfodgv.Rows.Clear();
             guidRows.Clear();
@@ -72,7 +72,7 @@ namespace DeviceConfigurationEditor
                 DeviceInfodgv.Rows[indexrow].Cells[1].Value = kv.Value[1];
                 DeviceInfodgv.Rows[indexrow].Cells[2].Value = kv.Value[2];
                 guidRows.Add(indexrow,kv.Key);
-                if (g==kv.Key)
+                if (selectedGuid==kv.Key)
                 {
                     // Clears any earlier selection so that only the matching row stays selected.
                     foreach (var item in DeviceInfodgv.SelectedRows)

@@ -177,8 +177,8 @@ namespace DeviceConfigurationEditor
             this.moduleConfig.ForEach(x => numList.Add(x.slotNum));
             // If the reported count is zero or less, the loop does not run and -2 comes back at
             // once.
-            int num = CommonClass.GetDeviceSlotNum(guid);
-            for (int i = 1; i <= num; i++)
+            int slotCount = CommonClass.GetDeviceSlotNum(guid);
+            for (int i = 1; i <= slotCount; i++)
             {
                 if (numList.Contains(i) == false)
                 {

@@ -133,11 +133,11 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
                 List<ModuleConfig> done = new List<ModuleConfig>();
                 for (int i = 0; i < numlist.Count; i++)
                 {
-                    var vv = moduleConfig.Find(x => x.slotNum == numlist[i] && !done.Contains(x));
-                    if (vv != null)
+                    var module = moduleConfig.Find(x => x.slotNum == numlist[i] && !done.Contains(x));
+                    if (module != null)
                     {
-                        vv.slotNum = (i + 1);
-                        done.Add(vv);
+                        module.slotNum = (i + 1);
+                        done.Add(module);
                     }
                 }
             }
@@ -278,28 +278,28 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
         /// <summary>
         /// 获取模块值
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="location"></param>
         /// <returns></returns>
-        public ModuleConfigType GetModuleConfigType(ExtendLocationEnum e)
+        public ModuleConfigType GetModuleConfigType(ExtendLocationEnum location)
         {
 
             // A null group is recreated empty with Guid.Empty, so the three known locations never
             // return null. Any other value returns null.
-            if (e == ExtendLocationEnum.BD)
+            if (location == ExtendLocationEnum.BD)
             {
                 if (BDCfgs == null)
                     BDCfgs = new ModuleConfigType(ExtendLocationEnum.BD, Guid.Empty);
                 return BDCfgs;
             }
 
-            if (e == ExtendLocationEnum.ED)
+            if (location == ExtendLocationEnum.ED)
             {
                 if (EDCfgs == null)
                     EDCfgs = new ModuleConfigType(ExtendLocationEnum.ED, Guid.Empty);
                 return EDCfgs;
             }
 
-            if (e == ExtendLocationEnum.EX)
+            if (location == ExtendLocationEnum.EX)
             {
                 if (EXCfgs == null)
                     EXCfgs = new ModuleConfigType(ExtendLocationEnum.EX, Guid.Empty);

@@ -60,17 +60,17 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
         /// </summary>
         public bool isExistSlotNum(int index)
         {
-            List<int> lists = new List<int>();
-          moduleCfg.ForEach(x => lists.Add(x.slotNum));
-            if (!lists.Contains(index))
+            List<int> slotNums = new List<int>();
+          moduleCfg.ForEach(x => slotNums.Add(x.slotNum));
+            if (!slotNums.Contains(index))
             {
                 return false;
             }
             return true;
         }
-        public ModuleConfigType(ExtendLocationEnum e,Guid guid)
+        public ModuleConfigType(ExtendLocationEnum location,Guid guid)
         {
-            this.moduleType = e;
+            this.moduleType = location;
             this.guid = guid;
         }
         public ModuleConfigType()
@@ -87,8 +87,8 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
             if(moduleType==ExtendLocationEnum.BD && moduleCfg.Count >= 1)return -2;
             if (moduleType == ExtendLocationEnum.ED && moduleCfg.Count >= 1) return -2;
 
-            List<int> lists= new List<int>();
-            moduleCfg.ForEach(x=>lists.Add(x.slotNum));
+            List<int> slotNums= new List<int>();
+            moduleCfg.ForEach(x=>slotNums.Add(x.slotNum));
             int index = 0;
           
                 if (moduleType == ExtendLocationEnum.EX)
@@ -104,13 +104,13 @@ namespace DeviceConfigurationEditor.HardworkConfigObject
                 }
             
             
-            for (int num = index; num <= 100; num++)
+            for (int slot = index; slot <= 100; slot++)
             {
-                if (!lists.Contains(num))//不存在的柜号占用
+                if (!slotNums.Contains(slot))//不存在的柜号占用
                 {
                     
 
-                    return num;
+                    return slot;
                 }
                
             }

@@ -39,14 +39,14 @@ namespace DeviceConfigurationEditor.UI
             IsVersionNode = isversionNode;
         }
 
-        public HWNodeTag(IoModuleType ioModule, bool isDeviceNode, string id, int type, string version, ExtendLocationEnum e, string name, string descritp, bool isversionNode = false)
+        public HWNodeTag(IoModuleType ioModule, bool isDeviceNode, string id, int type, string version, ExtendLocationEnum location, string name, string descritp, bool isversionNode = false)
         {
             this.ioModule = ioModule;
             this.isDeviceNode = isDeviceNode;
             this.Id = id;
             this.Type = type;
             this.Version = version;
-            this.moduleType = e;
+            this.moduleType = location;
             this.NodeName = name;
             this.descritp = descritp;
             this.IsVersionNode = isversionNode;
@@ -56,13 +56,13 @@ namespace DeviceConfigurationEditor.UI
         /// Variant for entries created by a move. ioModule and isDeviceNode keep their default
         /// values.
         /// </summary>
-        public HWNodeTag(bool ismove, string id, int type, string version, ExtendLocationEnum e, string name, string descritp, bool isversionNode = false)
+        public HWNodeTag(bool ismove, string id, int type, string version, ExtendLocationEnum location, string name, string descritp, bool isversionNode = false)
         {
             this.isMove = ismove;
             this.Id = id;
             this.Type = type;
             this.Version = version;
-            this.moduleType = e;
+            this.moduleType = location;
             this.NodeName = name;
             this.descritp = descritp;
             this.IsVersionNode = isversionNode;

@@ -93,9 +93,9 @@ namespace DeviceConfigurationEditor.UI
             var active = xilinDeviceManage.CreatDeviceManage().ActivePLCCDevice();
             if (active == null)
                 return;
-            var use = DeviceTreeDescriptDefine.InstancePLCData[active.DeviceInfo.Name];
+            var hardwareDev = DeviceTreeDescriptDefine.InstancePLCData[active.DeviceInfo.Name];
 
-            if (use == null)
+            if (hardwareDev == null)
                 return;
 
             treeView1.Nodes.Clear();
@@ -113,19 +113,19 @@ namespace DeviceConfigurationEditor.UI
             root.SelectedImageKey = "folder";
 
             // Only catalog entries named ModuleType.IO_MODULE.ToString() are used.
-            foreach (var cpuconfig in use.cpu.CpuIoModule.Where(b => b.name == ModuleType.IO_MODULE.ToString()).ToList())
+            foreach (var cpuconfig in hardwareDev.cpu.CpuIoModule.Where(b => b.name == ModuleType.IO_MODULE.ToString()).ToList())
             {
                 for (int i = 0; i < nodelst.Length; i++)
                 {
                     // The first folder, whose modules go to BD, is left out when the controller
                     // allows zero BD modules.
-                    if (i == 0 && use.cpu.BDModuleCount == 0)
+                    if (i == 0 && hardwareDev.cpu.BDModuleCount == 0)
                         continue;
 
-                    TreeNode subNode1 = root.Nodes.Add(nodelst[i]);
-                    subNode1.Tag = new HWNodeTag((IoModuleType)i, false);
-                    subNode1.ImageKey = "folder";
-                    subNode1.SelectedImageKey = "folder";
+                    TreeNode categoryNode = root.Nodes.Add(nodelst[i]);
+                    categoryNode.Tag = new HWNodeTag((IoModuleType)i, false);
+                    categoryNode.ImageKey = "folder";
+                    categoryNode.SelectedImageKey = "folder";
 
                     foreach (var modules in cpuconfig.BDModules)
                     {
@@ -135,9 +135,9 @@ namespace DeviceConfigurationEditor.UI
                             {
                                 foreach (var module in modules.Modules)
                                 {
-                                    TreeNode subNode2 = new TreeNode(module.moduleName);
-                                    subNode2.ImageKey = "node";
-                                    subNode2.SelectedImageKey = "node";
+                                    TreeNode moduleNode = new TreeNode(module.moduleName);
+                                    moduleNode.ImageKey = "node";
+                                    moduleNode.SelectedImageKey = "node";
                                     // Catalog type 1 maps to BD, type 2 to ED, and every other
                                     // type to EX.
                                     ExtendLocationEnum location = ExtendLocationEnum.EX;
@@ -155,10 +155,10 @@ namespace DeviceConfigurationEditor.UI
                                     {
                                         // The cast binds before +, so i = 2 gives the IoModuleType
                                         // with value 3, which is the catalog type.
-                                        subNode2.Tag = new HWNodeTag((IoModuleType)i + 1, true, module.DevId, module.DevType,
+                                        moduleNode.Tag = new HWNodeTag((IoModuleType)i + 1, true, module.DevId, module.DevType,
                                            module.Version, location, module.moduleName, module.description);
-                                        subNode2.ToolTipText = module.description.ToString();
-                                        subNode1.Nodes.Add(subNode2);
+                                        moduleNode.ToolTipText = module.description.ToString();
+                                        categoryNode.Nodes.Add(moduleNode);
                                     }
                                 }
                             }
@@ -180,9 +180,9 @@ namespace DeviceConfigurationEditor.UI
             if (active == null)
                 return;
 
-            var use = DeviceTreeDescriptDefine.InstancePLCData[active.DeviceInfo.Name];
+            var hardwareDev = DeviceTreeDescriptDefine.InstancePLCData[active.DeviceInfo.Name];
 
-            if (use == null)
+            if (hardwareDev == null)
                 return;
 
             treeView1.Nodes.Clear();
@@ -197,20 +197,20 @@ namespace DeviceConfigurationEditor.UI
             root.ImageKey = "folder";
             root.SelectedImageKey = "folder";
 
-            foreach (var cpuconfig in use.cpu.CpuIoModule.Where(b => b.name == ModuleType.ETHERCAT_MODULE.ToString()).ToList())
+            foreach (var cpuconfig in hardwareDev.cpu.CpuIoModule.Where(b => b.name == ModuleType.ETHERCAT_MODULE.ToString()).ToList())
             {
-                TreeNode subNode1 = root.Nodes.Add(cpuconfig.Version);
-                subNode1.Tag = new HWNodeTag(IoModuleType.None, false, true);
-                subNode1.ImageKey = "folder";
-                subNode1.SelectedImageKey = "folder";
+                TreeNode versionNode = root.Nodes.Add(cpuconfig.Version);
+                versionNode.Tag = new HWNodeTag(IoModuleType.None, false, true);
+                versionNode.ImageKey = "folder";
+                versionNode.SelectedImageKey = "folder";
 
                 // Starting at 2 leaves out the folders for catalog types 1 and 2.
                 for (int i = 2; i < nodelst.Length; i++)
                 {
-                    TreeNode subNode2 = subNode1.Nodes.Add(nodelst[i]);
-                    subNode2.Tag = new HWNodeTag((IoModuleType)i, false);
-                    subNode2.ImageKey = "folder";
-                    subNode2.SelectedImageKey = "folder";
+                    TreeNode categoryNode = versionNode.Nodes.Add(nodelst[i]);
+                    categoryNode.Tag = new HWNodeTag((IoModuleType)i, false);
+                    categoryNode.ImageKey = "folder";
+                    categoryNode.SelectedImageKey = "folder";
                     foreach (var modules in cpuconfig.BDModules)
                     {
                         if (modules.type == i + 1)
@@ -219,16 +219,16 @@ namespace DeviceConfigurationEditor.UI
                             {
                                 foreach (var module in modules.Modules)
                                 {
-                                    TreeNode subNode3 = new TreeNode(module.moduleName);
-                                    subNode3.ImageKey = "node";
-                                    subNode3.SelectedImageKey = "node";
+                                    TreeNode moduleNode = new TreeNode(module.moduleName);
+                                    moduleNode.ImageKey = "node";
+                                    moduleNode.SelectedImageKey = "node";
                                     if (CommonClass.DeviceLibraryExist(module.DevType, module.DevId, module.Version))
                                     {
                                         ExtendLocationEnum location = ExtendLocationEnum.EX;
-                                        subNode3.Tag = new HWNodeTag((IoModuleType)i + 1, true, module.DevId, module.DevType
+                                        moduleNode.Tag = new HWNodeTag((IoModuleType)i + 1, true, module.DevId, module.DevType
                                             , module.Version, location, module.moduleName, module.description);
-                                        subNode3.ToolTipText = module.description.ToString();
-                                        subNode2.Nodes.Add(subNode3);
+                                        moduleNode.ToolTipText = module.description.ToString();
+                                        categoryNode.Nodes.Add(moduleNode);
                                     }
                                 }
                             }

@@ -139,18 +139,18 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         public _3S.CoDeSys.Core.Views.IEditorView Create()
         {
-            foreach (_3S.CoDeSys.Core.Views.IEditorView obj in _3S.CoDeSys.Core.SystemInstances.Engine.Frame.GetEditorViews())
+            foreach (_3S.CoDeSys.Core.Views.IEditorView editorView in _3S.CoDeSys.Core.SystemInstances.Engine.Frame.GetEditorViews())
             {
-                if (typeof(HardWareConfigForm) == obj.GetType())
+                if (typeof(HardWareConfigForm) == editorView.GetType())
                 {
                     // The existing view is activated before it is set up again, so the refresh and
                     // tool state apply to the visible editor.
-                    _3S.CoDeSys.Core.SystemInstances.Engine.Frame.ActiveView = obj;
-                    ((HardWareConfigForm)obj)._bNeedDispose = false;
-                    ((HardWareConfigForm)obj).SetFrameType(type);
-                    ((HardWareConfigForm)obj).Refresh();
-                    ((HardWareConfigForm)obj).DealToolEnable();
-                    return obj;
+                    _3S.CoDeSys.Core.SystemInstances.Engine.Frame.ActiveView = editorView;
+                    ((HardWareConfigForm)editorView)._bNeedDispose = false;
+                    ((HardWareConfigForm)editorView).SetFrameType(type);
+                    ((HardWareConfigForm)editorView).Refresh();
+                    ((HardWareConfigForm)editorView).DealToolEnable();
+                    return editorView;
                 }
             }
             // A new view goes through the same three steps, in the same order, as a reused one.

@@ -102,17 +102,17 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
             PLCDeviceDescriptDefine deviceDefine = PLCDeviceDescriptDefine.InstancePLCData;
-            Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> dic = CommonClass.DeviceManager.GetNetWorkDevice();
+            Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> networkDevices = CommonClass.DeviceManager.GetNetWorkDevice();
             var dev = CommonClass.DeviceManager.ActivePLCCDevice();
             if (dev != null)
             {
-                foreach (var dev2 in deviceDefine.PlcDevices)
+                foreach (var plcDevice in deviceDefine.PlcDevices)
                 {
                     // The description is matched to the active device by DevType converted to int
                     // and by DevId.
-                    if (System.Convert.ToInt32(dev2.DevType) == dev.DeviceIdentification.Type && dev2.DevId == dev.DeviceIdentification.Id)
+                    if (System.Convert.ToInt32(plcDevice.DevType) == dev.DeviceIdentification.Type && plcDevice.DevId == dev.DeviceIdentification.Id)
                     {
-                        foreach (var inter in dev2.elecInterface.Interfaces)
+                        foreach (var inter in plcDevice.elecInterface.Interfaces)
                         {
                             if (inter.interfaceType == (int)type)
                             {
@@ -133,7 +133,7 @@ namespace DeviceConfigurationEditor.UI
                                                 portchild.SelectedImageKey = "folder";
                                                 // The dictionary indexer throws if GetNetWorkDevice
                                                 // returned no entry for this interface type.
-                                                this.SetNode(portchild, dic[InterfaceType.IT_COM], InterfaceType.IT_COM, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_COM], InterfaceType.IT_COM, port.portNum);
                                                 // Only the first port with the requested number is
                                                 // added.
                                                 break;
@@ -150,7 +150,7 @@ namespace DeviceConfigurationEditor.UI
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERCAT, false);
                                                 portchild.ImageKey = "folder";
                                                 portchild.SelectedImageKey = "folder";
-                                                this.SetNode(portchild, dic[InterfaceType.IT_ETHERCAT], InterfaceType.IT_ETHERCAT, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_ETHERCAT], InterfaceType.IT_ETHERCAT, port.portNum);
                                                 break;
                                             }
                                         }
@@ -164,7 +164,7 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = EthernetNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNET, false);
                                                 portchild.ImageKey = "folder";
-                                                this.SetNode(portchild, dic[InterfaceType.IT_ETHERNET], InterfaceType.IT_ETHERNET, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_ETHERNET], InterfaceType.IT_ETHERNET, port.portNum);
                                                 break;
                                             }
                                         }
@@ -178,7 +178,7 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = ETHERNETIPNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNETIP, false);
                                                 portchild.ImageKey = "folder";
-                                                this.SetNode(portchild, dic[InterfaceType.IT_ETHERNETIP], InterfaceType.IT_ETHERNETIP, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_ETHERNETIP], InterfaceType.IT_ETHERNETIP, port.portNum);
                                                 break;
                                             }
                                         }
@@ -192,7 +192,7 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = canOpenNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_CAN, false);
                                                 portchild.ImageKey = "folder";
-                                                this.SetNode(portchild, dic[InterfaceType.IT_CAN], InterfaceType.IT_CAN, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_CAN], InterfaceType.IT_CAN, port.portNum);
                                                 break;
                                             }
                                         }
@@ -243,11 +243,11 @@ namespace DeviceConfigurationEditor.UI
             }
             // The slave is added to every open view of exactly the NetWorkConfigForm type. If none
             // is open, nothing is added, but the popup still closes.
-            foreach (_3S.CoDeSys.Core.Views.IEditorView obj in _3S.CoDeSys.Core.SystemInstances.Engine.Frame.GetEditorViews())
+            foreach (_3S.CoDeSys.Core.Views.IEditorView view in _3S.CoDeSys.Core.SystemInstances.Engine.Frame.GetEditorViews())
             {
-                if (typeof(NetWorkConfigForm) == obj.GetType())
+                if (typeof(NetWorkConfigForm) == view.GetType())
                 {
-                    (obj as NetWorkConfigForm).AddSlaveDev(tag.Type, tag.PortNum, tag.DeviceIdentification.Type, tag.DeviceIdentification.Id, tag.DeviceIdentification.Version, e.Node.Text, tag.DeviceInfo.Description);
+                    (view as NetWorkConfigForm).AddSlaveDev(tag.Type, tag.PortNum, tag.DeviceIdentification.Type, tag.DeviceIdentification.Id, tag.DeviceIdentification.Version, e.Node.Text, tag.DeviceInfo.Description);
                 }
             }
             this.Close();

@@ -95,10 +95,10 @@ namespace DeviceConfigurationEditor.UI
             treeView1.ImageList = new ImageList();
             treeView1.ImageList.Images.Add("folder", Properties.Resources.folder);
             treeView1.ImageList.Images.Add("node", Properties.Resources.netNodeimg);
-            TreeNode tn = treeView1.Nodes.Add(Res.IOModule);
-            tn.Tag = new HWNodeTag(IoModuleType.None, false, false);
-            tn.ImageKey = "folder";
-            tn.SelectedImageKey = "folder";
+            TreeNode root = treeView1.Nodes.Add(Res.IOModule);
+            root.Tag = new HWNodeTag(IoModuleType.None, false, false);
+            root.ImageKey = "folder";
+            root.SelectedImageKey = "folder";
             List<IOModule> model = dev.cpu.CpuIoModule.Where(b => b.name == ModuleType.IO_MODULE.ToString()).ToList();
             foreach (var item in model)
             {
@@ -107,7 +107,7 @@ namespace DeviceConfigurationEditor.UI
                     // Category 0 is left out when the controller has no BD module slots.
                     if (i == 0 && dev.cpu.BDModuleCount == 0)
                         continue;
-                    TreeNode ioTreeNode = tn.Nodes.Add(nodelst[i]);
+                    TreeNode ioTreeNode = root.Nodes.Add(nodelst[i]);
                     ioTreeNode.Tag = new HWNodeTag((IoModuleType)i, false, false);
                     ioTreeNode.ImageKey = "folder";
                     ioTreeNode.SelectedImageKey = "folder";
@@ -119,9 +119,9 @@ namespace DeviceConfigurationEditor.UI
                         {
                             foreach (var mod in subModelType.Modules)
                             {
-                                TreeNode tem = new TreeNode(mod.moduleName);
-                                tem.ImageKey = "node";
-                                tem.SelectedImageKey = "node";
+                                TreeNode moduleNode = new TreeNode(mod.moduleName);
+                                moduleNode.ImageKey = "node";
+                                moduleNode.SelectedImageKey = "node";
                                 // Type 1 maps to BD, type 2 to ED, and any other type stays EX.
                                 ExtendLocationEnum location = ExtendLocationEnum.EX;
                                 if (i + 1 == 1)
@@ -138,9 +138,9 @@ namespace DeviceConfigurationEditor.UI
                                     // Only modules whose device library exists get a tag and are
                                     // added. The others are dropped, so a category folder can stay
                                     // empty.
-                                    tem.Tag = new HWNodeTag((IoModuleType)(i + 1), true, mod.DevId, mod.DevType, mod.Version, location, mod.moduleName, mod.description, false);
-                                    tem.ToolTipText = mod.description.ToString();
-                                    ioTreeNode.Nodes.Add(tem);
+                                    moduleNode.Tag = new HWNodeTag((IoModuleType)(i + 1), true, mod.DevId, mod.DevType, mod.Version, location, mod.moduleName, mod.description, false);
+                                    moduleNode.ToolTipText = mod.description.ToString();
+                                    ioTreeNode.Nodes.Add(moduleNode);
                                 }
                             }
                         }
@@ -170,22 +170,22 @@ namespace DeviceConfigurationEditor.UI
             treeView1.ImageList = new ImageList();
             treeView1.ImageList.Images.Add("folder", Properties.Resources.folder);
             treeView1.ImageList.Images.Add("node", Properties.Resources.netNodeimg);
-            TreeNode tn = treeView1.Nodes.Add(Res.IOModule);
-            tn.Tag = new HWNodeTag(IoModuleType.None, false, false);
-            tn.ImageKey = "folder";
-            tn.SelectedImageKey = "folder";
+            TreeNode root = treeView1.Nodes.Add(Res.IOModule);
+            root.Tag = new HWNodeTag(IoModuleType.None, false, false);
+            root.ImageKey = "folder";
+            root.SelectedImageKey = "folder";
             List<IOModule> model = dev.cpu.CpuIoModule.Where(b => b.name == ModuleType.ETHERCAT_MODULE.ToString()).ToList();
             foreach (var item in model)
             {
-                TreeNode istreeNode = tn.Nodes.Add(item.Version);
-                istreeNode.Tag = new HWNodeTag(IoModuleType.None, false, true);
-                istreeNode.ImageKey = "folder";
-                istreeNode.SelectedImageKey = "folder";
+                TreeNode versionNode = root.Nodes.Add(item.Version);
+                versionNode.Tag = new HWNodeTag(IoModuleType.None, false, true);
+                versionNode.ImageKey = "folder";
+                versionNode.SelectedImageKey = "folder";
                 // Starting at 2 keeps the first two categories (types 1 and 2) out of the EtherCAT
                 // tree.
                 for (int i = 2; i < nodelst.Length; i++)
                 {
-                    TreeNode ioTreeNode = istreeNode.Nodes.Add(nodelst[i]);
+                    TreeNode ioTreeNode = versionNode.Nodes.Add(nodelst[i]);
                     ioTreeNode.Tag = new HWNodeTag((IoModuleType)i, false, false);
                     ioTreeNode.ImageKey = "folder";
                     ioTreeNode.SelectedImageKey = "folder";
@@ -195,16 +195,16 @@ namespace DeviceConfigurationEditor.UI
                         {
                             foreach (var mod in subModelType.Modules)
                             {
-                                TreeNode tem = new TreeNode(mod.moduleName);
-                                tem.ImageKey = "node";
-                                tem.SelectedImageKey = "node";
+                                TreeNode moduleNode = new TreeNode(mod.moduleName);
+                                moduleNode.ImageKey = "node";
+                                moduleNode.SelectedImageKey = "node";
                                 //过滤删除不能配置的模块
                                 if (DeviceConfigurationEditor.Controller.CommonClass.DeviceLibraryExist(mod.DevType, mod.DevId, mod.Version))
                                 {
                                     ExtendLocationEnum location = ExtendLocationEnum.EX;
-                                    tem.Tag = new HWNodeTag((IoModuleType)(i + 1), true, mod.DevId, mod.DevType, mod.Version, location, mod.moduleName, mod.description, false);
-                                    tem.ToolTipText = mod.description.ToString();
-                                    ioTreeNode.Nodes.Add(tem);
+                                    moduleNode.Tag = new HWNodeTag((IoModuleType)(i + 1), true, mod.DevId, mod.DevType, mod.Version, location, mod.moduleName, mod.description, false);
+                                    moduleNode.ToolTipText = mod.description.ToString();
+                                    ioTreeNode.Nodes.Add(moduleNode);
                                 }
                             }
                         }
