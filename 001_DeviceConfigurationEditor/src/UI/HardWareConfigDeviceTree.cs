@@ -28,7 +28,7 @@ namespace DeviceConfigurationEditor.UI
         /// <summary>
         /// Removes the tree node of a device description that was uninstalled.
         /// </summary>
-        private void DeviceRepository6_DescriptionUninstalled(object sender, DeviceRepositoryEventArgs e)
+        private void DeviceRepos_DescriptionUninstalled(object sender, DeviceRepositoryEventArgs e)
         {
             DelTreeViewNode(treeView1.Nodes, e.DeviceIdentification);
         }
@@ -81,7 +81,7 @@ namespace DeviceConfigurationEditor.UI
             InitializeComponent();
             nodelst = new string[] { Res.BDmodule, Res.EDmodule, Res.DigitalInputModule, Res.DigitalOutputModule, Res.DigitalIOModule,
                 Res.AnalogInputModule, Res.AnalogOutputModule, Res.AnalogIOModule, Res.TemperatureModule, Res.WeighingModule, Res.SpecialModule };
-            CommonClass.DeviceRepos.DescriptionUninstalled += new DeviceRepositoryEventHandler(DeviceRepository6_DescriptionUninstalled);
+            CommonClass.DeviceRepos.DescriptionUninstalled += new DeviceRepositoryEventHandler(DeviceRepos_DescriptionUninstalled);
         }
         /// <summary>
         /// If there is no active controller or no data for its name, this returns before clearing,
@@ -256,7 +256,7 @@ namespace DeviceConfigurationEditor.UI
                 // this pass collapses.
                 foreach (TreeNode rootNode in treeView1.Nodes)
                 {
-                    ExpandAllChildNode(rootNode);
+                    CollapseVersionNodes(rootNode);
                 }
             }
         }
@@ -265,7 +265,7 @@ namespace DeviceConfigurationEditor.UI
         /// Collapses every version node and recurses into all children. Nodes below a collapsed
         /// version node keep their expanded state.
         /// </summary>
-        private void ExpandAllChildNode(TreeNode tnCurNode)
+        private void CollapseVersionNodes(TreeNode tnCurNode)
         {
             HWNodeTag tag = tnCurNode.Tag as HWNodeTag;
             if (tnCurNode != null)
@@ -276,7 +276,7 @@ namespace DeviceConfigurationEditor.UI
                 }
                 foreach (TreeNode childNode in tnCurNode.Nodes)
                 {
-                    ExpandAllChildNode(childNode);
+                    CollapseVersionNodes(childNode);
                 }
             }
         }

@@ -29,7 +29,7 @@ namespace DeviceConfigurationEditor.UI
             InitializeComponent();
             // Subscribing here lets an uninstalled description drop out of a list that is already
             // open.
-            CommonClass.DeviceRepos.DescriptionUninstalled += new DeviceRepositoryEventHandler(DeviceRepository6_DescriptionUninstalled);
+            CommonClass.DeviceRepos.DescriptionUninstalled += new DeviceRepositoryEventHandler(DeviceRepos_DescriptionUninstalled);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace DeviceConfigurationEditor.UI
             Init(moduleType);
         }
 
-        void DeviceRepository6_DescriptionUninstalled(object sender, DeviceRepositoryEventArgs e)
+        void DeviceRepos_DescriptionUninstalled(object sender, DeviceRepositoryEventArgs e)
         {
             DelTreeViewNode(this.treeView1.Nodes, e.DeviceIdentification);
         }
@@ -230,7 +230,7 @@ namespace DeviceConfigurationEditor.UI
                 // version level shows at first; in the other order they would end up expanded.
                 foreach (TreeNode item in treeView1.Nodes)
                 {
-                    ExpandAllChildNode(item);
+                    CollapseVersionNodes(item);
                 }
             }
         }
@@ -238,7 +238,7 @@ namespace DeviceConfigurationEditor.UI
         /// 展开所有子节点
         /// </summary>
         /// <param name="tnCurNode">当前节点</param>
-        private void ExpandAllChildNode(TreeNode tnCurNode)
+        private void CollapseVersionNodes(TreeNode tnCurNode)
         {
             // Walks the whole subtree and collapses every version node. It expects each node to
             // carry an HWNodeTag.
@@ -251,7 +251,7 @@ namespace DeviceConfigurationEditor.UI
                 }
                 foreach (TreeNode tnChildNode in tnCurNode.Nodes)
                 {
-                    ExpandAllChildNode(tnChildNode);
+                    CollapseVersionNodes(tnChildNode);
                 }
             }
         }
@@ -308,7 +308,7 @@ namespace DeviceConfigurationEditor.UI
         {
             if (disposing)
             {
-                CommonClass.DeviceRepos.DescriptionUninstalled -= new DeviceRepositoryEventHandler(DeviceRepository6_DescriptionUninstalled);
+                CommonClass.DeviceRepos.DescriptionUninstalled -= new DeviceRepositoryEventHandler(DeviceRepos_DescriptionUninstalled);
                 treeView1.ImageList?.Dispose();
             }
             if (disposing && (components != null))
