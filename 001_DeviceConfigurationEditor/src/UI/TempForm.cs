@@ -102,27 +102,26 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
             PLCDeviceDescriptDefine deviceDefine = PLCDeviceDescriptDefine.InstancePLCData;
-            Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> dic = CommonClass.DeviceManager.GetNetWorkDevice();
+            Dictionary<InterfaceType, List<IXJMgtDeviceInfo>> networkDevices = CommonClass.DeviceManager.GetNetWorkDevice();
             var dev = CommonClass.DeviceManager.ActivePLCCDevice();
             if (dev != null)
             {
-                foreach (var dev2 in deviceDefine.PlcDevices)
+                foreach (var plcDevice in deviceDefine.PlcDevices)
                 {
                     // The description is matched to the active device by DevType converted to int
                     // and by DevId.
-                    if (System.Convert.ToInt32(dev2.DevType) == dev.DeviceIdentification.Type && dev2.DevId == dev.DeviceIdentification.Id)
+                    if (System.Convert.ToInt32(plcDevice.DevType) == dev.DeviceIdentification.Type && plcDevice.DevId == dev.DeviceIdentification.Id)
                     {
-                        foreach (var inter in dev2.elecInterface.Interfaces)
+                        foreach (var inter in plcDevice.elecInterface.Interfaces)
                         {
                             if (inter.interfaceType == (int)type)
                             {
-                                var interfaceType = System.Convert.ToInt32(inter.interfaceType);
                                 // Each case builds a root node for the interface type it names in
                                 // its tags: 1 serial, 2 CANopen, 3 Ethernet, 4 EtherCAT, 5
                                 // EtherNet/IP. Any other value adds nothing.
-                                switch (interfaceType)
+                                switch (inter.interfaceType)
                                 {
-                                    case 1:
+                                    case (int)InterfaceType.IT_COM:
                                         var node = treeView1.Nodes.Add(DeviceConfigurationEditor.Util.Res.SerialPort);
                                         foreach (var port in inter.ports)
                                         {
@@ -134,15 +133,14 @@ namespace DeviceConfigurationEditor.UI
                                                 portchild.SelectedImageKey = "folder";
                                                 // The dictionary indexer throws if GetNetWorkDevice
                                                 // returned no entry for this interface type.
-                                                var list = dic[InterfaceType.IT_COM];
-                                                this.SetNode(portchild, list, InterfaceType.IT_COM, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_COM], InterfaceType.IT_COM, port.portNum);
                                                 // Only the first port with the requested number is
                                                 // added.
                                                 break;
                                             }
                                         }
                                         break;
-                                    case 4:
+                                    case (int)InterfaceType.IT_ETHERCAT:
                                         var Ethercatnode = treeView1.Nodes.Add("ETHERCAT");
                                         foreach (var port in inter.ports)
                                         {
@@ -152,13 +150,12 @@ namespace DeviceConfigurationEditor.UI
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERCAT, false);
                                                 portchild.ImageKey = "folder";
                                                 portchild.SelectedImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_ETHERCAT];
-                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERCAT, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_ETHERCAT], InterfaceType.IT_ETHERCAT, port.portNum);
                                                 break;
                                             }
                                         }
                                         break;
-                                    case 3:
+                                    case (int)InterfaceType.IT_ETHERNET:
                                         var EthernetNode = treeView1.Nodes.Add("ETHERNET");
                                         foreach (var port in inter.ports)
                                         {
@@ -167,13 +164,12 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = EthernetNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNET, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_ETHERNET];
-                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERNET, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_ETHERNET], InterfaceType.IT_ETHERNET, port.portNum);
                                                 break;
                                             }
                                         }
                                         break;
-                                    case 5:
+                                    case (int)InterfaceType.IT_ETHERNETIP:
                                         var ETHERNETIPNode = treeView1.Nodes.Add("ETHERNETIP");
                                         foreach (var port in inter.ports)
                                         {
@@ -182,13 +178,12 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = ETHERNETIPNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_ETHERNETIP, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_ETHERNETIP];
-                                                this.SetNode(portchild, list, InterfaceType.IT_ETHERNETIP, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_ETHERNETIP], InterfaceType.IT_ETHERNETIP, port.portNum);
                                                 break;
                                             }
                                         }
                                         break;
-                                    case 2:
+                                    case (int)InterfaceType.IT_CAN:
                                         var canOpenNode = treeView1.Nodes.Add("CANOPEN");
                                         foreach (var port in inter.ports)
                                         {
@@ -197,8 +192,7 @@ namespace DeviceConfigurationEditor.UI
                                                 var portchild = canOpenNode.Nodes.Add(port.value);
                                                 portchild.Tag = new NWNodeTag(InterfaceType.IT_CAN, false);
                                                 portchild.ImageKey = "folder";
-                                                var list = dic[InterfaceType.IT_CAN];
-                                                this.SetNode(portchild, list, InterfaceType.IT_CAN, port.portNum);
+                                                this.SetNode(portchild, networkDevices[InterfaceType.IT_CAN], InterfaceType.IT_CAN, port.portNum);
                                                 break;
                                             }
                                         }
@@ -226,8 +220,7 @@ namespace DeviceConfigurationEditor.UI
         {
             // The drag payload is the TreeNode itself, so the drop target has to read TreeNode
             // data.
-            TreeNode node = e.Item as TreeNode;
-            this.treeView1.SelectedNode = node;
+            this.treeView1.SelectedNode = e.Item as TreeNode;
             if (e.Button == MouseButtons.Left)
             {
                 // Only a left-button drag starts the transfer. DoDragDrop returns when the drop
@@ -250,11 +243,11 @@ namespace DeviceConfigurationEditor.UI
             }
             // The slave is added to every open view of exactly the NetWorkConfigForm type. If none
             // is open, nothing is added, but the popup still closes.
-            foreach (_3S.CoDeSys.Core.Views.IEditorView obj in _3S.CoDeSys.Core.SystemInstances.Engine.Frame.GetEditorViews())
+            foreach (_3S.CoDeSys.Core.Views.IEditorView view in _3S.CoDeSys.Core.SystemInstances.Engine.Frame.GetEditorViews())
             {
-                if (typeof(NetWorkConfigForm) == obj.GetType())
+                if (typeof(NetWorkConfigForm) == view.GetType())
                 {
-                    (obj as NetWorkConfigForm).AddSlaveDev(tag.Type, tag.PortNum, tag.DeviceIdentification.Type, tag.DeviceIdentification.Id, tag.DeviceIdentification.Version, e.Node.Text, tag.DeviceInfo.Description);
+                    (view as NetWorkConfigForm).AddSlaveDev(tag.Type, tag.PortNum, tag.DeviceIdentification.Type, tag.DeviceIdentification.Id, tag.DeviceIdentification.Version, e.Node.Text, tag.DeviceInfo.Description);
                 }
             }
             this.Close();
