@@ -195,9 +195,9 @@ namespace DeviceConfigurationEditor
        {
            if (deviceBusType == DeviceBusType.DBT_MODBUS_MASTER)
            {      
-               int num = CommonClass.GetMouBusStationId(SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle,g).Object as IDeviceObject);
+               int stationId = CommonClass.GetMouBusStationId(SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle,g).Object as IDeviceObject);
                // Modbus RTU slaves are labelled with their station number.
-               return string.Format("station :{0}", num.ToString());
+               return string.Format("station :{0}", stationId.ToString());
            }
            else if (deviceBusType == DeviceBusType.DBT_MODBUS_TCP_MASTER
                || deviceBusType == DeviceBusType.DBT_ETHERNETIP_MASTER)
@@ -269,16 +269,16 @@ namespace DeviceConfigurationEditor
            // The loop stops at the first order that no port uses.
            for (; result < networkConfigAccess.GetEnableCount() + 1; result++)
            {
-               bool flag = false;
+               bool orderUsed = false;
                foreach (ComDevice item in networkConfigAccess.comDevs)
                {
                    if (item.order == result)
                    {
-                       flag = true;
+                       orderUsed = true;
                        break;
                    }
                }
-               if (!flag)
+               if (!orderUsed)
                {
                    break;
                }
@@ -322,7 +322,7 @@ namespace DeviceConfigurationEditor
 
        private void OpenForm()
        {
-           bool flag = false;
+           bool opened = false;
            NetworkConfigAccess networkCfg = GetObjectToRead().Object as NetworkConfigAccess;
 
            if (networkCfg != null && networkCfg.comDevs != null)
@@ -339,7 +339,7 @@ namespace DeviceConfigurationEditor
                                if (comMode.slaveDevices[k].isSelect)
                                {
                                     CommonClass.OpenEditorView(comMode.slaveDevices[k].guid);
-                                   flag = true;
+                                   opened = true;
                                    break;
                                }
                            }
@@ -347,7 +347,7 @@ namespace DeviceConfigurationEditor
                    }
                }
            }
-           if (!flag)
+           if (!opened)
            {
                if (CommonClass.GetPLCDeviceOGuid() == Guid.Empty)
                {
@@ -388,7 +388,7 @@ namespace DeviceConfigurationEditor
        {
            Point MPoint = MousePointToLocal(point);
 
-           bool result = false;
+           bool deviceHit = false;
            string comName = "";
 
            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, _netWorkConfigAccess))
@@ -424,7 +424,7 @@ namespace DeviceConfigurationEditor
                            {
                                SetSelectSlave(networkCfg, dev);
                                comName = com.comName;
-                               result = true;
+                               deviceHit = true;
                                break;
                            }
                        }
@@ -475,7 +475,7 @@ namespace DeviceConfigurationEditor
            // With no device under the mouse, delete, copy and insert are off. Paste, undo and redo
            // depend on the clipboard and history, and open works only when the click is on the
            // controller.
-           if (!result)
+           if (!deviceHit)
            {
                cms.Items[0].Enabled = false;
                cms.Items[1].Enabled = false;
@@ -944,10 +944,10 @@ namespace DeviceConfigurationEditor
                comHeight = network.GetHeight();
                // The outer multifunction group is built only when GetHeight reports a non-zero
                // height. etherNetButton and etherCATButton are created only in that case.
-               var max = comHeight == 0 ? 0 :1;
+               var multiPortGroups = comHeight == 0 ? 0 :1;
                GroupBox groupBox = new GroupBox();
 
-               if (max != 0)
+               if (multiPortGroups != 0)
                {
                    groupBox = funcGroupBox(Util.Res.MultifunctionalNetworkPort, new Point(5, 5));
                    etherNetButton = funcCheckBox(groupBox, "EtherNet", new Point(100, 18));
@@ -956,7 +956,7 @@ namespace DeviceConfigurationEditor
                network.comDevs.ForEach((com) =>
                  {
                      //多功能网口，EtherNet高度155   EtherCAT高度105
-                     var yHeight = com.isMultiNetWorkPort ? 50 : 45;
+                     var checkBoxX = com.isMultiNetWorkPort ? 50 : 45;
                      if (com.isMultiNetWorkPort && com.comType == InterfaceType.IT_ETHERNET)
                      {
                          etherNetButton.Checked = true;
@@ -992,13 +992,13 @@ namespace DeviceConfigurationEditor
                          checkBox.Tag = comMode;
                          checkBox.Text = comMode.comModeName;
                          checkBox.Name = comMode.comModeName;
-                         checkBox.Location = new System.Drawing.Point(yHeight, 20);
+                         checkBox.Location = new System.Drawing.Point(checkBoxX, 20);
 
                          checkBox.CheckedChanged += new EventHandler(t_CheckedChanged);
                          checkBox.UseVisualStyleBackColor = true;
                          gb.Controls.Add(checkBox);
 
-                         yHeight += 180;
+                         checkBoxX += 180;
                      }
 
                      if (com.isMultiNetWorkPort)
@@ -1022,7 +1022,7 @@ namespace DeviceConfigurationEditor
 
                  });
 
-               if (max != 0)
+               if (multiPortGroups != 0)
                {
                    // The multifunction handlers are attached after the initial Checked values are
                    // set, so building the panel does not trigger a mode switch prompt.
@@ -1127,11 +1127,11 @@ namespace DeviceConfigurationEditor
        /// <summary>
        /// 判断该控制是否能进行递归
        /// </summary>
-       /// <param name="checkBox"></param>
+       /// <param name="control"></param>
        /// <returns></returns>
-       private bool NeedReCursion(Control checkBox)
+       private bool NeedReCursion(Control control)
        {
-           GroupBox groupbox = checkBox as GroupBox;
+           GroupBox groupbox = control as GroupBox;
 
            if (groupbox == null)
            {
@@ -1244,11 +1244,11 @@ namespace DeviceConfigurationEditor
        /// </summary>
        /// <param name="plc"></param>
        /// <param name="order"></param>
-       /// <param name="num"></param>
+       /// <param name="index"></param>
        /// <param name="bmp"></param>
        /// <param name="xLocation"></param>
        /// <returns></returns>
-       private Rectangle GetRectangle(Rectangle plc, int order, int num, Bitmap bmp, ref int xLocation)
+       private Rectangle GetRectangle(Rectangle plc, int order, int index, Bitmap bmp, ref int xLocation)
        {
            if (order <= 0)
            {
@@ -1266,7 +1266,7 @@ namespace DeviceConfigurationEditor
            // The first device always sits at plc.X - 100 and leaves xLocation untouched. Every
            // later device is placed at xLocation, and xLocation then moves past its right edge
            // plus a 50-unit gap.
-           if (num == 0)
+           if (index == 0)
            {
                ret.X = plc.X - 100;
            }
@@ -1467,8 +1467,8 @@ namespace DeviceConfigurationEditor
            using Graphics g = panel1.CreateGraphics();
 
            IDeviceObject obj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, CommonClass.GetPLCDeviceOGuid()).Object as IDeviceObject;
-           Bitmap PLCRect = GetBitmap(obj.DeviceInfo.Name);
-           g.DrawImage(PLCRect, LocalToShow(PlcDevRect));
+           Bitmap plcBmp = GetBitmap(obj.DeviceInfo.Name);
+           g.DrawImage(plcBmp, LocalToShow(PlcDevRect));
 
             // The open icon is drawn above the controller's top right corner only while the mode
             // selection panel is shown.
@@ -2078,11 +2078,11 @@ namespace DeviceConfigurationEditor
            //和网口配置一样列表的宽度必须大于列表的大小，否则不能正常的操作软件
            if (panel1.Controls.Contains(panel1.Controls["selectUserCtrl1"]))
            {
-               Panel size = panel1.Controls["selectUserCtrl1"] as Panel;
+               Panel selectPanel = panel1.Controls["selectUserCtrl1"] as Panel;
                // When the mode selection panel is open, the scroll area is widened and heightened
                // to at least its size, so all of its check boxes can be reached.
-               sizeX = size != null && size.Width > sizeX ? size.Width : sizeX;
-               sizeY = size != null && size.Height > sizeY ? size.Height : sizeY;
+               sizeX = selectPanel != null && selectPanel.Width > sizeX ? selectPanel.Width : sizeX;
+               sizeY = selectPanel != null && selectPanel.Height > sizeY ? selectPanel.Height : sizeY;
            }
            
            panel1.AutoScrollMinSize = new Size(sizeX, sizeY + 50);
@@ -2092,10 +2092,10 @@ namespace DeviceConfigurationEditor
                // When the controller has been scrolled left past the origin while the content is
                // narrower than the panel, the scroll area is widened by that overhang. The
                // horizontal scroll is then set to it, so the drawing is not clipped.
-               int n = 0 - PlcDevRect.X;
-               panel1.AutoScrollMinSize = new Size(panel1.Width + n, panel1.Height);
-               panel1.HorizontalScroll.Value = n;
-               panel1.HorizontalScroll.Value = n;
+               int overhang = 0 - PlcDevRect.X;
+               panel1.AutoScrollMinSize = new Size(panel1.Width + overhang, panel1.Height);
+               panel1.HorizontalScroll.Value = overhang;
+               panel1.HorizontalScroll.Value = overhang;
            }
        }
 
@@ -2393,14 +2393,14 @@ namespace DeviceConfigurationEditor
                DealToolEnable();
            }
 
-           IMetaObject obj1 = null;
+           IMetaObject localBusObj = null;
 
            try
            {
                if (SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _LoaclBusAccess))
                {
-                   obj1 = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _LoaclBusAccess);
-                   LoaclBusAccess localBus = obj1.Object as LoaclBusAccess;
+                   localBusObj = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _LoaclBusAccess);
+                   LoaclBusAccess localBus = localBusObj.Object as LoaclBusAccess;
                    if (localBus != null)
                    {
                        localBus.UpdateCPU();
@@ -2412,9 +2412,9 @@ namespace DeviceConfigurationEditor
            }
            finally
            {
-               if(obj1!=null)
+               if(localBusObj!=null)
                {
-                   SystemInstances.ObjectMgr.SetObject(obj1);
+                   SystemInstances.ObjectMgr.SetObject(localBusObj);
                }
            }
            foreach (IEditorView view in SystemInstances.Engine.Frame.GetEditorViews())
@@ -2773,10 +2773,10 @@ namespace DeviceConfigurationEditor
                }
            }
            //给loaclBusAccess赋值
-           IProject notUsed = SystemInstances.Engine.Projects.PrimaryProject;
+           IProject project = SystemInstances.Engine.Projects.PrimaryProject;
 
-           int Projecthandle = notUsed.Handle;
-           _projecthandle =  notUsed.Handle;
+           int Projecthandle = project.Handle;
+           _projecthandle =  project.Handle;
            ProjectHandle = _projecthandle;
            // Binds the first local bus object and the first network configuration object found in
            // the project. Only the first of each type is used.
@@ -3425,10 +3425,10 @@ namespace DeviceConfigurationEditor
        {
            try
            {
-               int i = Convert.ToInt32(toolStripComboBox1.SelectedItem);
+               int percent = Convert.ToInt32(toolStripComboBox1.SelectedItem);
                // Combo box items are percentages, so 150 becomes zoom 1.5. An item that is not a
                // number leaves the zoom unchanged.
-               Zoom = (i / 100f);
+               Zoom = (percent / 100f);
            }
            catch
            {
