@@ -994,7 +994,7 @@ namespace DeviceConfigurationEditor
                          checkBox.Name = comMode.comModeName;
                          checkBox.Location = new System.Drawing.Point(checkBoxX, 20);
 
-                         checkBox.CheckedChanged += new EventHandler(t_CheckedChanged);
+                         checkBox.CheckedChanged += new EventHandler(modeCheckBox_CheckedChanged);
                          checkBox.UseVisualStyleBackColor = true;
                          gb.Controls.Add(checkBox);
 
@@ -1047,7 +1047,7 @@ namespace DeviceConfigurationEditor
            }
            if (CommFunClass.IsOnlineMode())
            {
-               GetControls1(selectUserCtrl1, false);
+               SetGroupBoxesEnabled(selectUserCtrl1, false);
            }
           
            selectUserCtrl1.BackColor = Color.FromArgb(10, Color.FromArgb(0, 140, 214));
@@ -1114,9 +1114,9 @@ namespace DeviceConfigurationEditor
                                    // The handler is detached while the check box is synced to the
                                    // stored state. Otherwise the programmatic change would run
                                    // mode switching and prompts again.
-                                   checkBox.CheckedChanged -= new EventHandler(t_CheckedChanged);
+                                   checkBox.CheckedChanged -= new EventHandler(modeCheckBox_CheckedChanged);
                                    checkBox.Checked = comMode.isChecked;
-                                   checkBox.CheckedChanged += new EventHandler(t_CheckedChanged);
+                                   checkBox.CheckedChanged += new EventHandler(modeCheckBox_CheckedChanged);
                                }
                            }
                        }
@@ -1166,7 +1166,7 @@ namespace DeviceConfigurationEditor
                return;
            }
 
-           Multibutton_CheckedChanged((int)InterfaceType.IT_ETHERCAT);
+           SwitchMultiNetWorkPort((int)InterfaceType.IT_ETHERCAT);
        }
 
        private void etherNetButton_CheckedChanged(object sender, EventArgs e)
@@ -1189,10 +1189,10 @@ namespace DeviceConfigurationEditor
                return;
            }
 
-           Multibutton_CheckedChanged((int)InterfaceType.IT_ETHERNET);
+           SwitchMultiNetWorkPort((int)InterfaceType.IT_ETHERNET);
        }
 
-       private void Multibutton_CheckedChanged(int dynamicSymbolEnum)
+       private void SwitchMultiNetWorkPort(int dynamicSymbolEnum)
        {
            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, _netWorkConfigAccess))
            {
@@ -1528,16 +1528,16 @@ namespace DeviceConfigurationEditor
                {
                                         
                    // Online mode locks the mode selection. Offline mode unlocks it again.
-                   GetControls1(panel1.Controls["selectUserCtrl1"], false);
+                   SetGroupBoxesEnabled(panel1.Controls["selectUserCtrl1"], false);
                }
                else
                {
-                   GetControls1(panel1.Controls["selectUserCtrl1"], true);
+                   SetGroupBoxesEnabled(panel1.Controls["selectUserCtrl1"], true);
                }
            }
        }
 
-       private void GetControls1(Control fatherControl, bool isEnable)
+       private void SetGroupBoxesEnabled(Control fatherControl, bool isEnable)
        {
            foreach (Control control in fatherControl.Controls)
            {
@@ -1547,7 +1547,7 @@ namespace DeviceConfigurationEditor
                {
 
                    control.Enabled = isEnable;
-                   GetControls1(control, isEnable);
+                   SetGroupBoxesEnabled(control, isEnable);
                }
 
            }
@@ -1708,7 +1708,7 @@ namespace DeviceConfigurationEditor
            }
        }
 
-       private void t_CheckedChanged(object sender, EventArgs e)
+       private void modeCheckBox_CheckedChanged(object sender, EventArgs e)
        {
            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, _netWorkConfigAccess))
            {
