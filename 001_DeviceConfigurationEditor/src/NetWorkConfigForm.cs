@@ -210,7 +210,7 @@ namespace DeviceConfigurationEditor
                IDeviceObject obj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, g).Object as IDeviceObject;
                // Only EtherCAT devices of identification type 65 that pass the axis check list
                // their sub-objects, one name per line.
-               if (obj.DeviceIdentification.Type == 65 && CommonClass.GetECTAxis(obj))
+               if (obj.DeviceIdentification.Type == DeviceManageType.EtherCATSlaveType && CommonClass.GetECTAxis(obj))
                {
                    foreach (Guid item in obj.MetaObject.SubObjectGuids)
                    {
