@@ -296,8 +296,7 @@ namespace DeviceConfigurationEditor
                if (typeof(NetworkConfigAccess).IsAssignableFrom(metaObjectStub.ObjectType))
                {
                    AccessObject.EtherCatAccess ectAccess = new AccessObject.EtherCatAccess();
-                   Guid retVal = SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), ectAccess, Util.Res.EtherCatFrame, -1);
-                   return retVal;
+                   return SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), ectAccess, Util.Res.EtherCatFrame, -1);
                }
            }
            return Guid.Empty;
@@ -313,8 +312,7 @@ namespace DeviceConfigurationEditor
                if (typeof(NetworkConfigAccess).IsAssignableFrom(metaObjectStub.ObjectType))
                {
                    AccessObject.CanOpenAccess canAccess = new AccessObject.CanOpenAccess();
-                   Guid retVal = SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), canAccess, Util.Res.CANOpenFrame, -1);
-                   return retVal;
+                   return SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), canAccess, Util.Res.CANOpenFrame, -1);
                }
            }
            return Guid.Empty;
@@ -1509,7 +1507,7 @@ namespace DeviceConfigurationEditor
            int ret = firstpoint.X + PlcDevRect.Width;
            for (int i = 0; i < com.comModes[0].slaveDevices.Count; i++)
            {
-               Rectangle rect = GetRectangle(PlcDevRect, com, com.comModes[0].slaveDevices[i], ref ret);
+               GetRectangle(PlcDevRect, com, com.comModes[0].slaveDevices[i], ref ret);
            }
            // With more than two slaves, the length is the walked end plus 100. Otherwise it is a
            // fixed 500, so short rows still get a visible line.
