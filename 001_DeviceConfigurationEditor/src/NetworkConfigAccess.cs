@@ -224,17 +224,17 @@ namespace DeviceConfigurationEditor
             }
 
             //增加CAT模块的Order设置
-            foreach (var v1 in comDevs)
+            foreach (var comDev in comDevs)
             {
                 // Only numbered EtherCAT ports have their module slots compacted, and only in the
                 // first mode, which is the EtherCAT master.
-                if (v1.comType == InterfaceType.IT_ETHERCAT && v1.order != 0)
+                if (comDev.comType == InterfaceType.IT_ETHERCAT && comDev.order != 0)
                 {
-                    foreach (var v2 in v1.comModes[0].slaveDevices)
+                    foreach (var slave in comDev.comModes[0].slaveDevices)
                     {
-                        if (v2.isEtherCatModule)
+                        if (slave.isEtherCatModule)
                         {
-                            ModuleSort(v2.moduleConfig);
+                            ModuleSort(slave.moduleConfig);
                         }
                     }
                 }
@@ -454,17 +454,17 @@ namespace DeviceConfigurationEditor
             comMode.slaveDevices.Clear();
             foreach (Guid guid in subguids)
             {
-                int portModbus = (int)(DeviceTypes.ModbusRtu);
-                int portModbusTcp = (int)(DeviceTypes.ModbusTCP);
+                int modbusRtuType = (int)(DeviceTypes.ModbusRtu);
+                int modbusTcpType = (int)(DeviceTypes.ModbusTCP);
                 string objectName = "";
                 var deviceObject = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, guid).Object as IDeviceObject;
                 // Modbus RTU and Modbus TCP devices matching this exact identification get a fixed
                 // display name; every other device uses its own device name.
-                if (deviceObject.DeviceIdentification.Type == portModbus && deviceObject.DeviceIdentification.Id == "0000 0001" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
+                if (deviceObject.DeviceIdentification.Type == modbusRtuType && deviceObject.DeviceIdentification.Id == "0000 0001" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
                 {
                     objectName = "MODBUS";
                 }
-                else if (deviceObject.DeviceIdentification.Type == portModbusTcp && deviceObject.DeviceIdentification.Id == "0000 0005" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
+                else if (deviceObject.DeviceIdentification.Type == modbusTcpType && deviceObject.DeviceIdentification.Id == "0000 0005" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
                 {
                     objectName = "MODBUS_TCP";
                 }
@@ -604,16 +604,16 @@ namespace DeviceConfigurationEditor
             comMode.slaveDevices.Clear();
             foreach (Guid guid in subguids)
             {
-                int portModbus = (int)(DeviceTypes.ModbusRtu);
-                int portModbusTcp = (int)(DeviceTypes.ModbusTCP);
+                int modbusRtuType = (int)(DeviceTypes.ModbusRtu);
+                int modbusTcpType = (int)(DeviceTypes.ModbusTCP);
                 string objectName = "";
                 var deviceObject = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, guid).Object as IDeviceObject;
-                if (deviceObject.DeviceIdentification.Type == portModbus && deviceObject.DeviceIdentification.Id == "0000 0001" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
+                if (deviceObject.DeviceIdentification.Type == modbusRtuType && deviceObject.DeviceIdentification.Id == "0000 0001" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
                 {
 
                     objectName = "MODBUS";
                 }
-                else if (deviceObject.DeviceIdentification.Type == portModbusTcp && deviceObject.DeviceIdentification.Id == "0000 0005" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
+                else if (deviceObject.DeviceIdentification.Type == modbusTcpType && deviceObject.DeviceIdentification.Id == "0000 0005" && deviceObject.DeviceIdentification.Version == "3.5.16.0")
                 {
                     objectName = "MODBUS_TCP";
                 }
@@ -673,8 +673,8 @@ namespace DeviceConfigurationEditor
                 comMode = comdevice.comModes.FirstOrDefault(master => master.bustype == deviceBusType && master.isMaster == isMaster && master.guid == nodeguid);
                 // A port owned by the deleted node is released even if the mode match below is
                 // found on a later port.
-                CommunicateMode i = comdevice.comModes.FirstOrDefault(master => master.bustype == deviceBusType && master.isMaster == isMaster && comdevice.guid == nodeguid);
-                if (i != null)
+                CommunicateMode ownedMode = comdevice.comModes.FirstOrDefault(master => master.bustype == deviceBusType && master.isMaster == isMaster && comdevice.guid == nodeguid);
+                if (ownedMode != null)
                 {
                     comdevice.guid = Guid.Empty;
                 }
