@@ -162,9 +162,9 @@ namespace DeviceConfigurationEditor
                 // one found is used, and it stays null if there is none.
                 foreach (Guid g in ObjectMgr.GetAllObjects(proj.Handle))
                 {
-                    IMetaObjectStub m = ObjectMgr.GetMetaObjectStub(proj.Handle, g);
+                    IMetaObjectStub stub = ObjectMgr.GetMetaObjectStub(proj.Handle, g);
                     // 有需要才处理 否则说明是其他接口
-                    if (typeof(LoaclBusAccess).IsAssignableFrom(m.ObjectType) && ObjectMgr.ExistsObject(proj.Handle, g))
+                    if (typeof(LoaclBusAccess).IsAssignableFrom(stub.ObjectType) && ObjectMgr.ExistsObject(proj.Handle, g))
                     {
                         temLoaclBusAccess= ObjectMgr.GetObjectToRead(proj.Handle, g).Object as LoaclBusAccess;
                     }
@@ -180,8 +180,8 @@ namespace DeviceConfigurationEditor
                     TreeNode serialPortNode = treeView1.Nodes.Add(Res.SerialPort);
                     TreeNode canNode = treeView1.Nodes.Add("CANOPEN");
                     TreeNode ethernetNode = treeView1.Nodes.Add("ETHERNET");
-                    TreeNode eCATIPNode = treeView1.Nodes.Add("ETHERCAT");
-                    TreeNode eIPIPNode = treeView1.Nodes.Add("ETHERNETIP");
+                    TreeNode etherCatNode = treeView1.Nodes.Add("ETHERCAT");
+                    TreeNode etherNetIpNode = treeView1.Nodes.Add("ETHERNETIP");
                     foreach (SyviNia.PLCDeviceInfoFile.PlcDevice pLCDeviceInfo in plcDevices.PlcDevices)
                     {
                         // Only description entries whose type and id match the active PLC add
@@ -237,7 +237,7 @@ namespace DeviceConfigurationEditor
                                     case (int)InterfaceType.IT_ETHERCAT:         //Ethercat
                                         foreach (Port pLCDevicePort in pLCDeviceInterface.ports)
                                         {
-                                            TreeNode node = eCATIPNode.Nodes.Add(pLCDevicePort.value);
+                                            TreeNode node = etherCatNode.Nodes.Add(pLCDevicePort.value);
                                             node.Tag = new NWNodeTag(InterfaceType.IT_ETHERCAT, false);
                                             node.ImageKey = "folder";
                                             node.SelectedImageKey = "folder";
@@ -258,7 +258,7 @@ namespace DeviceConfigurationEditor
                                     case (int)InterfaceType.IT_ETHERNETIP:           //以太网
                                         foreach (Port pLCDevicePort in pLCDeviceInterface.ports)
                                         {
-                                            TreeNode node = eIPIPNode.Nodes.Add(pLCDevicePort.value);
+                                            TreeNode node = etherNetIpNode.Nodes.Add(pLCDevicePort.value);
                                             node.Tag = new NWNodeTag(InterfaceType.IT_ETHERNETIP, false);
                                             node.ImageKey = "folder";
                                             List<IXJMgtDeviceInfo> xJMgtDevices = xJMgtDevicesDictionary[InterfaceType.IT_ETHERNETIP];
@@ -296,7 +296,7 @@ namespace DeviceConfigurationEditor
         /// <summary>
         /// Public refresh entry point. It rebuilds the tree from the current project.
         /// </summary>
-        public void button1_Click()
+        public void RefreshTreeView()
         {
             InitTreeView();
         }
