@@ -195,9 +195,9 @@ namespace DeviceConfigurationEditor
        {
            if (deviceBusType == DeviceBusType.DBT_MODBUS_MASTER)
            {      
-               int num = CommonClass.GetMouBusStationId(SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle,g).Object as IDeviceObject);
+               int stationId = CommonClass.GetMouBusStationId(SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle,g).Object as IDeviceObject);
                // Modbus RTU slaves are labelled with their station number.
-               return string.Format("station :{0}", num.ToString());
+               return string.Format("station :{0}", stationId.ToString());
            }
            else if (deviceBusType == DeviceBusType.DBT_MODBUS_TCP_MASTER
                || deviceBusType == DeviceBusType.DBT_ETHERNETIP_MASTER)
@@ -210,7 +210,7 @@ namespace DeviceConfigurationEditor
                IDeviceObject obj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, g).Object as IDeviceObject;
                // Only EtherCAT devices of identification type 65 that pass the axis check list
                // their sub-objects, one name per line.
-               if (obj.DeviceIdentification.Type == 65 && CommonClass.GetECTAxis(obj))
+               if (obj.DeviceIdentification.Type == DeviceManageType.EtherCATSlaveType && CommonClass.GetECTAxis(obj))
                {
                    foreach (Guid item in obj.MetaObject.SubObjectGuids)
                    {
@@ -269,16 +269,16 @@ namespace DeviceConfigurationEditor
            // The loop stops at the first order that no port uses.
            for (; result < networkConfigAccess.GetEnableCount() + 1; result++)
            {
-               bool flag = false;
+               bool orderUsed = false;
                foreach (ComDevice item in networkConfigAccess.comDevs)
                {
                    if (item.order == result)
                    {
-                       flag = true;
+                       orderUsed = true;
                        break;
                    }
                }
-               if (!flag)
+               if (!orderUsed)
                {
                    break;
                }
@@ -296,8 +296,7 @@ namespace DeviceConfigurationEditor
                if (typeof(NetworkConfigAccess).IsAssignableFrom(metaObjectStub.ObjectType))
                {
                    AccessObject.EtherCatAccess ectAccess = new AccessObject.EtherCatAccess();
-                   Guid retVal = SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), ectAccess, Util.Res.EtherCatFrame, -1);
-                   return retVal;
+                   return SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), ectAccess, Util.Res.EtherCatFrame, -1);
                }
            }
            return Guid.Empty;
@@ -313,8 +312,7 @@ namespace DeviceConfigurationEditor
                if (typeof(NetworkConfigAccess).IsAssignableFrom(metaObjectStub.ObjectType))
                {
                    AccessObject.CanOpenAccess canAccess = new AccessObject.CanOpenAccess();
-                   Guid retVal = SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), canAccess, Util.Res.CANOpenFrame, -1);
-                   return retVal;
+                   return SystemInstances.ObjectMgr.AddObject(project.Handle, metaObjectStub.ObjectGuid, Guid.NewGuid(), canAccess, Util.Res.CANOpenFrame, -1);
                }
            }
            return Guid.Empty;
@@ -322,7 +320,7 @@ namespace DeviceConfigurationEditor
 
        private void OpenForm()
        {
-           bool flag = false;
+           bool opened = false;
            NetworkConfigAccess networkCfg = GetObjectToRead().Object as NetworkConfigAccess;
 
            if (networkCfg != null && networkCfg.comDevs != null)
@@ -339,7 +337,7 @@ namespace DeviceConfigurationEditor
                                if (comMode.slaveDevices[k].isSelect)
                                {
                                     CommonClass.OpenEditorView(comMode.slaveDevices[k].guid);
-                                   flag = true;
+                                   opened = true;
                                    break;
                                }
                            }
@@ -347,7 +345,7 @@ namespace DeviceConfigurationEditor
                    }
                }
            }
-           if (!flag)
+           if (!opened)
            {
                if (CommonClass.GetPLCDeviceOGuid() == Guid.Empty)
                {
@@ -388,7 +386,7 @@ namespace DeviceConfigurationEditor
        {
            Point MPoint = MousePointToLocal(point);
 
-           bool result = false;
+           bool deviceHit = false;
            string comName = "";
 
            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, _netWorkConfigAccess))
@@ -424,7 +422,7 @@ namespace DeviceConfigurationEditor
                            {
                                SetSelectSlave(networkCfg, dev);
                                comName = com.comName;
-                               result = true;
+                               deviceHit = true;
                                break;
                            }
                        }
@@ -475,7 +473,7 @@ namespace DeviceConfigurationEditor
            // With no device under the mouse, delete, copy and insert are off. Paste, undo and redo
            // depend on the clipboard and history, and open works only when the click is on the
            // controller.
-           if (!result)
+           if (!deviceHit)
            {
                cms.Items[0].Enabled = false;
                cms.Items[1].Enabled = false;
@@ -944,10 +942,10 @@ namespace DeviceConfigurationEditor
                comHeight = network.GetHeight();
                // The outer multifunction group is built only when GetHeight reports a non-zero
                // height. etherNetButton and etherCATButton are created only in that case.
-               var max = comHeight == 0 ? 0 :1;
+               var multiPortGroups = comHeight == 0 ? 0 :1;
                GroupBox groupBox = new GroupBox();
 
-               if (max != 0)
+               if (multiPortGroups != 0)
                {
                    groupBox = funcGroupBox(Util.Res.MultifunctionalNetworkPort, new Point(5, 5));
                    etherNetButton = funcCheckBox(groupBox, "EtherNet", new Point(100, 18));
@@ -956,7 +954,7 @@ namespace DeviceConfigurationEditor
                network.comDevs.ForEach((com) =>
                  {
                      //多功能网口，EtherNet高度155   EtherCAT高度105
-                     var yHeight = com.isMultiNetWorkPort ? 50 : 45;
+                     var checkBoxX = com.isMultiNetWorkPort ? 50 : 45;
                      if (com.isMultiNetWorkPort && com.comType == InterfaceType.IT_ETHERNET)
                      {
                          etherNetButton.Checked = true;
@@ -992,13 +990,13 @@ namespace DeviceConfigurationEditor
                          checkBox.Tag = comMode;
                          checkBox.Text = comMode.comModeName;
                          checkBox.Name = comMode.comModeName;
-                         checkBox.Location = new System.Drawing.Point(yHeight, 20);
+                         checkBox.Location = new System.Drawing.Point(checkBoxX, 20);
 
-                         checkBox.CheckedChanged += new EventHandler(t_CheckedChanged);
+                         checkBox.CheckedChanged += new EventHandler(modeCheckBox_CheckedChanged);
                          checkBox.UseVisualStyleBackColor = true;
                          gb.Controls.Add(checkBox);
 
-                         yHeight += 180;
+                         checkBoxX += 180;
                      }
 
                      if (com.isMultiNetWorkPort)
@@ -1022,7 +1020,7 @@ namespace DeviceConfigurationEditor
 
                  });
 
-               if (max != 0)
+               if (multiPortGroups != 0)
                {
                    // The multifunction handlers are attached after the initial Checked values are
                    // set, so building the panel does not trigger a mode switch prompt.
@@ -1047,7 +1045,7 @@ namespace DeviceConfigurationEditor
            }
            if (CommFunClass.IsOnlineMode())
            {
-               GetControls1(selectUserCtrl1, false);
+               SetGroupBoxesEnabled(selectUserCtrl1, false);
            }
           
            selectUserCtrl1.BackColor = Color.FromArgb(10, Color.FromArgb(0, 140, 214));
@@ -1114,9 +1112,9 @@ namespace DeviceConfigurationEditor
                                    // The handler is detached while the check box is synced to the
                                    // stored state. Otherwise the programmatic change would run
                                    // mode switching and prompts again.
-                                   checkBox.CheckedChanged -= new EventHandler(t_CheckedChanged);
+                                   checkBox.CheckedChanged -= new EventHandler(modeCheckBox_CheckedChanged);
                                    checkBox.Checked = comMode.isChecked;
-                                   checkBox.CheckedChanged += new EventHandler(t_CheckedChanged);
+                                   checkBox.CheckedChanged += new EventHandler(modeCheckBox_CheckedChanged);
                                }
                            }
                        }
@@ -1127,11 +1125,11 @@ namespace DeviceConfigurationEditor
        /// <summary>
        /// 判断该控制是否能进行递归
        /// </summary>
-       /// <param name="checkBox"></param>
+       /// <param name="control"></param>
        /// <returns></returns>
-       private bool NeedReCursion(Control checkBox)
+       private bool NeedReCursion(Control control)
        {
-           GroupBox groupbox = checkBox as GroupBox;
+           GroupBox groupbox = control as GroupBox;
 
            if (groupbox == null)
            {
@@ -1166,7 +1164,7 @@ namespace DeviceConfigurationEditor
                return;
            }
 
-           Multibutton_CheckedChanged((int)InterfaceType.IT_ETHERCAT);
+           SwitchMultiNetWorkPort((int)InterfaceType.IT_ETHERCAT);
        }
 
        private void etherNetButton_CheckedChanged(object sender, EventArgs e)
@@ -1189,10 +1187,10 @@ namespace DeviceConfigurationEditor
                return;
            }
 
-           Multibutton_CheckedChanged((int)InterfaceType.IT_ETHERNET);
+           SwitchMultiNetWorkPort((int)InterfaceType.IT_ETHERNET);
        }
 
-       private void Multibutton_CheckedChanged(int dynamicSymbolEnum)
+       private void SwitchMultiNetWorkPort(int dynamicSymbolEnum)
        {
            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, _netWorkConfigAccess))
            {
@@ -1244,11 +1242,11 @@ namespace DeviceConfigurationEditor
        /// </summary>
        /// <param name="plc"></param>
        /// <param name="order"></param>
-       /// <param name="num"></param>
+       /// <param name="index"></param>
        /// <param name="bmp"></param>
        /// <param name="xLocation"></param>
        /// <returns></returns>
-       private Rectangle GetRectangle(Rectangle plc, int order, int num, Bitmap bmp, ref int xLocation)
+       private Rectangle GetRectangle(Rectangle plc, int order, int index, Bitmap bmp, ref int xLocation)
        {
            if (order <= 0)
            {
@@ -1266,7 +1264,7 @@ namespace DeviceConfigurationEditor
            // The first device always sits at plc.X - 100 and leaves xLocation untouched. Every
            // later device is placed at xLocation, and xLocation then moves past its right edge
            // plus a 50-unit gap.
-           if (num == 0)
+           if (index == 0)
            {
                ret.X = plc.X - 100;
            }
@@ -1467,8 +1465,8 @@ namespace DeviceConfigurationEditor
            using Graphics g = panel1.CreateGraphics();
 
            IDeviceObject obj = SystemInstances.ObjectMgr.GetObjectToRead(SystemInstances.Engine.Projects.PrimaryProject.Handle, CommonClass.GetPLCDeviceOGuid()).Object as IDeviceObject;
-           Bitmap PLCRect = GetBitmap(obj.DeviceInfo.Name);
-           g.DrawImage(PLCRect, LocalToShow(PlcDevRect));
+           Bitmap plcBmp = GetBitmap(obj.DeviceInfo.Name);
+           g.DrawImage(plcBmp, LocalToShow(PlcDevRect));
 
             // The open icon is drawn above the controller's top right corner only while the mode
             // selection panel is shown.
@@ -1509,7 +1507,7 @@ namespace DeviceConfigurationEditor
            int ret = firstpoint.X + PlcDevRect.Width;
            for (int i = 0; i < com.comModes[0].slaveDevices.Count; i++)
            {
-               Rectangle rect = GetRectangle(PlcDevRect, com, com.comModes[0].slaveDevices[i], ref ret);
+               GetRectangle(PlcDevRect, com, com.comModes[0].slaveDevices[i], ref ret);
            }
            // With more than two slaves, the length is the walked end plus 100. Otherwise it is a
            // fixed 500, so short rows still get a visible line.
@@ -1528,16 +1526,16 @@ namespace DeviceConfigurationEditor
                {
                                         
                    // Online mode locks the mode selection. Offline mode unlocks it again.
-                   GetControls1(panel1.Controls["selectUserCtrl1"], false);
+                   SetGroupBoxesEnabled(panel1.Controls["selectUserCtrl1"], false);
                }
                else
                {
-                   GetControls1(panel1.Controls["selectUserCtrl1"], true);
+                   SetGroupBoxesEnabled(panel1.Controls["selectUserCtrl1"], true);
                }
            }
        }
 
-       private void GetControls1(Control fatherControl, bool isEnable)
+       private void SetGroupBoxesEnabled(Control fatherControl, bool isEnable)
        {
            foreach (Control control in fatherControl.Controls)
            {
@@ -1547,7 +1545,7 @@ namespace DeviceConfigurationEditor
                {
 
                    control.Enabled = isEnable;
-                   GetControls1(control, isEnable);
+                   SetGroupBoxesEnabled(control, isEnable);
                }
 
            }
@@ -1708,7 +1706,7 @@ namespace DeviceConfigurationEditor
            }
        }
 
-       private void t_CheckedChanged(object sender, EventArgs e)
+       private void modeCheckBox_CheckedChanged(object sender, EventArgs e)
        {
            if (!SystemInstances.ObjectMgr.ExistsObject(ProjectHandle, _netWorkConfigAccess))
            {
@@ -2078,11 +2076,11 @@ namespace DeviceConfigurationEditor
            //和网口配置一样列表的宽度必须大于列表的大小，否则不能正常的操作软件
            if (panel1.Controls.Contains(panel1.Controls["selectUserCtrl1"]))
            {
-               Panel size = panel1.Controls["selectUserCtrl1"] as Panel;
+               Panel selectPanel = panel1.Controls["selectUserCtrl1"] as Panel;
                // When the mode selection panel is open, the scroll area is widened and heightened
                // to at least its size, so all of its check boxes can be reached.
-               sizeX = size != null && size.Width > sizeX ? size.Width : sizeX;
-               sizeY = size != null && size.Height > sizeY ? size.Height : sizeY;
+               sizeX = selectPanel != null && selectPanel.Width > sizeX ? selectPanel.Width : sizeX;
+               sizeY = selectPanel != null && selectPanel.Height > sizeY ? selectPanel.Height : sizeY;
            }
            
            panel1.AutoScrollMinSize = new Size(sizeX, sizeY + 50);
@@ -2092,10 +2090,10 @@ namespace DeviceConfigurationEditor
                // When the controller has been scrolled left past the origin while the content is
                // narrower than the panel, the scroll area is widened by that overhang. The
                // horizontal scroll is then set to it, so the drawing is not clipped.
-               int n = 0 - PlcDevRect.X;
-               panel1.AutoScrollMinSize = new Size(panel1.Width + n, panel1.Height);
-               panel1.HorizontalScroll.Value = n;
-               panel1.HorizontalScroll.Value = n;
+               int overhang = 0 - PlcDevRect.X;
+               panel1.AutoScrollMinSize = new Size(panel1.Width + overhang, panel1.Height);
+               panel1.HorizontalScroll.Value = overhang;
+               panel1.HorizontalScroll.Value = overhang;
            }
        }
 
@@ -2393,14 +2391,14 @@ namespace DeviceConfigurationEditor
                DealToolEnable();
            }
 
-           IMetaObject obj1 = null;
+           IMetaObject localBusObj = null;
 
            try
            {
                if (SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _LoaclBusAccess))
                {
-                   obj1 = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _LoaclBusAccess);
-                   LoaclBusAccess localBus = obj1.Object as LoaclBusAccess;
+                   localBusObj = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _LoaclBusAccess);
+                   LoaclBusAccess localBus = localBusObj.Object as LoaclBusAccess;
                    if (localBus != null)
                    {
                        localBus.UpdateCPU();
@@ -2412,9 +2410,9 @@ namespace DeviceConfigurationEditor
            }
            finally
            {
-               if(obj1!=null)
+               if(localBusObj!=null)
                {
-                   SystemInstances.ObjectMgr.SetObject(obj1);
+                   SystemInstances.ObjectMgr.SetObject(localBusObj);
                }
            }
            foreach (IEditorView view in SystemInstances.Engine.Frame.GetEditorViews())
@@ -2773,10 +2771,10 @@ namespace DeviceConfigurationEditor
                }
            }
            //给loaclBusAccess赋值
-           IProject notUsed = SystemInstances.Engine.Projects.PrimaryProject;
+           IProject project = SystemInstances.Engine.Projects.PrimaryProject;
 
-           int Projecthandle = notUsed.Handle;
-           _projecthandle =  notUsed.Handle;
+           int Projecthandle = project.Handle;
+           _projecthandle =  project.Handle;
            ProjectHandle = _projecthandle;
            // Binds the first local bus object and the first network configuration object found in
            // the project. Only the first of each type is used.
@@ -3425,10 +3423,10 @@ namespace DeviceConfigurationEditor
        {
            try
            {
-               int i = Convert.ToInt32(toolStripComboBox1.SelectedItem);
+               int percent = Convert.ToInt32(toolStripComboBox1.SelectedItem);
                // Combo box items are percentages, so 150 becomes zoom 1.5. An item that is not a
                // number leaves the zoom unchanged.
-               Zoom = (i / 100f);
+               Zoom = (percent / 100f);
            }
            catch
            {
