@@ -28,8 +28,8 @@ namespace DeviceConfigurationEditor.CompileConfig
         /// </summary>
         internal void AddCompileInfo(ConfigCompileMessage cci)
         {
-            SystemInstances.MessageStorage.AddMessage(_configCompilecategiry, cci as _3S.CoDeSys.Core.Messages.IMessage);
-            SystemInstances.MessageStorage.AddMessage(_codeSysCompileCategiry, cci as _3S.CoDeSys.Core.Messages.IMessage);
+            SystemInstances.MessageStorage.AddMessage(_configCompilecategiry, cci);
+            SystemInstances.MessageStorage.AddMessage(_codeSysCompileCategiry, cci);
         }
         /// <summary>
         /// Both categories are created once per instance when the field initialisers run, before

@@ -140,11 +140,11 @@ namespace DeviceConfigurationEditor.Event
             //移动
             if (typeof(ISVInterceptionProvider4).IsAssignableFrom(objectManager.GetType()))
             {
-                ((ISVInterceptionProvider4)(object)objectManager).SVNodesDragOverInterception += new EventHandler<SVNodesDragOverEventArgs>(OnObjectDragOver);
-                ((ISVInterceptionProvider3)(object)objectManager).SVNodesDragDropInterception += new SVNodesDragDropInterceptionHandler(OnObjectDragDrop);
-                ((ISVInterceptionProvider2)(object)objectManager).SVNodesCopyingInterception += new EventHandler<SVNodesCopyingEventArgs>(OnObjectCopying);
-                ((ISVInterceptionProvider)(object)objectManager).SVNodesPastingInterception += new SVNodesPastingInterceptionHandler(OnObjectPasting);
-                ((ISVInterceptionProvider)(object)objectManager).SVNodesRemovingInterception += new SVNodesRemovingInterceptionHandler(OnObjectRemoving);
+                ((ISVInterceptionProvider4)objectManager).SVNodesDragOverInterception += new EventHandler<SVNodesDragOverEventArgs>(OnObjectDragOver);
+                ((ISVInterceptionProvider3)objectManager).SVNodesDragDropInterception += new SVNodesDragDropInterceptionHandler(OnObjectDragDrop);
+                ((ISVInterceptionProvider2)objectManager).SVNodesCopyingInterception += new EventHandler<SVNodesCopyingEventArgs>(OnObjectCopying);
+                ((ISVInterceptionProvider)objectManager).SVNodesPastingInterception += new SVNodesPastingInterceptionHandler(OnObjectPasting);
+                ((ISVInterceptionProvider)objectManager).SVNodesRemovingInterception += new SVNodesRemovingInterceptionHandler(OnObjectRemoving);
 
 
             }

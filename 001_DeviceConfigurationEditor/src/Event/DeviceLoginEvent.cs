@@ -95,7 +95,7 @@ namespace DeviceConfigurationEditor.Event
                 {
                     continue;
                 }
-               ( (view as HardWareConfigForm) as HardWareConfigForm).DealToolEnable();
+               (view as HardWareConfigForm).DealToolEnable();
             }
 
         }
