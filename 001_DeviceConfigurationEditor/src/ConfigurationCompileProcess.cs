@@ -489,7 +489,7 @@ namespace DeviceConfigurationEditor
                 if (typeof(IDeviceObject).IsAssignableFrom(stub.ObjectType))
                 {
                     IDeviceObject dev = _3S.CoDeSys.Core.SystemInstances.ObjectMgr.GetObjectToRead(prj.Handle, guid).Object as IDeviceObject;
-                    if (dev.DeviceIdentification.Type == 64)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.EtherCATMaster)
                     {
                         CommunicationPort pt = new CommunicationPort();
                         // Port numbers are 1-based and follow enumeration order within each bus
@@ -502,14 +502,14 @@ namespace DeviceConfigurationEditor
 
                     // Within each pair or triple, the first type listed is treated as the master
                     // and the others as slaves.
-                    if (dev.DeviceIdentification.Type == 90 || dev.DeviceIdentification.Type == 94)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.ModbusMaster || dev.DeviceIdentification.Type == 94)
                     {
                         CommunicationPort pt = new CommunicationPort();
                         pt.portNum = listModbus.Count + 1;
                         pt.value = stub.Name;
                         pt.Guid = guid;
                         pt.ParentGuid = stub.ParentObjectGuid;
-                        if (dev.DeviceIdentification.Type == 90)
+                        if (dev.DeviceIdentification.Type == DeviceManageType.ModbusMaster)
                         {
                             pt.IsMaster = true;
                         }
@@ -520,14 +520,14 @@ namespace DeviceConfigurationEditor
                         listModbus.Add(pt);
                     }
 
-                    if (dev.DeviceIdentification.Type == 100 || dev.DeviceIdentification.Type == 120)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster || dev.DeviceIdentification.Type == 120)
                     {
                         CommunicationPort pt = new CommunicationPort();
                         pt.portNum = listEtherNetIP.Count + 1;
                         pt.value = stub.Name;
                         pt.Guid = guid;
                         pt.ParentGuid = stub.ParentObjectGuid;
-                        if (dev.DeviceIdentification.Type == 100)
+                        if (dev.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster)
                         {
                             pt.IsMaster = true;
                         }
@@ -538,14 +538,14 @@ namespace DeviceConfigurationEditor
                         listEtherNetIP.Add(pt);
                     }
 
-                    if (dev.DeviceIdentification.Type == 88 || dev.DeviceIdentification.Type == 115 || dev.DeviceIdentification.Type ==40103)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.ModbusTcpMaster || dev.DeviceIdentification.Type == 115 || dev.DeviceIdentification.Type ==DeviceManageType.XSMTCPSlaveType)
                     {
                         CommunicationPort pt = new CommunicationPort();
                         pt.portNum = listModbusTCP.Count + 1;
                         pt.value = stub.Name;
                         pt.Guid = guid;
                         pt.ParentGuid = stub.ParentObjectGuid;
-                        if (dev.DeviceIdentification.Type == 88)
+                        if (dev.DeviceIdentification.Type == DeviceManageType.ModbusTcpMaster)
                         {
                             pt.IsMaster = true;
                         }
@@ -557,7 +557,7 @@ namespace DeviceConfigurationEditor
                     }
 
 
-                    if (dev.DeviceIdentification.Type == 16)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.CANOpenMaster)
                     {
                         CommunicationPort pt = new CommunicationPort();
                         pt.portNum = listcanopen.Count + 1;
@@ -566,7 +566,7 @@ namespace DeviceConfigurationEditor
 
                         listcanopen.Add(pt);
                     }
-                    if (dev.DeviceIdentification.Type == 40102)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.RightExModuleMaster)
                     {
                         // Zero sub-objects is raised to 1, so callers always receive a count of at
                         // least one for a device that is present.
@@ -578,7 +578,7 @@ namespace DeviceConfigurationEditor
 
 
                     }
-                    if (dev.DeviceIdentification.Type == 40397)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.LeftExModuleMaster)
                     {
                         left = stub.SubObjectGuids.Length;
                         if (left == 0)
@@ -586,7 +586,7 @@ namespace DeviceConfigurationEditor
                             left = 1;
                         }
                     }
-                    if (dev.DeviceIdentification.Type == 40398)
+                    if (dev.DeviceIdentification.Type == DeviceManageType.MiddleExModuleMaster)
                     {
                         middle = stub.SubObjectGuids.Length;
                         if (middle == 0)

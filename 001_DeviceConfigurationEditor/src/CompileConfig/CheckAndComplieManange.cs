@@ -20,6 +20,7 @@ using SyviNia.PLCDeviceInfoFile;
 using SyviNia.PLCDeviceTreeFile;
 using SyviNia;
 using static SyviNia.PLCDeviceInfoFile.PlcDevice;
+using DeviceConfigurationEditor.Controller;
 using static DeviceConfigurationEditor.Controller.CommonClass;
 
 namespace DeviceConfigurationEditor.CompileConfig
@@ -187,7 +188,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                     // Buses are classified by the numeric device identification type. One device
                     // type can match only one of these branches, because the numbers do not
                     // overlap.
-                    if (device.DeviceIdentification.Type == 64)//ethercat
+                    if (device.DeviceIdentification.Type == DeviceManageType.EtherCATMaster)//ethercat
                     {
                         CommunicationPort cp = new CommunicationPort();
                         // Port numbers are one-based, in the order GetAllObjects returns devices,
@@ -198,7 +199,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                         cp.IsMaster = true;
                         etherCATPorts.Add(cp);
                     }
-                    if (device.DeviceIdentification.Type == 90 || device.DeviceIdentification.Type == 94)//Modbus
+                    if (device.DeviceIdentification.Type == DeviceManageType.ModbusMaster || device.DeviceIdentification.Type == 94)//Modbus
                     {
                         CommunicationPort cp = new CommunicationPort();
                         cp.portNum = ModbusPorts.Count + 1;//第一个为1
@@ -207,7 +208,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                         cp.ParentGuid = md.ParentObjectGuid;//父节点
                         // Type 90 is treated as master and 94 as slave; the same master/slave
                         // split follows for EtherNet/IP (100/120) and Modbus TCP (88 vs others).
-                        if (device.DeviceIdentification.Type == 90)
+                        if (device.DeviceIdentification.Type == DeviceManageType.ModbusMaster)
                         {
                             cp.IsMaster = true;
                         }
@@ -217,14 +218,14 @@ namespace DeviceConfigurationEditor.CompileConfig
                         }
                         ModbusPorts.Add(cp);
                     }
-                    if (device.DeviceIdentification.Type == 100 || device.DeviceIdentification.Type == 120)//EtherNetIP
+                    if (device.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster || device.DeviceIdentification.Type == 120)//EtherNetIP
                     {
                         CommunicationPort cp = new CommunicationPort();
                         cp.portNum = EtherNetIPPorts.Count + 1;//第一个为1
                         cp.value = md.Name;
                         cp.Guid = guid;
                         cp.ParentGuid = md.ParentObjectGuid;//父节点
-                        if (device.DeviceIdentification.Type == 100)
+                        if (device.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster)
                         {
                             cp.IsMaster = true;
                         }
@@ -234,14 +235,14 @@ namespace DeviceConfigurationEditor.CompileConfig
                         }
                         EtherNetIPPorts.Add(cp);
                     }
-                    if (device.DeviceIdentification.Type == 88 || device.DeviceIdentification.Type == 115 || device.DeviceIdentification.Type == 40103)//ModbusTCP
+                    if (device.DeviceIdentification.Type == DeviceManageType.ModbusTcpMaster || device.DeviceIdentification.Type == 115 || device.DeviceIdentification.Type == DeviceManageType.XSMTCPSlaveType)//ModbusTCP
                     {
                         CommunicationPort cp = new CommunicationPort();
                         cp.portNum = ModbusTCPPorts.Count + 1;//第一个为1
                         cp.value = md.Name;
                         cp.Guid = guid;
                         cp.ParentGuid = md.ParentObjectGuid;//父节点
-                        if (device.DeviceIdentification.Type == 88)
+                        if (device.DeviceIdentification.Type == DeviceManageType.ModbusTcpMaster)
                         {
                             cp.IsMaster = true;
                         }
@@ -251,7 +252,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                         }
                         ModbusTCPPorts.Add(cp);
                     }
-                    if (device.DeviceIdentification.Type == 16)//CANOpen
+                    if (device.DeviceIdentification.Type == DeviceManageType.CANOpenMaster)//CANOpen
                     {
                         CommunicationPort cp = new CommunicationPort();
                         cp.portNum = CANOpenPorts.Count + 1;
@@ -260,7 +261,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                         cp.IsMaster = true;
                         CANOpenPorts.Add(cp);
                     }
-                    if (device.DeviceIdentification.Type == 40102)//右边扩展
+                    if (device.DeviceIdentification.Type == DeviceManageType.RightExModuleMaster)//右边扩展
                     {
                         // Counts the children of the expansion node. An active node with no
                         // children counts as 1, so a single module still triggers the limit check.
@@ -271,7 +272,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                             right = 1;//右侧扩展模块激活了后就为1，只有一个模块不会返回长度
                         }
                     }
-                    if (device.DeviceIdentification.Type == 40397)//左边扩展
+                    if (device.DeviceIdentification.Type == DeviceManageType.LeftExModuleMaster)//左边扩展
                     {
                         left = md.SubObjectGuids.Length;
                         if (left == 0)
@@ -279,7 +280,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                             left = 1;
                         }
                     }
-                    if (device.DeviceIdentification.Type == 40398)//中间模块
+                    if (device.DeviceIdentification.Type == DeviceManageType.MiddleExModuleMaster)//中间模块
                     {
                         middle = md.SubObjectGuids.Length;
                         if (middle == 0)
@@ -435,7 +436,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                 {
                     IMetaObject moms = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, guid);
                     IDeviceObject device = moms.Object as IDeviceObject;
-                    if (device.DeviceIdentification.Type == 40102)//右边扩展
+                    if (device.DeviceIdentification.Type == DeviceManageType.RightExModuleMaster)//右边扩展
                     {
                         right = md.SubObjectGuids.Length;
                         if (right == 0)
@@ -443,7 +444,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                             right = 1;//右侧扩展模块激活了后就为1，只有一个模块不会返回长度
                         }
                     }
-                    if (device.DeviceIdentification.Type == 40397)//左边扩展
+                    if (device.DeviceIdentification.Type == DeviceManageType.LeftExModuleMaster)//左边扩展
                     {
                         left = md.SubObjectGuids.Length;
                         if (left == 0)
@@ -451,7 +452,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                             left = 1;
                         }
                     }
-                    if (device.DeviceIdentification.Type == 40398)//中间模块
+                    if (device.DeviceIdentification.Type == DeviceManageType.MiddleExModuleMaster)//中间模块
                     {
                         middle = md.SubObjectGuids.Length;
                         if (middle == 0)
@@ -479,7 +480,7 @@ namespace DeviceConfigurationEditor.CompileConfig
                     IMetaObject moms = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, guid);
                     IDeviceObject device = moms.Object as IDeviceObject;
                     //扩展模块判断检查
-                    if (device.DeviceIdentification.Type == 40102)//右边扩展
+                    if (device.DeviceIdentification.Type == DeviceManageType.RightExModuleMaster)//右边扩展
                     {
                         return true;
                     }
