@@ -31,6 +31,7 @@ using SyviNia;
 using DeviceConfigurationEditor.Net;
 using DeviceConfigurationEditor.CompileConfig;
 using DeviceConfigurationEditor.AccessObject;
+using DeviceConfigurationEditor.Service;
 
 namespace DeviceConfigurationEditor.Event
 {
@@ -1441,7 +1442,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, true, metaObject2.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == 92)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == DeviceManageType.COMMasterOrCOMPort)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1743,11 +1744,11 @@ namespace DeviceConfigurationEditor.Event
             SyviNia.PLCDeviceInfoFile.Port port = null;
             if (extendLocationEnum == ExtendLocationEnum.BD)
             {
-                port = plcInterface.ports.ToList().Find((SyviNia.PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == 2; });//符号2表示主动模块
+                port = plcInterface.ports.ToList().Find((SyviNia.PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == (int)PortDynamicType.dynamicBdIO; });//符号2表示主动模块
             }
             if (extendLocationEnum == ExtendLocationEnum.ED)
             {
-                port = plcInterface.ports.ToList().Find((SyviNia.PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == 1; });//符号1表示线程扩展模块
+                port = plcInterface.ports.ToList().Find((SyviNia.PLCDeviceInfoFile.Port x) => { return x.dynamicSymbolEnum == (int)PortDynamicType.dynamicEwIO; });//符号1表示线程扩展模块
             }
             if (port == null)
             {
@@ -1888,7 +1889,7 @@ namespace DeviceConfigurationEditor.Event
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == 92 || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == DeviceManageType.COMMasterOrCOMPort || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
             {
                 return false;
             }
@@ -1939,7 +1940,7 @@ namespace DeviceConfigurationEditor.Event
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == 40100)
+            if (deviceObject.DeviceIdentification.Type == DeviceManageType.HighSpeedIoType)
             {
                 return false;
             }
