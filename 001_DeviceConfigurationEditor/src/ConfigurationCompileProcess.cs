@@ -242,21 +242,21 @@ namespace DeviceConfigurationEditor
             // registered yet there is nothing to clear.
             IMessageCategory[] categarys = SystemInstances.MessageStorage.Categories;
 
-            IMessageCategory bb = null;
-            foreach (IMessageCategory message in categarys)
+            IMessageCategory configCategory = null;
+            foreach (IMessageCategory category in categarys)
             {
-                if (message is DeviceConfigurationEditor .CompileConfig.Catgory)
+                if (category is DeviceConfigurationEditor .CompileConfig.Catgory)
                 {
-                    bb = message;
+                    configCategory = category;
                     break;
                 }
                 
             }
-            if (bb == null)
+            if (configCategory == null)
             {
                 return;
             }
-            SystemInstances.MessageStorage.ClearMessages(bb);
+            SystemInstances.MessageStorage.ClearMessages(configCategory);
         }
 
         /// <summary>
@@ -426,7 +426,7 @@ namespace DeviceConfigurationEditor
                 return;
             }
             IMetaObjectStub stub = _3S.CoDeSys.Core.SystemInstances.ObjectMgr.GetMetaObjectStub(proHand, deviceguid);
-            int num = 0;
+            int portCount = 0;
             // The counter is shared by all three matching port types and is tested before it is
             // incremented, so messages begin with the fourth matching sub-object. For example,
             // four matching ports give one message, on the fourth.
@@ -436,33 +436,33 @@ namespace DeviceConfigurationEditor
                 IDeviceObject dev = meta.Object as IDeviceObject;
                 if (dev.DeviceIdentification.Type == 115)
                 {
-                    if (num > 1)
+                    if (portCount > 1)
                     {
                         AddCompileInfo(new ConfigCompileMessage(new ConfiguationCompileInformation(Res.AbnormalNumberOfCommunicationPortsPleaseDelete + meta.Name,
                             Severity.Error, item)));
                     }
-                    num = num + 1;
+                    portCount = portCount + 1;
 
                 }
                 if (dev.DeviceIdentification.Type == 120)
                 {
-                    if (num > 1)
+                    if (portCount > 1)
                     {
                         AddCompileInfo(new ConfigCompileMessage(new ConfiguationCompileInformation(Res.AbnormalNumberOfCommunicationPortsPleaseDelete + meta.Name,
                             Severity.Error, item)));
                     }
-                    num = num + 1;
+                    portCount = portCount + 1;
 
                 }
 
                 if (dev.DeviceIdentification.Type == 94)
                 {
-                    if (num > 1)
+                    if (portCount > 1)
                     {
                         AddCompileInfo(new ConfigCompileMessage(new ConfiguationCompileInformation(Res.AbnormalNumberOfCommunicationPortsPleaseDelete + meta.Name,
                             Severity.Error, item)));
                     }
-                    num = num + 1;
+                    portCount = portCount + 1;
 
                 }
             }

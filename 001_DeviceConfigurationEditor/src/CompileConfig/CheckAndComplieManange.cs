@@ -378,36 +378,36 @@ namespace DeviceConfigurationEditor.CompileConfig
             //切换设备后当前设备是否还支持扩展模块
             if (IsUseExModule() && !_targetComDevice.ARMCPU)
             {
-                string str1 = _targetComDevice.name + Res.TheDeviceDoesNotSupportLocalExpansion;
-                string str2 = Res.PleaseDeleteTheModule;
-                string errMess = str1 + "，" + str2;
+                string reason = _targetComDevice.name + Res.TheDeviceDoesNotSupportLocalExpansion;
+                string advice = Res.PleaseDeleteTheModule;
+                string errMess = reason + "，" + advice;
                 errMsg.Add(errMess);
                 return false;
             }
             //左侧扩展模块是否超出了切换设备后的扩展限制范围
             if (left > _targetHardWare.cpu.EDModuleCount)
             {
-                string str1 = Res.TheMaximumSupportedNumberOfLeftExtensionsIs + string.Format("{0}", _targetHardWare.cpu.EDModuleCount);
-                string str2 = Res.PleaseDeleteTheModule;
-                string errMess = str1 + "，" + str2;
+                string reason = Res.TheMaximumSupportedNumberOfLeftExtensionsIs + string.Format("{0}", _targetHardWare.cpu.EDModuleCount);
+                string advice = Res.PleaseDeleteTheModule;
+                string errMess = reason + "，" + advice;
                 errMsg.Add(errMess);
                 return false;
             }
             //中间扩展模块是否超出了切换设备后的扩展限制范围
             if (middle > _targetHardWare.cpu.BDModuleCount)
             {
-                string str1 = Res.TheMaximumSupportedNumberOfMediumExtensionsIs + string.Format("{0}", _targetHardWare.cpu.BDModuleCount);
-                string str2 = Res.PleaseDeleteTheModule;
-                string errMess = str1 + "，" + str2;
+                string reason = Res.TheMaximumSupportedNumberOfMediumExtensionsIs + string.Format("{0}", _targetHardWare.cpu.BDModuleCount);
+                string advice = Res.PleaseDeleteTheModule;
+                string errMess = reason + "，" + advice;
                 errMsg.Add(errMess);
                 return false;
             }
             //右侧侧扩展模块是否超出了切换设备后的扩展限制范围
             if (right > _targetHardWare.cpu.IOModuleCount)
             {
-                string str1 = Res.TheMaximumSupportedNumberOfRightExtensionsIs + string.Format("{0}", _targetHardWare.cpu.IOModuleCount);
-                string str2 = Res.PleaseDeleteTheModule;
-                string errMess = str1 + "，" + str2;
+                string reason = Res.TheMaximumSupportedNumberOfRightExtensionsIs + string.Format("{0}", _targetHardWare.cpu.IOModuleCount);
+                string advice = Res.PleaseDeleteTheModule;
+                string errMess = reason + "，" + advice;
                 errMsg.Add(errMess);
                 return false;
             }
@@ -520,17 +520,17 @@ namespace DeviceConfigurationEditor.CompileConfig
                     // mode that has one.
                     if (guid == Guid.Empty)//获取第一个子设备的
                     {
-                        var mode1 = dev.comModes.FindAll(dev1 => dev1.isChecked && dev1.guid != Guid.Empty);
-                        if (mode1 != null && mode1.Count > 0)
+                        var checkedModes = dev.comModes.FindAll(mode => mode.isChecked && mode.guid != Guid.Empty);
+                        if (checkedModes != null && checkedModes.Count > 0)
                         {
-                            guid = mode1[0].guid;
+                            guid = checkedModes[0].guid;
                         }
                     }
-                    var proj = guid == Guid.Empty ? null : SystemInstances.ObjectMgr.GetObjectToRead(handle, guid);
+                    var metaObject = guid == Guid.Empty ? null : SystemInstances.ObjectMgr.GetObjectToRead(handle, guid);
 
-                    string str1 = _targetComDevice.name + Res.DeviceNotSupported + (proj == null ? dev.comName : proj.Name);
-                    string str2 = Res.PleaseDelete;
-                    string errMess = str1 + "," + str2;
+                    string reason = _targetComDevice.name + Res.DeviceNotSupported + (metaObject == null ? dev.comName : metaObject.Name);
+                    string advice = Res.PleaseDelete;
+                    string errMess = reason + "," + advice;
                     errMsg.Add(errMess);
                     return false;
                 }
@@ -560,10 +560,10 @@ namespace DeviceConfigurationEditor.CompileConfig
     /// </summary> 
     class ConfigCompileMessage : IMessage
     {
-        private ConfiguationCompileInformation _objectGuid;
-        public ConfigCompileMessage(ConfiguationCompileInformation guid)
+        private ConfiguationCompileInformation _information;
+        public ConfigCompileMessage(ConfiguationCompileInformation information)
         {
-            this._objectGuid = guid;
+            this._information = information;
         }
         /// <summary>
         /// 项目句柄
@@ -576,7 +576,7 @@ namespace DeviceConfigurationEditor.CompileConfig
 
         public Guid ObjectGuid
         {
-            get { return _objectGuid.objectGuid; }
+            get { return _information.objectGuid; }
         }
 
         /// <summary>
@@ -588,7 +588,7 @@ namespace DeviceConfigurationEditor.CompileConfig
             {
                 // The slot number is 0 unless it is set on the information object; the
                 // three-argument constructor leaves it at 0.
-                return _objectGuid.nSlotNo;
+                return _information.nSlotNo;
             }
         }
         /// <summary>
@@ -619,7 +619,7 @@ namespace DeviceConfigurationEditor.CompileConfig
         {
             get
             {
-                return _objectGuid.sMsg;
+                return _information.sMsg;
             }
         }
         /// <summary>
@@ -629,7 +629,7 @@ namespace DeviceConfigurationEditor.CompileConfig
         {
             get
             {
-                return _objectGuid._errLevel;
+                return _information._errLevel;
             }
         }
     }

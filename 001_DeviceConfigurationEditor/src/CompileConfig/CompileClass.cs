@@ -103,18 +103,18 @@ namespace DeviceConfigurationEditor.CompileConfig
         }
         protected string GetPortName(InterfaceType communicationPortType, int nPortNo, List<CommunicationPort> @interface)
         {
-            string str = "";
-            str = @interface[nPortNo].value;
+            string portValue = "";
+            portValue = @interface[nPortNo].value;
 
-            string temp = (nPortNo > 0) ? "(" + str + ")" : string.Empty;
+            string suffix = (nPortNo > 0) ? "(" + portValue + ")" : string.Empty;
 
             switch (communicationPortType)
             {
-                case InterfaceType.IT_COM: return "MODBUS Com" + temp;
-                case InterfaceType.IT_CAN: return "CAN" + temp;
-                case InterfaceType.IT_ETHERNET: return "ModbusTCP" + temp;
-                case InterfaceType.IT_ETHERCAT: return "EtherCAT" + temp;
-                case InterfaceType.IT_ETHERNETIP: return "EtherNet/IP" + temp;
+                case InterfaceType.IT_COM: return "MODBUS Com" + suffix;
+                case InterfaceType.IT_CAN: return "CAN" + suffix;
+                case InterfaceType.IT_ETHERNET: return "ModbusTCP" + suffix;
+                case InterfaceType.IT_ETHERCAT: return "EtherCAT" + suffix;
+                case InterfaceType.IT_ETHERNETIP: return "EtherNet/IP" + suffix;
                 default:
                     return string.Empty;
             }
@@ -142,8 +142,8 @@ namespace DeviceConfigurationEditor.CompileConfig
                     string portName = GetPortName(BusInterfaceType);
                     string name = DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
-                    var db = ports[index];
-                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));
+                    var port = ports[index];
+                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, port.Guid));
                     AddCompileInfo(result);
                 }
             }
@@ -221,8 +221,8 @@ namespace DeviceConfigurationEditor.CompileConfig
                     string portName = GetPortName(BusInterfaceType, interfaceIndex, ports);
                     string name = DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
-                    var db = portsElect[index];
-                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));
+                    var port = portsElect[index];
+                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, port.Guid));
                     AddCompileInfo(result);
                 }
             }

@@ -23,16 +23,16 @@ namespace DeviceConfigurationEditor.CompileConfig
         {
 
             Interface[] deviceInterface = DeviceInfo();
-            Interface arrModbusTCP = deviceInterface.FirstOrDefault(b => b.interfaceType == (int)BusInterfaceType);
-            if (arrModbusTCP == null)
+            Interface arrEtherNetIP = deviceInterface.FirstOrDefault(b => b.interfaceType == (int)BusInterfaceType);
+            if (arrEtherNetIP == null)
             {
                 return;
             }
             // Same rule as ModbusTCP: slaves beyond the declared port count are reported, with
             // their names taken from their position in the full port list.
-            if (ports.FindAll(b => { return b.IsMaster == false; }).Count > arrModbusTCP.ports.Length)
+            if (ports.FindAll(b => { return b.IsMaster == false; }).Count > arrEtherNetIP.ports.Length)
             {
-                for (int index = arrModbusTCP.ports.Length; index < ports.FindAll(b => { return b.IsMaster == false; }).Count; index++)
+                for (int index = arrEtherNetIP.ports.Length; index < ports.FindAll(b => { return b.IsMaster == false; }).Count; index++)
                 {
                     List<CommunicationPort> portsElect = ports.FindAll(b => { return b.IsMaster == false; });
 
@@ -41,8 +41,8 @@ namespace DeviceConfigurationEditor.CompileConfig
                     string portName = GetPortName(BusInterfaceType, interfaceIndex, ports);
                     string name = DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
-                    var db = portsElect[index];
-                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));
+                    var port = portsElect[index];
+                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, port.Guid));
                     AddCompileInfo(result);
                 }
             }

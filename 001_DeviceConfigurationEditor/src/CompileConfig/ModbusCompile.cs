@@ -33,20 +33,20 @@ namespace DeviceConfigurationEditor.CompileConfig
                 return;
             }
 
-            NetworkConfigAccess localBusAccess = _3S.CoDeSys.Core.SystemInstances.ObjectMgr.GetObjectToRead(nHandle, Event.ConfigurationNodeCreator._netWorkAccess).Object as NetworkConfigAccess;
+            NetworkConfigAccess netWorkAccess = _3S.CoDeSys.Core.SystemInstances.ObjectMgr.GetObjectToRead(nHandle, Event.ConfigurationNodeCreator._netWorkAccess).Object as NetworkConfigAccess;
 
 
-            foreach (var temp in ports)// 多主机
+            foreach (var port in ports)// 多主机
             {
                 // The COM number from the parent's parameters is 1-based, while comDevs stores it
                 // 0-based, hence the +1. For example, COM2 matches comPort 1.
-                int comport = DeviceConfigurationEditor.Controller.Device.ParameterHelper.GetModBusComPort(temp.ParentGuid);
-                if (localBusAccess.comDevs.Find(b => b.guid.Equals(temp.ParentGuid) && comport == b.comPort + 1) == null)
+                int comport = DeviceConfigurationEditor.Controller.Device.ParameterHelper.GetModBusComPort(port.ParentGuid);
+                if (netWorkAccess.comDevs.Find(b => b.guid.Equals(port.ParentGuid) && comport == b.comPort + 1) == null)
                 {
                     // The value is appended directly with no separator, for example "MODBUS"
                     // followed by the port value.
-                    string portName = GetPortName(BusInterfaceType) + temp.value;
-                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete, Severity.Error, temp.Guid));
+                    string portName = GetPortName(BusInterfaceType) + port.value;
+                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete, Severity.Error, port.Guid));
                     AddCompileInfo(result);
                 }
             }

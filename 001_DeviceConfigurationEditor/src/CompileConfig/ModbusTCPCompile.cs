@@ -43,8 +43,8 @@ namespace DeviceConfigurationEditor.CompileConfig
                     string portName = GetPortName(BusInterfaceType, interfaceIndex, ports);
                     string name = DeviceName + Res.DeviceNotSupported + portName + "," + Res.PleaseDelete;
                     Severity level = Severity.Error;
-                    var db = portsElect[index];
-                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, db.Guid));
+                    var port = portsElect[index];
+                    var result = new ConfigCompileMessage(new ConfiguationCompileInformation(name, level, port.Guid));
                     AddCompileInfo(result);
                 }
             }
