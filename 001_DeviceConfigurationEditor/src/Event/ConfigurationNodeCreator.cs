@@ -1388,7 +1388,7 @@ namespace DeviceConfigurationEditor.Event
                 }
             }
         }
-        private void IsExistECTAndCANGuid(ref Guid bEtherCatNodeExist, ref Guid bCanopenConfigNodeExist)
+        private void IsExistECTAndCANGuid(ref Guid etherCatNodeGuid, ref Guid canopenNodeGuid)
         {
             IProject dpProj = SystemInstances.Engine.Projects.PrimaryProject;
             //根据从可以树根节点开始遍历
@@ -1397,11 +1397,11 @@ namespace DeviceConfigurationEditor.Event
                 IMetaObjectStub stubNode = SystemInstances.ObjectMgr.GetMetaObjectStub(dpProj.Handle, g);//获取子子节点              
                 if (typeof(CanOpenAccess).IsAssignableFrom(stubNode.ObjectType))//CAN
                 {
-                    bCanopenConfigNodeExist = g;
+                    canopenNodeGuid = g;
                 }
                 else if (typeof(EtherCatAccess).IsAssignableFrom(stubNode.ObjectType))//EtherCat结构配置
                 {
-                    bEtherCatNodeExist = g;
+                    etherCatNodeGuid = g;
                 }
             }
         }
@@ -1410,22 +1410,22 @@ namespace DeviceConfigurationEditor.Event
         /// <summary>
         /// 只要选择某一相关的节点生效时需要进行处理
         /// </summary>
-        /// <param name="metaObject2"></param>
-        private void DelectEnableLine(IMetaObject metaObject2)
+        /// <param name="removedMetaObject"></param>
+        private void DelectEnableLine(IMetaObject removedMetaObject)
         {
             IProject primaryProject = SystemInstances.Engine.Projects.PrimaryProject;
             NetworkConfigAccess networkWorkAccessInstance = null;
             IMetaObject networkMetaObject = null;
-            IDeviceObject deviceObject = metaObject2.Object as IDeviceObject;
+            IDeviceObject deviceObject = removedMetaObject.Object as IDeviceObject;
             //被删除的节点直接返回
-            if (metaObject2.ParentObjectGuid == Guid.Empty)
+            if (removedMetaObject.ParentObjectGuid == Guid.Empty)
             {
                 return;
             }
             // The parent is read so that children of an ED or BD module are treated like the
             // module itself.
-            IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(primaryProject.Handle, metaObject2.ParentObjectGuid);
-            IDeviceObject parentobject = metaObject.Object as IDeviceObject;
+            IMetaObject parentMetaObject = SystemInstances.ObjectMgr.GetObjectToRead(primaryProject.Handle, removedMetaObject.ParentObjectGuid);
+            IDeviceObject parentobject = parentMetaObject.Object as IDeviceObject;
             try
             {
                 if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.GatewayType_New)
@@ -1440,7 +1440,7 @@ namespace DeviceConfigurationEditor.Event
                         networkMetaObject = SystemInstances.ObjectMgr.GetObjectToModify(primaryProject.Handle, GetNetWorkAccessGuid());
                         networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, true, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, true, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == DeviceManageType.COMMasterOrCOMPort)
                 {
@@ -1457,7 +1457,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM, true, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM, true, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.NetCNType || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
                 {
@@ -1476,11 +1476,11 @@ namespace DeviceConfigurationEditor.Event
                     }
                     if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
                     {
-                        networkWorkAccessInstance.SpecMTcpAndEip(metaObject2.ObjectGuid);
+                        networkWorkAccessInstance.SpecMTcpAndEip(removedMetaObject.ObjectGuid);
                     }
                     else
                     {
-                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERNETIP_MASTER, InterfaceType.IT_ETHERNETIP, true, metaObject2.ObjectGuid);
+                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERNETIP_MASTER, InterfaceType.IT_ETHERNETIP, true, removedMetaObject.ObjectGuid);
                     }
 
                 }
@@ -1501,11 +1501,11 @@ namespace DeviceConfigurationEditor.Event
                     }
                     if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
                     {
-                        networkWorkAccessInstance.SpecMTcpAndEip(metaObject2.ObjectGuid);
+                        networkWorkAccessInstance.SpecMTcpAndEip(removedMetaObject.ObjectGuid);
                     }
                     else
                     {
-                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET, true, metaObject2.ObjectGuid);
+                        networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET, true, removedMetaObject.ObjectGuid);
                     }
 
 
@@ -1525,7 +1525,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_CANOPEN, InterfaceType.IT_CAN, true, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_CANOPEN, InterfaceType.IT_CAN, true, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
                 {
@@ -1542,7 +1542,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, removedMetaObject.ObjectGuid);
 
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_Can)
@@ -1560,7 +1560,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO, InterfaceType.IT_ETHERNET, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO, InterfaceType.IT_ETHERNET, false, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == CANBUSFREETYPE)
                 {
@@ -1577,7 +1577,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
                 {
@@ -1594,7 +1594,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
                 {
@@ -1611,7 +1611,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE_PELTARO, InterfaceType.IT_COM, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE_PELTARO, InterfaceType.IT_COM, false, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
                 {
@@ -1628,7 +1628,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, removedMetaObject.ObjectGuid);
                 }
                 else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
                 {
@@ -1645,9 +1645,9 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERNETIP_SLAVE, InterfaceType.IT_ETHERNETIP, false, metaObject2.ObjectGuid);
+                    networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERNETIP_SLAVE, InterfaceType.IT_ETHERNETIP, false, removedMetaObject.ObjectGuid);
                 }
-                else if ((deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || (parentobject != null && parentobject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED)) && !childAndParentNode.Contains(metaObject2.ObjectGuid))
+                else if ((deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || (parentobject != null && parentobject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED)) && !childAndParentNode.Contains(removedMetaObject.ObjectGuid))
                 {
                     //被删除的节点是线程扩展或者是父节点是线程扩展模块时的处理函数
                     //工程的单次加载不响应这个逻辑
@@ -1664,9 +1664,9 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    DelectExModule(ExtendLocationEnum.ED, networkWorkAccessInstance, metaObject);
+                    DelectExModule(ExtendLocationEnum.ED, networkWorkAccessInstance, parentMetaObject);
                 }
-                else if ((deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD || (parentobject != null && parentobject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD)) && !childAndParentNode.Contains(metaObject2.ObjectGuid))
+                else if ((deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD || (parentobject != null && parentobject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD)) && !childAndParentNode.Contains(removedMetaObject.ObjectGuid))
                 {
                     if (networkMetaObject == null)
                     {
@@ -1681,7 +1681,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    DelectExModule(ExtendLocationEnum.BD, networkWorkAccessInstance, metaObject);
+                    DelectExModule(ExtendLocationEnum.BD, networkWorkAccessInstance, parentMetaObject);
                 }
 
             }
@@ -1700,7 +1700,7 @@ namespace DeviceConfigurationEditor.Event
             if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || (parentobject != null && parentobject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED) ||
                 deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD || (parentobject != null && parentobject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD))
             {
-                if (!childAndParentNode.Contains(metaObject2.ObjectGuid))
+                if (!childAndParentNode.Contains(removedMetaObject.ObjectGuid))
                 {
                     foreach (IEditorView editInstance in SystemInstances.Engine.Frame.GetEditorViews())
                     {
@@ -1723,12 +1723,12 @@ namespace DeviceConfigurationEditor.Event
         /// 删除附属模块
         /// </summary>
         /// <param name="extendLocationEnum"></param>
-        /// <param name="metaObject"></param>
-        /// <param name="metaObject2"></param>
-        private void DelectExModule(ExtendLocationEnum extendLocationEnum, NetworkConfigAccess metaObject, IMetaObject metaObject2)
+        /// <param name="networkConfigAccess"></param>
+        /// <param name="parentMetaObject"></param>
+        private void DelectExModule(ExtendLocationEnum extendLocationEnum, NetworkConfigAccess networkConfigAccess, IMetaObject parentMetaObject)
         {
             IProject primaryProject = SystemInstances.Engine.Projects.PrimaryProject;
-            Object selectedObject = metaObject2.Object;
+            Object selectedObject = parentMetaObject.Object;
             SyviNia.PLCDeviceInfoFile.PlcDevice thisPLC = CommonClass.DeviceManager.ThisPLCDeviceInfo();
             if (thisPLC == null)
             {
@@ -1754,7 +1754,7 @@ namespace DeviceConfigurationEditor.Event
             {
                 return;
             }
-            ComDevice targetModule = metaObject.comDevs.Find((ComDevice x) => { return x.comType == InterfaceType.IT_COM && x.comPort==port.portNum; });
+            ComDevice targetModule = networkConfigAccess.comDevs.Find((ComDevice x) => { return x.comType == InterfaceType.IT_COM && x.comPort==port.portNum; });
             if (targetModule == null)
             {
                 return;
@@ -1762,7 +1762,7 @@ namespace DeviceConfigurationEditor.Event
             // The module's linked GUIDs are cleared before the COM device is removed from the
             // list.
             targetModule.DeleteAllGuid();
-            metaObject.comDevs.Remove(targetModule);
+            networkConfigAccess.comDevs.Remove(targetModule);
 
 
         }
@@ -1777,7 +1777,7 @@ namespace DeviceConfigurationEditor.Event
             INavigatorDragData dragData = GetNavigatorDragData(e.DataObject);
 
 
-            IMetaObjectStub stubNode2 = SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.DestinationGuid);
+            IMetaObjectStub destinationStub = SystemInstances.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.DestinationGuid);
             if (dragData == null)
             {
                 e.Effects = DragDropEffects.None;
@@ -1786,15 +1786,15 @@ namespace DeviceConfigurationEditor.Event
             }
             foreach (Guid guid in dragData.ObjectGuids)
             {
-                IMetaObject metaObject2 = SystemInstances.ObjectMgr.GetObjectToRead(e.ProjectHandle, guid);
+                IMetaObject draggedMetaObject = SystemInstances.ObjectMgr.GetObjectToRead(e.ProjectHandle, guid);
                 // The check depends on the destination being a device, but it tests each dragged
                 // object. One disallowed dragged device blocks the whole drop; dragged objects that
                 // are no devices are not checked.
-                if (typeof(IDeviceObject).IsAssignableFrom(stubNode2.ObjectType))
+                if (typeof(IDeviceObject).IsAssignableFrom(destinationStub.ObjectType))
                 {
 
-                    IDeviceObject deviceObject2 = metaObject2.Object as IDeviceObject;
-                    if (deviceObject2 != null && !CanCopyAndDraDropDevivce(deviceObject2))
+                    IDeviceObject draggedDevice = draggedMetaObject.Object as IDeviceObject;
+                    if (draggedDevice != null && !CanCopyAndDraDropDevivce(draggedDevice))
                     {
                         e.Effects = DragDropEffects.None;
                         DragOver = false;
@@ -1959,13 +1959,13 @@ namespace DeviceConfigurationEditor.Event
             {
                 return null;
             }
-            byte[] array = dataObject.GetData("NavigatorDragData") as byte[];
-            if (array == null)
+            byte[] dragBytes = dataObject.GetData("NavigatorDragData") as byte[];
+            if (dragBytes == null)
             {
                 return null;
             }
             INavigatorDragData result;
-            using (ChunkedMemoryStream chunkedMemoryStream = new ChunkedMemoryStream(array))
+            using (ChunkedMemoryStream chunkedMemoryStream = new ChunkedMemoryStream(dragBytes))
             {
                 // The drag payload is deserialised with the archive reader registered under this
                 // GUID. It yields null when the stored object is not an INavigatorDragData.
@@ -2294,7 +2294,7 @@ namespace DeviceConfigurationEditor.Event
                 // below absorbs any failure.
                 metaObject = SystemInstances.ObjectMgr.GetObjectToModify(primaryProject.Handle, GetNetWorkAccessGuid());
                 if (metaObject == null) return;                
-                NetworkConfigAccess obj = metaObject.Object as NetworkConfigAccess;
+                NetworkConfigAccess networkConfigAccess = metaObject.Object as NetworkConfigAccess;
                 Guid loclGuild = GetLoadBusAccessGuid();
                 if (loclGuild != Guid.Empty)
                 {
@@ -2304,22 +2304,22 @@ namespace DeviceConfigurationEditor.Event
                         (localObj.Object as LoaclBusAccess).UpdateCPU();
                     }
                 }
-                if (obj != null)
+                if (networkConfigAccess != null)
                 {
-                    foreach (ComDevice comDev in obj.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_ETHERCAT && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = egMetaGuid;
                     }
-                    foreach (ComDevice comDev in obj.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_CAN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
+                    foreach (ComDevice comDev in networkConfigAccess.comDevs.FindAll((ComDevice b) => { return b.comType == InterfaceType.IT_CAN && b.comModes.Any((CommunicateMode _com) => { return _com.isChecked && _com.isMaster; }); }))
                     {
                         comDev.frameGuid = cnMetaGuid;
                     }
                     //是否修改Free模式；
-                    bool needUpgrade = NeedUpgradeFreeCOM(obj, ref freeCOMPortIndexs);
-                    obj.UpDataRelationship();//升级COM口主从站处理的关系
+                    bool needUpgrade = NeedUpgradeFreeCOM(networkConfigAccess, ref freeCOMPortIndexs);
+                    networkConfigAccess.UpDataRelationship();//升级COM口主从站处理的关系
                     if (needUpgrade)//处理升级版本后关于COM口自由口的老工程协议替换的问题
                     {
-                        UpgradeFreeProtocolV1_1_0(obj, freeCOMPortIndexs);
+                        UpgradeFreeProtocolV1_1_0(networkConfigAccess, freeCOMPortIndexs);
                     }
 
                     
@@ -2353,8 +2353,8 @@ namespace DeviceConfigurationEditor.Event
         /// <returns></returns>
         private bool NeedUpgradeFreeCOM(NetworkConfigAccess networkConfigAccess, ref List<int> upgradeList)
         {
-            int FreeComProtGuid = 40411;
-            bool flag = false;
+            int FreeComProtType = 40411;
+            bool needUpgrade = false;
             if (networkConfigAccess == null)
             {
                 return false;
@@ -2365,15 +2365,15 @@ namespace DeviceConfigurationEditor.Event
                 {
                     // DevType is stored as text, so the protocol number is compared in its string
                     // form.
-                    if (mode.bustype == SyviNia.DeviceBusType.DBT_FREE_PROTOCOL && mode.isChecked && mode.info.DevType == FreeComProtGuid.ToString())
+                    if (mode.bustype == SyviNia.DeviceBusType.DBT_FREE_PROTOCOL && mode.isChecked && mode.info.DevType == FreeComProtType.ToString())
                     {
-                        flag = true;
+                        needUpgrade = true;
                         // A port with several matching modes is added once per match.
                         upgradeList.Add(comDev.comPort);
                     }
                 }
             }
-            return flag;
+            return needUpgrade;
         }
 
         /// <summary>
