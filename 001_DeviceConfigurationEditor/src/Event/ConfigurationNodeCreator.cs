@@ -557,7 +557,7 @@ namespace DeviceConfigurationEditor.Event
                         if (typeof(IDeviceObject).IsAssignableFrom(stubNode.ObjectType))
                         {
                             IDeviceObject deviceObject = (SystemInstances.ObjectMgr.GetObjectToRead(dpProj.Handle, g)).Object as IDeviceObject; ;//不同方式获取的对象不同
-                            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthCatMaterIdType)
+                            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_EX)
                             {
                                 // The local-bus object is opened for modification only once, on
                                 // the first matching device. It is reused for every later device
@@ -670,7 +670,7 @@ namespace DeviceConfigurationEditor.Event
                         if (typeof(IDeviceObject).IsAssignableFrom(stubNode.ObjectType))
                         {
                             IDeviceObject deviceObj = (SystemInstances.ObjectMgr.GetObjectToRead(dpProj.Handle, g)).Object as IDeviceObject; ;//获取设备的基本信息                    
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.GatewayType_New)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherCatMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -709,7 +709,7 @@ namespace DeviceConfigurationEditor.Event
                                     com_order++;
                                 }
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -730,7 +730,7 @@ namespace DeviceConfigurationEditor.Event
                                     com_order++;
                                 }
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.NetCNType)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPScanner)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -751,7 +751,7 @@ namespace DeviceConfigurationEditor.Event
                                     com_order++;
                                 }
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_PROUDP)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -772,7 +772,7 @@ namespace DeviceConfigurationEditor.Event
                                     com_order++;
                                 }
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_CANOPEN)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.CanOpenMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -808,7 +808,7 @@ namespace DeviceConfigurationEditor.Event
                                     com_order++;
                                 }
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_Can)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusTcpSlave)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -828,7 +828,7 @@ namespace DeviceConfigurationEditor.Event
                                 networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO,
                                     InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpSlaveDevice)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -845,7 +845,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusSlaveDevice)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -862,7 +862,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPAdapter)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -897,7 +897,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.FreeProtocol)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -914,7 +914,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 networkWorkAccessInstance.InitDataRefresh(SyviNia.DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid, com_order);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusSlave)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -996,7 +996,7 @@ namespace DeviceConfigurationEditor.Event
                         if (typeof(IDeviceObject).IsAssignableFrom(stubNode.ObjectType))
                         {
                             IDeviceObject deviceObject = (SystemInstances.ObjectMgr.GetObjectToRead(dpProj.Handle, g)).Object as IDeviceObject; ;//不同方式获取的对象不同
-                            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthCatMaterIdType)
+                            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_EX)
                             {
                                 if (metaObject == null)
                                 {
@@ -1110,7 +1110,7 @@ namespace DeviceConfigurationEditor.Event
                         if (typeof(IDeviceObject).IsAssignableFrom(stubNode.ObjectType))
                         {
                             IDeviceObject deviceObj = (SystemInstances.ObjectMgr.GetObjectToRead(dpProj.Handle, g)).Object as IDeviceObject; ;//获取设备的基本信息                    
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.GatewayType_New)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherCatMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1128,7 +1128,7 @@ namespace DeviceConfigurationEditor.Event
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT
                                     , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1146,7 +1146,7 @@ namespace DeviceConfigurationEditor.Event
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM
                                     , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.NetCNType)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPScanner)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1165,7 +1165,7 @@ namespace DeviceConfigurationEditor.Event
                                 , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
 
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_PROUDP)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1183,7 +1183,7 @@ namespace DeviceConfigurationEditor.Event
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_MASTER, InterfaceType.IT_ETHERNET
                                    , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_CANOPEN)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.CanOpenMaster)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1203,7 +1203,7 @@ namespace DeviceConfigurationEditor.Event
                                     , true, stubNode.SubObjectGuids, stubNode.ObjectGuid);
 
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_Can)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusTcpSlave)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1221,7 +1221,7 @@ namespace DeviceConfigurationEditor.Event
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_PELTARO,
                                     InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpSlaveDevice)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1239,7 +1239,7 @@ namespace DeviceConfigurationEditor.Event
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
 
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusSlaveDevice)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1256,7 +1256,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPAdapter)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1292,7 +1292,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.FreeProtocol)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1309,7 +1309,7 @@ namespace DeviceConfigurationEditor.Event
                                 }
                                 networkWorkAccessInstance.CommonRefresh(SyviNia.DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, stubNode.SubObjectGuids, stubNode.ObjectGuid);
                             }
-                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
+                            if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusSlave)
                             {
                                 if (networkMetaObject == null)
                                 {
@@ -1428,7 +1428,7 @@ namespace DeviceConfigurationEditor.Event
             IDeviceObject parentobject = parentMetaObject.Object as IDeviceObject;
             try
             {
-                if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.GatewayType_New)
+                if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherCatMaster)
                 {
                     if (_netWorkAccess != Guid.Empty)
                     {
@@ -1442,7 +1442,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, true, removedMetaObject.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == DeviceManageType.COMMasterOrCOMPort)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusMaster || deviceObject.DeviceIdentification.Type == DeviceManageType.COMMasterOrCOMPort)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1459,7 +1459,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_MASTER, InterfaceType.IT_COM, true, removedMetaObject.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.NetCNType || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPScanner || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthernetAdapter)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1474,7 +1474,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
+                    if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthernetAdapter)
                     {
                         networkWorkAccessInstance.SpecMTcpAndEip(removedMetaObject.ObjectGuid);
                     }
@@ -1484,7 +1484,7 @@ namespace DeviceConfigurationEditor.Event
                     }
 
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_PROUDP || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpMaster || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthernetAdapter)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1499,7 +1499,7 @@ namespace DeviceConfigurationEditor.Event
                             networkWorkAccessInstance = networkMetaObject.Object as NetworkConfigAccess;
                         }
                     }
-                    if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
+                    if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthernetAdapter)
                     {
                         networkWorkAccessInstance.SpecMTcpAndEip(removedMetaObject.ObjectGuid);
                     }
@@ -1510,7 +1510,7 @@ namespace DeviceConfigurationEditor.Event
 
 
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_CANOPEN || deviceObject.DeviceIdentification.Type == 15)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.CanOpenMaster || deviceObject.DeviceIdentification.Type == 15)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1527,7 +1527,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_CANOPEN, InterfaceType.IT_CAN, true, removedMetaObject.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusSlaveDevice)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1545,7 +1545,7 @@ namespace DeviceConfigurationEditor.Event
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE, InterfaceType.IT_COM, false, removedMetaObject.ObjectGuid);
 
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_Can)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusTcpSlave)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1579,7 +1579,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREECAN, InterfaceType.IT_CAN, false, removedMetaObject.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.FreeProtocol)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1596,7 +1596,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_FREE_PROTOCOL, InterfaceType.IT_COM, false, removedMetaObject.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusSlave)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1613,7 +1613,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_SLAVE_PELTARO, InterfaceType.IT_COM, false, removedMetaObject.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpSlaveDevice)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1630,7 +1630,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     networkWorkAccessInstance.DelectRefreshBusData(DeviceBusType.DBT_MODBUS_TCP_SLAVE_SYS, InterfaceType.IT_ETHERNET, false, removedMetaObject.ObjectGuid);
                 }
-                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
+                else if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPAdapter)
                 {
                     if (networkMetaObject == null)
                     {
@@ -1885,29 +1885,29 @@ namespace DeviceConfigurationEditor.Event
         {
             // Returns false for every bus, gateway and coupler type listed below, and true for
             // anything else. Drag-over, drop, copy and paste all share this list.
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.GatewayType_New)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherCatMaster)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.Ethernet || deviceObject.DeviceIdentification.Type == DeviceManageType.COMMasterOrCOMPort || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusMaster || deviceObject.DeviceIdentification.Type == DeviceManageType.COMMasterOrCOMPort || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusSlaveDevice)
             {
                 return false;
             }
 
 
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.NetCNType || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPScanner || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthernetAdapter)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_PROUDP || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_MODBUSTCP)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpMaster || deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EthernetAdapter)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_CANOPEN || deviceObject.DeviceIdentification.Type == 15)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.CanOpenMaster || deviceObject.DeviceIdentification.Type == 15)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remotemaster)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusSlaveDevice)
             {
                 return false;
             }
@@ -1916,23 +1916,23 @@ namespace DeviceConfigurationEditor.Event
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_Can)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusTcpSlave)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_S_ADV)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.ModbusTcpSlaveDevice)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_remote)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.EtherNetIPAdapter)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_GateWayMcGs)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.FreeProtocol)
             {
                 return false;
             }
-            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_K483)
+            if (deviceObject.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ModbusSlave)
             {
                 return false;
             }
@@ -2012,7 +2012,7 @@ namespace DeviceConfigurationEditor.Event
                     }
                     // Local-bus devices (EtherCAT master, ED, BD) are blocked as well, even though
                     // they pass the bus type check.
-                    if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EthCatMaterIdType || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD)
+                    if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_EX || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD)
                     {
                         isPeltaroConfigExist = true;
 
@@ -2065,7 +2065,7 @@ namespace DeviceConfigurationEditor.Event
                             e.ObjectsToPaste.Clear();
                             return;
                         }
-                        if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.EthCatMaterIdType || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD)
+                        if (deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_EX || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_ED || deviceObj.DeviceIdentification.Type == (int)DeviceIdentificationType.PeltaRo_BD)
                         {
                             isPeltaroConfigExist = true;
 
