@@ -396,11 +396,11 @@ namespace DeviceConfigurationEditor.UI
                 {
                     Type type = panel1.GetType();
                     System.Reflection.EventInfo eventInfo = type.GetEvent("Paint");
-                    eventInfo.RemoveEventHandler(panel1, new System.Windows.Forms.PaintEventHandler(this.Form2_Paint));
+                    eventInfo.RemoveEventHandler(panel1, new System.Windows.Forms.PaintEventHandler(this.panel1_Paint));
                 }
                 else
                 {
-                    pl.Paint += new PaintEventHandler(this.Form2_Paint);
+                    pl.Paint += new PaintEventHandler(this.panel1_Paint);
                     pl.Refresh();
                     DealToolEnable();
                 }

@@ -578,7 +578,7 @@ namespace DeviceConfigurationEditor.UI
         /// <summary>
         /// Every paint redraws the whole frame for the current frame type.
         /// </summary>
-        private void Form2_Paint(object sender, PaintEventArgs e)
+        private void panel1_Paint(object sender, PaintEventArgs e)
         {
             UpdateHardWareConfigForm();
 
