@@ -427,7 +427,7 @@ namespace DeviceConfigurationEditor.UI
                     if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                         return;
                     
-                    NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                    NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                     if (nca == null)
                     {
                         return;
@@ -500,7 +500,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                mo = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _netWorkConfigAccess) as IMetaObject;
+                mo = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _netWorkConfigAccess);
                 NetworkConfigAccess  nca =  mo.Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
@@ -746,7 +746,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
                     return;
@@ -819,7 +819,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
                     return;
@@ -887,7 +887,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
                     return;

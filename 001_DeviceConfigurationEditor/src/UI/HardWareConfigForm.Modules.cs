@@ -180,7 +180,7 @@ namespace DeviceConfigurationEditor.UI
                 // Example: Zoom 1.5 gives multiple 15. maxX 2340 gives 234 * 15 = 3510, which
                 // beats the floor of 150 * 15 = 2250. maxX / 10 is integer division, so up to 9
                 // pixels are dropped before scaling.
-                sizeX = ((int)(maxX / 10) * multiple_X) > (150 * multiple_X) ? ((int)(maxX / 10) * multiple_X) : (150 * multiple_X);
+                sizeX = ((maxX / 10) * multiple_X) > (150 * multiple_X) ? ((maxX / 10) * multiple_X) : (150 * multiple_X);
                 sizeY = 500;
             }
 
@@ -216,8 +216,8 @@ namespace DeviceConfigurationEditor.UI
                 // must match the layout that ShowCanInfo hit-tests against.
                 maxY = 140 + comDevice.comModes[0].slaveDevices.Count * 130;
                 int multiple = (int)(10 * Zoom) >= 10 ? (int)(10 * Zoom) : 10;
-                sizeY = ((int)(maxY / 10) * multiple) > (100 * multiple) ? ((int)(maxY / 10) * multiple) : (100 * multiple);
-                sizeX = ((int)(maxX / 10) * multiple) > (150 * multiple) ? ((int)(maxX / 10) * multiple) : (150 * multiple);
+                sizeY = ((maxY / 10) * multiple) > (100 * multiple) ? ((maxY / 10) * multiple) : (100 * multiple);
+                sizeX = ((maxX / 10) * multiple) > (150 * multiple) ? ((maxX / 10) * multiple) : (150 * multiple);
             }
 
             if (frameType == InterfaceType.IT_CAN)
@@ -238,7 +238,7 @@ namespace DeviceConfigurationEditor.UI
                     maxY = 140 + comDevice.comModes[0].slaveDevices.Count * 130;
                 }
                 int multiple = (int)(10 * Zoom) >= 10 ? (int)(10 * Zoom) : 10;
-                sizeY = (int)(maxY / 10) * multiple > (100 * multiple) ? (int)(maxY / 10) * multiple : (100 * multiple);
+                sizeY = (maxY / 10) * multiple > (100 * multiple) ? (maxY / 10) * multiple : (100 * multiple);
                 sizeX = 150 * multiple;
             }
             // 50 pixels of extra height leave room below the last row.
