@@ -534,8 +534,7 @@ namespace DeviceConfigurationEditor.UI
                         names.Add(mod.guid, ObjectMgr.GetMetaObjectStub(ProjectHandle, mod.guid).Name);
                     }
                 }
-                SlaveDevive slavedevive = new SlaveDevive(slave.salveDeviveName, slave.type, slave.id, slave.version, slave.guid, slave.Description, slave.isSelect, slave.isEtherCatModule, modules);
-                mode.slaveDevices.Add(slavedevive);
+                mode.slaveDevices.Add(new SlaveDevive(slave.salveDeviveName, slave.type, slave.id, slave.version, slave.guid, slave.Description, slave.isSelect, slave.isEtherCatModule, modules));
             }
             List<CommunicateMode> modes = new List<CommunicateMode>();
             modes.Add(mode);

@@ -96,8 +96,7 @@ namespace DeviceConfigurationEditor.UI
             if (temMConfig != null)
             {
                 TreeNode n = new TreeNode();
-                HWNodeTag tag = new HWNodeTag(true, temMConfig.id, temMConfig.type, temMConfig.version, ExtendLocationEnum.IO, temMConfig.moduleName, temMConfig.Description);
-                n.Tag = tag;
+                n.Tag = new HWNodeTag(true, temMConfig.id, temMConfig.type, temMConfig.version, ExtendLocationEnum.IO, temMConfig.moduleName, temMConfig.Description);
                 return;
             }
           

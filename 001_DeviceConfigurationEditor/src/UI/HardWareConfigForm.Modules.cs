@@ -764,8 +764,7 @@ namespace DeviceConfigurationEditor.UI
         {
             Bitmap bmp = GetSlaveBmp(name);
             // Half size, matching how the PLC image is scaled in InitPlcDev.
-            var size = new Size(bmp.Width / 2, bmp.Height / 2);
-            return size;
+            return new Size(bmp.Width / 2, bmp.Height / 2);
         }
         /// <summary>
         ///  获取Slave的图片

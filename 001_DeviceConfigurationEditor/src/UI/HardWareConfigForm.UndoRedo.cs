@@ -330,7 +330,6 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         private bool Dealdata(ModuleConfigType type1, ModuleConfigType type2)
         {
-            bool b = false;
             // A count difference decides at once, before any slot is checked.
             if (type1.moduleCfg.Count != type2.moduleCfg.Count)
                 return true;
@@ -350,7 +349,7 @@ namespace DeviceConfigurationEditor.UI
                     return true;
                 }
             }
-            return b;
+            return false;
         }
 
         private void tsbRedo_Click(object sender, EventArgs e)

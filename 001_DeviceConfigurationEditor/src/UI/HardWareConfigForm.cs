@@ -286,8 +286,7 @@ namespace DeviceConfigurationEditor.UI
                     {
                             if (com.order != 0)
                     {
-                            ComboBoxData data = new ComboBoxData(com.comName, com.comType, com.comPort);
-                            comboBoxDatas.Add(data);
+                            comboBoxDatas.Add(new ComboBoxData(com.comName, com.comType, com.comPort));
                             tsbSelect.Items.Add(com.comName);
                             // Assumes every EtherCAT/CAN port has at least one comMode. A port
                             // holding a selected slave becomes the current ComPort.
@@ -326,8 +325,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 if (plcdevice.ARMCPU == true)
                 {
-                    ComboBoxData d = new ComboBoxData(Res.CPUFrame, interfaceType.IT_NULL, 0);
-                    comboBoxDatas.Add(d);
+                    comboBoxDatas.Add(new ComboBoxData(Res.CPUFrame, interfaceType.IT_NULL, 0));
                     tsbSelect.Items.Add(Res.CPUFrame);
                 }
             }
@@ -670,7 +668,6 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
 
-            SlaveDevive temp;
             ModuleConfig moduleConfig;
 
             try
@@ -708,10 +705,9 @@ namespace DeviceConfigurationEditor.UI
                             RevokeDatas.RemoveAt(RevokeDatas.Count - 1);
                             return;
                         }
-                        temp = slave;
                         moduleConfig = new ModuleConfig(slotNum, name, g, type, id, version, descrip);
 
-                        temp.moduleConfig.Insert(index, moduleConfig);
+                        slave.moduleConfig.Insert(index, moduleConfig);
                         ModuleLocation ml = GetModuleLocations(slave.guid, slave.salveDeviveName, order).Find(y => y.slotNum == moduleConfig.slotNum);
                         // TempPoint is moved onto the new module's rectangle.
                         TempPoint = ml.rect.Location;
