@@ -621,8 +621,8 @@ namespace DeviceConfigurationEditor.UI
             tsbPaste.Enabled = !(copyModuleInfo == null || CommFunClass.IsOnlineMode() || isMax);
             // Zoom is limited to the range 0.5 to 2. These bounds must match the zoom steps, or a
             // button stays enabled past the limit.
-            tsbEnlarge.Enabled = !(Zoom >= 2f);
-            tsbNarrow.Enabled = !(Zoom <= 0.5);
+            tsbEnlarge.Enabled = !(Zoom >= MaxZoom);
+            tsbNarrow.Enabled = !(Zoom <= MinZoom);
             // The local-bus view keeps its own undo and redo stacks, separate from RevokeDatas and
             // RedoDatas.
             tsbRevoke.Enabled = !(CPURevokeDatas.Count == 0 || CommFunClass.IsOnlineMode());
@@ -638,8 +638,8 @@ namespace DeviceConfigurationEditor.UI
             tsbCopy.Enabled = false;
             tsbPaste.Enabled = false;
             tsbDelete.Enabled = false;
-            tsbEnlarge.Enabled = !(Zoom >= 2f);
-            tsbNarrow.Enabled = !(Zoom <= 0.5);
+            tsbEnlarge.Enabled = !(Zoom >= MaxZoom);
+            tsbNarrow.Enabled = !(Zoom <= MinZoom);
 
             tsbRevoke.Enabled = false;
             tsbRedo.Enabled = false;
@@ -698,8 +698,8 @@ namespace DeviceConfigurationEditor.UI
 
             tsbUpdate.Enabled = !CommFunClass.IsOnlineMode();
             tsbPaste.Enabled = !(copyModuleInfo == null || CommFunClass.IsOnlineMode() || isMax);
-            tsbEnlarge.Enabled = !(Zoom >= 2f);
-            tsbNarrow.Enabled = !(Zoom <= 0.5);
+            tsbEnlarge.Enabled = !(Zoom >= MaxZoom);
+            tsbNarrow.Enabled = !(Zoom <= MinZoom);
             tsbRevoke.Enabled = !(RevokeDatas.Count == 0 || CommFunClass.IsOnlineMode());
             tsbRedo.Enabled = !(RedoDatas.Count == 0 || CommFunClass.IsOnlineMode());
         }

@@ -17,6 +17,7 @@ using interfaceType = SyviNia.InterfaceType;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.Util;
+using DeviceConfigurationEditor.Service;
 
 
 namespace DeviceConfigurationEditor.UI
@@ -599,11 +600,11 @@ namespace DeviceConfigurationEditor.UI
             switch (e)
             {
                 case ExtendLocationEnum.EX:
-                    return CommonClass.CreatExModuleMaster("Right_Expansion_Module", 0);
+                    return CommonClass.CreatExModuleMaster("Right_Expansion_Module", (int)ExtendLocationEnum.EX);
                 case ExtendLocationEnum.ED:
-                    return CommonClass.CreatExModuleMaster("Left_Expansion_Module", 2);
+                    return CommonClass.CreatExModuleMaster("Left_Expansion_Module", (int)ExtendLocationEnum.ED);
                 case ExtendLocationEnum.BD:
-                    return CommonClass.CreatExModuleMaster("Middle_Expansion_Module", 1);
+                    return CommonClass.CreatExModuleMaster("Middle_Expansion_Module", (int)ExtendLocationEnum.BD);
                 default:
                     CommonClass.AddingDeviceObject = false;
                     return Guid.Empty;
@@ -816,11 +817,11 @@ namespace DeviceConfigurationEditor.UI
                             // BD and ED pick different RS485 ports by dynamicSymbolEnum.
                             // RemoveCPUComDevice uses the same mapping, and the two must stay in
                             // step.
-                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 2);
+                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicBdIO);
                         }
                         if (type.moduleType == ExtendLocationEnum.ED)
                         {
-                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 1);
+                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicEwIO);
                         }
 
                         if (port != null)
@@ -906,11 +907,11 @@ namespace DeviceConfigurationEditor.UI
 
                     if (type.moduleType == ExtendLocationEnum.BD)
                     {
-                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 2);
+                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicBdIO);
                     }
                     if (type.moduleType == ExtendLocationEnum.ED)
                     {
-                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 1);
+                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicEwIO);
                     }
 
                     if (port != null)
