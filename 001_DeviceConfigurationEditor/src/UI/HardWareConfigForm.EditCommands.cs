@@ -545,12 +545,12 @@ namespace DeviceConfigurationEditor.UI
         /// Copies the module lists of BDCfgs, EDCfgs and EXCfgs into a fresh object. Anything else
         /// on the source stays at the values given by the default constructor.
         /// </summary>
-        private DeviceConfigurationEditor.HardworkConfigObject.LoaclBusAccess CopyLoaclBusAccess(DeviceConfigurationEditor.HardworkConfigObject.LoaclBusAccess com)
+        private DeviceConfigurationEditor.HardworkConfigObject.LoaclBusAccess CopyLoaclBusAccess(DeviceConfigurationEditor.HardworkConfigObject.LoaclBusAccess source)
         {
            var loacl = new DeviceConfigurationEditor.HardworkConfigObject.LoaclBusAccess();
            
                 List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> modules = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
-                foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in com.BDCfgs.moduleCfg)
+                foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in source.BDCfgs.moduleCfg)
                 {
 
                     var mod = new DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig(module.slotNum, module.moduleName, module.guid, module.type, module.id, module.version, module.Description);
@@ -563,7 +563,7 @@ namespace DeviceConfigurationEditor.UI
                 loacl.BDCfgs.moduleCfg = modules;
 
             List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> modules1 = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
-            foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in com.EDCfgs.moduleCfg)
+            foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in source.EDCfgs.moduleCfg)
             {
 
                 var mod = new DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig(module.slotNum, module.moduleName, module.guid, module.type, module.id, module.version, module.Description);
@@ -576,7 +576,7 @@ namespace DeviceConfigurationEditor.UI
             loacl.EDCfgs.moduleCfg = modules1;
 
             List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> modules2 = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
-            foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in com.EXCfgs.moduleCfg)
+            foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in source.EXCfgs.moduleCfg)
             {
 
                 var mod = new DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig(module.slotNum, module.moduleName, module.guid, module.type, module.id, module.version, module.Description);

@@ -446,7 +446,7 @@ namespace DeviceConfigurationEditor.UI
                     {
                         return;
                     }
-                    IMetaObject _metaObject = null;
+                    IMetaObject networkMeta = null;
                     string deviceName = "";
                     Guid SlaveDeviceGuid = Guid.Empty;
                     try
@@ -458,8 +458,8 @@ namespace DeviceConfigurationEditor.UI
                         // The network configuration is checked out for modification here. Every
                         // later return in this block still passes through finally, which commits
                         // the object, whether it changed or not.
-                        _metaObject = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _netWorkConfigAccess);
-                        NetworkConfigAccess netaccess = _metaObject.Object as NetworkConfigAccess;
+                        networkMeta = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _netWorkConfigAccess);
+                        NetworkConfigAccess netaccess = networkMeta.Object as NetworkConfigAccess;
                         if (netaccess == null || netaccess.comDevs == null)
                         {
                             return;
@@ -527,9 +527,9 @@ namespace DeviceConfigurationEditor.UI
                     }
                     finally
                     {
-                        if (_metaObject != null)
+                        if (networkMeta != null)
                         {
-                            SystemInstances.ObjectMgr.SetObject(_metaObject, true, null);
+                            SystemInstances.ObjectMgr.SetObject(networkMeta, true, null);
                         }
                         // deviceName is set only when a move or swap finished, so the selection
                         // follows the module to its drop slot only then.
@@ -558,15 +558,15 @@ namespace DeviceConfigurationEditor.UI
                     // -2 marks "no move done"; finally moves TempPoint only when a real slot was
                     // stored.
                     int currentSolt = -2;
-                    IMetaObject _metaObject = null;
+                    IMetaObject localBusMeta = null;
                     try
                     {
                         if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _LoaclBusAccess))
                         {
                             return;
                         }
-                        _metaObject = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _LoaclBusAccess);
-                        LoaclBusAccess LoaclBusAccess = _metaObject.Object as LoaclBusAccess;
+                        localBusMeta = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _LoaclBusAccess);
+                        LoaclBusAccess LoaclBusAccess = localBusMeta.Object as LoaclBusAccess;
                         if (LoaclBusAccess == null)
                         {
                             return;
@@ -613,9 +613,9 @@ namespace DeviceConfigurationEditor.UI
                     }
                     finally
                     {
-                        if (_metaObject != null)
+                        if (localBusMeta != null)
                         {
-                            SystemInstances.ObjectMgr.SetObject(_metaObject, true, null);
+                            SystemInstances.ObjectMgr.SetObject(localBusMeta, true, null);
                         }
                         if (currentSolt != -2)
                         {

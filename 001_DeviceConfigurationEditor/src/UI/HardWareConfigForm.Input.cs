@@ -593,9 +593,9 @@ namespace DeviceConfigurationEditor.UI
             }
 
             TreeNode temTn = (TreeNode)e.Data.GetData(typeof(TreeNode));
-            HWNodeTag idevice = temTn.Tag as HWNodeTag;
+            HWNodeTag nodeTag = temTn.Tag as HWNodeTag;
 
-            if (idevice == null || !idevice.isDeviceNode)
+            if (nodeTag == null || !nodeTag.isDeviceNode)
             {
                 return;
             }
@@ -608,7 +608,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 // The slot must be under the drop point and of the same kind as the dragged
                 // module.
-                if (x.rect.Contains(MousePointToLocal(panel1.PointToClient(new Point(e.X, e.Y)))) && x.moduleType == idevice.moduleType)
+                if (x.rect.Contains(MousePointToLocal(panel1.PointToClient(new Point(e.X, e.Y)))) && x.moduleType == nodeTag.moduleType)
                 {
                     LoaclBusAccess lba = GetLoaclBusAccessToRead();
                     if (lba == null)
@@ -639,7 +639,7 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
 
-            AddModule(index, idevice.moduleType, idevice.Type, idevice.Id, idevice.Version, idevice.NodeName, idevice.descritp);
+            AddModule(index, nodeTag.moduleType, nodeTag.Type, nodeTag.Id, nodeTag.Version, nodeTag.NodeName, nodeTag.descritp);
             
             ShowCpuInfo(true);
 

@@ -468,14 +468,14 @@ namespace DeviceConfigurationEditor.UI
             }
             if (frameType == InterfaceType.IT_NULL)
             {
-                var locations = GetCpuLocationInfo(TempPoint);
-                if (locations == null) { return; }
+                var location = GetCpuLocationInfo(TempPoint);
+                if (location == null) { return; }
                 LoaclBusAccess loaclBusAccess = GetLoaclBusAccessToRead();
                 if (loaclBusAccess == null)
                 {
                     return;
                 }
-                var moduleType = loaclBusAccess.GetModuleConfigType(locations.cpuEnum);
+                var moduleType = loaclBusAccess.GetModuleConfigType(location.cpuEnum);
                 if (moduleType == null)
                 {
                     return;
@@ -484,17 +484,17 @@ namespace DeviceConfigurationEditor.UI
                 {
                     // The loop does not stop at the first match. If two entries share a slot
                     // number, the last one is copied.
-                    if (item.slotNum == locations.slot)
+                    if (item.slotNum == location.slot)
                     {
-                        this.copyModuleInfo = new CopyModuleInfo(locations.cpuEnum, item.type, item.id, item.version, item.moduleName, item.slotNum, item.Description);
+                        this.copyModuleInfo = new CopyModuleInfo(location.cpuEnum, item.type, item.id, item.version, item.moduleName, item.slotNum, item.Description);
                     }
                 }
             }
             if (frameType == InterfaceType.IT_ETHERCAT)
             {
-                var locations = GetPointLocationInfo(TempPoint, false);
+                var location = GetPointLocationInfo(TempPoint, false);
                 // In the EtherCAT frame only I/O modules can be copied.
-                if (locations == null || locations.frameEnum != FrameLocationEnum.IO)
+                if (location == null || location.frameEnum != FrameLocationEnum.IO)
                 {
                     return;
                 }
@@ -513,11 +513,11 @@ namespace DeviceConfigurationEditor.UI
                 int index = 0;
                 foreach (var item in comDevice.comModes[0].slaveDevices)
                 {
-                    if (item.isEtherCatModule && index == locations.order)
+                    if (item.isEtherCatModule && index == location.order)
                     {
                         foreach (var j in item.moduleConfig)
                         {
-                            if (j.slotNum == locations.slot)
+                            if (j.slotNum == location.slot)
                             {
                                 this.copyModuleInfo = new CopyModuleInfo(ExtendLocationEnum.IO, j.type, j.id, j.version, j.moduleName, j.Description);
                                 break;
@@ -525,7 +525,7 @@ namespace DeviceConfigurationEditor.UI
                         }
                     }
                     // index counts every slave device, not only EtherCAT modules, so
-                    // locations.order is a position in the full slave list. The break leaves only
+                    // location.order is a position in the full slave list. The break leaves only
                     // the inner module loop.
                     index++;
                 }

@@ -175,8 +175,8 @@ namespace DeviceConfigurationEditor.UI
 
                 if (CPURevokeDatas.Count == 0) return;
 
-                LoaclBusAccess modifyComDevice = CPURevokeDatas.Last();
-                if (modifyComDevice == null) return;
+                LoaclBusAccess modifyLocalBus = CPURevokeDatas.Last();
+                if (modifyLocalBus == null) return;
 
                 IMetaObject metaConnector = null;
                 try
@@ -193,11 +193,11 @@ namespace DeviceConfigurationEditor.UI
                     // Each expansion group is compared with the snapshot. If more than one
                     // differs, the last check wins, in the order EX, then ED, then BD. IO remains
                     // only when nothing differs.
-                    if (Dealdata(modifyComDevice.BDCfgs, loaclBusAccess.BDCfgs))
+                    if (Dealdata(modifyLocalBus.BDCfgs, loaclBusAccess.BDCfgs))
                         type = ExtendLocationEnum.BD;
-                    if (Dealdata(modifyComDevice.EDCfgs, loaclBusAccess.EDCfgs))
+                    if (Dealdata(modifyLocalBus.EDCfgs, loaclBusAccess.EDCfgs))
                         type = ExtendLocationEnum.ED;
-                    if (Dealdata(modifyComDevice.EXCfgs, loaclBusAccess.EXCfgs))
+                    if (Dealdata(modifyLocalBus.EXCfgs, loaclBusAccess.EXCfgs))
                         type = ExtendLocationEnum.EX;
                     // IO here means no group differs, so nothing is recorded and the undo snapshot
                     // is kept.
@@ -206,7 +206,7 @@ namespace DeviceConfigurationEditor.UI
                         CPURedoDatas.Add(CopyLoaclBusAccess(loaclBusAccess));
                         ModuleConfigType tl = loaclBusAccess.GetModuleConfigType(type);
 
-                        ModuleConfigType modifyTl = modifyComDevice.GetModuleConfigType(type);
+                        ModuleConfigType modifyTl = modifyLocalBus.GetModuleConfigType(type);
                         int tempC = tl.moduleCfg.Count - modifyTl.moduleCfg.Count;// 模块个数差值
                         if (tempC == -1)      //主站的模块比当前模块少
                         {
@@ -495,8 +495,8 @@ namespace DeviceConfigurationEditor.UI
 
                 if (CPURedoDatas.Count == 0) return;
 
-                LoaclBusAccess modifyComDevice = CPURedoDatas.Last();
-                if (modifyComDevice == null) return;
+                LoaclBusAccess modifyLocalBus = CPURedoDatas.Last();
+                if (modifyLocalBus == null) return;
 
                 IMetaObject metaConnector = null;
                 try
@@ -512,11 +512,11 @@ namespace DeviceConfigurationEditor.UI
                     ExtendLocationEnum type = ExtendLocationEnum.IO;
                     // Same group selection as undo. The last differing group among BD, ED and EX
                     // is replayed.
-                    if (Dealdata(modifyComDevice.BDCfgs, loaclBusAccess.BDCfgs))
+                    if (Dealdata(modifyLocalBus.BDCfgs, loaclBusAccess.BDCfgs))
                         type = ExtendLocationEnum.BD;
-                    if (Dealdata(modifyComDevice.EDCfgs, loaclBusAccess.EDCfgs))
+                    if (Dealdata(modifyLocalBus.EDCfgs, loaclBusAccess.EDCfgs))
                         type = ExtendLocationEnum.ED;
-                    if (Dealdata(modifyComDevice.EXCfgs, loaclBusAccess.EXCfgs))
+                    if (Dealdata(modifyLocalBus.EXCfgs, loaclBusAccess.EXCfgs))
                         type = ExtendLocationEnum.EX;
                     if (type != ExtendLocationEnum.IO)
                     {
@@ -525,7 +525,7 @@ namespace DeviceConfigurationEditor.UI
                         AddCPURevokeDatas(loaclBusAccess, false);
                         ModuleConfigType tl = loaclBusAccess.GetModuleConfigType(type);
 
-                        ModuleConfigType modifyTl = modifyComDevice.GetModuleConfigType(type);
+                        ModuleConfigType modifyTl = modifyLocalBus.GetModuleConfigType(type);
                         int tempC = tl.moduleCfg.Count - modifyTl.moduleCfg.Count;// 模块个数差值
                         if (tempC == -1)      //主站的模块比当前模块少
                         {
