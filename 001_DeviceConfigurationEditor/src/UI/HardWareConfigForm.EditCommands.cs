@@ -93,8 +93,8 @@ namespace DeviceConfigurationEditor.UI
             #region 本地扩展
             if (frameType == InterfaceType.IT_NULL)
             {
-                var _cpu = GetLoaclBusAccessToRead();
-                if (_cpu == null)
+                var localBus = GetLoaclBusAccessToRead();
+                if (localBus == null)
                 {
                     return;
                 }
@@ -104,7 +104,7 @@ namespace DeviceConfigurationEditor.UI
                 {
                     return;
                 }
-                var cpu = _cpu.GetModuleConfigType(current.moduleType);
+                var cpu = localBus.GetModuleConfigType(current.moduleType);
                 if (cpu == null)
                 {
                     return;
@@ -119,12 +119,12 @@ namespace DeviceConfigurationEditor.UI
                     // put if none follows.
                     for (int index = curllIndex + 1; index < locations.Count; index++)
                     {
-                        var obj =  _cpu.GetModuleConfigType(locations[index].moduleType);
-                        if (obj == null)
+                        var configType =  localBus.GetModuleConfigType(locations[index].moduleType);
+                        if (configType == null)
                         {
                             continue;
                         }
-                        var slot = obj.moduleCfg.Find(x => x.slotNum == locations[index].slotNum);
+                        var slot = configType.moduleCfg.Find(x => x.slotNum == locations[index].slotNum);
                         if (slot == null)
                         {
                             continue;
@@ -549,44 +549,44 @@ namespace DeviceConfigurationEditor.UI
         {
            var loacl = new DeviceConfigurationEditor.HardworkConfigObject.LoaclBusAccess();
            
-                List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> modules = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
+                List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> bdModules = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
                 foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in source.BDCfgs.moduleCfg)
                 {
 
                     var mod = new DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig(module.slotNum, module.moduleName, module.guid, module.type, module.id, module.version, module.Description);
-                    modules.Add(mod);
+                    bdModules.Add(mod);
                     if (ObjectMgr.ExistsObject(ProjectHandle, mod.guid) && !names.ContainsKey(mod.guid))
                     {
                         names.Add(mod.guid, ObjectMgr.GetMetaObjectStub(ProjectHandle, mod.guid).Name);
                     }
                 }
-                loacl.BDCfgs.moduleCfg = modules;
+                loacl.BDCfgs.moduleCfg = bdModules;
 
-            List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> modules1 = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
+            List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> edModules = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
             foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in source.EDCfgs.moduleCfg)
             {
 
                 var mod = new DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig(module.slotNum, module.moduleName, module.guid, module.type, module.id, module.version, module.Description);
-                modules1.Add(mod);
+                edModules.Add(mod);
                 if (ObjectMgr.ExistsObject(ProjectHandle, mod.guid) && !names.ContainsKey(mod.guid))
                 {
                     names.Add(mod.guid, ObjectMgr.GetMetaObjectStub(ProjectHandle, mod.guid).Name);
                 }
             }
-            loacl.EDCfgs.moduleCfg = modules1;
+            loacl.EDCfgs.moduleCfg = edModules;
 
-            List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> modules2 = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
+            List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig> exModules = new List<DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig>();
             foreach (DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig module in source.EXCfgs.moduleCfg)
             {
 
                 var mod = new DeviceConfigurationEditor.HardworkConfigObject.ModuleConfig(module.slotNum, module.moduleName, module.guid, module.type, module.id, module.version, module.Description);
-                modules2.Add(mod);
+                exModules.Add(mod);
                 if (ObjectMgr.ExistsObject(ProjectHandle, mod.guid) && !names.ContainsKey(mod.guid))
                 {
                     names.Add(mod.guid, ObjectMgr.GetMetaObjectStub(ProjectHandle, mod.guid).Name);
                 }
             }
-            loacl.EXCfgs.moduleCfg = modules2;
+            loacl.EXCfgs.moduleCfg = exModules;
             return loacl;
         }
 

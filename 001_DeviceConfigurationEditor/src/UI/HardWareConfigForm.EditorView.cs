@@ -505,9 +505,9 @@ namespace DeviceConfigurationEditor.UI
                                     cfg.slotNum = infoUp.slot;
                                     moduleTemp.slotNum = infoDown.slot;
                                     item.Sort();
-                                    var db1 = SystemInstances.Engine.Projects.PrimaryProject;
-                                    IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, cfg.guid);
-                                    IMetaObject metaObjectTemp = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, moduleTemp.guid);
+                                    var project = SystemInstances.Engine.Projects.PrimaryProject;
+                                    IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, cfg.guid);
+                                    IMetaObject metaObjectTemp = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, moduleTemp.guid);
                                     int indexA = metaObject.Index;
                                     int indexB = metaObjectTemp.Index;
                                     CommonClass.MoveObject(cfg.guid, indexB);
@@ -595,9 +595,9 @@ namespace DeviceConfigurationEditor.UI
                             cfg.slotNum = infoUp.slot;
                             moduleTemp.slotNum = infoDown.slot;
                             moduleConfigType.Sort();
-                            var db1 = SystemInstances.Engine.Projects.PrimaryProject;
-                            IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, cfg.guid);
-                            IMetaObject metaObjectTemp = SystemInstances.ObjectMgr.GetObjectToRead(db1.Handle, moduleTemp.guid);
+                            var project = SystemInstances.Engine.Projects.PrimaryProject;
+                            IMetaObject metaObject = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, cfg.guid);
+                            IMetaObject metaObjectTemp = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, moduleTemp.guid);
                             int indexA = metaObject.Index;
                             int indexB = metaObjectTemp.Index;
                             CommonClass.MoveObject(cfg.guid, indexB);

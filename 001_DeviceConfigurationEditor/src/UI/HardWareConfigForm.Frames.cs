@@ -757,9 +757,9 @@ namespace DeviceConfigurationEditor.UI
             // module's editor.
             if (module == null)
             {
-                TempForm1 temp1 = new TempForm1(ModuleType.IO_MODULE, Res.InsertOntologyExtensionModule);
-                temp1.Location = Control.MousePosition;
-                temp1.Show();
+                TempForm1 insertForm = new TempForm1(ModuleType.IO_MODULE, Res.InsertOntologyExtensionModule);
+                insertForm.Location = Control.MousePosition;
+                insertForm.Show();
             }
             else
             {
@@ -837,9 +837,9 @@ namespace DeviceConfigurationEditor.UI
             // dialog is offered.
             if (!isProperty)
             {
-                TempForm1 temp1 = new TempForm1(ModuleType.ETHERCAT_MODULE, Res.InsertRemoteIOModule);
-                temp1.Location = Control.MousePosition;
-                temp1.Show();
+                TempForm1 insertForm = new TempForm1(ModuleType.ETHERCAT_MODULE, Res.InsertRemoteIOModule);
+                insertForm.Location = Control.MousePosition;
+                insertForm.Show();
             }
             panel1.Refresh();
 

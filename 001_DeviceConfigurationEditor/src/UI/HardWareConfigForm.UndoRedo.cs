@@ -49,11 +49,11 @@ namespace DeviceConfigurationEditor.UI
                     NetworkConfigAccess networkConfigAccess = metaConnector.Object as NetworkConfigAccess;
                     if (networkConfigAccess == null || networkConfigAccess.comDevs == null) return;
 
-                    ComDevice tempstruct = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
-                    if (tempstruct == null) return;
+                    ComDevice liveComDevice = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
+                    if (liveComDevice == null) return;
 
                     // Only the first communication mode of the device is compared.
-                    foreach (var slave in tempstruct.comModes[0].slaveDevices)
+                    foreach (var slave in liveComDevice.comModes[0].slaveDevices)
                     {
                         if (slave.isEtherCatModule)
                         {
@@ -65,7 +65,7 @@ namespace DeviceConfigurationEditor.UI
                                 // The current state is saved for redo before it is changed. If
                                 // this slave turns out to need no change, the saved copy is
                                 // dropped again and the next slave is tried.
-                                RedoDatas.Add(CopyComDevice(tempstruct));
+                                RedoDatas.Add(CopyComDevice(liveComDevice));
                                 // The difference is the live module count minus the snapshot
                                 // count. For example, 3 live modules against 4 in the snapshot
                                 // gives -1, so a module is re-created. 5 against 4 gives 1, so a
@@ -388,10 +388,10 @@ namespace DeviceConfigurationEditor.UI
                     NetworkConfigAccess networkConfigAccess = metaConnector.Object as NetworkConfigAccess;
                     if (networkConfigAccess == null || networkConfigAccess.comDevs == null) return;
 
-                    ComDevice tempstruct = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
-                    if (tempstruct == null) return;
+                    ComDevice liveComDevice = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
+                    if (liveComDevice == null) return;
 
-                    foreach (var slave in tempstruct.comModes[0].slaveDevices)
+                    foreach (var slave in liveComDevice.comModes[0].slaveDevices)
                     {
                         if (slave.isEtherCatModule)
                         {
@@ -400,7 +400,7 @@ namespace DeviceConfigurationEditor.UI
                             {
                                 // The current state is saved for undo before it is changed. It is
                                 // dropped again if this slave needs no change.
-                                RevokeDatas.Add(CopyComDevice(tempstruct));
+                                RevokeDatas.Add(CopyComDevice(liveComDevice));
                                 // Same count rule as undo. -1 re-creates one module from the redo
                                 // snapshot, 1 deletes one live module, 0 copies slot numbers, and
                                 // any other difference is skipped.
