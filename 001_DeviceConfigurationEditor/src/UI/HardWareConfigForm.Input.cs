@@ -96,8 +96,7 @@ namespace DeviceConfigurationEditor.UI
             if (temMConfig != null)
             {
                 TreeNode n = new TreeNode();
-                HWNodeTag tag = new HWNodeTag(true, temMConfig.id, temMConfig.type, temMConfig.version, ExtendLocationEnum.IO, temMConfig.moduleName, temMConfig.Description);
-                n.Tag = tag;
+                n.Tag = new HWNodeTag(true, temMConfig.id, temMConfig.type, temMConfig.version, ExtendLocationEnum.IO, temMConfig.moduleName, temMConfig.Description);
                 return;
             }
           
@@ -427,7 +426,7 @@ namespace DeviceConfigurationEditor.UI
                     if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                         return;
                     
-                    NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                    NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                     if (nca == null)
                     {
                         return;
@@ -500,7 +499,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                mo = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _netWorkConfigAccess) as IMetaObject;
+                mo = SystemInstances.ObjectMgr.GetObjectToModify(_projecthandle, _netWorkConfigAccess);
                 NetworkConfigAccess  nca =  mo.Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
@@ -594,9 +593,9 @@ namespace DeviceConfigurationEditor.UI
             }
 
             TreeNode temTn = (TreeNode)e.Data.GetData(typeof(TreeNode));
-            HWNodeTag idevice = temTn.Tag as HWNodeTag;
+            HWNodeTag nodeTag = temTn.Tag as HWNodeTag;
 
-            if (idevice == null || !idevice.isDeviceNode)
+            if (nodeTag == null || !nodeTag.isDeviceNode)
             {
                 return;
             }
@@ -609,7 +608,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 // The slot must be under the drop point and of the same kind as the dragged
                 // module.
-                if (x.rect.Contains(MousePointToLocal(panel1.PointToClient(new Point(e.X, e.Y)))) && x.moduleType == idevice.moduleType)
+                if (x.rect.Contains(MousePointToLocal(panel1.PointToClient(new Point(e.X, e.Y)))) && x.moduleType == nodeTag.moduleType)
                 {
                     LoaclBusAccess lba = GetLoaclBusAccessToRead();
                     if (lba == null)
@@ -640,7 +639,7 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
 
-            AddModule(index, idevice.moduleType, idevice.Type, idevice.Id, idevice.Version, idevice.NodeName, idevice.descritp);
+            AddModule(index, nodeTag.moduleType, nodeTag.Type, nodeTag.Id, nodeTag.Version, nodeTag.NodeName, nodeTag.descritp);
             
             ShowCpuInfo(true);
 
@@ -746,7 +745,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
                     return;
@@ -819,7 +818,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
                     return;
@@ -887,7 +886,7 @@ namespace DeviceConfigurationEditor.UI
                 if (!SystemInstances.ObjectMgr.ExistsObject(_projecthandle, _netWorkConfigAccess))
                     return;
 
-                NetworkConfigAccess nca = (SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess) as IMetaObject).Object as NetworkConfigAccess;
+                NetworkConfigAccess nca = SystemInstances.ObjectMgr.GetObjectToRead(_projecthandle, _netWorkConfigAccess).Object as NetworkConfigAccess;
                 if (nca == null || nca.comDevs == null)
                 {
                     return;

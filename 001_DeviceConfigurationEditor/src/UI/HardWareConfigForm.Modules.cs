@@ -180,7 +180,7 @@ namespace DeviceConfigurationEditor.UI
                 // Example: Zoom 1.5 gives multiple 15. maxX 2340 gives 234 * 15 = 3510, which
                 // beats the floor of 150 * 15 = 2250. maxX / 10 is integer division, so up to 9
                 // pixels are dropped before scaling.
-                sizeX = ((int)(maxX / 10) * multiple_X) > (150 * multiple_X) ? ((int)(maxX / 10) * multiple_X) : (150 * multiple_X);
+                sizeX = ((maxX / 10) * multiple_X) > (150 * multiple_X) ? ((maxX / 10) * multiple_X) : (150 * multiple_X);
                 sizeY = 500;
             }
 
@@ -216,8 +216,8 @@ namespace DeviceConfigurationEditor.UI
                 // must match the layout that ShowCanInfo hit-tests against.
                 maxY = 140 + comDevice.comModes[0].slaveDevices.Count * 130;
                 int multiple = (int)(10 * Zoom) >= 10 ? (int)(10 * Zoom) : 10;
-                sizeY = ((int)(maxY / 10) * multiple) > (100 * multiple) ? ((int)(maxY / 10) * multiple) : (100 * multiple);
-                sizeX = ((int)(maxX / 10) * multiple) > (150 * multiple) ? ((int)(maxX / 10) * multiple) : (150 * multiple);
+                sizeY = ((maxY / 10) * multiple) > (100 * multiple) ? ((maxY / 10) * multiple) : (100 * multiple);
+                sizeX = ((maxX / 10) * multiple) > (150 * multiple) ? ((maxX / 10) * multiple) : (150 * multiple);
             }
 
             if (frameType == InterfaceType.IT_CAN)
@@ -238,7 +238,7 @@ namespace DeviceConfigurationEditor.UI
                     maxY = 140 + comDevice.comModes[0].slaveDevices.Count * 130;
                 }
                 int multiple = (int)(10 * Zoom) >= 10 ? (int)(10 * Zoom) : 10;
-                sizeY = (int)(maxY / 10) * multiple > (100 * multiple) ? (int)(maxY / 10) * multiple : (100 * multiple);
+                sizeY = (maxY / 10) * multiple > (100 * multiple) ? (maxY / 10) * multiple : (100 * multiple);
                 sizeX = 150 * multiple;
             }
             // 50 pixels of extra height leave room below the last row.
@@ -468,14 +468,14 @@ namespace DeviceConfigurationEditor.UI
             }
             if (frameType == InterfaceType.IT_NULL)
             {
-                var locations = GetCpuLocationInfo(TempPoint);
-                if (locations == null) { return; }
+                var location = GetCpuLocationInfo(TempPoint);
+                if (location == null) { return; }
                 LoaclBusAccess loaclBusAccess = GetLoaclBusAccessToRead();
                 if (loaclBusAccess == null)
                 {
                     return;
                 }
-                var moduleType = loaclBusAccess.GetModuleConfigType(locations.cpuEnum);
+                var moduleType = loaclBusAccess.GetModuleConfigType(location.cpuEnum);
                 if (moduleType == null)
                 {
                     return;
@@ -484,17 +484,17 @@ namespace DeviceConfigurationEditor.UI
                 {
                     // The loop does not stop at the first match. If two entries share a slot
                     // number, the last one is copied.
-                    if (item.slotNum == locations.slot)
+                    if (item.slotNum == location.slot)
                     {
-                        this.copyModuleInfo = new CopyModuleInfo(locations.cpuEnum, item.type, item.id, item.version, item.moduleName, item.slotNum, item.Description);
+                        this.copyModuleInfo = new CopyModuleInfo(location.cpuEnum, item.type, item.id, item.version, item.moduleName, item.slotNum, item.Description);
                     }
                 }
             }
             if (frameType == InterfaceType.IT_ETHERCAT)
             {
-                var locations = GetPointLocationInfo(TempPoint, false);
+                var location = GetPointLocationInfo(TempPoint, false);
                 // In the EtherCAT frame only I/O modules can be copied.
-                if (locations == null || locations.frameEnum != FrameLocationEnum.IO)
+                if (location == null || location.frameEnum != FrameLocationEnum.IO)
                 {
                     return;
                 }
@@ -513,11 +513,11 @@ namespace DeviceConfigurationEditor.UI
                 int index = 0;
                 foreach (var item in comDevice.comModes[0].slaveDevices)
                 {
-                    if (item.isEtherCatModule && index == locations.order)
+                    if (item.isEtherCatModule && index == location.order)
                     {
                         foreach (var j in item.moduleConfig)
                         {
-                            if (j.slotNum == locations.slot)
+                            if (j.slotNum == location.slot)
                             {
                                 this.copyModuleInfo = new CopyModuleInfo(ExtendLocationEnum.IO, j.type, j.id, j.version, j.moduleName, j.Description);
                                 break;
@@ -525,7 +525,7 @@ namespace DeviceConfigurationEditor.UI
                         }
                     }
                     // index counts every slave device, not only EtherCAT modules, so
-                    // locations.order is a position in the full slave list. The break leaves only
+                    // location.order is a position in the full slave list. The break leaves only
                     // the inner module loop.
                     index++;
                 }
@@ -578,7 +578,7 @@ namespace DeviceConfigurationEditor.UI
         /// <summary>
         /// Every paint redraws the whole frame for the current frame type.
         /// </summary>
-        private void Form2_Paint(object sender, PaintEventArgs e)
+        private void panel1_Paint(object sender, PaintEventArgs e)
         {
             UpdateHardWareConfigForm();
 
@@ -764,8 +764,7 @@ namespace DeviceConfigurationEditor.UI
         {
             Bitmap bmp = GetSlaveBmp(name);
             // Half size, matching how the PLC image is scaled in InitPlcDev.
-            var size = new Size(bmp.Width / 2, bmp.Height / 2);
-            return size;
+            return new Size(bmp.Width / 2, bmp.Height / 2);
         }
         /// <summary>
         ///  获取Slave的图片

@@ -49,11 +49,11 @@ namespace DeviceConfigurationEditor.UI
                     NetworkConfigAccess networkConfigAccess = metaConnector.Object as NetworkConfigAccess;
                     if (networkConfigAccess == null || networkConfigAccess.comDevs == null) return;
 
-                    ComDevice tempstruct = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
-                    if (tempstruct == null) return;
+                    ComDevice liveComDevice = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
+                    if (liveComDevice == null) return;
 
                     // Only the first communication mode of the device is compared.
-                    foreach (var slave in tempstruct.comModes[0].slaveDevices)
+                    foreach (var slave in liveComDevice.comModes[0].slaveDevices)
                     {
                         if (slave.isEtherCatModule)
                         {
@@ -65,7 +65,7 @@ namespace DeviceConfigurationEditor.UI
                                 // The current state is saved for redo before it is changed. If
                                 // this slave turns out to need no change, the saved copy is
                                 // dropped again and the next slave is tried.
-                                RedoDatas.Add(CopyComDevice(tempstruct));
+                                RedoDatas.Add(CopyComDevice(liveComDevice));
                                 // The difference is the live module count minus the snapshot
                                 // count. For example, 3 live modules against 4 in the snapshot
                                 // gives -1, so a module is re-created. 5 against 4 gives 1, so a
@@ -175,8 +175,8 @@ namespace DeviceConfigurationEditor.UI
 
                 if (CPURevokeDatas.Count == 0) return;
 
-                LoaclBusAccess modifyComDevice = CPURevokeDatas.Last();
-                if (modifyComDevice == null) return;
+                LoaclBusAccess modifyLocalBus = CPURevokeDatas.Last();
+                if (modifyLocalBus == null) return;
 
                 IMetaObject metaConnector = null;
                 try
@@ -193,11 +193,11 @@ namespace DeviceConfigurationEditor.UI
                     // Each expansion group is compared with the snapshot. If more than one
                     // differs, the last check wins, in the order EX, then ED, then BD. IO remains
                     // only when nothing differs.
-                    if (Dealdata(modifyComDevice.BDCfgs, loaclBusAccess.BDCfgs))
+                    if (Dealdata(modifyLocalBus.BDCfgs, loaclBusAccess.BDCfgs))
                         type = ExtendLocationEnum.BD;
-                    if (Dealdata(modifyComDevice.EDCfgs, loaclBusAccess.EDCfgs))
+                    if (Dealdata(modifyLocalBus.EDCfgs, loaclBusAccess.EDCfgs))
                         type = ExtendLocationEnum.ED;
-                    if (Dealdata(modifyComDevice.EXCfgs, loaclBusAccess.EXCfgs))
+                    if (Dealdata(modifyLocalBus.EXCfgs, loaclBusAccess.EXCfgs))
                         type = ExtendLocationEnum.EX;
                     // IO here means no group differs, so nothing is recorded and the undo snapshot
                     // is kept.
@@ -206,7 +206,7 @@ namespace DeviceConfigurationEditor.UI
                         CPURedoDatas.Add(CopyLoaclBusAccess(loaclBusAccess));
                         ModuleConfigType tl = loaclBusAccess.GetModuleConfigType(type);
 
-                        ModuleConfigType modifyTl = modifyComDevice.GetModuleConfigType(type);
+                        ModuleConfigType modifyTl = modifyLocalBus.GetModuleConfigType(type);
                         int tempC = tl.moduleCfg.Count - modifyTl.moduleCfg.Count;// 模块个数差值
                         if (tempC == -1)      //主站的模块比当前模块少
                         {
@@ -330,7 +330,6 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         private bool Dealdata(ModuleConfigType type1, ModuleConfigType type2)
         {
-            bool b = false;
             // A count difference decides at once, before any slot is checked.
             if (type1.moduleCfg.Count != type2.moduleCfg.Count)
                 return true;
@@ -350,7 +349,7 @@ namespace DeviceConfigurationEditor.UI
                     return true;
                 }
             }
-            return b;
+            return false;
         }
 
         private void tsbRedo_Click(object sender, EventArgs e)
@@ -389,10 +388,10 @@ namespace DeviceConfigurationEditor.UI
                     NetworkConfigAccess networkConfigAccess = metaConnector.Object as NetworkConfigAccess;
                     if (networkConfigAccess == null || networkConfigAccess.comDevs == null) return;
 
-                    ComDevice tempstruct = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
-                    if (tempstruct == null) return;
+                    ComDevice liveComDevice = networkConfigAccess.comDevs.Find(x => x.comType == frameType && x.comPort == ComPort);
+                    if (liveComDevice == null) return;
 
-                    foreach (var slave in tempstruct.comModes[0].slaveDevices)
+                    foreach (var slave in liveComDevice.comModes[0].slaveDevices)
                     {
                         if (slave.isEtherCatModule)
                         {
@@ -401,7 +400,7 @@ namespace DeviceConfigurationEditor.UI
                             {
                                 // The current state is saved for undo before it is changed. It is
                                 // dropped again if this slave needs no change.
-                                RevokeDatas.Add(CopyComDevice(tempstruct));
+                                RevokeDatas.Add(CopyComDevice(liveComDevice));
                                 // Same count rule as undo. -1 re-creates one module from the redo
                                 // snapshot, 1 deletes one live module, 0 copies slot numbers, and
                                 // any other difference is skipped.
@@ -496,8 +495,8 @@ namespace DeviceConfigurationEditor.UI
 
                 if (CPURedoDatas.Count == 0) return;
 
-                LoaclBusAccess modifyComDevice = CPURedoDatas.Last();
-                if (modifyComDevice == null) return;
+                LoaclBusAccess modifyLocalBus = CPURedoDatas.Last();
+                if (modifyLocalBus == null) return;
 
                 IMetaObject metaConnector = null;
                 try
@@ -513,11 +512,11 @@ namespace DeviceConfigurationEditor.UI
                     ExtendLocationEnum type = ExtendLocationEnum.IO;
                     // Same group selection as undo. The last differing group among BD, ED and EX
                     // is replayed.
-                    if (Dealdata(modifyComDevice.BDCfgs, loaclBusAccess.BDCfgs))
+                    if (Dealdata(modifyLocalBus.BDCfgs, loaclBusAccess.BDCfgs))
                         type = ExtendLocationEnum.BD;
-                    if (Dealdata(modifyComDevice.EDCfgs, loaclBusAccess.EDCfgs))
+                    if (Dealdata(modifyLocalBus.EDCfgs, loaclBusAccess.EDCfgs))
                         type = ExtendLocationEnum.ED;
-                    if (Dealdata(modifyComDevice.EXCfgs, loaclBusAccess.EXCfgs))
+                    if (Dealdata(modifyLocalBus.EXCfgs, loaclBusAccess.EXCfgs))
                         type = ExtendLocationEnum.EX;
                     if (type != ExtendLocationEnum.IO)
                     {
@@ -526,7 +525,7 @@ namespace DeviceConfigurationEditor.UI
                         AddCPURevokeDatas(loaclBusAccess, false);
                         ModuleConfigType tl = loaclBusAccess.GetModuleConfigType(type);
 
-                        ModuleConfigType modifyTl = modifyComDevice.GetModuleConfigType(type);
+                        ModuleConfigType modifyTl = modifyLocalBus.GetModuleConfigType(type);
                         int tempC = tl.moduleCfg.Count - modifyTl.moduleCfg.Count;// 模块个数差值
                         if (tempC == -1)      //主站的模块比当前模块少
                         {

@@ -17,6 +17,7 @@ using interfaceType = SyviNia.InterfaceType;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.Util;
+using DeviceConfigurationEditor.Service;
 
 
 namespace DeviceConfigurationEditor.UI
@@ -286,8 +287,7 @@ namespace DeviceConfigurationEditor.UI
                     {
                             if (com.order != 0)
                     {
-                            ComboBoxData data = new ComboBoxData(com.comName, com.comType, com.comPort);
-                            comboBoxDatas.Add(data);
+                            comboBoxDatas.Add(new ComboBoxData(com.comName, com.comType, com.comPort));
                             tsbSelect.Items.Add(com.comName);
                             // Assumes every EtherCAT/CAN port has at least one comMode. A port
                             // holding a selected slave becomes the current ComPort.
@@ -326,8 +326,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 if (plcdevice.ARMCPU == true)
                 {
-                    ComboBoxData d = new ComboBoxData(Res.CPUFrame, interfaceType.IT_NULL, 0);
-                    comboBoxDatas.Add(d);
+                    comboBoxDatas.Add(new ComboBoxData(Res.CPUFrame, interfaceType.IT_NULL, 0));
                     tsbSelect.Items.Add(Res.CPUFrame);
                 }
             }
@@ -601,11 +600,11 @@ namespace DeviceConfigurationEditor.UI
             switch (e)
             {
                 case ExtendLocationEnum.EX:
-                    return CommonClass.CreatExModuleMaster("Right_Expansion_Module", 0);
+                    return CommonClass.CreatExModuleMaster("Right_Expansion_Module", (int)ExtendLocationEnum.EX);
                 case ExtendLocationEnum.ED:
-                    return CommonClass.CreatExModuleMaster("Left_Expansion_Module", 2);
+                    return CommonClass.CreatExModuleMaster("Left_Expansion_Module", (int)ExtendLocationEnum.ED);
                 case ExtendLocationEnum.BD:
-                    return CommonClass.CreatExModuleMaster("Middle_Expansion_Module", 1);
+                    return CommonClass.CreatExModuleMaster("Middle_Expansion_Module", (int)ExtendLocationEnum.BD);
                 default:
                     CommonClass.AddingDeviceObject = false;
                     return Guid.Empty;
@@ -670,7 +669,6 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
 
-            SlaveDevive temp;
             ModuleConfig moduleConfig;
 
             try
@@ -708,10 +706,9 @@ namespace DeviceConfigurationEditor.UI
                             RevokeDatas.RemoveAt(RevokeDatas.Count - 1);
                             return;
                         }
-                        temp = slave;
                         moduleConfig = new ModuleConfig(slotNum, name, g, type, id, version, descrip);
 
-                        temp.moduleConfig.Insert(index, moduleConfig);
+                        slave.moduleConfig.Insert(index, moduleConfig);
                         ModuleLocation ml = GetModuleLocations(slave.guid, slave.salveDeviveName, order).Find(y => y.slotNum == moduleConfig.slotNum);
                         // TempPoint is moved onto the new module's rectangle.
                         TempPoint = ml.rect.Location;
@@ -820,11 +817,11 @@ namespace DeviceConfigurationEditor.UI
                             // BD and ED pick different RS485 ports by dynamicSymbolEnum.
                             // RemoveCPUComDevice uses the same mapping, and the two must stay in
                             // step.
-                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 2);
+                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicBdIO);
                         }
                         if (type.moduleType == ExtendLocationEnum.ED)
                         {
-                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 1);
+                            port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicEwIO);
                         }
 
                         if (port != null)
@@ -910,11 +907,11 @@ namespace DeviceConfigurationEditor.UI
 
                     if (type.moduleType == ExtendLocationEnum.BD)
                     {
-                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 2);
+                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicBdIO);
                     }
                     if (type.moduleType == ExtendLocationEnum.ED)
                     {
-                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == 1);
+                        port = inter.ports.ToList().Find(x => x.dynamicSymbolEnum == (int)PortDynamicType.dynamicEwIO);
                     }
 
                     if (port != null)
