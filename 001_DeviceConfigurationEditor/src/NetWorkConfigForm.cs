@@ -882,14 +882,14 @@ namespace DeviceConfigurationEditor
            {
                return;
            }
-           UI.TempForm tempForm = new UI.TempForm();
+           UI.InsertDeviceForm insertForm = new UI.InsertDeviceForm();
 
-           tempForm.SetForm(dev.comType,dev.comPort,str);
-           tempForm.Location = screenLocation;
+           insertForm.SetForm(dev.comType,dev.comPort,str);
+           insertForm.Location = screenLocation;
 
            try
            {
-               tempForm.Show(this);
+               insertForm.Show(this);
            }
            catch (Exception)
            {

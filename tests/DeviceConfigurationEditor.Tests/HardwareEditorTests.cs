@@ -77,7 +77,7 @@ namespace DeviceConfigurationEditor.Tests
 
         private static void Click(HardWareConfigForm f, Point p, int clicks = 1)
         {
-            Call(f, "Form1_MouseDown", Panel(f), new MouseEventArgs(MouseButtons.Left, clicks, p.X, p.Y, 0));
+            Call(f, "panel1_MouseDown", Panel(f), new MouseEventArgs(MouseButtons.Left, clicks, p.X, p.Y, 0));
         }
 
         /// <summary>Presses the mouse in one rectangle and releases it in another.</summary>
@@ -196,7 +196,7 @@ namespace DeviceConfigurationEditor.Tests
             Point cursor = Panel(f).PointToScreen(Inside(Ex(f, 2)));
             Cursor.Position = cursor;
             Click(f, Inside(Ex(f, 2)), 2);
-            TempForm1 popup = Application.OpenForms.OfType<TempForm1>().Single();
+            InsertModuleForm popup = Application.OpenForms.OfType<InsertModuleForm>().Single();
             Assert.Equal(cursor, popup.Location);
             TreeNode leaf = All(Tree(popup).Nodes).First(n => n.Text == "PTR-E4AD");
             Call(popup, "treeView1_NodeMouseClick", Tree(popup), new TreeNodeMouseClickEventArgs(leaf, MouseButtons.Left, 1, 0, 0));
@@ -205,7 +205,7 @@ namespace DeviceConfigurationEditor.Tests
             Assert.Equal("PTR-E16X,PTR-E4AD,PTR-E16YT", Children(LocalBus.EXCfgs.guid));
             Assert.Equal("Application,Network Configuration,Right_Expansion_Module", PlcChildren);
             Assert.False(CommonClass.AddingDeviceObject);
-            Assert.Empty(Application.OpenForms.OfType<TempForm1>());
+            Assert.Empty(Application.OpenForms.OfType<InsertModuleForm>());
             // The closed pop-up no longer listens to the device repository.
             Assert.DoesNotContain(popup, Get<Delegate>(CommonClass.DeviceRepos, "DescriptionUninstalled").GetInvocationList().Select(d => d.Target));
         }

@@ -37,7 +37,7 @@ namespace DeviceConfigurationEditor.UI
                 ModuleConfig moduleConfig = moduleConfigType.moduleCfg.Find(x => x.slotNum == info.slot);
                 if (moduleConfig == null)
                 {
-                    TempForm1 f = new TempForm1(ModuleType.IO_MODULE, Util.Res.InsertRemoteIOModule);
+                    InsertModuleForm f = new InsertModuleForm(ModuleType.IO_MODULE, Util.Res.InsertRemoteIOModule);
                     f.Location = panel1.PointToClient(Control.MousePosition);
                     // Shown modeless, so the panel refresh below runs at once. The EtherCAT branch
                     // waits for its dialog instead.
@@ -107,10 +107,10 @@ namespace DeviceConfigurationEditor.UI
                 // slot and the insert dialog opens.
                 if(!isFind)
                 {
-                    TempForm1 tempForm = new TempForm1(ModuleType.ETHERCAT_MODULE, Util.Res.InsertOntologyExtensionModule);
-                    tempForm.Location = panel1.PointToClient(Control.MousePosition);
-                    tempForm.ShowDialog();
-                    tempForm.Dispose();
+                    InsertModuleForm insertForm = new InsertModuleForm(ModuleType.ETHERCAT_MODULE, Util.Res.InsertOntologyExtensionModule);
+                    insertForm.Location = panel1.PointToClient(Control.MousePosition);
+                    insertForm.ShowDialog();
+                    insertForm.Dispose();
                 }
             }
             if (frameType == InterfaceType.IT_CAN)

@@ -757,7 +757,7 @@ namespace DeviceConfigurationEditor.UI
             // module's editor.
             if (module == null)
             {
-                TempForm1 insertForm = new TempForm1(ModuleType.IO_MODULE, Res.InsertOntologyExtensionModule);
+                InsertModuleForm insertForm = new InsertModuleForm(ModuleType.IO_MODULE, Res.InsertOntologyExtensionModule);
                 insertForm.Location = Control.MousePosition;
                 insertForm.Show();
             }
@@ -837,7 +837,7 @@ namespace DeviceConfigurationEditor.UI
             // dialog is offered.
             if (!isProperty)
             {
-                TempForm1 insertForm = new TempForm1(ModuleType.ETHERCAT_MODULE, Res.InsertRemoteIOModule);
+                InsertModuleForm insertForm = new InsertModuleForm(ModuleType.ETHERCAT_MODULE, Res.InsertRemoteIOModule);
                 insertForm.Location = Control.MousePosition;
                 insertForm.Show();
             }

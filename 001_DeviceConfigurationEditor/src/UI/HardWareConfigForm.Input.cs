@@ -182,7 +182,7 @@ namespace DeviceConfigurationEditor.UI
                     rmenu.Items[4].Enabled = true;
                 }
 
-                // TempPoint was set from this click in Form1_MouseDown, so the lookup uses the
+                // TempPoint was set from this click in panel1_MouseDown, so the lookup uses the
                 // clicked position.
                 LocationInfo info = GetPointLocationInfo(TempPoint, false);
 
@@ -284,7 +284,7 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Form1_MouseDown(object sender, MouseEventArgs e)
+        private void panel1_MouseDown(object sender, MouseEventArgs e)
         {
             //激活属性节点，以便在picturebox单击时显示配置选项
             _3S.CoDeSys.Core.SystemInstances.Engine.Frame.OpenView(new Guid("{2C735727-4D92-4EFE-AAB6-7454E259C892}"), null);

@@ -1,6 +1,6 @@
 namespace DeviceConfigurationEditor.UI
 {
-    partial class TempForm
+    partial class InsertDeviceForm
     {
         /// <summary>
         /// 必需的设计器变量。
@@ -42,7 +42,7 @@ namespace DeviceConfigurationEditor.UI
             this.treeView1.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.treeView1_ItemDrag);
             this.treeView1.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView1_NodeMouseClick);
             // 
-            // TempForm
+            // InsertDeviceForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -50,7 +50,7 @@ namespace DeviceConfigurationEditor.UI
             this.Controls.Add(this.treeView1);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "TempForm";
+            this.Name = "InsertDeviceForm";
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "TempForm";

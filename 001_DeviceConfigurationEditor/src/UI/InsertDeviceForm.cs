@@ -8,14 +8,14 @@ using SyviNia.PLCDeviceInfoFile;
 using DeviceConfigurationEditor.Controller;
 namespace DeviceConfigurationEditor.UI
 {
-    public partial class TempForm : Form
+    public partial class InsertDeviceForm : Form
     {
-        public TempForm()
+        public InsertDeviceForm()
         {
             InitializeComponent();
             // Losing focus closes the form, so it behaves as a popup that disappears once the user
             // clicks elsewhere.
-            this.Deactivate += new System.EventHandler(TempForm_Deactivate);
+            this.Deactivate += new System.EventHandler(InsertDeviceForm_Deactivate);
         }
         /// <summary>
         /// 设置节点属性
@@ -33,7 +33,7 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TempForm_Deactivate(object sender, System.EventArgs e)
+        private void InsertDeviceForm_Deactivate(object sender, System.EventArgs e)
         {
             try
             {

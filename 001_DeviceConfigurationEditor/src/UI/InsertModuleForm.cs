@@ -18,13 +18,13 @@ namespace DeviceConfigurationEditor.UI
     /// Drop-down list of the modules the active controller supports whose device description is
     /// installed. It closes when it loses focus, when a module is clicked and after a drag.
     /// </summary>
-    public class TempForm1 : Form
+    public class InsertModuleForm : Form
     {
         private string[] nodelst;
         private System.ComponentModel.IContainer components = null;
         private TreeView treeView1;
 
-        public TempForm1()
+        public InsertModuleForm()
         {
             InitializeComponent();
             // Subscribing here lets an uninstalled description drop out of a list that is already
@@ -36,7 +36,7 @@ namespace DeviceConfigurationEditor.UI
         /// Popup for one kind of module, with the folder captions indexed like IoModuleType - 1 and
         /// the given title.
         /// </summary>
-        public TempForm1(ModuleType moduleType, string caption) : this()
+        public InsertModuleForm(ModuleType moduleType, string caption) : this()
         {
             nodelst = new string[] { Res.BDmodule, Res.EDmodule, Res.DigitalInputModule, Res.DigitalOutputModule, Res.DigitalIOModule,
                 Res.AnalogInputModule, Res.AnalogOutputModule, Res.AnalogIOModule, Res.TemperatureModule, Res.WeighingModule, Res.SpecialModule };
@@ -294,7 +294,7 @@ namespace DeviceConfigurationEditor.UI
         /// Closing on deactivate makes the form behave as a drop-down. Any error while closing is
         /// ignored.
         /// </summary>
-        private void TempForm1_Deactivate(object sender, EventArgs e)
+        private void InsertModuleForm_Deactivate(object sender, EventArgs e)
         {
             try
             {
@@ -334,7 +334,7 @@ namespace DeviceConfigurationEditor.UI
             this.treeView1.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.treeView1_ItemDrag);
             this.treeView1.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView1_NodeMouseClick);
             // 
-            // TempForm1
+            // InsertModuleForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -342,11 +342,11 @@ namespace DeviceConfigurationEditor.UI
             this.Controls.Add(this.treeView1);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "TempForm1";
+            this.Name = "InsertModuleForm";
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "TempForm";
-            this.Deactivate += new System.EventHandler(this.TempForm1_Deactivate);
+            this.Deactivate += new System.EventHandler(this.InsertModuleForm_Deactivate);
             this.ResumeLayout(false);
         }
     }
