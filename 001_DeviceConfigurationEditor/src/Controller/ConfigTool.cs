@@ -97,7 +97,7 @@ namespace DeviceConfigurationEditor.Controller
                             // The device identification type decides which bus and interface get
                             // selected in the network configuration. Types not listed leave the
                             // selection unchanged.
-                            if (mDeviceObject.DeviceIdentification.Type == 65)
+                            if (mDeviceObject.DeviceIdentification.Type == DeviceManageType.EtherCATSlaveType)
                             {
                                 networkConfigAccess.SelectDeviceNode(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, odDeviceObjectNode.ObjectGuid);
 

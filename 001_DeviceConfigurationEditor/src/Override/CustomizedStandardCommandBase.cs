@@ -223,7 +223,7 @@ namespace DeviceConfigurationEditor.Override
                     if (pDeviceObject.DeviceIdentification.Type == 1024 ||
                         pDeviceObject.DeviceIdentification.Type == 1025 ||
                         pDeviceObject.DeviceIdentification.Type == 1152 ||
-                        pDeviceObject.DeviceIdentification.Type == 1027 ||
+                        pDeviceObject.DeviceIdentification.Type == DeviceManageType.XJ402Axis ||
                         pDeviceObject.DeviceIdentification.Type == 40103 ||
                         pDeviceObject.DeviceIdentification.Type == 1155)
                     {

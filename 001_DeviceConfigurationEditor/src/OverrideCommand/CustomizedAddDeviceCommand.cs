@@ -116,7 +116,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
         {
             IDeviceObject devObj = selectedObj as IDeviceObject;
             return devObj != null && 
-                (devObj.DeviceIdentification.Type == 100 
+                (devObj.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster 
                 || devObj.DeviceIdentification.Type == 120);
         }
 
@@ -159,7 +159,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 return false;
 
             IDeviceObject selectSlave = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
-            return selectSlave != null && selectSlave.DeviceIdentification.Type == 64;
+            return selectSlave != null && selectSlave.DeviceIdentification.Type == DeviceManageType.EtherCATMaster;
         }
 
         private bool IsDpSlaveSelected(IObject selectedObj)
@@ -235,7 +235,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 IMetaObject selectedNodesMo = SystemInstances.ObjectMgr.GetObjectToRead(currentProject.Handle, selectedMo.ObjectGuid);
 
                 IDeviceObject pDeviceObject = selectedNodesMo.Object as IDeviceObject;
-                if (pDeviceObject != null && pDeviceObject.DeviceIdentification.Type == 65)
+                if (pDeviceObject != null && pDeviceObject.DeviceIdentification.Type == DeviceManageType.EtherCATSlaveType)
                 {
                     return true;
                 }

@@ -56,13 +56,13 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
         private bool IsEtherCatMaster(IDeviceObject selectedDevObj)
         {
-            return selectedDevObj != null && selectedDevObj.DeviceIdentification.Type == 64;
+            return selectedDevObj != null && selectedDevObj.DeviceIdentification.Type == DeviceManageType.EtherCATMaster;
         }
 
         private bool IsEtherCatMaster(IMetaObjectStub mo)
         {
             IDeviceIdentification pi = CommonProc1.GetDeviceIdentification(mo);
-            return pi != null && pi.Type == 64;
+            return pi != null && pi.Type == DeviceManageType.EtherCATMaster;
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 if (typeof(IDeviceObject).IsAssignableFrom(mos.ObjectType))
                 {
                     IDeviceObject curDevObj = SystemInstances.ObjectMgr.GetObjectToRead(handle, childnode.NodeGuid).Object as IDeviceObject;
-                    if (curDevObj.DeviceIdentification.Type == 65)
+                    if (curDevObj.DeviceIdentification.Type == DeviceManageType.EtherCATSlaveType)
                     {
                         CommonClass.Add402Axis(curDevObj.DeviceIdentification.Id, curDevObj);
 

@@ -189,7 +189,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                     IDeviceIdentification devIdent = (SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, guid).Object as IDeviceObject).DeviceIdentification;
                     // Type 40102 is the same type GetPlcDeviceInfo treats as the right-side module
                     // count.
-                    if (devIdent.Type == 40102)
+                    if (devIdent.Type == DeviceManageType.RightExModuleMaster)
                     {
                         return true;
                     }
@@ -228,7 +228,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 {
                     IDeviceObject deviceObj = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, guid).Object as IDeviceObject;
 
-                    if (deviceObj.DeviceIdentification.Type == 64)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.EtherCATMaster)
                     {
                         Port idp = new Port();
                         idp.portNum = comms.Count + 1;
@@ -236,7 +236,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         comms.Add(idp);
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 90)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.ModbusMaster)
                     {
                         Port idp = new Port();
                         idp.portNum = cans.Count + 1;
@@ -244,7 +244,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         cans.Add(idp);
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 100)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster)
                     {
                         Port idp = new Port();
                         idp.portNum = ethertnetIps.Count + 1;
@@ -252,7 +252,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         ethertnetIps.Add(idp);
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 88)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.ModbusTcpMaster)
                     {
                         Port idp = new Port();
                         idp.portNum = modbustcps.Count + 1;
@@ -260,7 +260,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         modbustcps.Add(idp);
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 16 || deviceObj.DeviceIdentification.Type == 40106)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.CANOpenMaster || deviceObj.DeviceIdentification.Type == 40106)
                     {
                         Port idp = new Port();
                         idp.portNum = ethercats.Count + 1;
@@ -268,7 +268,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         ethercats.Add(idp);
 
                     }
-                    if (deviceObj.DeviceIdentification.Type == 40102)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.RightExModuleMaster)
                     {
                         // A module holder with no children still counts as one, so left, right or
                         // middle is 0 only when no such holder exists at all.
@@ -277,14 +277,14 @@ namespace DeviceConfigurationEditor.OverrideCommand
                             right = 1;
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 40397)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.LeftExModuleMaster)
                     {
                         left = metaObjectStub.SubObjectGuids.Length;
                         if (left == 0)
                             left = 1;
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 40398)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.MiddleExModuleMaster)
                     {
                         middle = metaObjectStub.SubObjectGuids.Length;
                         if (middle == 0)
@@ -450,13 +450,13 @@ namespace DeviceConfigurationEditor.OverrideCommand
         {
             // Applies only when the target has type 64 with ID "0000 1002" and the source device
             // has type 64 with ID "0000 0001".
-            if (nAimDevType != 64 || sAimDevId != "0000 1002")
+            if (nAimDevType != DeviceManageType.EtherCATMaster || sAimDevId != "0000 1002")
             {
                 return false;
             }
 
             IDeviceObject devSrc = SystemInstances.ObjectMgr.GetObjectToRead(nProjHandle, srcDevGuid).Object as IDeviceObject;
-            return devSrc.DeviceIdentification.Type == 64
+            return devSrc.DeviceIdentification.Type == DeviceManageType.EtherCATMaster
                 && devSrc.DeviceIdentification.Id == "0000 0001";
         }
         /// <summary>
