@@ -299,7 +299,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (comms.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 4;
+                interFace.interfaceType = (int)InterfaceType.IT_ETHERCAT;
                 interFace.ports = comms.ToArray();
                 interfaces.Add(interFace);
             }
@@ -307,7 +307,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (cans.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 1;
+                interFace.interfaceType = (int)InterfaceType.IT_COM;
                 interFace.ports = cans.ToArray();
                 interfaces.Add(interFace);
             }
@@ -315,7 +315,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (modbustcps.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 3;
+                interFace.interfaceType = (int)InterfaceType.IT_ETHERNET;
                 interFace.ports = modbustcps.ToArray();
                 interfaces.Add(interFace);
             }
@@ -323,7 +323,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (ethertnetIps.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 5;
+                interFace.interfaceType = (int)InterfaceType.IT_ETHERNETIP;
                 interFace.ports = ethertnetIps.ToArray();
                 interfaces.Add(interFace);
             }
@@ -331,7 +331,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (ethercats.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 2;
+                interFace.interfaceType = (int)InterfaceType.IT_CAN;
                 interFace.ports = ethercats.ToArray();
                 interfaces.Add(interFace);
             }
