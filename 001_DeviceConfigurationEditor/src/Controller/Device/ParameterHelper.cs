@@ -60,18 +60,18 @@ namespace DeviceConfigurationEditor.Controller.Device
             string typeName = "";
             if (deviceBusType == DeviceBusType.DBT_FREE_PROTOCOL)
             {
-                id = 412000;
-                typeName = "SlaveID";
+                id = ParameterIdManage.pCOMFreeProtocolPeltaRo;
+                typeName = ParameterIdManage.sIdentifyNameCOMFreeProtocol;
             }
             else if (deviceBusType == DeviceBusType.DBT_FREECAN)
             {
-                id = 10000;
-                typeName = "PortID";
+                id = ParameterIdManage.pCanbusFreeProtocolPeltaRo;
+                typeName = ParameterIdManage.sIdentifyNameCanbus;
             }
             else if (deviceBusType == DeviceBusType.DBT_MODBUS_SLAVE_PELTARO)
             {
-                id = 10000;
-                typeName = "iPort";
+                id = ParameterIdManage.pModbusSlavePeltaRo;
+                typeName = ParameterIdManage.sIdentifyModbusSlave;
             }
             IProject proj = SystemInstances.Engine.Projects.PrimaryProject;
             // The object is opened for modify even though it is only read, so the finally block
