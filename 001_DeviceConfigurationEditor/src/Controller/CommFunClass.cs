@@ -22,7 +22,7 @@ namespace DeviceConfigurationEditor.Controller
     class CommFunClass
     {
         public static readonly Guid GUID_DEVICEOBJECTFACTORY = new Guid("84d12aa5-3225-473b-9df6-18af40889bdf");
-        static IMessageCategory _codeSysCompileCategiry = (IMessageCategory)ComponentManager.Singleton.CreateInstance<IMessageCategory>(new Guid("{97f48d64-a2a3-4856-b640-75c046e37ea9}"));
+        static IMessageCategory _codeSysCompileCategiry = ComponentManager.Singleton.CreateInstance<IMessageCategory>(new Guid("{97f48d64-a2a3-4856-b640-75c046e37ea9}"));
         /// <summary>
         /// 任意位置使用的打开编辑器界面
         /// </summary>

@@ -46,7 +46,7 @@ namespace DeviceConfigurationEditor.Controller
                 IParameter pIPara = pConnector.HostParameterSet.GetParameter(paraid);
                 if (pIPara is IDataElement)
                 {
-                    ((IDataElement)pIPara).Value = val;
+                    pIPara.Value = val;
                 }
                 // This returns true even when the parameter is not an IDataElement and nothing was
                 // written. The result only says that the id was found.
@@ -86,7 +86,7 @@ namespace DeviceConfigurationEditor.Controller
                 IParameter pIPara = pConnector.HostParameterSet.GetParameter(paraid);
                 if (pIPara is IDataElement)
                 {
-                    (pIPara as IDataElement)[name].Value = val;
+                    pIPara[name].Value = val;
                 }
                 return true;
             }

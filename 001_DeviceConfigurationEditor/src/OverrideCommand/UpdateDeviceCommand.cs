@@ -91,7 +91,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             string msg = "";
             // The active PLC's GUID is captured before the update runs so the configuration tree
             // can be rebuilt for it afterwards. Without a PLC, StopUpdateDevice reports it below.
-            IObject activePlc = (IObject)CommonClass.DeviceManager.ActivePLCCDevice();
+            IObject activePlc = CommonClass.DeviceManager.ActivePLCCDevice();
             Guid guid = activePlc == null ? Guid.Empty : activePlc.MetaObject.ObjectGuid;
             string oldplc = activePlc == null ? string.Empty : ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(nProjHandle, guid).Object).DeviceInfo.Name;
             IDeviceIdentification target = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().CreateDeviceIdentification(nAimDevType, sAimDevId, sVersion);
@@ -579,7 +579,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             }
             // A device with no parent, which is a top-level device, passes once vendor and type
             // agree, without the ID checks.
-            if (((IObject)selDevice).MetaObject.ParentObjectGuid == Guid.Empty)
+            if (selDevice.MetaObject.ParentObjectGuid == Guid.Empty)
             {
                 return false;
             }
