@@ -60,7 +60,6 @@ namespace DeviceConfigurationEditor.OverrideCommand
             }
             else
             {
-                bool selectedEnable = originalCommand.Enabled;
                 return originalCommand.Enabled;
             }
         }

@@ -58,7 +58,6 @@ namespace DeviceConfigurationEditor.OverrideCommand
             }
             else
             {
-                bool selectedEnable = originalCommand.Enabled;
                 return originalCommand.Enabled;
             }
         }

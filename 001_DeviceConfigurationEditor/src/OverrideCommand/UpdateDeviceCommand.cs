@@ -173,8 +173,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 return false;
             }
 
-            CheckAndComplieManange check = new CheckAndComplieManange(newDevice, hardDev);
-            return check.CheckUpdateDevice();
+            return new CheckAndComplieManange(newDevice, hardDev).CheckUpdateDevice();
 
         }
 
