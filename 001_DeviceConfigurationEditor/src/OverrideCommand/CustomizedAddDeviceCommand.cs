@@ -158,8 +158,8 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (plcChildObjGuid == Guid.Empty)
                 return false;
 
-            IDeviceObject selectSlave = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
-            return selectSlave != null && selectSlave.DeviceIdentification.Type == DeviceManageType.EtherCATMaster;
+            IDeviceObject plcChildDevice = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
+            return plcChildDevice != null && plcChildDevice.DeviceIdentification.Type == DeviceManageType.EtherCATMaster;
         }
 
         private bool IsDpSlaveSelected(IObject selectedObj)
@@ -168,8 +168,8 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (plcChildObjGuid == Guid.Empty)
                 return false;
 
-            IDeviceObject selectSlave = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
-            return selectSlave != null && selectSlave.DeviceIdentification.Type == 40703;
+            IDeviceObject plcChildDevice = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
+            return plcChildDevice != null && plcChildDevice.DeviceIdentification.Type == 40703;
         }
         /// <summary>
         /// 当前选中节点是否是EtherCAT耦合器

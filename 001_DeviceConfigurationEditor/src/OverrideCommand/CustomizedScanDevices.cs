@@ -61,8 +61,8 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
         private bool IsEtherCatMaster(IMetaObjectStub mo)
         {
-            IDeviceIdentification pi = CommonProc1.GetDeviceIdentification(mo);
-            return pi != null && pi.Type == DeviceManageType.EtherCATMaster;
+            IDeviceIdentification identification = CommonProc1.GetDeviceIdentification(mo);
+            return identification != null && identification.Type == DeviceManageType.EtherCATMaster;
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             {
                 treeNode.Clear();
                 //通过选中节点查找
-                GetPortNo();
+                GetEtherCatMasterMo();
                 //获取Master节点
                 GetSelectedObject();
                 GetTreeNode(_ethercatMasterMo, treeNode);
@@ -207,14 +207,14 @@ namespace DeviceConfigurationEditor.OverrideCommand
             for (int i = 0; i < Node.ChildNodeList.Count; i++)
             {
                 EtherCatTreeNode childNode = Node.ChildNodeList[i];
-                EtherCatTreeNode brotherNode = toCompareNode.ChildNodeList[i];
+                EtherCatTreeNode toCompareChildNode = toCompareNode.ChildNodeList[i];
 
-                if (!IsNodeSame(childNode, brotherNode))
+                if (!IsNodeSame(childNode, toCompareChildNode))
                     return false;
             }
             return true;
         }
-        private void GetPortNo()
+        private void GetEtherCatMasterMo()
         {
             ISVNode selNode = SystemInstances.Engine.Projects.PrimaryProject.SelectedSVNodes[0];
             selNode.GetObjectToRead();

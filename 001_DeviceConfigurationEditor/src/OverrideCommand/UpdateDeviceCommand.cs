@@ -79,15 +79,15 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
 
             int nAimDevType = 0;
-            int nCpuDevType = 0;
+            int nArgProjHandle = 0;
             string sAimDevId, sVersion;
 
             Guid srcDevGuid;
-            // The first out value is bound to nCpuDevType, not nProjHandle, so arguments[0] ends
+            // The first out value is bound to nArgProjHandle, not nProjHandle, so arguments[0] ends
             // up as the project handle later passed to IsUpdateSoftmotionEtherCATMaster and
             // UpdateSoftMotionEtherCATMaster; the nProjHandle read above is used only for reading
             // the active PLC name.
-            ParseUpdatedDevInfo(arguments, out nCpuDevType, out nAimDevType, out sAimDevId, out sVersion, out srcDevGuid);
+            ParseUpdatedDevInfo(arguments, out nArgProjHandle, out nAimDevType, out sAimDevId, out sVersion, out srcDevGuid);
             string msg = "";
             // The active PLC's GUID is captured before the update runs so the configuration tree
             // can be rebuilt for it afterwards. Without a PLC, StopUpdateDevice reports it below.
@@ -95,12 +95,12 @@ namespace DeviceConfigurationEditor.OverrideCommand
             Guid guid = activePlc == null ? Guid.Empty : activePlc.MetaObject.ObjectGuid;
             string oldplc = activePlc == null ? string.Empty : ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(nProjHandle, guid).Object).DeviceInfo.Name;
             IDeviceIdentification target = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().CreateDeviceIdentification(nAimDevType, sAimDevId, sVersion);
-            IDeviceDescription description2 = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().GetDevice(target);
-            string PLCDevModel = GetPLCDevModel(description2);
+            IDeviceDescription targetDescription = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().GetDevice(target);
+            string PLCDevModel = GetPLCDevModel(targetDescription);
             var PeltaRoPlcIsUpdating = arguments.Length >= 5 && CommonClass.DeviceManager.IsPeltaroPLCDevice(target);// 升级对象为信捷PLC或CPU
             // StopUpdateDevice returns true when the update must be refused, and msg then holds
             // the reason; in CompliantV1 mode the refusal is ignored and the update goes ahead.
-            if (StopUpdateDevice(description2, out msg) && !CommonClass.CompliantV1)
+            if (StopUpdateDevice(targetDescription, out msg) && !CommonClass.CompliantV1)
             {
                 SystemInstances.Engine.MessageService.Information(msg + System.Environment.NewLine);
                 return;
@@ -115,7 +115,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             // This is decided before the built-in update runs, because it reads the source
             // device's identification, which the update replaces.
             bool updateSoftMotionEtherCATMaster =
-                IsUpdateSoftmotionEtherCATMaster(nCpuDevType, nAimDevType, sAimDevId, srcDevGuid);
+                IsUpdateSoftmotionEtherCATMaster(nArgProjHandle, nAimDevType, sAimDevId, srcDevGuid);
 
             // An exception from the built-in command is shown and ends the command, so the tree
             // rebuild and EtherCAT parameter steps below do not run on a device not updated.
@@ -138,7 +138,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             }
             if (updateSoftMotionEtherCATMaster && !CommonClass.CompliantV1)
             {
-                UpdateSoftMotionEtherCATMaster(nCpuDevType, srcDevGuid);
+                UpdateSoftMotionEtherCATMaster(nArgProjHandle, srcDevGuid);
             }
 
 
@@ -213,9 +213,9 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
             List<Interface> interfaces = new List<Interface>();
 
+            List<Port> ethercats = new List<Port>();
             List<Port> comms = new List<Port>();
             List<Port> cans = new List<Port>();
-            List<Port> ethercats = new List<Port>();
             List<Port> ethertnetIps = new List<Port>();
             List<Port> modbustcps = new List<Port>();
 
@@ -230,17 +230,17 @@ namespace DeviceConfigurationEditor.OverrideCommand
                     if (deviceObj.DeviceIdentification.Type == DeviceManageType.EtherCATMaster)
                     {
                         Port idp = new Port();
-                        idp.portNum = comms.Count + 1;
+                        idp.portNum = ethercats.Count + 1;
                         idp.value = metaObjectStub.Name;
-                        comms.Add(idp);
+                        ethercats.Add(idp);
                     }
 
                     if (deviceObj.DeviceIdentification.Type == DeviceManageType.ModbusMaster)
                     {
                         Port idp = new Port();
-                        idp.portNum = cans.Count + 1;
+                        idp.portNum = comms.Count + 1;
                         idp.value = metaObjectStub.Name;
-                        cans.Add(idp);
+                        comms.Add(idp);
                     }
 
                     if (deviceObj.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster)
@@ -262,9 +262,9 @@ namespace DeviceConfigurationEditor.OverrideCommand
                     if (deviceObj.DeviceIdentification.Type == DeviceManageType.CANOpenMaster || deviceObj.DeviceIdentification.Type == 40106)
                     {
                         Port idp = new Port();
-                        idp.portNum = ethercats.Count + 1;
+                        idp.portNum = cans.Count + 1;
                         idp.value = metaObjectStub.Name;
-                        ethercats.Add(idp);
+                        cans.Add(idp);
 
                     }
                     if (deviceObj.DeviceIdentification.Type == DeviceManageType.RightExModuleMaster)
@@ -295,19 +295,19 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
             // Interfaces are added only when at least one port of that kind was found, so an empty
             // project gives an empty Interfaces array.
-            if (comms.Count > 0)
+            if (ethercats.Count > 0)
             {
                 Interface interFace = new Interface();
                 interFace.interfaceType = (int)InterfaceType.IT_ETHERCAT;
-                interFace.ports = comms.ToArray();
+                interFace.ports = ethercats.ToArray();
                 interfaces.Add(interFace);
             }
 
-            if (cans.Count > 0)
+            if (comms.Count > 0)
             {
                 Interface interFace = new Interface();
                 interFace.interfaceType = (int)InterfaceType.IT_COM;
-                interFace.ports = cans.ToArray();
+                interFace.ports = comms.ToArray();
                 interfaces.Add(interFace);
             }
 
@@ -327,11 +327,11 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 interfaces.Add(interFace);
             }
 
-            if (ethercats.Count > 0)
+            if (cans.Count > 0)
             {
                 Interface interFace = new Interface();
                 interFace.interfaceType = (int)InterfaceType.IT_CAN;
-                interFace.ports = ethercats.ToArray();
+                interFace.ports = cans.ToArray();
                 interfaces.Add(interFace);
             }
 
