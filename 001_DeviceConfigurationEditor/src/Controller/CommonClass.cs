@@ -445,13 +445,13 @@ namespace DeviceConfigurationEditor.Controller
             {
                 return null;
             }
-            SyviNia.PLCDeviceTreeFile.HardwareDev temp = SyviNia.PLCDeviceTreeFile.DeviceTreeDescriptDefine.InstancePLCData[deviceObject.DeviceInfo.Name];
-            if (temp == null)
+            SyviNia.PLCDeviceTreeFile.HardwareDev hardwareDev = SyviNia.PLCDeviceTreeFile.DeviceTreeDescriptDefine.InstancePLCData[deviceObject.DeviceInfo.Name];
+            if (hardwareDev == null)
             {
                 return null;
             }
             //条件判断筛选
-            foreach (SyviNia.PLCDeviceTreeFile.IOModule ioModule in temp.cpu.CpuIoModule.Where(x => x.name == moduleType.ToString()).ToList())
+            foreach (SyviNia.PLCDeviceTreeFile.IOModule ioModule in hardwareDev.cpu.CpuIoModule.Where(x => x.name == moduleType.ToString()).ToList())
             {
                 foreach (SyviNia.PLCDeviceTreeFile.ModuleInfos moduleInfos in ioModule.BDModules)
                 {
@@ -464,9 +464,9 @@ namespace DeviceConfigurationEditor.Controller
                         {
                             // BU modules match on the first two '_' parts of the id. Both ids need
                             // at least three parts. For example "A_B_1" matches "A_B_7".
-                            String[] tempstr1 = id.Split('_');
-                            String[] tempstr2 = moduleInfo.DevId.Split('_');
-                            if (tempstr2.Length > 2 && tempstr1.Length > 2 && tempstr2[0] == tempstr1[0] && tempstr2[1] == tempstr1[1])
+                            String[] idParts = id.Split('_');
+                            String[] moduleIdParts = moduleInfo.DevId.Split('_');
+                            if (moduleIdParts.Length > 2 && idParts.Length > 2 && moduleIdParts[0] == idParts[0] && moduleIdParts[1] == idParts[1])
                             {
                                 return moduleInfo;
                             }
@@ -631,7 +631,7 @@ namespace DeviceConfigurationEditor.Controller
             }
             try
             {
-                return CommonProc.GetModuleType(device.MetaObject.ObjectGuid, 0, SlaveStationParameterId);
+                return CommonProc.GetParameterIntValue(device.MetaObject.ObjectGuid, 0, SlaveStationParameterId);
             }
             catch (Exception)
             {

@@ -48,7 +48,7 @@ namespace DeviceConfigurationEditor.Controller
         /// Returns -1 for an empty guid or a missing connector or parameter. It reads from the
         /// primary project, whatever project the guid belongs to.
         /// </summary>
-        public static int GetModuleType(Guid objectGuid, int nConnectorId, int nParameterId)
+        public static int GetParameterIntValue(Guid objectGuid, int nConnectorId, int nParameterId)
         {
             if (objectGuid == System.Guid.Empty)
             {

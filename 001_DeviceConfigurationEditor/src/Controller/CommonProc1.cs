@@ -49,14 +49,14 @@ namespace DeviceConfigurationEditor.Controller
             try
             {
                 Guid nodeGuid = deviceObj.MetaObject.ObjectGuid;
-                IMetaObjectStub mDeviceObject = SystemInstances.ObjectMgr.GetMetaObjectStub(deviceObj.MetaObject.ProjectHandle, nodeGuid);
+                IMetaObjectStub stub = SystemInstances.ObjectMgr.GetMetaObjectStub(deviceObj.MetaObject.ProjectHandle, nodeGuid);
 
-                while (mDeviceObject.ParentObjectGuid != System.Guid.Empty)
+                while (stub.ParentObjectGuid != System.Guid.Empty)
                 {
-                    mDeviceObject = SystemInstances.ObjectMgr.GetMetaObjectStub(deviceObj.MetaObject.ProjectHandle, mDeviceObject.ParentObjectGuid);
+                    stub = SystemInstances.ObjectMgr.GetMetaObjectStub(deviceObj.MetaObject.ProjectHandle, stub.ParentObjectGuid);
                 }
 
-                return SystemInstances.OnlineMgr.GetOnlineDevice(mDeviceObject.ObjectGuid);
+                return SystemInstances.OnlineMgr.GetOnlineDevice(stub.ObjectGuid);
             }
             catch (Exception)
             {

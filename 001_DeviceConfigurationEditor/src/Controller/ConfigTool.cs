@@ -154,11 +154,11 @@ namespace DeviceConfigurationEditor.Controller
                             {
 
 
-                                HardWareConfigForm mNetWorkConfigForm = view as HardWareConfigForm;
-                                mNetWorkConfigForm.SetCurrentPoint(odDeviceObjectNode.ObjectGuid);
-                                mNetWorkConfigForm.UpdateHardWareConfigForm();
-                                mNetWorkConfigForm.UpdateOutputForm();
-                                mNetWorkConfigForm.DealToolEnable();
+                                HardWareConfigForm mHardWareConfigForm = view as HardWareConfigForm;
+                                mHardWareConfigForm.SetCurrentPoint(odDeviceObjectNode.ObjectGuid);
+                                mHardWareConfigForm.UpdateHardWareConfigForm();
+                                mHardWareConfigForm.UpdateOutputForm();
+                                mHardWareConfigForm.DealToolEnable();
                                 // This returns after the first HardWareConfigForm, so any further
                                 // open instances are not updated.
                                 return;

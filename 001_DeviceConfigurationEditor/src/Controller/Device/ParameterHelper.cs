@@ -22,12 +22,12 @@ namespace DeviceConfigurationEditor.Controller.Device
         public static int GetModBusComPort(Guid guid)
         {
             IProject proj = SystemInstances.Engine.Projects.PrimaryProject;
-            IMetaObject mo1 = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, guid);
+            IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToRead(proj.Handle, guid);
             try
             {
                 // Connector index 1 and parameter 9206 are fixed here, so a device with fewer than
                 // two connectors throws; that is caught, reported, and the method returns -1.
-                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo1.Object as IDeviceObject).Connectors[1].HostParameterSet.GetParameter(9206);
+                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo.Object as IDeviceObject).Connectors[1].HostParameterSet.GetParameter(9206);
                 if (param != null)
                 {
                     // Returns the stored value as-is, without the minus one that would undo the
@@ -111,10 +111,10 @@ namespace DeviceConfigurationEditor.Controller.Device
         public static void SetModBusComPort(Guid guid, int portNum)
         {
             IProject proj = SystemInstances.Engine.Projects.PrimaryProject;
-            IMetaObject mo1 = SystemInstances.ObjectMgr.GetObjectToModify(proj.Handle, guid);
+            IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(proj.Handle, guid);
             try
             {
-                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo1.Object as IDeviceObject).Connectors[1].HostParameterSet.GetParameter(9206);
+                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo.Object as IDeviceObject).Connectors[1].HostParameterSet.GetParameter(9206);
                 if (param != null)
                 {
                     // Stored value is portNum + 1, so a zero-based index 0 is written as "1"; 0
@@ -129,9 +129,9 @@ namespace DeviceConfigurationEditor.Controller.Device
             }
             finally
             {
-                if (mo1 != null)
+                if (mo != null)
                 {
-                    SystemInstances.ObjectMgr.SetObject(mo1, true);
+                    SystemInstances.ObjectMgr.SetObject(mo, true);
                 }
             } 
         }
@@ -144,12 +144,12 @@ namespace DeviceConfigurationEditor.Controller.Device
         public static void SetModBusETNPort(Guid guid, int portNum)
         {
             IProject proj = SystemInstances.Engine.Projects.PrimaryProject;
-            IMetaObject mo1 = SystemInstances.ObjectMgr.GetObjectToModify(proj.Handle, guid);
+            IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(proj.Handle, guid);
             try
             {
                 // The Ethernet port is written on connector 0, parameter 3001, and unlike the
                 // serial setters the number is stored without an offset.
-                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo1.Object as IDeviceObject).Connectors[0].HostParameterSet.GetParameter(3001);
+                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo.Object as IDeviceObject).Connectors[0].HostParameterSet.GetParameter(3001);
                 if (param != null)
                 {
                     param.Value = portNum.ToString();
@@ -161,9 +161,9 @@ namespace DeviceConfigurationEditor.Controller.Device
             }
             finally
             {
-                if (mo1 != null)
+                if (mo != null)
                 {
-                    SystemInstances.ObjectMgr.SetObject(mo1, true);
+                    SystemInstances.ObjectMgr.SetObject(mo, true);
                 }
             } 
         }
@@ -179,10 +179,10 @@ namespace DeviceConfigurationEditor.Controller.Device
         public static void SetParameter(Guid guid, int portNum, long uParameterID, string Paraname,int connectorid)
         {
             IProject proj = SystemInstances.Engine.Projects.PrimaryProject;
-            IMetaObject mo1 = SystemInstances.ObjectMgr.GetObjectToModify(proj.Handle, guid);
+            IMetaObject mo = SystemInstances.ObjectMgr.GetObjectToModify(proj.Handle, guid);
             try
             {
-                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo1.Object as IDeviceObject).Connectors[connectorid].HostParameterSet.GetParameter(uParameterID);
+                IParameter10 param = (_3S.CoDeSys.DeviceObject.IParameter10)(mo.Object as IDeviceObject).Connectors[connectorid].HostParameterSet.GetParameter(uParameterID);
                 if (param != null)
                 {
                     // Same +1 encoding as the serial port: a caller passing 2 stores "3".
@@ -198,9 +198,9 @@ namespace DeviceConfigurationEditor.Controller.Device
             }
             finally
             {
-                if (mo1 != null)
+                if (mo != null)
                 {
-                    SystemInstances.ObjectMgr.SetObject(mo1, true);
+                    SystemInstances.ObjectMgr.SetObject(mo, true);
                 }
             } 
         }
