@@ -57,7 +57,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
         private Guid GetCollapsedApplication(INavigatorControl7 deviceControl)
         {
             ISVNode[] selectedNodes = deviceControl.SelectedSVNodes;
-            Guid applicationMO = Guid.Empty;
+            Guid applicationGuid = Guid.Empty;
             if (selectedNodes != null && selectedNodes.Length != 0)
             {
                 ISVNode selectedNode = selectedNodes[0];
@@ -65,16 +65,16 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 {
                     if (typeof(IApplicationObject).IsAssignableFrom(selectedNode.ObjectType))
                     {
-                        applicationMO = selectedNode.ObjectGuid;
+                        applicationGuid = selectedNode.ObjectGuid;
                         break;
                     }
                     selectedNode = selectedNode.Parent;
                 }
             }
-            if (applicationMO == Guid.Empty)
-                applicationMO = SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
+            if (applicationGuid == Guid.Empty)
+                applicationGuid = SystemInstances.Engine.Projects.PrimaryProject.ActiveApplication;
 
-            return applicationMO;
+            return applicationGuid;
         }
 
 		public void ExecuteBatch(string[] arguments)
@@ -87,12 +87,12 @@ namespace DeviceConfigurationEditor.OverrideCommand
 					return;
 				}
 
-				Guid applicationMO = GetCollapsedApplication(deviceControl);
+				Guid applicationGuid = GetCollapsedApplication(deviceControl);
 
 				// The structured view is taken from the navigator's own view Guid, so the children
 				// walked are the same nodes the control shows.
 				IStructuredView structuredView = SystemInstances.ObjectMgr.GetStructuredView(SystemInstances.Engine.Projects.PrimaryProject.Handle, deviceControl.StructuredViewGuid);
-                CollapseObject(deviceControl, structuredView, applicationMO);                
+                CollapseObject(deviceControl, structuredView, applicationGuid);                
 			}  
 			catch(Exception ex)
 			{

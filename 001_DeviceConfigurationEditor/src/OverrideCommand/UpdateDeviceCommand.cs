@@ -350,11 +350,11 @@ namespace DeviceConfigurationEditor.OverrideCommand
             foreach (Interface oldinterface in devTreeFileParser.Interfaces)
             {
                 Interface newinterface = null;
-                foreach (Interface oldcpuinterface in newdevice.elecInterface.Interfaces)
+                foreach (Interface newcpuinterface in newdevice.elecInterface.Interfaces)
                 {
-                    if (oldinterface.interfaceType == oldcpuinterface.interfaceType)
+                    if (oldinterface.interfaceType == newcpuinterface.interfaceType)
                     {
-                        newinterface = oldcpuinterface;
+                        newinterface = newcpuinterface;
                         break;
                     }
                 }
@@ -417,18 +417,18 @@ namespace DeviceConfigurationEditor.OverrideCommand
         }
 
 
-        private bool CurrentProjectContainCommPortData(Port[] portType, int nPortNo)
+        private bool CurrentProjectContainCommPortData(Port[] ports, int nPortNo)
         {
-            if (GetPortInfoByTypeAndNo(portType, nPortNo) != null)
+            if (GetPortInfoByTypeAndNo(ports, nPortNo) != null)
             {
                 return true;
             }
             return false;
         }
 
-        public Port GetPortInfoByTypeAndNo(Port[] portType, int nPortNo)
+        public Port GetPortInfoByTypeAndNo(Port[] ports, int nPortNo)
         {
-            foreach (Port p in portType)
+            foreach (Port p in ports)
             {
                 if (p.portNum == nPortNo)
                 {
