@@ -97,7 +97,7 @@ namespace DeviceConfigurationEditor.Controller
                             // The device identification type decides which bus and interface get
                             // selected in the network configuration. Types not listed leave the
                             // selection unchanged.
-                            if (mDeviceObject.DeviceIdentification.Type == 65)
+                            if (mDeviceObject.DeviceIdentification.Type == DeviceManageType.EtherCATSlaveType)
                             {
                                 networkConfigAccess.SelectDeviceNode(DeviceBusType.DBT_ETHERCAT_MASTER, InterfaceType.IT_ETHERCAT, odDeviceObjectNode.ObjectGuid);
 
@@ -154,11 +154,11 @@ namespace DeviceConfigurationEditor.Controller
                             {
 
 
-                                HardWareConfigForm mNetWorkConfigForm = view as HardWareConfigForm;
-                                mNetWorkConfigForm.SetCurrentPoint(odDeviceObjectNode.ObjectGuid);
-                                mNetWorkConfigForm.UpdateHardWareConfigForm();
-                                mNetWorkConfigForm.UpdateOutputForm();
-                                mNetWorkConfigForm.DealToolEnable();
+                                HardWareConfigForm mHardWareConfigForm = view as HardWareConfigForm;
+                                mHardWareConfigForm.SetCurrentPoint(odDeviceObjectNode.ObjectGuid);
+                                mHardWareConfigForm.UpdateHardWareConfigForm();
+                                mHardWareConfigForm.UpdateOutputForm();
+                                mHardWareConfigForm.DealToolEnable();
                                 // This returns after the first HardWareConfigForm, so any further
                                 // open instances are not updated.
                                 return;

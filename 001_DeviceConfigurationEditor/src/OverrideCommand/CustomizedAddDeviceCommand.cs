@@ -116,7 +116,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
         {
             IDeviceObject devObj = selectedObj as IDeviceObject;
             return devObj != null && 
-                (devObj.DeviceIdentification.Type == 100 
+                (devObj.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster 
                 || devObj.DeviceIdentification.Type == 120);
         }
 
@@ -158,8 +158,8 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (plcChildObjGuid == Guid.Empty)
                 return false;
 
-            IDeviceObject selectSlave = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
-            return selectSlave != null && selectSlave.DeviceIdentification.Type == 64;
+            IDeviceObject plcChildDevice = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
+            return plcChildDevice != null && plcChildDevice.DeviceIdentification.Type == DeviceManageType.EtherCATMaster;
         }
 
         private bool IsDpSlaveSelected(IObject selectedObj)
@@ -168,8 +168,8 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (plcChildObjGuid == Guid.Empty)
                 return false;
 
-            IDeviceObject selectSlave = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
-            return selectSlave != null && selectSlave.DeviceIdentification.Type == 40703;
+            IDeviceObject plcChildDevice = SystemInstances.ObjectMgr.GetObjectToRead(selectedObj.MetaObject.ProjectHandle, plcChildObjGuid).Object as IDeviceObject;
+            return plcChildDevice != null && plcChildDevice.DeviceIdentification.Type == 40703;
         }
         /// <summary>
         /// 当前选中节点是否是EtherCAT耦合器
@@ -235,7 +235,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 IMetaObject selectedNodesMo = SystemInstances.ObjectMgr.GetObjectToRead(currentProject.Handle, selectedMo.ObjectGuid);
 
                 IDeviceObject pDeviceObject = selectedNodesMo.Object as IDeviceObject;
-                if (pDeviceObject != null && pDeviceObject.DeviceIdentification.Type == 65)
+                if (pDeviceObject != null && pDeviceObject.DeviceIdentification.Type == DeviceManageType.EtherCATSlaveType)
                 {
                     return true;
                 }

@@ -79,28 +79,28 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
 
             int nAimDevType = 0;
-            int nCpuDevType = 0;
+            int nArgProjHandle = 0;
             string sAimDevId, sVersion;
 
             Guid srcDevGuid;
-            // The first out value is bound to nCpuDevType, not nProjHandle, so arguments[0] ends
+            // The first out value is bound to nArgProjHandle, not nProjHandle, so arguments[0] ends
             // up as the project handle later passed to IsUpdateSoftmotionEtherCATMaster and
             // UpdateSoftMotionEtherCATMaster; the nProjHandle read above is used only for reading
             // the active PLC name.
-            ParseUpdatedDevInfo(arguments, out nCpuDevType, out nAimDevType, out sAimDevId, out sVersion, out srcDevGuid);
+            ParseUpdatedDevInfo(arguments, out nArgProjHandle, out nAimDevType, out sAimDevId, out sVersion, out srcDevGuid);
             string msg = "";
             // The active PLC's GUID is captured before the update runs so the configuration tree
             // can be rebuilt for it afterwards. Without a PLC, StopUpdateDevice reports it below.
-            IObject activePlc = (IObject)CommonClass.DeviceManager.ActivePLCCDevice();
+            IObject activePlc = CommonClass.DeviceManager.ActivePLCCDevice();
             Guid guid = activePlc == null ? Guid.Empty : activePlc.MetaObject.ObjectGuid;
             string oldplc = activePlc == null ? string.Empty : ((IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(nProjHandle, guid).Object).DeviceInfo.Name;
             IDeviceIdentification target = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().CreateDeviceIdentification(nAimDevType, sAimDevId, sVersion);
-            IDeviceDescription description2 = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().GetDevice(target);
-            string PLCDevModel = GetPLCDevModel(description2);
+            IDeviceDescription targetDescription = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDeviceRepository2>().GetDevice(target);
+            string PLCDevModel = GetPLCDevModel(targetDescription);
             var PeltaRoPlcIsUpdating = arguments.Length >= 5 && CommonClass.DeviceManager.IsPeltaroPLCDevice(target);// 升级对象为信捷PLC或CPU
             // StopUpdateDevice returns true when the update must be refused, and msg then holds
             // the reason; in CompliantV1 mode the refusal is ignored and the update goes ahead.
-            if (StopUpdateDevice(description2, out msg) && !CommonClass.CompliantV1)
+            if (StopUpdateDevice(targetDescription, out msg) && !CommonClass.CompliantV1)
             {
                 SystemInstances.Engine.MessageService.Information(msg + System.Environment.NewLine);
                 return;
@@ -115,7 +115,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             // This is decided before the built-in update runs, because it reads the source
             // device's identification, which the update replaces.
             bool updateSoftMotionEtherCATMaster =
-                IsUpdateSoftmotionEtherCATMaster(nCpuDevType, nAimDevType, sAimDevId, srcDevGuid);
+                IsUpdateSoftmotionEtherCATMaster(nArgProjHandle, nAimDevType, sAimDevId, srcDevGuid);
 
             // An exception from the built-in command is shown and ends the command, so the tree
             // rebuild and EtherCAT parameter steps below do not run on a device not updated.
@@ -138,7 +138,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             }
             if (updateSoftMotionEtherCATMaster && !CommonClass.CompliantV1)
             {
-                UpdateSoftMotionEtherCATMaster(nCpuDevType, srcDevGuid);
+                UpdateSoftMotionEtherCATMaster(nArgProjHandle, srcDevGuid);
             }
 
 
@@ -173,8 +173,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 return false;
             }
 
-            CheckAndComplieManange check = new CheckAndComplieManange(newDevice, hardDev);
-            return check.CheckUpdateDevice();
+            return new CheckAndComplieManange(newDevice, hardDev).CheckUpdateDevice();
 
         }
 
@@ -189,7 +188,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                     IDeviceIdentification devIdent = (SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, guid).Object as IDeviceObject).DeviceIdentification;
                     // Type 40102 is the same type GetPlcDeviceInfo treats as the right-side module
                     // count.
-                    if (devIdent.Type == 40102)
+                    if (devIdent.Type == DeviceManageType.RightExModuleMaster)
                     {
                         return true;
                     }
@@ -214,9 +213,9 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
             List<Interface> interfaces = new List<Interface>();
 
+            List<Port> ethercats = new List<Port>();
             List<Port> comms = new List<Port>();
             List<Port> cans = new List<Port>();
-            List<Port> ethercats = new List<Port>();
             List<Port> ethertnetIps = new List<Port>();
             List<Port> modbustcps = new List<Port>();
 
@@ -228,7 +227,15 @@ namespace DeviceConfigurationEditor.OverrideCommand
                 {
                     IDeviceObject deviceObj = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, guid).Object as IDeviceObject;
 
-                    if (deviceObj.DeviceIdentification.Type == 64)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.EtherCATMaster)
+                    {
+                        Port idp = new Port();
+                        idp.portNum = ethercats.Count + 1;
+                        idp.value = metaObjectStub.Name;
+                        ethercats.Add(idp);
+                    }
+
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.ModbusMaster)
                     {
                         Port idp = new Port();
                         idp.portNum = comms.Count + 1;
@@ -236,15 +243,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         comms.Add(idp);
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 90)
-                    {
-                        Port idp = new Port();
-                        idp.portNum = cans.Count + 1;
-                        idp.value = metaObjectStub.Name;
-                        cans.Add(idp);
-                    }
-
-                    if (deviceObj.DeviceIdentification.Type == 100)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.EtherNetIPMaster)
                     {
                         Port idp = new Port();
                         idp.portNum = ethertnetIps.Count + 1;
@@ -252,7 +251,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         ethertnetIps.Add(idp);
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 88)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.ModbusTcpMaster)
                     {
                         Port idp = new Port();
                         idp.portNum = modbustcps.Count + 1;
@@ -260,15 +259,15 @@ namespace DeviceConfigurationEditor.OverrideCommand
                         modbustcps.Add(idp);
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 16 || deviceObj.DeviceIdentification.Type == 40106)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.CANOpenMaster || deviceObj.DeviceIdentification.Type == 40106)
                     {
                         Port idp = new Port();
-                        idp.portNum = ethercats.Count + 1;
+                        idp.portNum = cans.Count + 1;
                         idp.value = metaObjectStub.Name;
-                        ethercats.Add(idp);
+                        cans.Add(idp);
 
                     }
-                    if (deviceObj.DeviceIdentification.Type == 40102)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.RightExModuleMaster)
                     {
                         // A module holder with no children still counts as one, so left, right or
                         // middle is 0 only when no such holder exists at all.
@@ -277,14 +276,14 @@ namespace DeviceConfigurationEditor.OverrideCommand
                             right = 1;
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 40397)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.LeftExModuleMaster)
                     {
                         left = metaObjectStub.SubObjectGuids.Length;
                         if (left == 0)
                             left = 1;
                     }
 
-                    if (deviceObj.DeviceIdentification.Type == 40398)
+                    if (deviceObj.DeviceIdentification.Type == DeviceManageType.MiddleExModuleMaster)
                     {
                         middle = metaObjectStub.SubObjectGuids.Length;
                         if (middle == 0)
@@ -296,26 +295,26 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
             // Interfaces are added only when at least one port of that kind was found, so an empty
             // project gives an empty Interfaces array.
-            if (comms.Count > 0)
+            if (ethercats.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 4;
-                interFace.ports = comms.ToArray();
+                interFace.interfaceType = (int)InterfaceType.IT_ETHERCAT;
+                interFace.ports = ethercats.ToArray();
                 interfaces.Add(interFace);
             }
 
-            if (cans.Count > 0)
+            if (comms.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 1;
-                interFace.ports = cans.ToArray();
+                interFace.interfaceType = (int)InterfaceType.IT_COM;
+                interFace.ports = comms.ToArray();
                 interfaces.Add(interFace);
             }
 
             if (modbustcps.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 3;
+                interFace.interfaceType = (int)InterfaceType.IT_ETHERNET;
                 interFace.ports = modbustcps.ToArray();
                 interfaces.Add(interFace);
             }
@@ -323,16 +322,16 @@ namespace DeviceConfigurationEditor.OverrideCommand
             if (ethertnetIps.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 5;
+                interFace.interfaceType = (int)InterfaceType.IT_ETHERNETIP;
                 interFace.ports = ethertnetIps.ToArray();
                 interfaces.Add(interFace);
             }
 
-            if (ethercats.Count > 0)
+            if (cans.Count > 0)
             {
                 Interface interFace = new Interface();
-                interFace.interfaceType = 2;
-                interFace.ports = ethercats.ToArray();
+                interFace.interfaceType = (int)InterfaceType.IT_CAN;
+                interFace.ports = cans.ToArray();
                 interfaces.Add(interFace);
             }
 
@@ -351,11 +350,11 @@ namespace DeviceConfigurationEditor.OverrideCommand
             foreach (Interface oldinterface in devTreeFileParser.Interfaces)
             {
                 Interface newinterface = null;
-                foreach (Interface oldcpuinterface in newdevice.elecInterface.Interfaces)
+                foreach (Interface newcpuinterface in newdevice.elecInterface.Interfaces)
                 {
-                    if (oldinterface.interfaceType == oldcpuinterface.interfaceType)
+                    if (oldinterface.interfaceType == newcpuinterface.interfaceType)
                     {
-                        newinterface = oldcpuinterface;
+                        newinterface = newcpuinterface;
                         break;
                     }
                 }
@@ -418,18 +417,18 @@ namespace DeviceConfigurationEditor.OverrideCommand
         }
 
 
-        private bool CurrentProjectContainCommPortData(Port[] portType, int nPortNo)
+        private bool CurrentProjectContainCommPortData(Port[] ports, int nPortNo)
         {
-            if (GetPortInfoByTypeAndNo(portType, nPortNo) != null)
+            if (GetPortInfoByTypeAndNo(ports, nPortNo) != null)
             {
                 return true;
             }
             return false;
         }
 
-        public Port GetPortInfoByTypeAndNo(Port[] portType, int nPortNo)
+        public Port GetPortInfoByTypeAndNo(Port[] ports, int nPortNo)
         {
-            foreach (Port p in portType)
+            foreach (Port p in ports)
             {
                 if (p.portNum == nPortNo)
                 {
@@ -450,13 +449,13 @@ namespace DeviceConfigurationEditor.OverrideCommand
         {
             // Applies only when the target has type 64 with ID "0000 1002" and the source device
             // has type 64 with ID "0000 0001".
-            if (nAimDevType != 64 || sAimDevId != "0000 1002")
+            if (nAimDevType != DeviceManageType.EtherCATMaster || sAimDevId != "0000 1002")
             {
                 return false;
             }
 
             IDeviceObject devSrc = SystemInstances.ObjectMgr.GetObjectToRead(nProjHandle, srcDevGuid).Object as IDeviceObject;
-            return devSrc.DeviceIdentification.Type == 64
+            return devSrc.DeviceIdentification.Type == DeviceManageType.EtherCATMaster
                 && devSrc.DeviceIdentification.Id == "0000 0001";
         }
         /// <summary>
@@ -579,7 +578,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
             }
             // A device with no parent, which is a top-level device, passes once vendor and type
             // agree, without the ID checks.
-            if (((IObject)selDevice).MetaObject.ParentObjectGuid == Guid.Empty)
+            if (selDevice.MetaObject.ParentObjectGuid == Guid.Empty)
             {
                 return false;
             }
