@@ -255,7 +255,7 @@ namespace DeviceConfigurationEditor.Controller
                 {
                     return Guid.Empty;
                 }
-                string objectName = CommonProc1.GetUniqueObjectName(project.Handle, parentGuid, device.Namespace, name);
+                string objectName = DeviceObjectProc.GetUniqueObjectName(project.Handle, parentGuid, device.Namespace, name);
                 if (string.IsNullOrEmpty(objectName))
                 {
                     objectName = name;
@@ -523,7 +523,7 @@ namespace DeviceConfigurationEditor.Controller
             int handle = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             foreach (Guid sub in device.MetaObject.SubObjectGuids)
             {
-                IDeviceIdentification identification = CommonProc1.GetDeviceIdentification(SystemInstances.ObjectMgr.GetMetaObjectStub(handle, sub));
+                IDeviceIdentification identification = DeviceObjectProc.GetDeviceIdentification(SystemInstances.ObjectMgr.GetMetaObjectStub(handle, sub));
                 if (identification != null && (identification.Type == DeviceManageType.XJ402Axis || identification.Type == SoftMotionAxisType))
                 {
                     return true;
@@ -608,7 +608,7 @@ namespace DeviceConfigurationEditor.Controller
             }
             foreach (Guid guid in SystemInstances.ObjectMgr.GetAllObjects(project.Handle))
             {
-                IDeviceIdentification identification = CommonProc1.GetDeviceIdentification(SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, guid));
+                IDeviceIdentification identification = DeviceObjectProc.GetDeviceIdentification(SystemInstances.ObjectMgr.GetMetaObjectStub(project.Handle, guid));
                 if (identification != null && identification.Type == DeviceManageType.EtherCATMaster)
                 {
                     return guid;

@@ -2148,7 +2148,7 @@ namespace DeviceConfigurationEditor.Event
 
                 if (typeof(IDeviceObject).IsAssignableFrom(stubNode.ObjectType))//直接进行判断的方式对于复制出来的工程不能起到同样的效果了
                 {
-                    IDeviceIdentification deviceIdentification = CommonProc1.GetDeviceIdentification(stubNode);
+                    IDeviceIdentification deviceIdentification = DeviceObjectProc.GetDeviceIdentification(stubNode);
                     if (deviceIdentification != null && iDeviceManager.IsPeltaroPLCDevice(deviceIdentification))
                     {
                         foreach (Guid sub in stubNode.SubObjectGuids)

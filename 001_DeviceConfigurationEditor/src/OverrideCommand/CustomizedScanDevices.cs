@@ -61,7 +61,7 @@ namespace DeviceConfigurationEditor.OverrideCommand
 
         private bool IsEtherCatMaster(IMetaObjectStub mo)
         {
-            IDeviceIdentification identification = CommonProc1.GetDeviceIdentification(mo);
+            IDeviceIdentification identification = DeviceObjectProc.GetDeviceIdentification(mo);
             return identification != null && identification.Type == DeviceManageType.EtherCATMaster;
         }
 

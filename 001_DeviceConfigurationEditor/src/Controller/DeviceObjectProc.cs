@@ -12,7 +12,7 @@ namespace DeviceConfigurationEditor.Controller
     /// <summary>
     /// 基本处理的类
     /// </summary>
-    public abstract class CommonProc1
+    public abstract class DeviceObjectProc
     {
         /// <summary>
         /// 设置IO Mapping参数通道描述
