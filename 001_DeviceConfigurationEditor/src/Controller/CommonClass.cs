@@ -453,7 +453,7 @@ namespace DeviceConfigurationEditor.Controller
             //条件判断筛选
             foreach (SyviNia.PLCDeviceTreeFile.IOModule ioModule in hardwareDev.cpu.CpuIoModule.Where(x => x.name == moduleType.ToString()).ToList())
             {
-                foreach (SyviNia.PLCDeviceTreeFile.ModuleInfos moduleInfos in ioModule.BDModules)
+                foreach (SyviNia.PLCDeviceTreeFile.ModuleInfos moduleInfos in ioModule.DeviceModules)
                 {
                     if (moduleInfos.Modules == null)
                         continue;

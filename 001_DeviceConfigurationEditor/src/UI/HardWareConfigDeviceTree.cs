@@ -127,7 +127,7 @@ namespace DeviceConfigurationEditor.UI
                     categoryNode.ImageKey = "folder";
                     categoryNode.SelectedImageKey = "folder";
 
-                    foreach (var modules in cpuconfig.BDModules)
+                    foreach (var modules in cpuconfig.DeviceModules)
                     {
                         if (modules.type == i + 1)
                         {
@@ -211,7 +211,7 @@ namespace DeviceConfigurationEditor.UI
                     categoryNode.Tag = new HWNodeTag((IoModuleType)i, false);
                     categoryNode.ImageKey = "folder";
                     categoryNode.SelectedImageKey = "folder";
-                    foreach (var modules in cpuconfig.BDModules)
+                    foreach (var modules in cpuconfig.DeviceModules)
                     {
                         if (modules.type == i + 1)
                         {

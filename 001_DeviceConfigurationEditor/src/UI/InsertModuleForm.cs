@@ -111,7 +111,7 @@ namespace DeviceConfigurationEditor.UI
                     ioTreeNode.Tag = new HWNodeTag((IoModuleType)i, false, false);
                     ioTreeNode.ImageKey = "folder";
                     ioTreeNode.SelectedImageKey = "folder";
-                    foreach (var subModelType in item.BDModules)
+                    foreach (var subModelType in item.DeviceModules)
                     {
                         // Module type numbers are one higher than the folder index: folder 0 takes
                         // type 1, folder 1 takes type 2.
@@ -189,7 +189,7 @@ namespace DeviceConfigurationEditor.UI
                     ioTreeNode.Tag = new HWNodeTag((IoModuleType)i, false, false);
                     ioTreeNode.ImageKey = "folder";
                     ioTreeNode.SelectedImageKey = "folder";
-                    foreach (var subModelType in item.BDModules)
+                    foreach (var subModelType in item.DeviceModules)
                     {
                         if (subModelType.type == (i + 1) && subModelType.Modules != null)
                         {

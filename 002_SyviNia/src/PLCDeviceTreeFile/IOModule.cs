@@ -21,6 +21,6 @@ namespace SyviNia.PLCDeviceTreeFile
         /// 单机模块信息
         /// </summary>
         [System.Xml.Serialization.XmlElement("device_modules")]
-        public ModuleInfos[] BDModules { get; set; }
+        public ModuleInfos[] DeviceModules { get; set; }
     }
 }
