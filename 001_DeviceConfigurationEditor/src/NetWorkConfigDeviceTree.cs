@@ -87,7 +87,7 @@ namespace DeviceConfigurationEditor
         /// drops its children too. Every node gets the port's interface type, and device nodes also
         /// get portnum.
         /// </summary>
-        private void SetNode(TreeNode treeNode, List<IXJMgtDeviceInfo> xJMgtDevices, InterfaceType ioModule,int portnum)
+        private void SetNode(TreeNode treeNode, List<IXJMgtDeviceInfo> xJMgtDevices, InterfaceType interfaceType,int portnum)
         {
             foreach (IXJMgtDeviceInfo xJMgtDevice in xJMgtDevices)
             {
@@ -98,7 +98,7 @@ namespace DeviceConfigurationEditor
                         TreeNode node = treeNode.Nodes.Add(xJMgtDevice.NodeName);
                         // This tag is what a double-click hands to AddSlaveDev. DeviceInfo must
                         // not be null, because its Name and Vendor are read right after.
-                        node.Tag = new NWNodeTag(ioModule, true, xJMgtDevice.DeviceIdentification,
+                        node.Tag = new NWNodeTag(interfaceType, true, xJMgtDevice.DeviceIdentification,
                              xJMgtDevice.DeviceInfo,portnum);
                         string title = "Name: " + ((NWNodeTag)node.Tag).DeviceInfo.Name + "\n";
        
@@ -109,7 +109,7 @@ namespace DeviceConfigurationEditor
                         node.SelectedImageKey = "node";
                         if (xJMgtDevice.xJMgtDeviceInfoList != null && xJMgtDevice.xJMgtDeviceInfoList.Count > 0)
                         {
-                            SetNode(node, xJMgtDevice.xJMgtDeviceInfoList, ioModule,portnum);
+                            SetNode(node, xJMgtDevice.xJMgtDeviceInfoList, interfaceType,portnum);
                         }
                     }
                 }
@@ -120,10 +120,10 @@ namespace DeviceConfigurationEditor
                     node.SelectedImageKey = "folder";
                     // Folder tags have isDeviceNode false, so double-clicking a folder adds
                     // nothing.
-                    node.Tag = new NWNodeTag(ioModule, false);
+                    node.Tag = new NWNodeTag(interfaceType, false);
                     if (xJMgtDevice.xJMgtDeviceInfoList != null && xJMgtDevice.xJMgtDeviceInfoList.Count > 0)
                     {
-                        SetNode(node, xJMgtDevice.xJMgtDeviceInfoList, ioModule,portnum);
+                        SetNode(node, xJMgtDevice.xJMgtDeviceInfoList, interfaceType,portnum);
                     }
                 }
             }
@@ -498,15 +498,15 @@ namespace DeviceConfigurationEditor
         {
         }
 
-        public NWNodeTag(InterfaceType ioModule, bool isDeviceNode)
+        public NWNodeTag(InterfaceType interfaceType, bool isDeviceNode)
         {
-            this.Type = ioModule;
+            this.Type = interfaceType;
             this.isDeviceNode = isDeviceNode;
         }
 
-        public NWNodeTag(InterfaceType ioModule, bool isDeviceNode, IDeviceIdentification deviceIdentification, IDeviceInfo deviceInfo,int portNum)
+        public NWNodeTag(InterfaceType interfaceType, bool isDeviceNode, IDeviceIdentification deviceIdentification, IDeviceInfo deviceInfo,int portNum)
         {
-            this.Type = ioModule;
+            this.Type = interfaceType;
             DeviceIdentification = deviceIdentification;
             this.PortNum = portNum;
             this.isDeviceNode = isDeviceNode;

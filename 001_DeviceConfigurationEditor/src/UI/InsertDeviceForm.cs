@@ -48,16 +48,16 @@ namespace DeviceConfigurationEditor.UI
         /// </summary>
         /// <param name="treeNode"></param>
         /// <param name="xJMgtDevices"></param>
-        /// <param name="ioModule"></param>
+        /// <param name="interfaceType"></param>
         /// <param name="portnum"></param>
-        private void SetNode(TreeNode treeNode, List<IXJMgtDeviceInfo> xJMgtDevices, InterfaceType ioModule, int portnum)
+        private void SetNode(TreeNode treeNode, List<IXJMgtDeviceInfo> xJMgtDevices, InterfaceType interfaceType, int portnum)
         {
             foreach (var xJMgtDevice in xJMgtDevices)
             {
                 if (!xJMgtDevice.IsParent)
                 {
                     var child = treeNode.Nodes.Add(xJMgtDevice.NodeName);
-                    child.Tag = new NWNodeTag(ioModule, true, xJMgtDevice.DeviceIdentification,
+                    child.Tag = new NWNodeTag(interfaceType, true, xJMgtDevice.DeviceIdentification,
                         xJMgtDevice.DeviceInfo, portnum);
 
                     // Shown as a two-line tooltip because InitTreeView turns on ShowNodeToolTips.
@@ -69,7 +69,7 @@ namespace DeviceConfigurationEditor.UI
 
                     if (xJMgtDevice.xJMgtDeviceInfoList != null && xJMgtDevice.xJMgtDeviceInfoList.Count > 0)
                     {
-                        SetNode(child, xJMgtDevice.xJMgtDeviceInfoList, ioModule, portnum);
+                        SetNode(child, xJMgtDevice.xJMgtDeviceInfoList, interfaceType, portnum);
                     }
                 }
                 else
@@ -77,10 +77,10 @@ namespace DeviceConfigurationEditor.UI
                     var child = treeNode.Nodes.Add(xJMgtDevice.NodeName);
                     child.ImageKey = "folder";
                     child.SelectedImageKey = "folder";
-                    child.Tag = new NWNodeTag(ioModule, false);
+                    child.Tag = new NWNodeTag(interfaceType, false);
                     if (xJMgtDevice.xJMgtDeviceInfoList != null && xJMgtDevice.xJMgtDeviceInfoList.Count > 0)
                     {
-                        SetNode(child, xJMgtDevice.xJMgtDeviceInfoList, ioModule, portnum);
+                        SetNode(child, xJMgtDevice.xJMgtDeviceInfoList, interfaceType, portnum);
                     }
                 }
             }
