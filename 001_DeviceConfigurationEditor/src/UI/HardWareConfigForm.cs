@@ -13,7 +13,6 @@ using SyviNia.PLCDeviceTreeFile;
 using _3S.CoDeSys.ApplicationObject;
 using System.ComponentModel;
 using SyviNia.Tool;
-using interfaceType = SyviNia.InterfaceType;
 using DeviceConfigurationEditor.HardworkConfigObject;
 using DeviceConfigurationEditor.Controller;
 using DeviceConfigurationEditor.Util;
@@ -25,7 +24,7 @@ namespace DeviceConfigurationEditor.UI
     public partial class HardWareConfigForm : Form, IEditorView
     {
         #region 字段
-        private interfaceType frameType;
+        private InterfaceType frameType;
 
         private Guid _netWorkConfigAccess;
         private Guid _LoaclBusAccess;
@@ -221,7 +220,7 @@ namespace DeviceConfigurationEditor.UI
                 {
                     foreach(ComDevice com in networkConfigAccess.comDevs)
                     {
-                        if (com.comType == interfaceType.IT_ETHERCAT || com.comType == interfaceType.IT_CAN)
+                        if (com.comType == InterfaceType.IT_ETHERCAT || com.comType == InterfaceType.IT_CAN)
                         {
                             if (com.order != 0)
                             {
@@ -256,7 +255,7 @@ namespace DeviceConfigurationEditor.UI
         /// <summary>
         /// 设置主机类型
         /// </summary>
-        public void SetFrameType(interfaceType type)
+        public void SetFrameType(InterfaceType type)
         {
             frameType = type;
             // A copied module is not carried across a change of frame type.
@@ -283,7 +282,7 @@ namespace DeviceConfigurationEditor.UI
                 {
                     foreach(ComDevice com in networkConfigAccess.comDevs)
             {
-                        if (com.comType == interfaceType.IT_ETHERCAT || com.comType == interfaceType.IT_CAN)
+                        if (com.comType == InterfaceType.IT_ETHERCAT || com.comType == InterfaceType.IT_CAN)
                     {
                             if (com.order != 0)
                     {
@@ -315,7 +314,7 @@ namespace DeviceConfigurationEditor.UI
 
             // IT_NULL always means the CPU frame, which is registered with port 0 below. This keeps
             // the lookup at the selection step consistent.
-            if (frameType == interfaceType.IT_NULL)
+            if (frameType == InterfaceType.IT_NULL)
             {
                 ComPort = 0;
             }
@@ -326,7 +325,7 @@ namespace DeviceConfigurationEditor.UI
             {
                 if (plcdevice.ARMCPU == true)
                 {
-                    comboBoxDatas.Add(new ComboBoxData(Res.CPUFrame, interfaceType.IT_NULL, 0));
+                    comboBoxDatas.Add(new ComboBoxData(Res.CPUFrame, InterfaceType.IT_NULL, 0));
                     tsbSelect.Items.Add(Res.CPUFrame);
                 }
             }
@@ -353,17 +352,17 @@ namespace DeviceConfigurationEditor.UI
                 return;
             }
 
-            if (frameType == interfaceType.IT_CAN)
+            if (frameType == InterfaceType.IT_CAN)
             {
                 _devTreeWnd.Init(ModuleType.IO_MODULE);
             }
 
-            else if (frameType == interfaceType.IT_NULL)
+            else if (frameType == InterfaceType.IT_NULL)
             {
                 _devTreeWnd.Init(ModuleType.IO_MODULE);
             }
 
-            else if (frameType == interfaceType.IT_ETHERCAT)
+            else if (frameType == InterfaceType.IT_ETHERCAT)
             {
                 _devTreeWnd.Init(ModuleType.ETHERCAT_MODULE);
             }
@@ -808,7 +807,7 @@ namespace DeviceConfigurationEditor.UI
 
                 foreach (Interface inter in deviceInfo.elecInterface.Interfaces)
                 {
-                    if (inter.interfaceType == (int)interfaceType.IT_COM)
+                    if (inter.interfaceType == (int)InterfaceType.IT_COM)
                     {
                         Port port = null;
 
@@ -826,7 +825,7 @@ namespace DeviceConfigurationEditor.UI
 
                         if (port != null)
                         {
-                            if (networkConfigAccess.comDevs.Find(x => x.comType == interfaceType.IT_COM && x.comPort == port.portNum) != null)
+                            if (networkConfigAccess.comDevs.Find(x => x.comType == InterfaceType.IT_COM && x.comPort == port.portNum) != null)
                             {
                                 // This return leaves the whole method, not just this interface. No
                                 // duplicate RS485 entry is created for a port that already has
@@ -834,20 +833,20 @@ namespace DeviceConfigurationEditor.UI
                                 return;
                             }
 
-                            List<CommunicateMode> cmlist = networkConfigAccess.GetCommunicateModes(interfaceType.IT_COM);
+                            List<CommunicateMode> cmlist = networkConfigAccess.GetCommunicateModes(InterfaceType.IT_COM);
 
                             if (cmlist == null)
                             {
                                 return;
                             }
 
-                            ComDevice temcomdev = new ComDevice(interfaceType.IT_COM, port.value, cmlist, port.portNum);
+                            ComDevice temcomdev = new ComDevice(InterfaceType.IT_COM, port.value, cmlist, port.portNum);
 
                             // Keeps RS485 entries ordered by port number. With RS485 ports 1 and 3
                             // present and a new port 2, FindLastIndex finds port 1, so the new
                             // entry goes right after it. If no RS485 entry has a lower port, the
                             // index is -1 + 1 = 0 and the entry goes at the very front of comDevs.
-                            int index = networkConfigAccess.comDevs.FindLastIndex(x => x.comType == interfaceType.IT_COM && x.comPort < port.portNum) + 1;
+                            int index = networkConfigAccess.comDevs.FindLastIndex(x => x.comType == InterfaceType.IT_COM && x.comPort < port.portNum) + 1;
                             networkConfigAccess.comDevs.Insert(index, temcomdev);
                         }
                     }
@@ -901,7 +900,7 @@ namespace DeviceConfigurationEditor.UI
 
             foreach (Interface inter in deviceInfo.elecInterface.Interfaces)
             {
-                if (inter.interfaceType == (int)interfaceType.IT_COM)
+                if (inter.interfaceType == (int)InterfaceType.IT_COM)
                 {
                     Port port = null;
 
@@ -916,7 +915,7 @@ namespace DeviceConfigurationEditor.UI
 
                     if (port != null)
                     {
-                        ComDevice comdevice = networkConfigAccess.comDevs.Find(x => x.comType == interfaceType.IT_COM && x.comPort == port.portNum);
+                        ComDevice comdevice = networkConfigAccess.comDevs.Find(x => x.comType == InterfaceType.IT_COM && x.comPort == port.portNum);
 
                         if (comdevice == null)
                         {
