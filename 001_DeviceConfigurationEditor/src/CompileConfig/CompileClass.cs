@@ -103,8 +103,7 @@ namespace DeviceConfigurationEditor.CompileConfig
         }
         protected string GetPortName(InterfaceType communicationPortType, int nPortNo, List<CommunicationPort> @interface)
         {
-            string portValue = "";
-            portValue = @interface[nPortNo].value;
+            string portValue = @interface[nPortNo].value;
 
             string suffix = (nPortNo > 0) ? "(" + portValue + ")" : string.Empty;
 
